@@ -1,0 +1,3 @@
+public class Monkey3 : Monkey2
+{
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Buff76 : BattleBuffBase {
+
+	private float addRation;
+	
+	public float AddRation
+	{
+		get{
+			return addRation;
+		}
+	}
+	
+	public override void addToHero(Hero hero)
+	{
+	}
+
+	public override void initValues(float val){
+		addRation = val * 0.01f;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Buff94 : Buff91 {
+		
+	protected override int propBaseId{
+		get{return (int)PropType.Shield;}
+	}
+	
+	protected override int buffId{
+		get{return 94;}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CamPathProperty : MonoBehaviour {
+    public int PatrolSpeed = 3;
+    public CamPathProperty() { }
+}

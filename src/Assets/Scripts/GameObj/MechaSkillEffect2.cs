@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MechaSkillEffect2 : DragonSkillEffect2
+{
+
+}

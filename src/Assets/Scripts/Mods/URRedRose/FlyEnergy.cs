@@ -1,0 +1,6 @@
+using UnityEngine;
+using URP;
+
+public class FlyEnergy : FlyStamina
+{
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Buff1002 : BattleBuffBase
+{
+    protected Hero owner;
+
+    public override void addToHero(Hero hero)
+    {
+        owner = hero;
+    }
+
+    public override void initValues(float val)
+    {
+    }
+}

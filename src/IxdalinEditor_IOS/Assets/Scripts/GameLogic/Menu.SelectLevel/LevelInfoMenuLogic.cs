@@ -1,0 +1,7 @@
+using RalbeTia.GameConfig;
+using UnityEngine;
+
+public class LevelInfoMenuLogic : URMenuBase
+{
+	
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LadderGroupRankingMenuLogic : URMenuBase {
+	public LadderGroupRankingMenuLogic ()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+public class LadderRankRewardMenuLogic :URMenuBase {
+
+	public UILabel titleLabel;
+	public UI2DSprite rankBadge;
+
+	public LadderRankRewardMenuLogic ()
+	{
+	}
+	
+}

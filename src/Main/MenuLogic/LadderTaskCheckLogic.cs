@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LadderTaskCheckLogic : URMenuBase {
+	
+	public LadderTaskCheckLogic ()
+	{
+	}
+}

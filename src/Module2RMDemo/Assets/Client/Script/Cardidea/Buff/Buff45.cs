@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Buff45 : BattleBuffBase
+{
+    private float addValueAbs = 0;
+    public override void addToHero(Hero hero)
+    {
+        hero.heroAttr.staValueAdd[1] += addValueAbs;
+    }
+
+    public override void initValues(float val)
+    {
+        addValueAbs += val;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AutoDestroy : SparkBehaviour 
+{
+    public float destroyDealyTime = 1f;
+
+    void Start()
+    {
+        Invoke("DestroyObject",destroyDealyTime);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections;
+
+public class GameEntity : SparkBehaviour {
+
+    protected virtual IEnumerator Start()
+    {
+        return null;
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class DailyTask29 : DailyTaskBase
+{
+
+	// Use this for initialization
+	void Start () 
+	{ 
+		SparkNotification.Instance.AddListener(this, "onPlayerInitBuffs");
+		SparkNotification.Instance.AddListener(this, "onPlayerGetStartProp");
+	}
+
+	public void onPlayerInitBuffs(SparkEvent e) 
+	{
+		if(e.sender is Player)
+		{
+			List<int> list = (List<int>)e.arg;
+			status.val += list.Count;
+			isValueChanged = true;
+		}
+	}
+
+	public void onPlayerGetStartProp() 
+	{
+		increaseStatusValue();
+	}
+}

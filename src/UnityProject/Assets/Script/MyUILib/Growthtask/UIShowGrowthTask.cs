@@ -1,0 +1,9 @@
+using DG.Tweening;
+using RalbeTia.GameConfig;
+using uScript;
+using RalbeTia.Models;
+
+public class UIShowGrowthTask : SparkBehaviour
+{
+    
+}

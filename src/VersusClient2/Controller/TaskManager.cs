@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class TaskManager : SparkSingleton<TaskManager> 
+{
+	
+	void Start ()
+	{
+
+	}
+
+	void Update ()
+	{
+
+	}
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using uLink;
+ 
+public class AutoTrackButterfly : AutoTrackHero
+{
+ 
+}
