@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using RalbeTia;
 using RalbeTia.Models;
-using SparkLog;
 public class RankBarLogic : URMenuBase {
     public GameObject invitedFriendPrefarb;
     public UIScrollTargetPos uiscrollTarget;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RalbeTia.Models;
 using RestSharp.Deserializers;
-using SparkLog;
 
 namespace RalbeTia.GameConfig
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using RestSharp.Deserializers;
-using SparkLog;
 using RalbeTia.GameConfig;
 using RalbeTia.Models;
 

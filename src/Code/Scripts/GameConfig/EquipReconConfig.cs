@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using RestSharp.Deserializers;
 using RalbeTia.Models;
 using UnityEngine;
-using SparkLog;
 
 
 namespace RalbeTia.GameConfig

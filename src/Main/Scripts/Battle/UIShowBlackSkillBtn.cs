@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Linq;
 
-public class UIShowBlackSkillBtn : Spark.SparkBehaviour
+public class UIShowBlackSkillBtn : SparkBehaviour
 {
     public UI2DSprite m_mask;
     public UI2DSprite m_EnergyFill;

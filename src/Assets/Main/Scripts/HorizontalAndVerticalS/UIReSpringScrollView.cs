@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class UIReSpringScrollView : Spark.SparkBehaviour
+public class UIReSpringScrollView : SparkBehaviour
 {
     private UIScrollView mScollView;
     public  UIGrid grid;

@@ -57,7 +57,7 @@ public class Jellyfish : SparkBehaviour, IResetBreakObj
             {
                 afterBreakObj.SetActive(true);
             }
-            if (Spark.SparkNetwork.isServer)
+            if (SparkNetwork.isServer)
             {
                 if (jellyFishObj != null)
                 {

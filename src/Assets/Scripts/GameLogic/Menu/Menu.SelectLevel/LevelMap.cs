@@ -1,4 +1,3 @@
-using SparkLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,81 @@
+// The start: does Unity's part for the game's scripts. Creates the first scene's objects, runs the frame loop in
+// real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `dump` prints the
+// active UI objects with their label texts, `quit` ends. Debug.Log goes to standard output.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        var input = new BlockingCollection<string>();
+        var reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) input.Add(line);
+            input.Add("quit");
+        }) { IsBackground = true };
+        reader.Start();
+
+        var clock = Stopwatch.StartNew();
+        double last = 0;
+        while (!Application.quitRequested)
+        {
+            while (input.TryTake(out string command))
+                if (!Run(command.Trim())) return 0;
+            double now = clock.Elapsed.TotalSeconds;
+            Engine.Frame((float)(now - last));
+            last = now;
+            Thread.Sleep(15);
+        }
+        return 0;
+    }
+
+    static bool Run(string command)
+    {
+        string verb = command.Split(' ')[0];
+        string arg = command.Length > verb.Length ? command.Substring(verb.Length).Trim() : "";
+        switch (verb)
+        {
+            case "": return true;
+            case "quit": return false;
+            case "dump":
+                foreach (Transform root in RootsOf(UnityEngine.Object.FindObjectsOfType<Transform>())) Dump(root, 0);
+                return true;
+            case "click":
+                GameObject target = Find(arg);
+                if (target == null) Console.WriteLine("no active object " + arg);
+                else UICamera.Notify(target, "OnClick", null);
+                return true;
+            default:
+                Console.WriteLine("commands: click <object name or path>, dump, quit");
+                return true;
+        }
+    }
+
+    static Transform[] RootsOf(Transform[] all) { return all.Where(t => t.parent == null).ToArray(); }
+
+    // An object is looked for by path from a root, else by name anywhere among the active objects.
+    static GameObject Find(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go != null) return go;
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .FirstOrDefault(g => g.name == name || Path(g.transform).EndsWith("/" + name));
+    }
+
+    static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+    // Prints the active objects that hold UI widgets, with their label texts.
+    static void Dump(Transform t, int depth)
+    {
+        if (!t.gameObject.activeInHierarchy || t.GetComponentsInChildren<UIRect>().Length == 0) return;
+        UILabel label = t.GetComponent<UILabel>();
+        Console.WriteLine(new string(' ', depth * 2) + t.name + (label != null ? " \"" + label.text + "\"" : ""));
+        foreach (Transform child in t) Dump(child, depth + 1);
+    }
+}

@@ -1,0 +1,15 @@
+// Files import Spark.Component and Spark.Lobby, but nothing of the first commit is left in these namespaces:
+// each keeps only this marker so that the imports resolve.
+namespace Spark.Component
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Spark.Lobby
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

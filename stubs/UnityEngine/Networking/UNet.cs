@@ -1,0 +1,262 @@
+// Stands in for Unity's UNet low-level messaging (UnityEngine.Networking): NetworkClient, NetworkServer, NetworkManager,
+// NetworkConnection, NetworkMessage/NetworkMessageDelegate, MessageBase, NetworkWriter/NetworkReader and MsgType.
+// One process, no connection yet: a server listens but nobody comes; a client's connect fails on a later frame with
+// MsgType.Disconnect. Outgoing messages pass NetworkConnection.Send, the one place where a message leaves the peer.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+    public static class MsgType
+    {
+        public const short ObjectDestroy = 1;
+        public const short Rpc = 2;
+        public const short Connect = 32;
+        public const short Disconnect = 33;
+        public const short Error = 34;
+        public const short Highest = 47;
+    }
+
+    public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
+
+    public class MessageBase
+    {
+        public virtual void Deserialize(NetworkReader reader) { }
+        public virtual void Serialize(NetworkWriter writer) { }
+    }
+
+    public class NetworkMessage
+    {
+        public short msgType;
+        public NetworkConnection conn;
+        public NetworkReader reader;
+        public int channelId;
+
+        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
+        {
+            var msg = new TMsg();
+            msg.Deserialize(reader);
+            return msg;
+        }
+    }
+
+    public class NetworkWriter
+    {
+        readonly MemoryStream stream = new MemoryStream();
+        readonly BinaryWriter writer;
+
+        public NetworkWriter() { writer = new BinaryWriter(stream, Encoding.UTF8); }
+
+        public byte[] ToArray() { writer.Flush(); return stream.ToArray(); }
+
+        public void Write(bool v) { writer.Write(v); }
+        public void Write(byte v) { writer.Write(v); }
+        public void Write(sbyte v) { writer.Write(v); }
+        public void Write(short v) { writer.Write(v); }
+        public void Write(ushort v) { writer.Write(v); }
+        public void Write(int v) { writer.Write(v); }
+        public void Write(uint v) { writer.Write(v); }
+        public void Write(long v) { writer.Write(v); }
+        public void Write(ulong v) { writer.Write(v); }
+        public void Write(float v) { writer.Write(v); }
+        public void Write(double v) { writer.Write(v); }
+        public void Write(string v) { writer.Write(v != null); if (v != null) writer.Write(v); }
+
+        // UNet's packed form: 7 bits a byte, high bit set while more bytes follow.
+        public void WritePackedUInt32(uint v) { WritePackedUInt64(v); }
+        public void WritePackedUInt64(ulong v)
+        {
+            do
+            {
+                byte b = (byte)(v & 0x7F);
+                v >>= 7;
+                writer.Write(v != 0 ? (byte)(b | 0x80) : b);
+            } while (v != 0);
+        }
+    }
+
+    public class NetworkReader
+    {
+        readonly BinaryReader reader;
+
+        public NetworkReader(byte[] buffer) { reader = new BinaryReader(new MemoryStream(buffer ?? new byte[0]), Encoding.UTF8); }
+        public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
+
+        public bool ReadBoolean() { return reader.ReadBoolean(); }
+        public byte ReadByte() { return reader.ReadByte(); }
+        public sbyte ReadSByte() { return reader.ReadSByte(); }
+        public short ReadInt16() { return reader.ReadInt16(); }
+        public ushort ReadUInt16() { return reader.ReadUInt16(); }
+        public int ReadInt32() { return reader.ReadInt32(); }
+        public uint ReadUInt32() { return reader.ReadUInt32(); }
+        public long ReadInt64() { return reader.ReadInt64(); }
+        public ulong ReadUInt64() { return reader.ReadUInt64(); }
+        public float ReadSingle() { return reader.ReadSingle(); }
+        public double ReadDouble() { return reader.ReadDouble(); }
+        public string ReadString() { return reader.ReadBoolean() ? reader.ReadString() : null; }
+
+        public uint ReadPackedUInt32() { return (uint)ReadPackedUInt64(); }
+        public ulong ReadPackedUInt64()
+        {
+            ulong v = 0;
+            for (int shift = 0; ; shift += 7)
+            {
+                byte b = reader.ReadByte();
+                v |= (ulong)(b & 0x7F) << shift;
+                if ((b & 0x80) == 0) return v;
+            }
+        }
+    }
+
+    public class NetworkConnection
+    {
+        static int lastId;
+        readonly Dictionary<short, NetworkMessageDelegate> handlers;
+
+        public int connectionId;
+        public string address;
+        public bool isConnected { get; internal set; }
+
+        public NetworkConnection() : this(null) { }
+        internal NetworkConnection(Dictionary<short, NetworkMessageDelegate> handlers)
+        {
+            this.handlers = handlers ?? new Dictionary<short, NetworkMessageDelegate>();
+            connectionId = ++lastId;
+        }
+
+        // Where a message leaves this peer; without a transport (none yet) nothing is connected, so nothing is sent.
+        internal static Func<NetworkConnection, short, byte[], bool> transport;
+
+        public virtual bool Send(short msgType, MessageBase msg)
+        {
+            if (!isConnected || transport == null) return false;
+            var w = new NetworkWriter();
+            msg.Serialize(w);
+            return transport(this, msgType, w.ToArray());
+        }
+
+        public virtual void Disconnect() { isConnected = false; }
+
+        // Hands a message that reached this connection to the handler registered for its type.
+        internal bool InvokeHandler(short msgType, byte[] data)
+        {
+            if (!handlers.TryGetValue(msgType, out NetworkMessageDelegate handler) || handler == null) return false;
+            handler(new NetworkMessage { msgType = msgType, conn = this, reader = new NetworkReader(data) });
+            return true;
+        }
+
+        public override string ToString() { return "connection(" + connectionId + ") " + address; }
+    }
+
+    public class NetworkClient
+    {
+        readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
+        NetworkConnection conn;
+        bool connecting;
+
+        public NetworkConnection connection { get { return conn; } }
+        public bool isConnected { get { return conn != null && conn.isConnected; } }
+        public string serverIp { get; private set; } = "";
+        public int serverPort { get; private set; }
+
+        public void Connect(string serverIp, int serverPort)
+        {
+            this.serverIp = serverIp;
+            this.serverPort = serverPort;
+            conn = new NetworkConnection(handlers) { address = serverIp + ":" + serverPort };
+            connecting = true;
+            // Nobody answers (no transport yet): UNet reports the failed attempt as a Disconnect on a later frame.
+            Engine.Schedule(Time.time + 1f, () =>
+            {
+                if (!connecting) return;
+                connecting = false;
+                conn.InvokeHandler(MsgType.Disconnect, new byte[0]);
+            });
+        }
+
+        public void Connect(EndPoint endPoint)
+        {
+            var ip = endPoint as IPEndPoint;
+            if (ip == null) throw new ArgumentException("NetworkClient.Connect needs an IPEndPoint.");
+            Connect(ip.Address.ToString(), ip.Port);
+        }
+
+        public void RegisterHandler(short msgType, NetworkMessageDelegate handler) { handlers[msgType] = handler; }
+        public void UnregisterHandler(short msgType) { handlers.Remove(msgType); }
+
+        public bool Send(short msgType, MessageBase msg) { return conn != null && conn.Send(msgType, msg); }
+
+        public void Disconnect()
+        {
+            connecting = false;
+            if (conn != null && conn.isConnected) conn.Disconnect();
+        }
+    }
+
+    public static class NetworkServer
+    {
+        static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
+        static readonly List<NetworkConnection> conns = new List<NetworkConnection>();
+        static int port = -1;
+
+        public static bool active { get { return port >= 0; } }
+        public static int listenPort { get { return port; } }
+        public static int maxConnections { get; set; } = 4;
+        public static List<NetworkConnection> connections { get { return conns; } }
+
+        public static bool Listen(int serverPort) { return Listen("0.0.0.0", serverPort); }
+
+        public static bool Listen(string ipAddress, int serverPort)
+        {
+            if (serverPort < 0 || serverPort > 65535) return false;
+            port = serverPort;
+            return true;
+        }
+
+        public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) { handlers[msgType] = handler; }
+        public static void UnregisterHandler(short msgType) { handlers.Remove(msgType); }
+        internal static Dictionary<short, NetworkMessageDelegate> Handlers { get { return handlers; } }
+
+        public static void Shutdown()
+        {
+            foreach (NetworkConnection c in conns.ToArray()) c.Disconnect();
+            conns.Clear();
+            port = -1;
+        }
+    }
+
+    public class NetworkManager : MonoBehaviour
+    {
+        public string networkAddress = "localhost";
+        public int networkPort = 7777;
+        public int maxConnections = 4;
+        public bool isNetworkActive { get; private set; }
+
+        public bool StartServer()
+        {
+            NetworkServer.maxConnections = maxConnections;
+            if (!NetworkServer.Listen(networkPort)) return false;
+            NetworkServer.RegisterHandler(MsgType.Connect, msg => OnServerConnect(msg.conn));
+            NetworkServer.RegisterHandler(MsgType.Disconnect, msg => OnServerDisconnect(msg.conn));
+            isNetworkActive = true;
+            OnStartServer();
+            return true;
+        }
+
+        public void StopServer()
+        {
+            if (!NetworkServer.active) return;
+            NetworkServer.Shutdown();
+            isNetworkActive = false;
+            OnStopServer();
+        }
+
+        public virtual void OnStartServer() { }
+        public virtual void OnStopServer() { }
+        public virtual void OnServerConnect(NetworkConnection conn) { }
+        public virtual void OnServerDisconnect(NetworkConnection conn) { conn.isConnected = false; }
+    }
+}
