@@ -220,7 +220,7 @@ public class UIShowMailItemBeFriend : UIShowMailItemBase
                 }
                 else
                 {
-                    SparkSingleton<UIManager>.Instance.popMenu(result.Message, true);
+                    SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
                 }
             }));
     }

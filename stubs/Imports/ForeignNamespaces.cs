@@ -107,6 +107,11 @@ namespace Cower // UserData.cs
     internal static class NamespaceMarker { }
 }
 
+namespace URPBase // UserData.cs
+{
+    internal static class NamespaceMarker { }
+}
+
 namespace CommonData // SelectLevelMenu.cs
 {
     internal static class NamespaceMarker { }

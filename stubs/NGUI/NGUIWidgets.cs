@@ -317,9 +317,11 @@ public class UIPanel : UIRect
     [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
     [SerializeField] Vector2 mClipOffset = Vector2.zero;
     [SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
+    [SerializeField] int mDepth;
     public bool softBorderPadding = true;
 
     public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
+    public int depth { get { return mDepth; } set { mDepth = value; } }
     public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
     public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }

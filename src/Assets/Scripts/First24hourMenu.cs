@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RalbeTia.Models;
 using System.Linq;
 
 public class First24hourMenu :MenuBase 

@@ -130,12 +130,12 @@ public class FriendRankItem : SparkBehaviour
 	{
 		if(RalbeTia.GameConfig.UserConfig.Instance.CanRecieveHerart == 0)
 		{
-			GameConfig.UserConfig.Instance.CanRecieveHerart = 1;
+			RalbeTia.GameConfig.UserConfig.Instance.CanRecieveHerart = 1;
 			OnOff.sprite2D = OnOffSprite[1];
 		}
 		else
 		{
-			GameConfig.UserConfig.Instance.CanRecieveHerart = 0;
+			RalbeTia.GameConfig.UserConfig.Instance.CanRecieveHerart = 0;
 			OnOff.sprite2D = OnOffSprite[0];
 		}
 	}
@@ -157,7 +157,7 @@ public class FriendRankItem : SparkBehaviour
 			}
 			else
 			{
-				SparkSingleton<UIManager>.Instance.popMenu(result.Message);
+				SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
 			}
 		}));
 	}

@@ -20,7 +20,7 @@ public static class URExtensions
         return ser.Deserialize(new MemoryStream(body), newInstance, typeof(T)) as T;
     }
 
-	public static void LoadMainMenuUI(this UIManager manager, string menuName, string backMenu)
+	public static void LoadMainMenuUI(this UIManager manager, string menuName, string backMenu = null)
 	{
         Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
         SparkSingleton<AudioManager>.Instance.PlayMusic(AudioManager.MusicType.MainUI);
@@ -37,7 +37,7 @@ public static class URExtensions
 		{
 			manager.popMenu<UpperBarLogic>("UpperBar", false);
 		}
-        manager.popMenu(backMenu, true);
+        if (backMenu != null) manager.popMenu(backMenu, true);
         manager.popMenu(menuName, true);
 	}
 

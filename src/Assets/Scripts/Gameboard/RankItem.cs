@@ -113,7 +113,7 @@ public class RankItem : SparkBehaviour
             }
             else
             {
-                SparkSingleton<UIManager>.Instance.popMenu(result.Message, true);
+                SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
             }
         })
            );
@@ -142,7 +142,7 @@ public class RankItem : SparkBehaviour
             }
             else
             {
-                SparkSingleton<UIManager>.Instance.popMenu(result.Message, true);
+                SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
             }})
         );
     }

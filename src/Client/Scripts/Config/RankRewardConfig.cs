@@ -121,6 +121,22 @@ namespace RalbeTia.GameConfig
 			public int costValue{get;set;}
 			public string method {get;set;}
 		}
+		//商品系列 (series), 英雄/宠物/装备与商店页签 superMarketMenuLogic.TABHERO/TABPET/TABEQUIP 相同
+		public enum ItemSeries{
+			HERO = 0,
+			PET = 1,
+			WEAPON = 2,
+			STAMINA = 5,
+			ENERGY = 6,
+		}
+		//购买用的货币 (costType)
+		public enum PointType{
+			POINT_GOLD = 0,
+			POINT_DIAMON = 1,
+			POINT_HERO_BADGE = 2,
+			POINT_MEDAL = 3,
+			POINT_BOUNTY = 4,
+		}
 		private static RftStoreConfig _instance;
 		public static RftStoreConfig Instance{
 			get{

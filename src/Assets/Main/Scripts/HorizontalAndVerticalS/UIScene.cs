@@ -1,4 +1,5 @@
 using UnityEngine;
+using RalbeTia.Models;
 using System.Collections;
 using Spark;
 

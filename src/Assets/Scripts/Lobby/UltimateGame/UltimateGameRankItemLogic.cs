@@ -121,7 +121,7 @@ public class UltimateGameRankItemLogic : URMenuBase
             }
             else
             {
-                SparkSingleton<UIManager>.Instance.popMenu(result.Message);
+                SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
             }
         }));
     }

@@ -202,7 +202,7 @@ public class MailItemLogic : MonoBehaviour
                 }
                 else
                 {
-                    SparkSingleton<UIManager>.Instance.popMenu(result.Message, true);
+                    SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
                 }
             }));
     }

@@ -629,7 +629,7 @@ public class PlayerInfomationLogic : URMenuBase {
             }
             else
             {
-                SparkSingleton<UIManager>.Instance.popMenu(result.Message);
+                SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
             }
         }));
     }
@@ -685,7 +685,7 @@ public class PlayerInfomationLogic : URMenuBase {
                     }
                     else
                     {
-                         SparkSingleton<UIManager>.Instance.popMenu(result.Message);
+                         SparkSingleton<UIManager>.Instance.PopCommonMenu(result.Message);
                     }
                 }));
         }

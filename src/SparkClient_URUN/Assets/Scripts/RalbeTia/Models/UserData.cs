@@ -39,7 +39,7 @@ namespace RalbeTia.Models
         }
 
         //the item is about hero or equip or pet
-        internal static void processSpecialItems(this UserData data,List<BagItem> items, List<EquipData> equipsdata)
+        internal static void processSpecialItems(this UserData data,List<BagItem> items, List<EquipData> equipsdata = null)
         {
             if (equipsdata != null && equipsdata.Count > 0)
             {
@@ -729,7 +729,7 @@ namespace RalbeTia.Models
             }
         }
 
-        public static int GetPVPLadderCount(List<PvPRecord> PvPRecords, bool isWin, int heroCfgId)
+        public static int GetPVPLadderCount(this List<PvPRecord> PvPRecords, bool isWin, int heroCfgId = -1)
         {
             if (heroCfgId != -1)
             {
@@ -762,7 +762,7 @@ namespace RalbeTia.Models
 
         }
 
-        public static int GetPVPLadderCountMonthly(this UserData data, bool isWin, int heroCfgId)
+        public static int GetPVPLadderCountMonthly(this UserData data, bool isWin, int heroCfgId = -1)
         {
             if (heroCfgId != -1)
             {
@@ -794,7 +794,7 @@ namespace RalbeTia.Models
             }
 
         }
-        public static int GetPVPBountyCount(this UserData data, bool isWin, int heroCfgId)
+        public static int GetPVPBountyCount(this UserData data, bool isWin = false, int heroCfgId = -1)
         {
             if (heroCfgId != -1)
             {
@@ -827,7 +827,7 @@ namespace RalbeTia.Models
 
         }
 
-        public static int GetPVPChaosCount(this UserData data, bool isWin, int heroCfgId)
+        public static int GetPVPChaosCount(this UserData data, bool isWin, int heroCfgId = -1)
         {
             if (heroCfgId != -1)
             {
@@ -860,7 +860,7 @@ namespace RalbeTia.Models
 
         }
 
-        public static int GetPVPBlackCount(this UserData data, int heroCfgId)
+        public static int GetPVPBlackCount(this UserData data, int heroCfgId = -1)
         {
             if (heroCfgId != -1)
             {
@@ -977,7 +977,7 @@ namespace RalbeTia.Models
             return myself;
         }
 
-        public static FriendRelation GetFriendRelation(uint friendId)
+        public static FriendRelation GetFriendRelation(this uint friendId)
         {
             if (UserData.Instance.friendList == null)
             {

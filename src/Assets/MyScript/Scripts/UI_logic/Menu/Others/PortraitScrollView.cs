@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using RalbeTia.GameConfig;
 using RalbeTia.Models;
-using TableConfig;
 
 public class PortraitScrollView : SparkBehaviour {
 

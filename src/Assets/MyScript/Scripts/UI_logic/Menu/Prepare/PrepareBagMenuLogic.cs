@@ -4,7 +4,6 @@ using UnityEngine;
 using RalbeTia.GameConfig;
 using RalbeTia.Models;
 using RalbeTia;
-using TableConfig;
 
 /// <summary>
 /// 装备背包道具菜单

@@ -175,7 +175,7 @@ public class PropBattleMenu : MenuBase
                 //实际道具id =  "道具基础id" + "道具等级数"
                 id = i[n] + _id;
             }
-            PropTable.PropSpecData prop = PropConfigData.Instance.GetOnePropSpecData(id);
+            OnePropSpecData prop = PropConfigData.Instance.GetOnePropSpecData(id);
             string path = "Client/Props/UI/" + prop.ani;
 
             var resourse = Resources.Load<GameObject>(path);

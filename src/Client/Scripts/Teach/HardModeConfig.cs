@@ -1,0 +1,5 @@
+public class HardModeConfig : SparkBehaviour
+{
+	public int initValueNormal = 1;
+	public int initValueHard = 3;
+}
