@@ -104,6 +104,11 @@ public static class SparkExtensions
         }
     }
 
+    public static void SetPosition(this GameObject go, Vector3 position)
+    {
+        go.transform.position = position;
+    }
+
     // The first component of go that implements T.
     public static T GetInterface<T>(this GameObject go) where T : class
     {
@@ -131,6 +136,35 @@ public static class SparkExtensions
         foreach (Transform child in trans.Cast<Transform>().ToList())
         {
             UnityEngine.Object.DestroyImmediate(child.gameObject);
+        }
+    }
+
+    // Puts trans and everything below it on the named layer (the layer a camera draws: "Character" for the views).
+    public static void SetAllChildLayer(this Transform trans, string layerName)
+    {
+        int layer = LayerMask.NameToLayer(layerName);
+        foreach (Transform t in trans.GetComponentsInChildren<Transform>(true))
+        {
+            t.gameObject.layer = layer;
+        }
+    }
+
+    // Shows a view (a hero, pet or mount) on the named layer: its renderers are drawn again. The view's scripts run
+    // on while it is hidden, unlike SetActive(false).
+    public static void ShowGameObject(this Transform trans, string layerName)
+    {
+        trans.SetAllChildLayer(layerName);
+        foreach (Renderer renderer in trans.GetComponentsInChildren<Renderer>(true))
+        {
+            renderer.enabled = true;
+        }
+    }
+
+    public static void HideGameObject(this Transform trans)
+    {
+        foreach (Renderer renderer in trans.GetComponentsInChildren<Renderer>(true))
+        {
+            renderer.enabled = false;
         }
     }
     #endregion
@@ -162,6 +196,22 @@ public static class SparkExtensions
         {
             yield return null;
         }
+    }
+
+    // A number of stars or levels in Chinese numerals (3 -> "三", 12 -> "十二"), as the unlock tips show it.
+    public static string Num2NumCode(this MonoBehaviour mb, int num)
+    {
+        const string digits = "零一二三四五六七八九";
+        if (num < 0 || num >= 100)
+        {
+            return num.ToString();
+        }
+        if (num < 10)
+        {
+            return digits[num].ToString();
+        }
+        string tens = num / 10 == 1 ? "十" : digits[num / 10] + "十";
+        return num % 10 == 0 ? tens : tens + digits[num % 10];
     }
 
     // Runs the routine on mb through SparkCoroutineManager (which also waits for the SparkCoroutines it yields).

@@ -193,7 +193,7 @@ namespace Tests
                 Energy = 9,
                 Stamia = 6,
                 Rewards = new List<BagItem> { new BagItem { id = 10030, quantity = 2 } },
-                Equips = new List<EquipData> { new EquipData { id = 77, equip = 31001 } },
+                Equips = new List<EquipData> { new EquipData { id = 77, equip = 101 } },
             };
 
             // as the shops call it

@@ -44,7 +44,7 @@ public class UIShowLevelBuff : SparkBehaviour {
             item.SetActive(true);
             item.transform.Find("des").GetComponent<UILabel>().text = data[i].des;
             string value = string.Empty;
-            if (data[i].valueType == AddtionBuffData.ValueType.Percentage)
+            if (data[i].valueType == AddtionBuffData.ValueType.PercentValue)
             {
                 if (data[i].value >= 0)
                     value = "+" + Mathf.Abs(data[i].value).ToString() + "%";

@@ -92,7 +92,7 @@ public class StoryManager : SparkSingleton<StoryManager>
     }
 
     //播放剧情
-    public IEnumerator ShowStoryDialog(int storyId, Action showFinish, bool canRepeat = false)
+    public IEnumerator ShowStoryDialog(int storyId, Action showFinish = null, bool canRepeat = false)
     {
         //在0关卡(引导关卡)播放的剧情
         if (storyId == (int)StoryId.TeachLevel || currentId == storyId || (!canRepeat &&  RalbeTia.GameConfig.LocalStoryConfig.Instance.IsShowed(storyId)))

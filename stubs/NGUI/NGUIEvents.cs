@@ -269,7 +269,7 @@ public class UIToggle : MonoBehaviour
         if (enabled && UICamera.ColliderEnabled(gameObject)) value = !value;
     }
 
-    void Set(bool state, bool notify)
+    public void Set(bool state, bool notify = true)
     {
         if (!mStarted) { mIsActive = state; startsActive = state; return; }
         if (mIsActive == state) return;

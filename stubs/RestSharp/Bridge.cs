@@ -64,3 +64,10 @@ namespace RestSharp.Serializers
 {
     public class JsonSerializer : RestSharp.Serialization.Json.JsonSerializer { }
 }
+
+// Older RestSharp had its HTTP helpers in RestSharp.Extensions.MonoHttp; SystemSettingLogic.cs imports the namespace
+// without using anything from it.
+namespace RestSharp.Extensions.MonoHttp
+{
+    internal static class NamespaceMarker { }
+}

@@ -54,10 +54,13 @@ namespace uLink
     public abstract class NetworkSocket
     {
         public abstract void Bind(NetworkEndPoint listenEndPoint);
-        public abstract void Close();
+        public abstract void Close(int timeout);
         public abstract int ReceivePacket(byte[] buffer, int offset, int size, out NetworkEndPoint sourceEndPoint, out double localTimeRecv);
         public abstract int SendPacket(byte[] buffer, int offset, int size, NetworkEndPoint targetEndPoint);
+        public abstract int availableData { get; }
         public abstract NetworkEndPoint listenEndPoint { get; }
+        public abstract int receiveBufferSize { get; set; }
+        public abstract int sendBufferSize { get; set; }
     }
 
     // One message between peers, as it leaves this one (the future transport carries these).

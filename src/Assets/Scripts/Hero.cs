@@ -1277,7 +1277,7 @@ public class Hero : SparkBehaviour
         }
     }
 
-    public void sheeped(float duration, string hitEffect, float ration, float staAttackValue, Hero owner)
+    public void sheeped(float duration, string hitEffect, float ration, float staAttackValue, Hero owner = null)
     {
         if (SparkNetwork.isServer)
         {
@@ -2144,7 +2144,7 @@ public class Hero : SparkBehaviour
         NotifyStaChange(maxStamina * percent, 0, null);
     }
 
-    public bool reduceStamina(float percent, int type, Hero owner)
+    public bool reduceStamina(float percent, int type = 0, Hero owner = null)
     {
         float addSta = maxStamina * percent;
         Stamina -= addSta;
@@ -2157,7 +2157,7 @@ public class Hero : SparkBehaviour
         return false;
     }
 
-    public void NotifyStaChange(float addSta, int param, Hero owner)
+    public void NotifyStaChange(float addSta, int param = 0, Hero owner = null)
     {
         //自己产生的扣血
         ulong ownerId = 0;
@@ -2168,7 +2168,7 @@ public class Hero : SparkBehaviour
 		else
 		{
             uLink.NetworkViewID id = owner.networkView.viewID;
-            ownerId = id.id;
+            ownerId = (ulong)id.id;
 		}
 
         if (SparkNetwork.isServer)
@@ -2628,7 +2628,7 @@ public class Hero : SparkBehaviour
     }
 
     [RPC]
-    internal IEnumerator morph(string prefabName, ulong time)
+    internal IEnumerator morph(string prefabName, ulong time = 0)
     {
         if (SparkNetwork.isServer)
         {
@@ -2642,7 +2642,7 @@ public class Hero : SparkBehaviour
             }
         }
 
-        float waitTime = (time + SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
+        float waitTime = (time + (ulong)SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
         if (waitTime > 0)
         {
             yield return new WaitForSeconds(waitTime);
@@ -2728,7 +2728,7 @@ public class Hero : SparkBehaviour
                 yield break;
             }
         }
-        float waitTime = (time + SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
+        float waitTime = (time + (ulong)SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
         if (waitTime > 0)
         {
             yield return new WaitForSeconds(waitTime);
@@ -2777,7 +2777,7 @@ public class Hero : SparkBehaviour
             for (int i = 0; i < heros.Count; i++)
             {
                 uLink.NetworkViewID viewId = heros[i].networkView.viewID;
-                if (viewId.id == ownerViewId)
+                if ((ulong)viewId.id == ownerViewId)
                 {
                     owner = heros[i];
                     break;
@@ -2806,7 +2806,7 @@ public class Hero : SparkBehaviour
         }
         else
         {
-            float waitTime = (time + SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
+            float waitTime = (time + (ulong)SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
             if (waitTime > 0)
             {
                 yield return new WaitForSeconds(waitTime);
@@ -2831,7 +2831,7 @@ public class Hero : SparkBehaviour
             }
         }
 
-        float waitTime = (time + SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
+        float waitTime = (time + (ulong)SmoothPositionSync.clientDelayTime - (float)uLink.Network.timeInMillis) / 1000;
         if (waitTime > 0)
         {
             yield return new WaitForSeconds(waitTime);
@@ -3074,7 +3074,7 @@ public class Hero : SparkBehaviour
         canCancleMount = true;
     }
 
-    public IEnumerator dismount(ulong time)
+    public IEnumerator dismount(ulong time = 0)
     {
         if (time > 0)
         {
@@ -3163,7 +3163,7 @@ public class Hero : SparkBehaviour
     }
     #endregion
     #region Magnet 
-    public void magneted(int direction, float pushForce, string hitEffect, float staAttackValue, float duration, float ration, Hero owner)
+    public void magneted(int direction, float pushForce, string hitEffect, float staAttackValue, float duration, float ration, Hero owner = null)
     {
         if ((SparkNetwork.isServer && this is AI) || (networkView.isOwner || ClientBattleManager.Instance.IsPVE))
         {

@@ -12,7 +12,8 @@ public class UIShowPetSkillBase : SparkBehaviour
     {
         get
         {
-          
+            if (_petGo == null)
+                _petGo = GetComponentInParent<PetMenuLogic>().petViewHolder.GetChild(0); // the pet view the menu shows
             return _petGo;
         }
     }
@@ -40,6 +41,8 @@ public class UIShowPetSkillBase : SparkBehaviour
         {
             if (_mask == null)
             {
+                Transform mask = cachedTransform.Find("mask");
+                _mask = mask != null ? mask.GetComponent<UI2DSprite>() : null;
             }
             return _mask;
         }

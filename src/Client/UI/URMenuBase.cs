@@ -118,7 +118,7 @@ public class URMenuBase : MenuBase
 
     public override void OnMenuFocusChange(bool _isCurrentFocus)
     {
-        base.OnMenuFocusChange(isCurrentFocus);
+        base.OnMenuFocusChange(_isCurrentFocus);
         isCurrentFocus = _isCurrentFocus;
 
         if (!isStacking)

@@ -59,7 +59,7 @@ public class GuideDialogMenu2 : SparkBehaviour
     }
 
     public void initMenu(FingerData fingerData, MaskData maskData, DialogData dialogData, int storyId, bool block, 
-        int currentGuideId, int nextGuideId)
+        int currentGuideId = -1, int nextGuideId = -1)
     {
         currentGuide = currentGuideId;
         nextGuide = nextGuideId;

@@ -68,6 +68,8 @@ public class PVEBattleRatio : Dictionary<string, OneBattleRation>
 
 public class OneBattleRation
 {
+    // the battle delta of the AIs that fill a PVP race: an even match
+    public const int Challenger = 0;
     public float speed { get; set; }
     public int missile { get; set; }
     public float staminaRatio { get; set; }

@@ -21,6 +21,7 @@ public class EscapeRunner : SparkBehaviour
     public bool isFinishGame;
 
     public int KillBlackCount;
+    public System.Collections.Generic.List<int> addItemExceptionalId = new System.Collections.Generic.List<int>();
 
     void Start()
     {

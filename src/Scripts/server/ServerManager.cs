@@ -150,6 +150,8 @@ public class HeroInfo {
 /// </summary>
 public class ServerManager : SparkSingleton<ServerManager> {
 	public const int SLOT_COUNT = 10;
+	// the state OnServerReady sends the lobby: 1 ready, 2 not ready (as ServerBattleManager sends it)
+	public enum ServerPackErr : byte { RES_NOT_COMPLETE = 2 }
 	public string LEVEL_NAME = "PVP_Forest";
 	public int SERVER_PORT = 7100;
 	public string SERVER_HOST = "192.168.10.40";

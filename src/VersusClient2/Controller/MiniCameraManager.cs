@@ -152,7 +152,7 @@ public class MiniCameraManager : SparkSingleton<MiniCameraManager>
         }
     }
 
-    internal void request(Hero hero, int priority)
+    internal void request(Hero hero, int priority = 0)
     {
         if (hero is Player)
             return;

@@ -206,7 +206,7 @@ public static class URExtensions
     }
 
     static Dictionary<int, int> _faceIcons = new Dictionary<int, int>();
-    public static Sprite GetPlayerFace(int id)
+    public static Sprite GetPlayerFace(this int id)
     {
         if(id == (int)UserData.Instance.id)
         {

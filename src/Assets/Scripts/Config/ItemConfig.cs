@@ -106,7 +106,14 @@ namespace RalbeTia.GameConfig
             FarmTicket = 30,
             StoneHero = 31,
             StonePet = 32,
-            ProbTemp = 38
+            ProbTemp = 38,
+            // the names the item tooltips use
+            Equip = Equit,
+            Power = energy,
+            Chest = Box,
+            HeroFragment = SoulHero,
+            HeroShieldFragment = SoulPet,
+            Compose = PropCore
         }
         private static ItemConfig instance;
         private List<string> _colors = new List<string> { "[27ea47]", "[50d4ff]", "[f647df]", "[f6eb47]", "[F6F907]" };

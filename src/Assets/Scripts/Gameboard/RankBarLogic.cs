@@ -34,7 +34,7 @@ public class RankBarLogic : URMenuBase {
             }
             
         }
-        uiscrollTarget.ScrollerTargetPos();
+        uiscrollTarget.ScrollerTargetPos(0);
         rankGrid.repositionNow = true;
     }
     void willInvitedFriend(FriendRelation ss)

@@ -313,7 +313,7 @@ public class RMDEMO_Manager : SparkSingleton<RMDEMO_Manager>
 
     public IEnumerator showMainMenu()
     {
-        if (UserData.Instance.finishedGuides.Contains((int)GuideManager.GuideId.MainMenu))
+        if (UserData.Instance.finishedGuides.Contains(2100) /* the main menu guide (TeachLevel) */)
         {
             bool needSignIn = false;
             if (UserData.Instance.bestLevel >= 0) // unlocked everyday reward.

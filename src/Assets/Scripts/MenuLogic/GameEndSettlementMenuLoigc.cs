@@ -544,7 +544,7 @@ public class GameEndSettlementMenuLoigc : URMenuBase {
             {
                 var rewardItem = _item.Clone();
                 UILabel qualityLabel = rewardItem.FindChild("quality").GetComponent<UILabel>();
-                OneEquipConfig oneEquipInfo = EquipConfig.Instance[_getequips[i].equip];
+                OneEquipConfig oneEquipInfo = EquipConfig.Instance[_getequips[i].equip.ToString()];
                 GameObject goIcon = ItemConfig.Instance.GetItemIconPrefab(oneEquipInfo.itemId.ToString());
                 rewardItem.GetComponent<UIShowItemInfo>().itemID = oneEquipInfo.itemId;
                 rewardItem.GetComponent<UIButton>().tweenTarget = rewardItem;

@@ -893,7 +893,7 @@ public class BattleMenuLogic : MenuBase
 		}
 	}
 
-	internal void startCountDown(ulong startTime, Action onFinished, bool buttonEnabled = false)
+	internal void startCountDown(ulong startTime, Action onFinished = null, bool buttonEnabled = false)
 	{
 		if (_isDisableCountDown)
 		{
@@ -991,7 +991,7 @@ public class BattleMenuLogic : MenuBase
 			yield break;
 		}
 
-		if (type == MiniCameraManager.CamDispType.CamFadeIn)
+		if (type == MiniCameraManager.CamDispType.FadeIn)
 		{
 			smallCamera.gameObject.SetActive(true);
 			animator.Play("MiniCameraFadeIn");

@@ -757,7 +757,7 @@ public class LevelSelectMenu : URMenuBase
         for (int i = 0; i < mapCount; i++)
         {
             GameObject mapItem = Resources.Load<GameObject>("Client/UI720/Maps/map" + i).Clone();
-            UnlockEvent mapT = mapItem.FindChild("unlock").GetComponent<UnlockEvent>();
+            UnlockDisplayEvent mapT = mapItem.FindChild("unlock").GetComponent<UnlockDisplayEvent>();
 
             mapItem.name = "map" + i;
             mapItem.setParent(mapListGrid.transform);
@@ -826,7 +826,7 @@ public class LevelSelectMenu : URMenuBase
     private void RewardListAutoScaling(int count)
     {
 
-        Transform[] children = tempScal.GetChildList();
+        Transform[] children = tempScal.GetChildList().ToArray();
         foreach (Transform item in children)
         {
             item.SetParent(rewardGrid.transform);

@@ -740,7 +740,7 @@ public class RMDEMO_Client : SparkClient
 
         if (rank == 0)
         {
-            string heroName = SparkSingleton<ClientBattleManager>.Instance.GetHeroName(finisher);
+            string heroName = SparkSingleton<ClientBattleManager>.Instance.GetHeroName(finisher, 10);
 
             Color dyeColor = SparkSingleton<ClientBattleManager>.Instance.GetHeroFontColorByHero(finisher);
 

@@ -19,7 +19,8 @@ public class URRestClient : SparkSingleton<URRestClient>
 
 	public void Awake ()
 	{
-		CenterAPI = UseTestCenter ? "http://192.168.10.40/URCenterServer/" : "http://center.example/URCenterServer/";
+		if (string.IsNullOrEmpty (CenterAPI)) // the scene's value (ClientBoot's +CENTER setting) comes first
+			CenterAPI = UseTestCenter ? "http://192.168.10.40/URCenterServer/" : "http://center.example/URCenterServer/";
 		centerClient = new RestClient (CenterAPI);
 		centerClient.Timeout = 20000;
 	}

@@ -461,7 +461,7 @@ public class PropUnlockMenuLogic : URMenuBase
 		case "选择":
 			tog = UIToggle.GetActiveToggle(2);
 			StartCoroutine(SparkSingleton<URRestClient>.Instance.toBattleProp(
-				UserData.Instance.GetPropData(propId).id,
+				(uint)UserData.Instance.GetPropData(propId).id,
 				result =>
 				{
 					if (result.Success)

@@ -101,7 +101,7 @@ public class UltimateGameLogic : URMenuBase
 
         if (!SparkSingleton<GuideManager2>.Instance.isGuideFinished((int)UnlockedFunction.UL_ULTIMA))
         {
-            SparkSingleton<GuideManager2>.Instance.TriggerGuide((ulong)UnlockedFunction.UL_ULTIMA);
+            SparkSingleton<GuideManager2>.Instance.TriggerGuide((int)UnlockedFunction.UL_ULTIMA);
             guidePVELevelName = "Teach_0_1";
         }
         else if (!SparkSingleton<GuideManager2>.Instance.isGuideFinished((int)UnlockedFunction.UL_3Star))
@@ -127,7 +127,7 @@ public class UltimateGameLogic : URMenuBase
         {
             m_TaskInfoHolder.SetActive(true);
             m_taskNPCHolder.SetActive(false);
-            SparkSingleton<GuideManager2>.Instance.TriggerGuide((ulong)UnlockedFunction.UL_ContinueTrainTask);
+            SparkSingleton<GuideManager2>.Instance.TriggerGuide((int)UnlockedFunction.UL_ContinueTrainTask);
         }
         else
         {
@@ -164,8 +164,8 @@ public class UltimateGameLogic : URMenuBase
             if (reward != null && reward.Count > 0)
             {
                 var r = reward[0];
-                bool spriteFlag;
-                m_taskRewardIcon.sprite2D = ItemConfig.Instance.GetItemSprite(r.id.ToString(), out spriteFlag);
+                bool spriteFlag = false;
+                m_taskRewardIcon.sprite2D = ItemConfig.Instance.GetItemSprite(r.id.ToString(), ref spriteFlag);
                 m_taskRewardIcon.transform.parent.GetComponent<UI2DSprite>().sprite2D = ItemConfig.Instance.GetItemBoard(r.id);
                 if (m_taskRewardIcon.sprite2D == null)
                 {

@@ -606,7 +606,7 @@ public class LevelSelectMenuLogic : URMenuBase
     private GameObject InstantiateMap(int i)
     {
         GameObject map = Resources.Load<GameObject>("Client/UI720/Maps/map" + i).Clone();
-        UnlockEvent unlockEvent = SparkExtensions.FindChild(map, "unlock").GetComponent<UnlockEvent>();
+        UnlockDisplayEvent unlockEvent = SparkExtensions.FindChild(map, "unlock").GetComponent<UnlockDisplayEvent>();
         map.name = "map" + i;
         map.setParent(mapListGrid.transform);
         UIEventListener listener = UIEventListener.Get(map);

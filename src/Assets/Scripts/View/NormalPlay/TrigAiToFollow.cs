@@ -26,7 +26,7 @@ public class TrigAiToFollow : SparkBehaviour
     {
         yield return new WaitForSeconds(0.2f);
         Hero ai = Follower.GetComponent<Hero>();
-        if (ai.RunStatus == HeroRunStatus.Ready)
+        if (ai.RunStatus == Hero.HeroRunStatus.Ready)
         {
             Follower.GetComponent<Hero>().currentAnimator.Play(ReadyAnimationName);
         }

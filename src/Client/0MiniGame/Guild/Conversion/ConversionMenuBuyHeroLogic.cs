@@ -54,7 +54,7 @@ public class ConversionMenuBuyHeroLogic : URMenuBase
 
             bool outSourceSpName = false;
 
-            ImgHeroIcon.sprite2D = ItemConfig.Instance.GetItemSprite(this._itemId.ToString(),out outSourceSpName);
+            ImgHeroIcon.sprite2D = ItemConfig.Instance.GetItemSprite(this._itemId.ToString(),ref outSourceSpName);
             ImgHeroIcon.transform.parent.GetComponent<UI2DSprite>().sprite2D = 
                 ItemConfig.Instance.GetItemBoard(this._itemId);
         }
@@ -75,7 +75,7 @@ public class ConversionMenuBuyHeroLogic : URMenuBase
             {
                 bool outSourceSpName = false;
 
-                ImgHeroIcon.sprite2D = ItemConfig.Instance.GetItemSprite(this._itemId.ToString(),out outSourceSpName);
+                ImgHeroIcon.sprite2D = ItemConfig.Instance.GetItemSprite(this._itemId.ToString(),ref outSourceSpName);
                 ImgHeroIcon.transform.parent.GetComponent<UI2DSprite>().sprite2D =
                  ItemConfig.Instance.GetItemBoard(this._itemId);
             }

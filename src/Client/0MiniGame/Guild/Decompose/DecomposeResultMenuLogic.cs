@@ -80,7 +80,7 @@ public class DecomposeResultMenuLogic : URMenuBase
             go.SetActive(true);
 
             bool outSourceSpriteName = false;
-            Sprite sp = ItemConfig.Instance.GetItemSprite(bagItem.id.ToString(), out outSourceSpriteName);
+            Sprite sp = ItemConfig.Instance.GetItemSprite(bagItem.id.ToString(), ref outSourceSpriteName);
             go.FindChild("img").GetComponent<UI2DSprite>().sprite2D = sp;
             go.FindChild("txt").GetComponent<UILabel>().text = bagItem.quantity.ToString();
 

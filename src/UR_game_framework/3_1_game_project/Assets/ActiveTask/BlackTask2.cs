@@ -41,6 +41,12 @@ public class BlackTask2 : DailyTaskBase
             }
         }
         int victoryPlus = got - hasCatch;
+        if (victoryPlus > 0)
+        {
+            status.val += victoryPlus;
+            isValueChanged = true;
+            UserData.Instance.rankTask.val = status.val;
+        }
 
     }
 }

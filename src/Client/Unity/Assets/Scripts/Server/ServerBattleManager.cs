@@ -9,7 +9,7 @@ using System.Linq;
 using UnityEngine;
 using uLink;
 using uLobby;
-using UNetWorkMessage;
+using static UNetWorkMessage;
 using URunProto;
 using RalbeTia.Models;
 
@@ -443,7 +443,7 @@ public class ServerBattleManager : SparkBehaviour
 
         CurrentBattleInfo info;
         var aiPlayerArray = AIPlayers.Keys.ToArray();
-        OneBattleRation challenger = PVEBattleRatio.Instance.GetOneRation(OneBattleRation.Challenger, 6);
+        OneBattleRation challenger = PVEBattleRatio.Instance.GetOneRation(OneBattleRation.Challenger);
         for (int i = 0; i < aiPlayerArray.Length; i++)
         {
             var matchData = aiPlayerArray[i];

@@ -110,3 +110,15 @@ public enum EnumPVPType
 {
     BlackManFight = 6,
 }
+
+// the same race kinds as the game server's ServerBattleManager.RaceType holds them (the black-man race, 6, is played
+// on the trap maps: TrigForBlackTransformation, HeroInit)
+public enum RaceType
+{
+    trapMap = 6,
+}
+
+public static class RaceMode
+{
+    public const int GrabBox = 6;
+}

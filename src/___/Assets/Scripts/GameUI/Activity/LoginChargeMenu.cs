@@ -6,7 +6,6 @@ using Spark;
 using System.Collections;
 using UnityEngine;
 using Msg;
-using Hero;
 
 public class LoginChargeMenu : URMenuBase , IPopupMenu
 {

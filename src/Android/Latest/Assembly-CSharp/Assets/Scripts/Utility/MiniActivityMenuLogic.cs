@@ -66,7 +66,7 @@ public class MiniActivityMenuLogic : SparkBehaviour
         int daySpan = DateTimeTools.DaySpan(UserData.Instance.registerTime,timestamp)+1;
 
         WeekCheckData wcdata = UserData.Instance.weekCheckData;
-        wcdata.weekCheckStr = ByteTools.SetBit(wcdata.weekCheckStr,daySpan);
+        wcdata.weekCheckStr = ByteTools.SetBit(wcdata.weekCheckStr,daySpan,true);
     }
 
     bool CanClick() {

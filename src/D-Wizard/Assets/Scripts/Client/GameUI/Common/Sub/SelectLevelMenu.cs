@@ -488,7 +488,7 @@ public class SelectLevelMenu : URMenuBase
                     {
                         ClickMode(switchMist);
                         //SetChampionTask
-                        ChampionTaskMenuLogic.Popup(this, "LevelSelectMenu", true, false);
+                        ChampionTaskMenuLogic.Popup<SelectLevelMenu>(this, "LevelSelectMenu", true, false);
                     }
                     else
                     {
@@ -501,7 +501,7 @@ public class SelectLevelMenu : URMenuBase
                         }
 
                         //SetChampionTask
-                        ChampionTaskMenuLogic.Popup(this, "LevelSelectMenu", true, false);
+                        ChampionTaskMenuLogic.Popup<SelectLevelMenu>(this, "LevelSelectMenu", true, false);
                     }
                 }
                 break;

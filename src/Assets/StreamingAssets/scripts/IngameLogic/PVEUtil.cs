@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Values shared by the race set-ups.
+/// </summary>
+public static class PVEUtil
+{
+    /// <summary>
+    /// Prop ids a test run excepts for the AI runners of a black-man race (copied to EscapeRunner.addItemExceptionalId);
+    /// empty in a real race.
+    /// </summary>
+    public static List<int> testNotUseProp = new List<int>();
+}

@@ -1,0 +1,8 @@
+namespace RMCommon
+{
+    // Race modes as PVPPrepareMenu.selectedPVPType holds them; PVPBalck is the black-man race (6).
+    public enum BattleMode
+    {
+        PVPBalck = 6,
+    }
+}

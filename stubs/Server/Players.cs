@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using RalbeTia.Models;
+
+namespace GameServer
+{
+    // The config tables: the folder of <table>.json files the client downloads through api/config.
+    internal class Tables
+    {
+        public readonly string Folder;
+
+        public Tables(string folder)
+        {
+            Folder = folder;
+        }
+
+        // the Config folder beside the program, else the repository's src/Config above it
+        public static string DefaultFolder()
+        {
+            string beside = Path.Combine(AppContext.BaseDirectory, "Config");
+            if (Directory.Exists(beside))
+            {
+                return beside;
+            }
+            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string repository = Path.Combine(dir.FullName, "src", "Config");
+                if (Directory.Exists(repository))
+                {
+                    return repository;
+                }
+            }
+            return beside;
+        }
+
+        public IEnumerable<string> Names
+        {
+            get
+            {
+                return Directory.GetFiles(Folder, "*.json").Select(Path.GetFileNameWithoutExtension)
+                    .OrderBy(n => n, StringComparer.Ordinal);
+            }
+        }
+
+        // null if there is no such table
+        public string Text(string name)
+        {
+            return Names.Contains(name) ? File.ReadAllText(Path.Combine(Folder, name + ".json"), Encoding.UTF8) : null;
+        }
+
+        // changes when the table's text changes
+        public string Version(string name)
+        {
+            return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Text(name)))).Substring(0, 8);
+        }
+
+        public JsonObject Table(string name)
+        {
+            return JsonNode.Parse(Text(name)).AsObject();
+        }
+    }
+
+    // One player: the record api/userdata sends, and what the social server keeps of it.
+    internal class Player
+    {
+        public string Passport;
+        public UserData Data;
+        // this player's side of each friendship or request, by the other player's id
+        public Dictionary<uint, FriendRelation> Friends = new Dictionary<uint, FriendRelation>();
+        public List<MailListData> Mails = new List<MailListData>();
+        // rewards logged for api/rewardlog (PVP results)
+        public List<LogReward> Logs = new List<LogReward>();
+        public Server.Connection Connection;
+    }
+
+    public partial class Server
+    {
+        // the new player's resources (no table holds them); hp is the stamina, UserDataExt.MAX_HP at most
+        private const int NewGold = 1000;
+        private const int NewDiamond = 100;
+        private const int NewEnergy = 100;
+        private const int MaxHp = 8;
+
+        private readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+        private readonly Dictionary<uint, Player> playersById = new Dictionary<uint, Player>();
+        private readonly Dictionary<string, Player> tokens = new Dictionary<string, Player>();
+        private uint lastUserId = 10000; // ids below 10000 are the system's (mail senders)
+
+        private static int Now()
+        {
+            return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        private Player PlayerOfToken(string token)
+        {
+            Guid guid;
+            Player player;
+            return Guid.TryParse(token, out guid) && tokens.TryGetValue(guid.ToString(), out player) ? player : null;
+        }
+
+        private Player SignIn(string passport)
+        {
+            Player player;
+            if (!players.TryGetValue(passport, out player))
+            {
+                player = new Player { Passport = passport, Data = NewUser(++lastUserId) };
+                players[passport] = player;
+                playersById[player.Data.id] = player;
+            }
+            return player;
+        }
+
+        // A new player: named by its id, before the first level (RMDEMO_Manager sends such a one to the tutorial), with
+        // the heroes, pets and props that cost nothing in the tables, today's daily tasks and the first growth task of
+        // each series.
+        private UserData NewUser(uint id)
+        {
+            UserData user = new UserData
+            {
+                id = id,
+                name = id.ToString(),
+                registerTime = Now(),
+                gold = NewGold,
+                diamond = NewDiamond,
+                energy = NewEnergy,
+                hp = MaxHp,
+                maxHp = MaxHp,
+                lastHpRestore = Now(),
+                tail = -1,
+                Heroes = new List<HeroData>(),
+                Pets = new List<PetData>(),
+                Props = new List<PropData>(),
+                Equips = new List<EquipData>(),
+                Items = new List<ItemData>(),
+                Levels = new List<LevelData>(),
+                LevelFarmData = new List<LevelFarm>(),
+                OpenedTreasureBoxes = new List<int>(),
+                MistInfo = new MistInfo { Success = true, tasks = new List<int>() },
+                PvPRecords = new List<PvPRecord>(),
+                TaskStatuses = new List<TaskStatus>(),
+                rankTask = new RankTaskStatus(),
+                finishedGuides = new List<int>(),
+                unfinishedGuides = new List<int>(),
+                checkInData = new CheckInData(),
+                weekCheckData = new WeekCheckData(),
+                lotteryBoxData = new LotteryBoxData(),
+            };
+
+            foreach (KeyValuePair<string, JsonNode> hero in tables.Table("Hero"))
+            {
+                if ((int)hero.Value["costValue"] == 0)
+                {
+                    user.Heroes.Add(new HeroData
+                    {
+                        id = user.Heroes.Count + 1,
+                        configID = int.Parse(hero.Key),
+                        level = 1,
+                        star = (int)hero.Value["star"],
+                        unlocked = true,
+                        equip0 = -1,
+                        equip1 = -1,
+                        equip2 = -1,
+                        equip3 = -1,
+                    });
+                }
+            }
+            foreach (KeyValuePair<string, JsonNode> pet in tables.Table("petUnlock"))
+            {
+                if ((int)pet.Value == 0)
+                {
+                    int star = (int)tables.Table("pet")[pet.Key]["star"];
+                    user.Pets.Add(new PetData { configId = int.Parse(pet.Key), level = 1, star = star, unlocked = true });
+                }
+            }
+            foreach (KeyValuePair<string, JsonNode> prop in tables.Table("propUnlock"))
+            {
+                if ((int)prop.Value["value"] == 0 && prop.Value["costValue"].AsArray().All(c => (int)c == 0))
+                {
+                    user.Props.Add(new PropData { id = user.Props.Count + 1, propCfg = int.Parse(prop.Key), unlocked = true });
+                }
+            }
+            user.currentHeroCfg = (ushort)user.Heroes[0].configID;
+            user.currentPetCfg = (ushort)user.Pets[0].configId;
+            user.prop0 = user.Props[0].propCfg;
+
+            foreach (KeyValuePair<string, JsonNode> task in tables.Table("dailyTask"))
+            {
+                AddTask(user, task.Key, 0);
+            }
+            HashSet<int> series = new HashSet<int>();
+            foreach (KeyValuePair<string, JsonNode> task in tables.Table("growthTask"))
+            {
+                if (series.Add((int)task.Value["series"]))
+                {
+                    AddTask(user, task.Key, 1);
+                }
+            }
+            return user;
+        }
+
+        // a task status (TaskStatus.type: 0 daily, 1 growth), numbered in the player's list
+        private static void AddTask(UserData user, string task, int type)
+        {
+            user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, task = uint.Parse(task), type = type });
+        }
+
+        // the sign-in of the dailySign table (RMDEMO_Manager.IsNeedSignIn): one '0' (not signed) or '1' per day since
+        // its start, up to today
+        private string SignData(UserData user)
+        {
+            DateTime start = DateTime.Parse((string)tables.Table("dailySign")["startTime"]);
+            int days = (int)Math.Floor((DateTime.Now - start).TotalDays) + 1;
+            return (user.signDataNew ?? "").PadRight(Math.Max(days, 0), '0');
+        }
+
+        // what the friends list and the pushes show of a player
+        private FriendData FriendDataOf(Player player)
+        {
+            UserData user = player.Data;
+            HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == user.currentHeroCfg);
+            return new FriendData
+            {
+                id = user.id,
+                name = user.name,
+                level = user.level,
+                hero = hero,
+                pet = user.Pets.FirstOrDefault(p => p.configId == user.currentPetCfg),
+                otherHeroes = user.Heroes.Where(h => h != hero)
+                    .Select(h => new FriendHeroPetInfo { configID = h.configID, level = h.level }).ToList(),
+                otherPets = user.Pets.Where(p => p.configId != user.currentPetCfg)
+                    .Select(p => new FriendHeroPetInfo { configID = p.configId, level = p.level }).ToList(),
+                equips = user.Equips.Where(e => hero != null && e.hero == hero.configID).ToList(),
+                battleProps = new List<int> { user.prop0, user.prop1, user.prop2, user.prop3, user.prop4, user.prop5, user.prop6 },
+                pvpRecords = user.PvPRecords,
+                pvpPoint = user.pvpPoint,
+                pvpRank = user.pvpRank,
+                pvpGoldTotal = user.pvpGoldTotal,
+                pvpDiamondTotal = user.pvpDiamondTotal,
+                isOnline = player.Connection != null,
+            };
+        }
+
+        // what a ranking list shows of a player
+        private PVPGroupPlayerInfo GroupPlayerInfoOf(Player player)
+        {
+            FriendData data = FriendDataOf(player);
+            return new PVPGroupPlayerInfo
+            {
+                id = data.id,
+                name = data.name,
+                level = data.level,
+                heroCfg = data.hero.configID,
+                heroLv = data.hero.level,
+                petCfg = data.pet != null ? data.pet.configId : 0,
+                petLv = data.pet != null ? data.pet.level : 0,
+                petStar = data.pet != null ? data.pet.star : 0,
+                equips = data.equips,
+                pvpRecords = data.pvpRecords,
+                unlockedHeros = player.Data.Heroes.Where(h => h.unlocked)
+                    .SelectMany(h => new[] { h.configID, h.level }).ToList(),
+                unlockedPets = player.Data.Pets.Where(p => p.unlocked)
+                    .SelectMany(p => new[] { p.configId, p.level }).ToList(),
+                pvpPoint = data.pvpPoint,
+                pvpRank = data.pvpRank,
+                pvpGoldTotal = (int)data.pvpGoldTotal,
+                pvpDiamondTotal = (int)data.pvpDiamondTotal,
+            };
+        }
+    }
+}
