@@ -22,10 +22,8 @@ static class Program
         reader.Start();
 
         // The first scene: the game's boot class creates its objects and reads its settings (+CENTER:, +TCPPORT:) from
-        // the command line itself. It is named here, not referenced, while it waits outside the build (src/Game.csproj).
-        Type boot = Type.GetType("ClientBoot, Assembly-CSharp");
-        if (boot == null) Console.WriteLine("ClientBoot is not built yet");
-        else new GameObject("ClientBoot").AddComponent(boot);
+        // the command line itself.
+        new GameObject("ClientBoot").AddComponent<ClientBoot>();
 
         var clock = Stopwatch.StartNew();
         double last = 0;

@@ -53,11 +53,20 @@ namespace Tests
             return SparkSingleton<UIManager>.Instance.getMenu<T>();
         }
 
-        static string CommonMenuText()
+        // the open message box whose text passes the test (other requests may have their own box open)
+        static CommonMenuLogic CommonMenu(Func<string, bool> text)
         {
-            CommonMenuLogic menu = Menu<CommonMenuLogic>();
-            return menu != null && menu.gameObject.activeInHierarchy ? menu.contentLabel.text : null;
+            return UnityEngine.Object.FindObjectsOfType<CommonMenuLogic>()
+                .FirstOrDefault(m => m.gameObject.activeInHierarchy && text(m.contentLabel.text));
         }
+
+        static void ClickOK(CommonMenuLogic menu)
+        {
+            UICamera.Notify(menu.transform.Find("btnOK").gameObject, "OnClick", null);
+        }
+
+        const string Retry = "连接失败，请检查网络，点击确定重试";
+        const string Disconnected = "连接已断开，请重新登陆";
 
         // The first scene, with the settings a test gives before it wakes up.
         static ClientBoot Boot(string centerUrl, int tcpPort)
@@ -132,8 +141,7 @@ namespace Tests
                 Boot(server.CenterUrl, server.TcpPort);
                 SignIn("");
 
-                Assert.True(Until(() => CommonMenuText() != null));
-                Assert.Equal("用户名不能为空", CommonMenuText());
+                Assert.True(Until(() => CommonMenu(text => text == "用户名不能为空") != null));
                 Assert.NotNull(Menu<RegisterLoginMenu>());
                 Assert.Null(URRestRequest.token);
             }
@@ -156,11 +164,11 @@ namespace Tests
                 // the +ID: path with an empty value hands the passport to the SDK as it is
                 ((ValnetorSDK)SparkSingleton<SparkSDKManager>.Instance.sdk).doLogin("");
 
-                Assert.True(Until(() => CommonMenuText() != null));
-                Assert.False(string.IsNullOrEmpty(CommonMenuText()));
-                Click("btnOK");
+                Func<string, bool> refusal = text => !string.IsNullOrEmpty(text) && text != Retry;
+                Assert.True(Until(() => CommonMenu(refusal) != null));
+                ClickOK(CommonMenu(refusal));
                 Engine.Run(2);
-                Assert.Null(CommonMenuText());
+                Assert.Null(CommonMenu(refusal));
                 Assert.NotNull(Active("btnLogin"));
                 Assert.Null(URRestRequest.token);
                 Assert.Null(UserData.Instance);
@@ -187,8 +195,8 @@ namespace Tests
                 URRestClient rest = SparkSingleton<URRestClient>.Instance;
                 rest.StartCoroutine(rest.getUserData((success, data) => { }));
 
-                Assert.True(Until(() => CommonMenuText() == "连接已断开，请重新登陆"));
-                Click("btnOK");
+                Assert.True(Until(() => CommonMenu(text => text == Disconnected) != null));
+                ClickOK(CommonMenu(text => text == Disconnected));
 
                 Assert.True(Until(() => Active("btnLogin") != null));
                 Assert.Null(URRestRequest.token);
@@ -216,11 +224,11 @@ namespace Tests
                 Boot("http://127.0.0.1:" + port + "/URCenterServer/", 8081);
                 SignIn("nobody");
 
-                Assert.True(Until(() => CommonMenuText() == "连接失败，请检查网络，点击确定重试"));
-                CommonMenuLogic first = Menu<CommonMenuLogic>();
-                Click("btnOK");
+                Assert.True(Until(() => CommonMenu(text => text == Retry) != null));
+                CommonMenuLogic first = CommonMenu(text => text == Retry);
+                ClickOK(first);
 
-                Assert.True(Until(() => CommonMenuText() == "连接失败，请检查网络，点击确定重试" && Menu<CommonMenuLogic>() != first));
+                Assert.True(Until(() => first == null && CommonMenu(text => text == Retry) != null));
                 Assert.Null(URRestRequest.token);
             }
             finally

@@ -24,6 +24,30 @@ namespace GameServer
             api["api/pet"] = Pet;
             api["api/pvprankgroup/simple"] = call => new PVPGroupInfo { members = RankGroup() };
             api["api/pvprankgroup/playerinfo"] = PlayerInfo;
+            api["api/dailytask"] = call => TaskReport(call, "dailyTask");
+            api["api/growthtask"] = call => TaskReport(call, "growthTask");
+            api["api/activetask"] = call => TaskReport(call, "activetask");
+        }
+
+        // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
+        // (JSON list of {id, val, rewardGot}) are kept in the player's record
+        private object TaskReport(Call call, string parameter)
+        {
+            string text = call.Args[parameter];
+            if (text == null || call.Args.Count != 1)
+            {
+                return null;
+            }
+            foreach (DailyTaskStatus changed in JsonSerializer.Deserialize<List<DailyTaskStatus>>(text, Json) ?? new List<DailyTaskStatus>())
+            {
+                TaskStatus status = call.Player.Data.TaskStatuses.FirstOrDefault(t => t.id == changed.id);
+                if (status != null)
+                {
+                    status.val = changed.val;
+                    status.rewardGot = changed.rewardGot;
+                }
+            }
+            return new CommonResult { Success = true, Message = string.Empty };
         }
 
         // doLogin (passport, channelId, ver): the passport must be the one the token was given to

@@ -115,7 +115,7 @@ namespace GameServer
             return player;
         }
 
-        // A new player: named by its id, before the first level (RMDEMO_Manager sends such a one to the tutorial), with
+        // A new player: named by its id, no level passed yet (bestLevel -1, as the main menu reads it), with
         // the heroes, pets and props that cost nothing in the tables, today's daily tasks and the first growth task of
         // each series.
         private UserData NewUser(uint id)
@@ -124,6 +124,7 @@ namespace GameServer
             {
                 id = id,
                 name = id.ToString(),
+                bestLevel = -1,
                 registerTime = Now(),
                 gold = NewGold,
                 diamond = NewDiamond,
