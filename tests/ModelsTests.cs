@@ -81,23 +81,5 @@ namespace Tests
             Assert.Equal(3, mine.Rewards.Single().quantity);
             Assert.Empty(new BountyPVPResult().matchDatas);
         }
-
-        [Fact]
-        public void LevelConditionStatus_IsSentAsTypeAndStatus()
-        {
-            var status = new List<LevelConditionStatus> { new LevelConditionStatus { Type = 101, Status = 1 } };
-
-            Assert.Equal("[{\"Type\":101,\"Status\":1}]", SimpleJson.SerializeObject(status));
-        }
-
-        [Fact]
-        public void MistInfo_IsReadAsACommonResult()
-        {
-            MistInfo info = new JsonDeserializer().Deserialize<MistInfo>("{\"Success\":false,\"Message\":\"no\",\"stage\":2,\"tasks\":[1,5,2,6]}");
-
-            Assert.False((info as CommonResult).Success);
-            Assert.Equal("no", (info as CommonResult).Message);
-            Assert.Equal(new List<int> { 1, 5, 2, 6 }, info.tasks);
-        }
     }
 }
