@@ -72,8 +72,6 @@ namespace UnityEngine
             if (hashedNames.TryGetValue(stateNameHash, out string name)) Play(name, layer, normalizedTime);
             else Debug.LogWarning("Animator.Play: state could not be found (hash " + stateNameHash + ")");
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName, -1, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 
         [System.Obsolete] public void Stop() { stopped = true; }
         public void StopPlayback() { }
@@ -87,11 +85,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
 
         LayerState Layer(int index)
         {

@@ -67,10 +67,6 @@ namespace UnityEngine
         }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
-        }
 
         // Whether a world box overlaps what this camera shows.
         internal bool Sees(Bounds b)

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine math types: Color and Color32.
+// Stands in for Unity's UnityEngine math types: Color.
 using System;
 using System.Globalization;
 
@@ -86,28 +86,4 @@ namespace UnityEngine
         }
     }
 
-    public struct Color32 : IEquatable<Color32>
-    {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public override bool Equals(object other) => other is Color32 c && Equals(c);
-        public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
-        public override int GetHashCode() => (r << 24) | (g << 16) | (b << 8) | a;
-
-        public override string ToString() => "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
-
-        static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-    }
 }

@@ -324,16 +324,7 @@ namespace UnityEngine
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
 
-        static readonly bool[,] ignoredLayers = new bool[32, 32];
         static Dictionary<long, Collider2D[]> touching = new Dictionary<long, Collider2D[]>();
-
-        public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-        {
-            ignoredLayers[layer1, layer2] = ignore;
-            ignoredLayers[layer2, layer1] = ignore;
-        }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers[layer1, layer2]; }
 
         public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
@@ -377,8 +368,6 @@ namespace UnityEngine
             return Object.FindObjectsOfType<Collider2D>().Where(c => { Rigidbody2D b = c.attachedRigidbody; return b == null || b.simulated; }).ToList();
         }
 
-        static bool LayersCollide(Collider2D a, Collider2D b) { return !ignoredLayers[a.gameObject.layer, b.gameObject.layer]; }
-
         // One fixed step: springs, bodies, sliders, solid push-out, then the trigger messages.
         public static bool Simulate(float step)
         {
@@ -409,7 +398,7 @@ namespace UnityEngine
                     foreach (Collider2D c in solids)
                     {
                         Rigidbody2D other = bodies[c];
-                        if (other == body || !LayersCollide(a, c)) continue;
+                        if (other == body) continue;
                         Rect ra = a.WorldRect(), rc = still.TryGetValue(c, out Rect r) ? r : c.WorldRect();
                         float ox = Math.Min(ra.xMax, rc.xMax) - Math.Max(ra.xMin, rc.xMin);
                         float oy = Math.Min(ra.yMax, rc.yMax) - Math.Max(ra.yMin, rc.yMin);
@@ -442,7 +431,7 @@ namespace UnityEngine
                 Rect ra = rects[a];
                 foreach (Collider2D c in colliders)
                 {
-                    if (a == c || !(a.isTrigger || c.isTrigger) || bodies[c] == bodies[a] || !LayersCollide(a, c)) continue;
+                    if (a == c || !(a.isTrigger || c.isTrigger) || bodies[c] == bodies[a]) continue;
                     long key = Key(a, c);
                     if (now.ContainsKey(key)) continue;
                     Rect rc = rects[c];
