@@ -96,6 +96,16 @@ namespace GameServer
             return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
+        // the record of a player (for checks that read what the server keeps)
+        public UserData Record(uint id)
+        {
+            lock (sync)
+            {
+                Player player;
+                return playersById.TryGetValue(id, out player) ? player.Data : null;
+            }
+        }
+
         private Player PlayerOfToken(string token)
         {
             Guid guid;

@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using System.Threading;
+using RalbeTia.Models;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // A new player signed in to the main menu against the game-server stand-in running in this process, as the
+    // program joins it (ClientBoot, the login button, RegisterLoginMenu); the menu tests start from here. REST and
+    // TCP run on other threads: the frames are driven with a small real pause each. Dispose ends client and server.
+    public sealed class Lobby : IDisposable
+    {
+        public readonly GameServer.Server Server;
+
+        public Lobby()
+        {
+            Engine.Reset();
+            URRestRequest.token = null;
+            UserData.Instance = null;
+            Server = GameServer.Server.Start();
+            var go = new GameObject("ClientBoot");
+            go.SetActive(false);
+            ClientBoot boot = go.AddComponent<ClientBoot>();
+            boot.centerUrl = Server.CenterUrl;
+            boot.tcpPort = Server.TcpPort;
+            go.SetActive(true);
+
+            Assert.True(Until(() => Active("btnLogin") != null), "no login button");
+            Click("btnLogin");
+            Assert.True(Until(() => Menu<RegisterLoginMenu>() != null && Menu<RegisterLoginMenu>().input.value != ""));
+            Menu<RegisterLoginMenu>().input.value = "lobby-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Click("loginBtn");
+            Assert.True(Until(() => Menu<MainMenuLogic3>() != null && Menu<MainMenuLogic3>().TxtName.text != ""
+                && UpperBarLogic.Instance != null && UpperBarLogic.Instance.TxtGold.text != ""),
+                "no main menu; errors: " + string.Join(" | ", Engine.Errors));
+        }
+
+        // the signed-in player's record on the server
+        public UserData Record
+        {
+            get { return Server.Record(UserData.Instance.id); }
+        }
+
+        public void Dispose()
+        {
+            if (URTCPClient.Instance != null) URTCPClient.Instance.Stop();
+            Engine.Reset();
+            Server.Stop();
+        }
+
+        // frames with a real pause, until the condition holds (false after maxFrames)
+        public static bool Until(Func<bool> condition, int maxFrames = 4000)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return true;
+                Engine.Frame(1f / 60f);
+                Thread.Sleep(2);
+            }
+            return condition();
+        }
+
+        // the active object of that name, or at the end of that path
+        public static GameObject Active(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+                .FirstOrDefault(g => g.activeInHierarchy && (g.name == name || Path(g.transform).EndsWith("/" + name)));
+        }
+
+        static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+        // NGUI's OnClick on the active object, as the host's `click` sends it
+        public static void Click(string name)
+        {
+            GameObject button = Active(name);
+            Assert.True(button != null, "no active " + name);
+            UICamera.Notify(button, "OnClick", null);
+        }
+
+        public static T Menu<T>() where T : MenuBase
+        {
+            return SparkSingleton<UIManager>.Instance.getMenu<T>();
+        }
+
+        // the open message box whose text passes the test
+        public static CommonMenuLogic CommonMenu(Func<string, bool> text)
+        {
+            return UnityEngine.Object.FindObjectsOfType<CommonMenuLogic>()
+                .FirstOrDefault(m => m.gameObject.activeInHierarchy && text(m.contentLabel.text));
+        }
+    }
+}
