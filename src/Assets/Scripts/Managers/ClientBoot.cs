@@ -41,7 +41,7 @@ public class ClientBoot : MonoBehaviour
         Create("URTCPClient", typeof(URTCPClient)).GetComponent<URTCPClient>().port = tcpPort;
         Create("URRestClient", typeof(URRestClient)).GetComponent<URRestClient>().CenterAPI = centerUrl;
         Create("SparkSDKManager", typeof(SparkSDKManager));
-        Create("UIManager", typeof(UIManager));
+        Create("UIManager", typeof(Camera), typeof(UICamera), typeof(UIManager));
         Create("PreLoadManager", typeof(PreLoadManager));
         Create("PlayerPrefsManager", typeof(PlayerPrefsManager));
         Create("AudioManager", typeof(AudioManager));

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Tests
+{
+    // What a level scene holds (scenes are not written): on the scene's load, the ground, the start point and start
+    // trigger, the end point, the level's PVELevelConfig and PVEBattleInit with its AI, as the designer placed them.
+    public static class Level
+    {
+        public static void PlaceOnLoad(string scene, int level, float length = 30f)
+        {
+            System.Action<Scene, LoadSceneMode> place = null;
+            place = (loaded, mode) =>
+            {
+                if (loaded.name != scene) return;
+                SceneManager.sceneLoaded -= place;
+                Place(level, length);
+            };
+            SceneManager.sceneLoaded += place;
+        }
+
+        static void Place(int level, float length)
+        {
+            var ground = new GameObject("Ground");
+            ground.tag = "Ground";
+            ground.layer = LayerMask.NameToLayer("Ground");
+            ground.transform.position = new Vector3(length / 2, -0.5f, 0);
+            ground.AddComponent<BoxCollider2D>().size = new Vector2(length + 20, 1);
+
+            new GameObject("StartPoint").transform.position = new Vector3(0, 0.6f, 0);
+            Trigger<StartTrigger>("StartTrigger", 1f);
+            Trigger<EndPointCheck>("EndPointCheck", length);
+
+            var ai = Object.Instantiate(Resources.Load<GameObject>("Client/Character/AIBase"));
+            ai.transform.position = new Vector3(-1, 0.6f, 0);
+            ai.SetActive(false);
+
+            var go = new GameObject("Level");
+            go.SetActive(false);
+            go.AddComponent<PVELevelConfig>().level = level;
+            PVEBattleInit init = go.AddComponent<PVEBattleInit>();
+            init.MainTaskHeros = new List<AI> { ai.GetComponent<AI>() };
+            init.StarTaskHeros = new List<AI>();
+            go.SetActive(true);
+        }
+
+        static void Trigger<T>(string name, float x) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.position = new Vector3(x, 2, 0);
+            var box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1, 6);
+            go.AddComponent<T>();
+        }
+    }
+}
