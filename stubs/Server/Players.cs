@@ -211,6 +211,8 @@ namespace GameServer
                     AddTask(user, task.Key, 1);
                 }
             }
+            // the first day's activity (ActiveType.First24Reward), from the registration on
+            user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, type = 5, val = user.registerTime });
             return user;
         }
 
