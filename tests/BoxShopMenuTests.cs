@@ -67,7 +67,8 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Lobby.Click("btn24hourActivity");
-                Assert.True(Lobby.Until(() => Lobby.Menu<First24hourMenu>() != null && Lobby.Menu<First24hourMenu>().timeLable.text != ""));
+                Assert.True(Lobby.Until(() => Lobby.Menu<First24hourMenu>() != null
+                    && Lobby.Menu<First24hourMenu>().timeLable.text != ""));
                 TimeSpan left = TimeSpan.Parse(Lobby.Menu<First24hourMenu>().timeLable.text);
                 Assert.InRange(left, TimeSpan.FromHours(23), TimeSpan.FromHours(24));
                 Assert.True(Lobby.Menu<First24hourMenu>().gameObject.activeInHierarchy);

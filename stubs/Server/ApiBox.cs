@@ -158,7 +158,8 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "已经领取过了" };
             }
-            return BoxResult(new RewardResult(), user, new List<BagItem> { BoxGive(user, new BagItem { id = FirstChargePet, quantity = 1 }) });
+            BagItem gift = BoxGive(user, new BagItem { id = FirstChargePet, quantity = 1 });
+            return BoxResult(new RewardResult(), user, new List<BagItem> { gift });
         }
 
         // Request24hourActive (no parameters): the first day's gift (the record's task of type First24Reward, val its
@@ -171,9 +172,13 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "活动已结束" };
             }
-            if (user.costRMB < First24Paid || user.diamond < First24Price)
+            if (user.costRMB < First24Paid)
             {
-                return new RewardResult { Success = false, Message = user.costRMB < First24Paid ? "累计充值24元才能购买该礼包哦" : "钻石不足" };
+                return new RewardResult { Success = false, Message = "累计充值24元才能购买该礼包哦" };
+            }
+            if (user.diamond < First24Price)
+            {
+                return new RewardResult { Success = false, Message = "钻石不足" };
             }
             List<BagItem> rewards = new List<BagItem> { BoxPay(user, 10001, First24Price) };
             JsonNode loot = tables.Table("loot")[First24Loot];
@@ -210,9 +215,9 @@ namespace GameServer
             return new BagItem { id = currency, quantity = -price };
         }
 
-        // The item given to the record as the client's processSpecialItems counts it: gold, diamonds and energy to
-        // the upper bar; a hero or pet (item types 33, 35) unlocked, or its fragments (7, 18 or 30 by its star) when
-        // it is unlocked already; anything else to the bag.
+        // The item given to the record as the client's processSpecialItems counts it: gold and diamonds (item types
+        // 1, 2) to the upper bar; a hero or pet (item types 33, 35) unlocked, or its fragments (7, 18 or 30 by its
+        // star) when it is unlocked already; anything else to the bag.
         private BagItem BoxGive(UserData user, BagItem item)
         {
             JsonNode config = tables.Table("item")[item.id.ToString()];
@@ -220,11 +225,10 @@ namespace GameServer
             int detail = (int)config["detail"];
             HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == detail);
             PetData pet = user.Pets.FirstOrDefault(p => p.configId == detail);
-            if (type == 1 || type == 2 || type == 7)
+            if (type == 1 || type == 2)
             {
                 user.gold += type == 1 ? item.quantity : 0;
                 user.diamond += type == 2 ? item.quantity : 0;
-                user.energy += type == 7 ? item.quantity : 0;
                 return item;
             }
             if ((type == 33 && (hero == null || !hero.unlocked)) || (type == 35 && (pet == null || !pet.unlocked)))
