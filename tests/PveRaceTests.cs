@@ -16,6 +16,8 @@ namespace Tests
                 Level.PlaceOnLoad("Map_0_0", 0);
                 // TEMP: what level select does after api/gamelevel
                 ClientBattleManager.LevelToken = "t";
+                var players = (System.Collections.IDictionary)typeof(GameServer.Server).GetField("playersById", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lobby.Server);
+                var pl = players[UserData.Instance.id]; pl.GetType().GetField("LevelToken").SetValue(pl, "t");
                 SparkSingleton<PlayerPrefsManager>.Instance.SetInt("targetLevel", 0);
                 SparkSingleton<PlayerPrefsManager>.Instance.SetInt("targetMode", 0);
                 SparkSingleton<UIManager>.Instance.unpopAll();

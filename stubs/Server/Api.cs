@@ -28,6 +28,7 @@ namespace GameServer
             api["api/growthtask"] = call => TaskReport(call, "growthTask");
             api["api/activetask"] = call => TaskReport(call, "activetask");
             AddBoxHandlers();
+            AddRaceHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

@@ -76,6 +76,10 @@ namespace GameServer
         // rewards logged for api/rewardlog (PVP results)
         public List<LogReward> Logs = new List<LogReward>();
         public Server.Connection Connection;
+        // the PVE level entered (api/gamelevel) and its token, until its result is reported
+        public string LevelToken;
+        public int Level;
+        public bool LevelHard;
     }
 
     public partial class Server

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using RalbeTia.Models;
+
+namespace GameServer
+{
+    // The end of a PVE race (ClientBattleManager): its result reported on api/gamelevel.
+    public partial class Server
+    {
+        private void AddRaceHandlers()
+        {
+            Handler enter;
+            api.TryGetValue("api/gamelevel", out enter);
+            api["api/gamelevel"] = call => call.Args["token"] != null ? LevelResult(call) : enter != null ? enter(call) : null;
+        }
+
+        // reportLevelResult (token, status, time, dailyTask): the race of the level entered with that token, once.
+        // status holds the measure of each level condition (main condition first, then the hard mode's three tasks),
+        // judged against the stage table as the client's conditions judge them (relation 1 >, 2 <, 3 =, 4 >=, 5 <=).
+        // A failed main condition is a lost race. Else: normal mode stars by the finishing place (the main condition's
+        // measure is the place - 1: first 3, second 2, else 1), hard mode the tasks done; the next level opens when it
+        // was the newest; the stage's gold and its loot are given; the daily tasks' statuses are kept.
+        private object LevelResult(Call call)
+        {
+            Player player = call.Player;
+            List<LevelConditionStatus> status;
+            try
+            {
+                status = JsonSerializer.Deserialize<List<LevelConditionStatus>>(call.Args["status"] ?? "", Json);
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+            if (status == null || status.Count == 0)
+            {
+                return null;
+            }
+            if (call.Args["token"] != player.LevelToken)
+            {
+                return new LevelCompleteResult { Success = false, Message = "关卡已结束，请重新进入" };
+            }
+            player.LevelToken = null;
+            if (call.Args["dailyTask"] != null)
+            {
+                TaskReport(call, "dailyTask");
+            }
+
+            UserData user = player.Data;
+            int level = player.Level;
+            bool hard = player.LevelHard;
+            JsonNode stage = tables.Table("stage")[level.ToString()];
+            JsonNode main = stage[hard ? "hardMode" : "mainTask"];
+            if (!Meets(status[0].Status, (int)main[1], (int)main[2]))
+            {
+                return new LevelCompleteResult { Success = false, Message = "未完成关卡任务", IsHard = hard };
+            }
+
+            LevelData record = user.Levels.FirstOrDefault(l => l.level == level);
+            if (record == null)
+            {
+                record = new LevelData { level = (ushort)level };
+                user.Levels.Add(record);
+            }
+            int stars = 0;
+            List<int> tasks = null;
+            if (hard)
+            {
+                tasks = Enumerable.Range(0, 3).Select(i => status.Count > i + 1
+                    && Meets(status[i + 1].Status, (int)stage["task" + i][1], (int)stage["task" + i][2]) ? 1 : 0).ToList();
+                record.task0 |= tasks[0] == 1;
+                record.task1 |= tasks[1] == 1;
+                record.task2 |= tasks[2] == 1;
+                if (level == user.starBestLevel)
+                {
+                    user.starBestLevel++;
+                }
+            }
+            else
+            {
+                stars = 3 - Math.Min(Math.Max(status[0].Status, 0), 2);
+                record.easyStar = (byte)Math.Max(record.easyStar, stars);
+                if (level == user.bestLevel)
+                {
+                    user.bestLevel++;
+                }
+            }
+
+            List<BagItem> rewards = new List<BagItem>();
+            int gold = (int)stage["gold"][hard ? 1 : 0];
+            user.gold += gold;
+            rewards.Add(new BagItem { id = 10000, quantity = gold });
+            JsonArray loots = stage[hard ? "hardReward" : "easyReward"].AsArray();
+            JsonArray chances = stage[hard ? "hardProb" : "easyProb"].AsArray();
+            for (int i = 0; i < loots.Count; i++)
+            {
+                if (boxRandom.Next(100) >= (int)chances[i])
+                {
+                    continue;
+                }
+                JsonNode loot = tables.Table("loot")[loots[i].ToString()];
+                for (int j = 0; j < loot["item"].AsArray().Count; j++)
+                {
+                    BagItem item = new BagItem { id = (int)loot["item"][j], quantity = (int)loot["quantity"][j] };
+                    rewards.Add(item.id == 10007 ? GiveExp(user, item) : BoxGive(user, item));
+                }
+            }
+            LevelCompleteResult result = BoxResult(new LevelCompleteResult(), user, rewards);
+            result.IsHard = hard;
+            result.easyStar = stars;
+            result.TaskCompleteStatus = tasks;
+            result.BestLevel = user.bestLevel;
+            result.StarBestLevel = user.starBestLevel;
+            return result;
+        }
+
+        // experience (item 10007) raises the account level as the client's ExpManager counts it
+        private BagItem GiveExp(UserData user, BagItem item)
+        {
+            JsonObject levels = tables.Table("accountLevel");
+            user.exp += item.quantity;
+            while (levels[user.level.ToString()] != null
+                && user.exp >= levels.Where(l => int.Parse(l.Key) <= user.level).Sum(l => (int)l.Value))
+            {
+                user.level++;
+            }
+            return item;
+        }
+
+        private static bool Meets(int value, int relation, int target)
+        {
+            switch (relation)
+            {
+                case 1: return value > target;
+                case 2: return value < target;
+                case 3: return value == target;
+                case 4: return value >= target;
+                default: return value <= target;
+            }
+        }
+    }
+}
