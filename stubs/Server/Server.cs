@@ -35,6 +35,8 @@ namespace GameServer
         private class Call
         {
             public NameValueCollection Args;
+            // a JSON body (AddJsonBody), else null
+            public string Body;
             public Player Player;
             public string Token;
         }
@@ -144,6 +146,13 @@ namespace GameServer
                 using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 {
                     call.Args.Add(HttpUtility.ParseQueryString(reader.ReadToEnd()));
+                }
+            }
+            else if (request.HasEntityBody && (request.ContentType ?? "").StartsWith("application/json"))
+            {
+                using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                {
+                    call.Body = reader.ReadToEnd();
                 }
             }
 

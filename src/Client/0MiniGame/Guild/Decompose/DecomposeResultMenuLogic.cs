@@ -120,9 +120,9 @@ public class DecomposeResultMenuLogic : URMenuBase
                 unpopMe();
                 break;
             case "btnConfirm":
+                unpopMe();
                 if (this.BtnConfirmClicked != null)
                     this.BtnConfirmClicked();
-                unpopMe();
                 break;
             default:
                 break;

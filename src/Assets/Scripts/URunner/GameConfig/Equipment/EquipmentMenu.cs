@@ -473,7 +473,7 @@ public class EquipmentMenuLogic : URMenuBase
         GameObject detailEquip = equipDetail.FindChild("DetailEquip");
         detailEquip.FindChild("TxtName").GetComponent<UILabel>().text = _oneEquipConfig.name;
         detailEquip.FindChild("HaveEquiped").SetActive(item.itemEquipData.hero != 0);
-        detailEquip.FindChild("EquipPart").GetComponent<UILabel>().text = EquipConfig.Instance.GetEquipType(_oneEquipConfig.itemId);
+        detailEquip.FindChild("EquipPart").GetComponent<UILabel>().text = EquipConfig.Instance.GetEquipType(item.itemEquipData.equip);
 
 
         //战力计算
