@@ -1,6 +1,5 @@
 using System.Linq;
 using RalbeTia.Models;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -89,7 +88,8 @@ namespace Tests
                 // the menu adds no stone the gold cannot pay for
                 UserData.Instance.gold = 40;
                 Lobby.Click("Plus_0");
-                Assert.True(Lobby.Until(() => FloatingBarMenu.me != null && FloatingBarMenu.me.contentLabel.text.StartsWith("胜利币不足")));
+                Assert.True(Lobby.Until(() => FloatingBarMenu.me != null
+                    && FloatingBarMenu.me.contentLabel.text.StartsWith("胜利币不足")));
                 Lobby.Click("Plus_0");
                 Assert.Equal("4", Text("item0_have/MaterialAdd/TxtNum"));
 

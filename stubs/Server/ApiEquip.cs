@@ -8,9 +8,9 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The equipment menu's requests (EquipmentMenuLogic): api/equip wears, enhances, evolves and decomposes the
-    // player's equipment, from the tables equipment_new, equipUp_new and equipEvo_new. The requests share the path and
-    // are told apart by their parameters.
+    // The equipment menus' requests (EquipmentMenuLogic, EquipMenuItemLogic): api/equip wears, enhances, evolves and
+    // decomposes the player's equipment, from the tables equipment_new, equipUp_new and equipEvo_new. The requests
+    // share the path and are told apart by their parameters.
     public partial class Server
     {
         // the gold an enhancing exp point costs and a decomposed one gives back (EquipmentMenuLogic.MONEYFACTOR)
@@ -28,18 +28,16 @@ namespace GameServer
             UserData user = call.Player.Data;
             if (call.Body != null)
             {
-                // the ids' JSON list, sent as a JSON string (breakEquip2 serializes it, then AddJsonBody again)
-                return BreakEquip(user, JsonSerializer.Deserialize<List<int>>(JsonSerializer.Deserialize<string>(call.Body)));
+                // the ids' JSON list, sent as a JSON string (breakEquip2 serializes it, AddJsonBody again)
+                string ids = JsonSerializer.Deserialize<string>(call.Body);
+                return BreakEquip(user, JsonSerializer.Deserialize<List<int>>(ids));
             }
             int id;
-            if (!int.TryParse(call.Args["id"], out id))
-            {
-                return null;
-            }
+            int.TryParse(call.Args["id"], out id);
             EquipData equip = user.Equips.FirstOrDefault(e => e.id == id);
             if (equip == null)
             {
-                return new CommonResult { Success = false, Message = "没有这件装备" };
+                return Refuse("没有这件装备");
             }
             if (call.Args.Count == 2 && call.Args["hero"] != null)
             {
@@ -53,19 +51,23 @@ namespace GameServer
             return call.Args.Count == 1 ? EvoEquip(user, equip) : null;
         }
 
+        private static CommonResult Refuse(string message)
+        {
+            return new CommonResult { Success = false, Message = message };
+        }
+
         private JsonNode EquipConfigOf(int equip)
         {
             return tables.Table("equipment_new")[equip.ToString()];
         }
 
-        // the hero's slot (equip0..3) for the equipment's part
-        private PropertyInfo EquipSlot(EquipData equip)
+        // the materials (negative counts) taken from the player's items
+        private static EquipResult EquipDone(UserData user, EquipData equip, List<BagItem> cost)
         {
-            return typeof(HeroData).GetProperty("equip" + (int)EquipConfigOf(equip.equip)["part"]);
-        }
-
-        private EquipResult EquipDone(UserData user, EquipData equip, List<BagItem> cost)
-        {
+            foreach (BagItem item in cost)
+            {
+                user.Items.First(i => i.itemId == item.id).count += item.quantity;
+            }
             return new EquipResult
             {
                 Success = true, equip = equip, costItems = cost,
@@ -73,20 +75,20 @@ namespace GameServer
             };
         }
 
-        // wearEquip (id, hero): puts the equipment on the hero in its part's slot (off its former hero; what the hero
-        // wore there comes off); hero 0 takes it off. The hero's level must reach the equipment's.
+        // wearEquip (id, hero): puts the equipment on the hero in its part's slot (equip0..3), off its former hero;
+        // what the hero wore there comes off. Hero 0 takes it off. The hero's level must reach the equipment's.
         private object WearEquip(UserData user, EquipData equip, int heroCfg)
         {
             HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == heroCfg && (h.unlocked || h.expireUnlocked));
             if (heroCfg != 0 && hero == null)
             {
-                return new CommonResult { Success = false, Message = "没有这个英雄" };
+                return Refuse("没有这个英雄");
             }
             if (hero != null && hero.level < (int)EquipConfigOf(equip.equip)["lv"])
             {
-                return new CommonResult { Success = false, Message = "等级不足" };
+                return Refuse("等级不足");
             }
-            PropertyInfo slot = EquipSlot(equip);
+            PropertyInfo slot = typeof(HeroData).GetProperty("equip" + (int)EquipConfigOf(equip.equip)["part"]);
             foreach (HeroData wearer in user.Heroes.Where(h => (int)slot.GetValue(h) == equip.id))
             {
                 slot.SetValue(wearer, -1);
@@ -122,7 +124,7 @@ namespace GameServer
                 }
                 if (!EquipUpConfig.ExpMaterialDic.ContainsKey(itemIds[i]) || have == null || have.count < counts[i])
                 {
-                    return new CommonResult { Success = false, Message = "强化材料不足" };
+                    return Refuse("强化材料不足");
                 }
                 exp += EquipUpConfig.ExpMaterialDic[itemIds[i]] * counts[i];
                 cost.Add(new BagItem { id = itemIds[i], quantity = -counts[i] });
@@ -130,7 +132,7 @@ namespace GameServer
             int limit = (int)config["limit"];
             if (exp == 0 || equip.enchant >= limit)
             {
-                return new CommonResult { Success = false, Message = exp == 0 ? "请选择强化材料" : "等级已满" };
+                return Refuse(exp == 0 ? "请选择强化材料" : "等级已满");
             }
 
             JsonNode steps = tables.Table("equipUp_new")[config["quality"].ToString()];
@@ -148,60 +150,49 @@ namespace GameServer
             int gold = (exp - unused) * GoldPerExp;
             if (user.gold < gold)
             {
-                return new CommonResult { Success = false, Message = "金币不足" };
+                return Refuse("金币不足");
             }
             user.gold -= gold;
-            foreach (BagItem item in cost)
-            {
-                user.Items.First(i => i.itemId == item.id).count += item.quantity;
-            }
             equip.enchant = (byte)enchant;
             equip.exp = (uint)left;
             return EquipDone(user, equip, cost);
         }
 
         // evoEquip (id): the equipment becomes the next of its series (equipment_new, by id) for the materials of its
-        // equipEvo_new row: items, or unworn equipments of that item id (31xxx); its enchant and exp stay.
+        // equipEvo_new row: items, or unworn equipments of that item id (31xxx; the most enhanced go, as the menu
+        // takes them); its enchant and exp stay.
         private object EvoEquip(UserData user, EquipData equip)
         {
             JsonNode evo = tables.Table("equipEvo_new")[equip.equip.ToString()];
             int series = (int)EquipConfigOf(equip.equip)["series"];
-            string next = tables.Table("equipment_new").Where(e => (int)e.Value["series"] == series && int.Parse(e.Key) > equip.equip)
-                .Select(e => e.Key).OrderBy(int.Parse).FirstOrDefault();
+            string next = tables.Table("equipment_new").Select(e => e.Key).OrderBy(int.Parse)
+                .FirstOrDefault(e => int.Parse(e) > equip.equip && (int)EquipConfigOf(int.Parse(e))["series"] == series);
             if (evo == null || next == null)
             {
-                return new CommonResult { Success = false, Message = "已是最高星级" };
+                return Refuse("已是最高星级");
             }
-            List<int> ids = evo["item"].AsArray().Select(n => (int)n).ToList();
-            List<int> counts = evo["quantity"].AsArray().Select(n => (int)n).ToList();
             List<BagItem> cost = new List<BagItem>();
             List<EquipData> spent = new List<EquipData>();
-            for (int i = 0; i < ids.Count; i++)
+            for (int i = 0; i < evo["item"].AsArray().Count; i++)
             {
-                int itemId = ids[i];
-                if (itemId > 31000 && itemId < 40000)
+                int itemId = (int)evo["item"][i], count = (int)evo["quantity"][i];
+                List<EquipData> spare = user.Equips
+                    .Where(e => e.hero == 0 && e != equip && (int)EquipConfigOf(e.equip)["itemId"] == itemId)
+                    .OrderByDescending(e => e.enchant).Take(count).ToList();
+                ItemData have = user.Items.FirstOrDefault(item => item.itemId == itemId);
+                bool isEquip = itemId > 31000 && itemId < 40000;
+                if (isEquip ? spare.Count < count : have == null || have.count < count)
                 {
-                    List<EquipData> spare = user.Equips.Where(e => e.hero == 0 && e != equip
-                        && (int)EquipConfigOf(e.equip)["itemId"] == itemId).OrderByDescending(e => e.enchant).Take(counts[i]).ToList();
-                    if (spare.Count < counts[i])
-                    {
-                        return new CommonResult { Success = false, Message = "进化材料不足" };
-                    }
+                    return Refuse("进化材料不足");
+                }
+                if (isEquip)
+                {
                     spent.AddRange(spare);
                 }
                 else
                 {
-                    ItemData have = user.Items.FirstOrDefault(item => item.itemId == itemId);
-                    if (have == null || have.count < counts[i])
-                    {
-                        return new CommonResult { Success = false, Message = "进化材料不足" };
-                    }
-                    cost.Add(new BagItem { id = itemId, quantity = -counts[i] });
+                    cost.Add(new BagItem { id = itemId, quantity = -count });
                 }
-            }
-            foreach (BagItem item in cost)
-            {
-                user.Items.First(i => i.itemId == item.id).count += item.quantity;
             }
             user.Equips.RemoveAll(spent.Contains);
             equip.equip = ushort.Parse(next);
@@ -214,9 +205,9 @@ namespace GameServer
         private object BreakEquip(UserData user, List<int> ids)
         {
             List<EquipData> equips = user.Equips.Where(e => ids.Contains(e.id)).ToList();
-            if (equips.Count != ids.Count || equips.Count == 0 || equips.Any(e => e.hero != 0))
+            if (equips.Count == 0 || equips.Count != ids.Count || equips.Any(e => e.hero != 0))
             {
-                return new RewardResult { Success = false, Message = "装备中或没有的装备不能分解" };
+                return Refuse("装备中或没有的装备不能分解");
             }
             Dictionary<int, int> rewards = new Dictionary<int, int>();
             foreach (EquipData equip in equips)
@@ -229,48 +220,47 @@ namespace GameServer
                     exp += (int)steps[enchant.ToString()];
                 }
                 user.gold += exp * GoldPerExp;
-                AddReward(rewards, EquipGuarantee[(int)config["quality"]], 1);
-                foreach (int material in EquipUpConfig.ExpMaterail.OrderByDescending(m => EquipUpConfig.ExpMaterialDic[m]))
+                int guarantee = EquipGuarantee[(int)config["quality"]];
+                rewards[guarantee] = rewards.GetValueOrDefault(guarantee) + 1;
+                Dictionary<int, int> perExp = EquipUpConfig.ExpMaterialDic;
+                foreach (int material in EquipUpConfig.ExpMaterail.OrderByDescending(m => perExp[m]))
                 {
-                    AddReward(rewards, material, exp / EquipUpConfig.ExpMaterialDic[material]);
-                    exp %= EquipUpConfig.ExpMaterialDic[material];
+                    rewards[material] = rewards.GetValueOrDefault(material) + exp / perExp[material];
+                    exp %= perExp[material];
                 }
-                foreach (var evo in tables.Table("equipEvo_new").Where(e => int.Parse(e.Key) < equip.equip
-                    && (int)EquipConfigOf(int.Parse(e.Key))["series"] == (int)config["series"]))
+                foreach (KeyValuePair<string, JsonNode> evo in tables.Table("equipEvo_new").Where(e =>
+                    int.Parse(e.Key) < equip.equip && (int)EquipConfigOf(int.Parse(e.Key))["series"] == (int)config["series"]))
                 {
                     for (int i = 0; i < evo.Value["item"].AsArray().Count; i++)
                     {
                         int itemId = (int)evo.Value["item"][i];
-                        AddReward(rewards, itemId, EquipEvoConfig.EvoMaterail.Contains(itemId) ? (int)evo.Value["quantity"][i] : 0);
+                        if (EquipEvoConfig.EvoMaterail.Contains(itemId))
+                        {
+                            rewards[itemId] = rewards.GetValueOrDefault(itemId) + (int)evo.Value["quantity"][i];
+                        }
                     }
                 }
                 user.Equips.Remove(equip);
             }
-            foreach (KeyValuePair<int, int> reward in rewards)
+            List<BagItem> given = rewards.Where(r => r.Value > 0)
+                .Select(r => new BagItem { id = r.Key, quantity = r.Value }).ToList();
+            foreach (BagItem reward in given)
             {
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == reward.Key);
+                ItemData have = user.Items.FirstOrDefault(item => item.itemId == reward.id);
                 if (have == null)
                 {
-                    user.Items.Add(new ItemData { itemId = reward.Key, count = reward.Value });
+                    user.Items.Add(new ItemData { itemId = reward.id, count = reward.quantity });
                 }
                 else
                 {
-                    have.count += reward.Value;
+                    have.count += reward.quantity;
                 }
             }
             return new RewardResult
             {
-                Success = true, Rewards = rewards.Select(r => new BagItem { id = r.Key, quantity = r.Value }).ToList(),
+                Success = true, Rewards = given,
                 Gold = user.gold, Diamond = user.diamond, Energy = user.energy, Stamia = user.hp,
             };
-        }
-
-        private static void AddReward(Dictionary<int, int> rewards, int itemId, int count)
-        {
-            if (count > 0)
-            {
-                rewards[itemId] = rewards.GetValueOrDefault(itemId) + count;
-            }
         }
     }
 }
