@@ -27,6 +27,7 @@ namespace GameServer
             api["api/dailytask"] = call => TaskReport(call, "dailyTask");
             api["api/growthtask"] = call => TaskReport(call, "growthTask");
             api["api/activetask"] = call => TaskReport(call, "activetask");
+            AddPetHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
@@ -179,24 +180,6 @@ namespace GameServer
             {
                 return null;
             }
-            return new CommonResult { Success = true };
-        }
-
-        // toBattlePet (action=toBattle, petId): the pet must be the player's
-        private object Pet(Call call)
-        {
-            if (call.Args["action"] != "toBattle")
-            {
-                return null;
-            }
-            int petId;
-            int.TryParse(call.Args["petId"], out petId);
-            PetData pet = call.Player.Data.Pets.FirstOrDefault(p => p.configId == petId);
-            if (pet == null || !(pet.unlocked || pet.expireUnlocked))
-            {
-                return new CommonResult { Success = false, Message = "没有这个宠物" };
-            }
-            call.Player.Data.currentPetCfg = (ushort)petId;
             return new CommonResult { Success = true };
         }
 

@@ -1,0 +1,106 @@
+using System.Linq;
+using RalbeTia.Models;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The pet menu from the main menu's btnMounts: locked until the first level is passed; upgrading, buying and
+    // choosing a pet through api/pet and api/heroShop.
+    [Collection("Engine")]
+    public class PetMenuTests
+    {
+        // the player has passed the first level (and is at team level 2 for upgrades), in both records
+        static void Passed(Lobby lobby, int gold = 1000, int diamond = 100)
+        {
+            foreach (UserData user in new[] { lobby.Record, UserData.Instance })
+            {
+                user.bestLevel = 0;
+                user.level = 1;
+                user.gold = gold;
+                user.diamond = diamond;
+            }
+        }
+
+        static PetMenuLogic Open()
+        {
+            Lobby.Click("btnMounts");
+            Assert.True(Lobby.Until(() => Lobby.Menu<PetMenuLogic>() != null && Lobby.Menu<PetMenuLogic>().m_PetLevel.text != ""),
+                "no pet menu; errors: " + string.Join(" | ", Engine.Errors));
+            Lobby.Until(() => false, 5); // the pet list's toggles start
+            return Lobby.Menu<PetMenuLogic>();
+        }
+
+        static string FloatingText()
+        {
+            FloatingBarMenu bar = Object.FindObjectsOfType<FloatingBarMenu>().FirstOrDefault(b => b.gameObject.activeInHierarchy);
+            return bar != null ? bar.contentLabel.text : null;
+        }
+
+        [Fact]
+        public void LockedForANewPlayer()
+        {
+            using (var lobby = new Lobby())
+            {
+                Lobby.Click("btnMounts");
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(t => t.Contains("通过第1关后开放")) != null));
+                Assert.Null(Lobby.Menu<PetMenuLogic>());
+            }
+        }
+
+        [Fact]
+        public void UpgradeTakesTheGoldAndRaisesTheLevel()
+        {
+            using (var lobby = new Lobby())
+            {
+                Passed(lobby);
+                PetMenuLogic menu = Open();
+                Assert.Contains("Lv.1", menu.m_PetLevel.text);
+                Assert.Equal("200", menu.TxtGold.text);
+                Lobby.Click("btnEnchant");
+                Assert.True(Lobby.Until(() => menu.m_PetLevel.text.Contains("Lv.2")));
+                Assert.Equal(800, lobby.Record.gold);
+                Assert.Equal(2, lobby.Record.Pets.First(p => p.configId == 550).level);
+                Assert.Equal("800", UpperBarLogic.Instance.TxtGold.text);
+            }
+        }
+
+        [Fact]
+        public void UpgradeRefusedWithoutEnoughGold()
+        {
+            using (var lobby = new Lobby())
+            {
+                Passed(lobby, gold: 50);
+                PetMenuLogic menu = Open();
+                Lobby.Click("btnEnchant");
+                Assert.True(Lobby.Until(() => FloatingText() == "资源不足"));
+                Assert.Contains("Lv.1", menu.m_PetLevel.text);
+                Assert.Equal(1, lobby.Record.Pets.First(p => p.configId == 550).level);
+            }
+        }
+
+        [Fact]
+        public void BuyingUnlocksAPetAndChoosingItSendsItToBattle()
+        {
+            using (var lobby = new Lobby())
+            {
+                Passed(lobby, diamond: 500);
+                Open();
+                Lobby.Click("m_Grid/3");
+                Assert.True(Lobby.Until(() => Lobby.Active("btnBuy") != null));
+                Lobby.Click("btnBuy");
+                Assert.True(Lobby.Until(() => Lobby.Menu<ConversionMenuBuyHeroLogic>() != null));
+                Lobby.Click("btnConfirm");
+                Assert.True(Lobby.Until(() => Lobby.Menu<TrophiesMenuLogic>() != null));
+                Assert.Equal(200, lobby.Record.diamond);
+                Assert.True(lobby.Record.Pets.First(p => p.configId == 560).unlocked);
+                Assert.False(Lobby.Active("m_Grid/3/Lock") != null);
+
+                Lobby.Click("m_Grid/1");
+                Lobby.Click("m_Grid/3");
+                Assert.True(Lobby.Until(() => lobby.Record.currentPetCfg == 560 && UserData.Instance.currentPetCfg == 560));
+                Assert.NotNull(Lobby.Active("m_Grid/3/imgSelect"));
+            }
+        }
+    }
+}
