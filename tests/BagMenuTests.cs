@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using RalbeTia.Models;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The bag from the main menu's btnBag: the player's growth items and goods, and the chosen one's information.
+    [Collection("Engine")]
+    public class BagMenuTests
+    {
+        [Fact]
+        public void ListsTheItemsByKindAndShowsTheChosenOne()
+        {
+            using (var lobby = new Lobby())
+            {
+                // a pet fragment (growth tab), an upgrade stone and a hero stone (goods tab), and gold (not in the bag)
+                foreach (UserData user in new[] { lobby.Record, UserData.Instance })
+                {
+                    user.Items = new List<ItemData>
+                    {
+                        new ItemData { itemId = 14501, count = 7 }, new ItemData { itemId = 10011, count = 3 },
+                        new ItemData { itemId = 10040, count = 2 }, new ItemData { itemId = 10000, count = 5 },
+                    };
+                }
+                Lobby.Click("btnBag");
+                Assert.True(Lobby.Until(() => Lobby.Menu<KnapsackMenuLogic>() != null
+                    && Lobby.Menu<KnapsackMenuLogic>().RightGrid.GetChildList().Count == 3),
+                    "no bag; errors: " + string.Join(" | ", Engine.Errors));
+                Lobby.Until(() => false, 5); // the items start
+                KnapsackMenuLogic bag = Lobby.Menu<KnapsackMenuLogic>();
+                Assert.Equal(new[] { "10011", "10040", "14501" }, bag.RightGrid.GetChildList().Select(t => t.name));
+                Assert.Contains("初级强化石", bag.DetailItem.TxtName.text);
+                Assert.Equal("3", bag.DetailItem.TxtNum.text);
+
+                Lobby.Click("RightGrid/14501");
+                Assert.Contains("狮王碎片", bag.DetailItem.TxtName.text);
+                Assert.Equal("7", bag.DetailItem.TxtNum.text);
+                Assert.Equal("集齐可以升星", bag.DetailItem.TxtDesc.text);
+
+                // the goods tab marks its first hero stone
+                Lobby.Click("tabs/1");
+                Assert.True(Lobby.Until(() => Lobby.Active("RightGrid/10040/Bg") != null && Lobby.Active("RightGrid/10040/Bg").GetComponent<UI2DSprite>().enabled));
+            }
+        }
+
+        [Fact]
+        public void TellsWhenTheBagIsEmpty()
+        {
+            using (var lobby = new Lobby())
+            {
+                Lobby.Click("btnBag");
+                Assert.True(Lobby.Until(() => Lobby.Active("txtTip") != null));
+                Assert.Equal("尚未获得任何物品", Lobby.Active("txtTip").GetComponent<UILabel>().text);
+            }
+        }
+    }
+}
