@@ -49,11 +49,15 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradeTakesTheGoldAndRaisesTheLevel()
+        public void UpgradeTakesGoldAndEvolveTakesFragments()
         {
             using (var lobby = new Lobby())
             {
                 Passed(lobby);
+                foreach (UserData user in new[] { lobby.Record, UserData.Instance })
+                {
+                    user.Items.Add(new ItemData { itemId = 14501, count = 20 }); // the lion's fragments
+                }
                 PetMenuLogic menu = Open();
                 Assert.Contains("Lv.1", menu.m_PetLevel.text);
                 Assert.Equal("200", menu.TxtGold.text);
@@ -62,6 +66,12 @@ namespace Tests
                 Assert.Equal(800, lobby.Record.gold);
                 Assert.Equal(2, lobby.Record.Pets.First(p => p.configId == 550).level);
                 Assert.Equal("800", UpperBarLogic.Instance.TxtGold.text);
+
+                Assert.Equal("20/20", menu.txtFragment.text);
+                Lobby.Click("btnEvo");
+                Assert.True(Lobby.Until(() => menu.txtFragment.text == "0/25"));
+                Assert.Equal(2, lobby.Record.Pets.First(p => p.configId == 550).star);
+                Assert.Equal(0, lobby.Record.Items.First(i => i.itemId == 14501).count);
             }
         }
 
