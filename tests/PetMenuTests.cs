@@ -76,6 +76,20 @@ namespace Tests
         }
 
         [Fact]
+        public void PressingASkillShowsIt()
+        {
+            using (var lobby = new Lobby())
+            {
+                Passed(lobby);
+                Open();
+                UICamera.Notify(Lobby.Active("skill1"), "OnPress", true);
+                Assert.Equal("怒吼", Lobby.Active("DescribeBorderMenu/title").GetComponent<UILabel>().text);
+                Assert.Equal("让周围对手减速", Lobby.Active("DescribeBorderMenu/describe").GetComponent<UILabel>().text);
+                Assert.Equal("五星解锁", Lobby.Active("DescribeBorderMenu/unlockTips").GetComponent<UILabel>().text);
+            }
+        }
+
+        [Fact]
         public void UpgradeRefusedWithoutEnoughGold()
         {
             using (var lobby = new Lobby())
