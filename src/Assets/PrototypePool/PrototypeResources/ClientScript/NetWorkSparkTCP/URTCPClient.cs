@@ -465,12 +465,13 @@ public class URTCPClient : SparkTCPClient
         try
         {
 
-            this._socket.Send(sendBuffer.GetBuffer(), (int)sendBuffer.Position, 0);
-
+            // queued before sending: the answer may come back (on the receiving thread) before Send returns
             if (task != null && task.rpc_id > 0)
             {
                 this.rpcQueue.Add((byte)task.rpc_id, task);
             }
+
+            this._socket.Send(sendBuffer.GetBuffer(), (int)sendBuffer.Position, 0);
 
 
         }
