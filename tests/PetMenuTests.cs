@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Tests
 {
-    // The pet menu from the main menu's btnMounts: locked until the first level is passed; upgrading, buying and
-    // choosing a pet through api/pet and api/heroShop.
+    // The pet menu from the main menu's btnMounts: locked until the first level is passed; upgrading, evolving,
+    // buying and choosing a pet through api/pet and api/heroShop; a skill's information on press.
     [Collection("Engine")]
     public class PetMenuTests
     {

@@ -106,12 +106,14 @@ namespace GameServer
 
         // purchaseHeroStore (key, count): count times the rftStore row's goods for its price (costType 0 gold,
         // 1 diamond); a hero or pet (items 15000-15499, 16500-16999) is unlocked, other goods go to the items
+        // (equipment, item type 9, is not served here)
         private object HeroShop(Call call)
         {
             UserData user = call.Player.Data;
             int count;
             JsonNode row = tables.Table("rftStore")[call.Args["key"] ?? ""];
-            if (row == null || !int.TryParse(call.Args["count"], out count) || count < 1)
+            if (row == null || !int.TryParse(call.Args["count"], out count) || count < 1
+                || (int)tables.Table("item")[row["goods"].ToString()]["type"] == 9)
             {
                 return null;
             }
