@@ -27,6 +27,8 @@ namespace GameServer
             api["api/dailytask"] = call => TaskReport(call, "dailyTask");
             api["api/growthtask"] = call => TaskReport(call, "growthTask");
             api["api/activetask"] = call => TaskReport(call, "activetask");
+            AddMailHandlers();
+            AddRankHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

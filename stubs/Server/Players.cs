@@ -119,6 +119,7 @@ namespace GameServer
             if (!players.TryGetValue(passport, out player))
             {
                 player = new Player { Passport = passport, Data = NewUser(++lastUserId) };
+                player.Mails.Add(WelcomeMail());
                 players[passport] = player;
                 playersById[player.Data.id] = player;
             }

@@ -253,6 +253,18 @@ namespace GameServer
             return r;
         }
 
+        // the player of that passport (signed in the first time) asks the player of that id to be friends, as from its
+        // own connection; answers the asking player's id (for checks that need a second player)
+        public uint AskFriend(string passport, uint friend)
+        {
+            lock (sync)
+            {
+                Player me = SignIn(passport);
+                AddFriend(me, friend);
+                return me.Data.id;
+            }
+        }
+
         // me asks friend: the request waits on both sides; friend is told
         private CommonResult AddFriend(Player me, uint friend)
         {

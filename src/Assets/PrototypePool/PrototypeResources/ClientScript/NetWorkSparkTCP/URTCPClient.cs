@@ -284,6 +284,7 @@ public class URTCPClient : SparkTCPClient
         }
 
         SparkLog.Log("收到好友邀请! 来自" + data.id);
+        this.PostEvent(EVENT_ON_ADD_FRIEND_REQ, "onReceiveAddFriendRequest", data);
     }
 
     void onReceiveAcceptFriendRequest(byte[] body)

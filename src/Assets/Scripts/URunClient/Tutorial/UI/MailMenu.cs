@@ -78,12 +78,14 @@ public class MailMenu : URMenuBase
                     bool isExNum = false;//是否为内购物品，道具图标，不是金币
                     List<Sprite> rewardIcons = new List<Sprite>();
                     List<int> rewardNum = new List<int>();
+                    List<int> rewardIds = new List<int>();
                     if (mails[i].items != null)
                     {
                         for (int j = 0; j < mails[i].items.Count; j++)
                         {
                             if (j % 2 == 0) //物品奖励图标
                             {
+                                rewardIds.Add(mails[i].items[j]);
                                 rewardIcons.Add(ItemConfig.Instance.GetItemSprite(mails[i].items[j].ToString(), ref isExNum));
                             }
                             else //数量图标
@@ -92,7 +94,7 @@ public class MailMenu : URMenuBase
                             }
                         }
                     }
-                    systemMail.Add(new MailItemData { mailId = (int)mails[i].id, icon = icon, userName = "萌萌快跑运营团队", timeSec = time, rewardNum = rewardNum, desc = string.IsNullOrEmpty(mails[i].content) ? "祝你一帆风顺，请继续加油" : mails[i].content, itemIcon = rewardIcons });
+                    systemMail.Add(new MailItemData { mailId = (int)mails[i].id, icon = icon, userName = "萌萌快跑运营团队", timeSec = time, rewardNum = rewardNum, desc = string.IsNullOrEmpty(mails[i].content) ? "祝你一帆风顺，请继续加油" : mails[i].content, itemIcon = rewardIcons, itemId = rewardIds });
                 }
                 //好友邮件
                 else
@@ -198,6 +200,7 @@ public class MailMenu : URMenuBase
                     menu.toSelectLevel = false;
                     menu.setTrophies(result.Rewards, result.Equips, 0);
                     friendMail.Clear();
+                    UserData.Instance.mailList.RemoveAll(m => m.sender >= 10000);
                     SetMailCount(firendMailNum, friendMail.Count);
                     RemoveAllChild();
                 }
