@@ -1,6 +1,7 @@
 // The start: does Unity's part for the game's scripts. Creates the first scene's objects, runs the frame loop in
-// real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `dump` prints the
-// active UI objects with their label texts, `quit` ends. Debug.Log goes to standard output.
+// real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `type <object> <text>`
+// puts the text in that object's input (UIInput), `dump` prints the active UI objects with their label texts, `quit`
+// ends. Debug.Log goes to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -50,13 +51,19 @@ static class Program
             case "dump":
                 foreach (Transform root in RootsOf(UnityEngine.Object.FindObjectsOfType<Transform>())) Dump(root, 0);
                 return true;
+            case "type":
+                string name = arg.Split(' ')[0];
+                UIInput field = Find(name)?.GetComponent<UIInput>();
+                if (field == null) Console.WriteLine("no active input " + name);
+                else field.value = arg.Substring(name.Length).Trim();
+                return true;
             case "click":
                 GameObject target = Find(arg);
                 if (target == null) Console.WriteLine("no active object " + arg);
                 else UICamera.Notify(target, "OnClick", null);
                 return true;
             default:
-                Console.WriteLine("commands: click <object name or path>, dump, quit");
+                Console.WriteLine("commands: click <object name or path>, type <input name or path> <text>, dump, quit");
                 return true;
         }
     }

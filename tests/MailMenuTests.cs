@@ -47,5 +47,23 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() == null && Lobby.Active("mIcon") == null));
             }
         }
+
+        [Fact]
+        public void RefusedFriendRequestIsGone()
+        {
+            using (var lobby = new Lobby())
+            {
+                uint asker = lobby.Server.AskFriend("asker-" + System.Guid.NewGuid().ToString("N"), UserData.Instance.id);
+                Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "2"));
+                Lobby.Click("btnMail");
+                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() != null && Lobby.Active("SystemList") == null));
+                Lobby.Click("TabBeFriend");
+                Assert.True(Lobby.Until(() => Lobby.Active("BeFriendMailItem(Clone)") != null));
+                Lobby.Click("btnDisagree");
+                Assert.True(Lobby.Until(() => asker.GetFriendRelation().relation == 3 && Lobby.Active("BeFriendMailItem(Clone)") == null));
+                Lobby.Click("btnReturn");
+                Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "1"));
+            }
+        }
     }
 }

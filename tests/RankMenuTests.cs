@@ -35,6 +35,8 @@ namespace Tests
                 Engine.Frame(1f / 60f); // the rows' start wires their buttons
                 Lobby.Click("BtnSendHp");
                 Assert.True(Lobby.Until(() => friend.GetFriendRelation().last_send > ClientTime.Now.toUnixtimestamp()));
+                Lobby.Click("BtnSendHp"); // one a day
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "今天已经送过体力了") != null));
             }
         }
 

@@ -313,7 +313,7 @@ namespace GameServer
             return new CommonResult { Success = true };
         }
 
-        // me sends friend a heart: a mail of one friend hp (item 10008, MailData.MailType.Hp); friend is told
+        // me sends friend a heart, once a day: a mail of one friend hp (item 10008, MailData.MailType.Hp); friend is told
         private CommonResult SendHeart(Player me, uint friend)
         {
             FriendRelation relation;
@@ -321,7 +321,11 @@ namespace GameServer
             {
                 return new CommonResult { Success = false, Message = "不是好友" };
             }
-            relation.last_send = Now();
+            if (Now() < relation.last_send)
+            {
+                return new CommonResult { Success = false, Message = "今天已经送过体力了" };
+            }
+            relation.last_send = (int)new DateTimeOffset(DateTime.Today.AddDays(1)).ToUnixTimeSeconds(); // next: tomorrow
             MailListData mail = new MailListData
             {
                 id = ++lastMailId,
