@@ -1,4 +1,3 @@
-using System.Linq;
 using RalbeTia.Models;
 using UnityEngine;
 using Xunit;
@@ -31,7 +30,7 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Menu<TrophiesMenuLogic>() != null));
                 Assert.Equal(gold + 200, lobby.Record.gold);
                 Assert.Equal((gold + 200).ToString(), UpperBarLogic.Instance.TxtGold.text);
-                Assert.Null(Lobby.Active("SystemMailItem(Clone)"));
+                Assert.Empty(UserData.Instance.mailList);
 
                 // taken once: the server has no such mail any more
                 RewardResult again = null;
