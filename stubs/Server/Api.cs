@@ -30,6 +30,8 @@ namespace GameServer
             AddBoxHandlers();
             AddEquipHandlers();
             AddPetHandlers();
+            AddMailHandlers();
+            AddRankHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
