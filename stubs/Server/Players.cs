@@ -188,12 +188,11 @@ namespace GameServer
                     user.Pets.Add(new PetData { configId = int.Parse(pet.Key), level = 1, star = star, unlocked = true });
                 }
             }
+            // every prop, locked unless it costs nothing (the prop menu looks each one up)
             foreach (KeyValuePair<string, JsonNode> prop in tables.Table("propUnlock"))
             {
-                if ((int)prop.Value["value"] == 0 && prop.Value["costValue"].AsArray().All(c => (int)c == 0))
-                {
-                    user.Props.Add(new PropData { id = user.Props.Count + 1, propCfg = int.Parse(prop.Key), unlocked = true });
-                }
+                bool free = (int)prop.Value["value"] == 0 && prop.Value["costValue"].AsArray().All(c => (int)c == 0);
+                user.Props.Add(new PropData { id = user.Props.Count + 1, propCfg = int.Parse(prop.Key), unlocked = free });
             }
             user.currentHeroCfg = (ushort)user.Heroes[0].configID;
             user.currentPetCfg = (ushort)user.Pets[0].configId;

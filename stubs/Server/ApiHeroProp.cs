@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using RalbeTia.Models;
+
+namespace GameServer
+{
+    // The hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero through ConversionMenuBuyHero) and the
+    // prop menu (PropUnlockMenuLogic: to battle, unlocking for a time through BuyPropConfirmMenu). A price is an item
+    // and a count as the tables give them: item 10000 is gold, any other is taken from the player's items.
+    public partial class Server
+    {
+        // fragments to evolve a hero of each star (HeroConfigData.GetEvoFragment; no table holds them)
+        private static readonly int[] EvoFragments = { 0, 20, 25, 30, 40 };
+        // how long a bought prop stays unlocked (no table holds it)
+        private const int PropUnlockDays = 7;
+
+        private void AddHeroPropHandlers()
+        {
+            api["api/hero"] = Hero;
+            api["api/heroShop"] = HeroShop;
+            api["api/prop/toBattle"] = PropToBattle;
+            api["api/prop/tempUnlock"] = PropTempUnlock;
+        }
+
+        // upgradeHero (action=upgrade, heroId), evoHero (action=evo, heroId), heroToBattle (action=toBattle, heroId):
+        // heroId is the hero's configID
+        private object Hero(Call call)
+        {
+            UserData user = call.Player.Data;
+            int heroId;
+            int.TryParse(call.Args["heroId"], out heroId);
+            HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == heroId);
+            switch (call.Args["action"])
+            {
+                case "upgrade":
+                    return UpgradeHero(user, hero);
+                case "evo":
+                    return EvoHero(user, hero);
+                case "toBattle":
+                    if (hero == null || !(hero.unlocked || hero.expireUnlocked))
+                    {
+                        return new CommonResult { Success = false, Message = "还未解锁" };
+                    }
+                    user.currentHeroCfg = (ushort)heroId;
+                    return new CommonResult { Success = true };
+            }
+            return null;
+        }
+
+        // one level up for the price of the next level's heroUpgrade row; refused as HeroMenuLogic.CanHeroEnchant
+        // refuses (locked, top level, too little, above the player's level)
+        private object UpgradeHero(UserData user, HeroData hero)
+        {
+            if (hero == null || !hero.unlocked)
+            {
+                return new HeroUpgradeResult { Success = false, Message = "还未解锁" };
+            }
+            JsonObject levels = tables.Table("heroUpgrade")[hero.configID.ToString()].AsObject();
+            if (hero.level >= levels.Count)
+            {
+                return new HeroUpgradeResult { Success = false, Message = "已升至顶级" };
+            }
+            JsonNode row = levels[(hero.level + 1).ToString()];
+            List<int> items = row["cost"].AsArray().Select(c => (int)c).ToList();
+            List<int> counts = row["costValue"].AsArray().Select(c => (int)c).ToList();
+            if (items.Where((item, i) => Owned(user, item) < counts[i]).Any())
+            {
+                return new HeroUpgradeResult { Success = false, Message = "资源不足" };
+            }
+            if (user.level + 1 <= hero.level)
+            {
+                return new HeroUpgradeResult { Success = false, Message = "角色等级不能超过队伍等级哦" };
+            }
+            List<BagItem> paid = new List<BagItem>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                Pay(user, items[i], counts[i], paid);
+            }
+            hero.level++;
+            return HeroPropResult(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
+        }
+
+        // one star up for the hero's fragments (costSoul: what was taken, a negative quantity)
+        private object EvoHero(UserData user, HeroData hero)
+        {
+            if (hero == null || !hero.unlocked)
+            {
+                return new HeroEvoResult { Success = false, Message = "还未解锁" };
+            }
+            JsonNode config = tables.Table("Hero")[hero.configID.ToString()];
+            if (hero.star >= (int)config["limitStar"])
+            {
+                return new HeroEvoResult { Success = false, Message = "星级已满" };
+            }
+            int fragment = (int)config["fragment"];
+            if (Owned(user, fragment) < EvoFragments[hero.star])
+            {
+                return new HeroEvoResult { Success = false, Message = "碎片不足" };
+            }
+            List<BagItem> paid = new List<BagItem>();
+            Pay(user, fragment, EvoFragments[hero.star], paid);
+            hero.star++;
+            return HeroPropResult(user, new HeroEvoResult { Success = true, costSoul = paid[0] });
+        }
+
+        // purchaseHeroStore (key, count): count times the rftStore row's goods for its price (costType 0 gold,
+        // 1 diamonds); a hero (items 15000-15499) is unlocked, other goods go to the items
+        private object HeroShop(Call call)
+        {
+            UserData user = call.Player.Data;
+            JsonNode row = tables.Table("rftStore")[call.Args["key"] ?? ""];
+            int count;
+            if (row == null || !int.TryParse(call.Args["count"], out count) || count < 1)
+            {
+                return null;
+            }
+            int price = (int)row["costValue"] * count;
+            bool gold = (int)row["costType"] == 0;
+            if ((gold ? user.gold : user.diamond) < price)
+            {
+                return new RewardResult { Success = false, Message = gold ? "金币不足" : "钻石不足" };
+            }
+            if (gold)
+            {
+                user.gold -= price;
+            }
+            else
+            {
+                user.diamond -= price;
+            }
+            int goods = (int)row["goods"];
+            int quantity = (int)row["quantity"] * count;
+            if (goods >= 15000 && goods < 15500)
+            {
+                int heroId = (int)tables.Table("item")[goods.ToString()]["detail"];
+                HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == heroId);
+                if (hero == null)
+                {
+                    hero = new HeroData { id = user.Heroes.Count + 1, configID = heroId, equip0 = -1, equip1 = -1, equip2 = -1, equip3 = -1 };
+                    user.Heroes.Add(hero);
+                }
+                hero.unlocked = true;
+                hero.level = 1;
+                hero.star = (int)tables.Table("Hero")[heroId.ToString()]["star"];
+            }
+            else
+            {
+                user.AddItem(goods, quantity);
+            }
+            List<BagItem> rewards = new List<BagItem> { new BagItem { id = goods, quantity = quantity } };
+            return HeroPropResult(user, new RewardResult { Success = true, Rewards = rewards, Equips = new List<EquipData>() });
+        }
+
+        // toBattleProp (propId: the PropData's id): the prop takes the battle slot of its kind (prop0 for 101x ...
+        // prop6 for 107x) if it is unlocked, or unlocked for a time that has not run out
+        private object PropToBattle(Call call)
+        {
+            UserData user = call.Player.Data;
+            int propId;
+            int.TryParse(call.Args["propId"], out propId);
+            PropData prop = user.Props.FirstOrDefault(p => p.id == propId);
+            if (prop == null || !(prop.unlocked || prop.expireUnlocked && prop.expire > PropTime()))
+            {
+                return new CommonResult { Success = false, Message = "道具还未解锁" };
+            }
+            int[] ids = user.getPropIds();
+            ids[prop.propCfg / 10 % 10 - 1] = prop.propCfg;
+            user.setPropIds(ids);
+            return new CommonResult { Success = true };
+        }
+
+        // unlockProp (propId: the prop's config id, type: which of its propUnlock prices is paid): a prop that is
+        // bought (unlockType 1) is unlocked for PropUnlockDays more; Message is the new end, in seconds from
+        // UserDataExt.startTime, as PropUnlockMenuLogic reads it
+        private object PropTempUnlock(Call call)
+        {
+            UserData user = call.Player.Data;
+            int propId, type;
+            int.TryParse(call.Args["propId"], out propId);
+            int.TryParse(call.Args["type"], out type);
+            PropData prop = user.Props.FirstOrDefault(p => p.propCfg == propId);
+            JsonNode row = tables.Table("propUnlock")[propId.ToString()];
+            if (prop == null || row == null || (int)row["unlockType"] != 1 || type < 0 || type >= row["costType"].AsArray().Count)
+            {
+                return new RewardResult { Success = false, Message = "这个道具不能购买" };
+            }
+            int item = (int)row["costType"][type];
+            int count = (int)row["costValue"][type];
+            if (Owned(user, item) < count)
+            {
+                return new RewardResult { Success = false, Message = item == 10000 ? "金币不足" : "道具不足" };
+            }
+            Pay(user, item, count, new List<BagItem>());
+            prop.expire = Math.Max(prop.expire, PropTime()) + PropUnlockDays * 24 * 3600;
+            prop.expireUnlocked = true;
+            return HeroPropResult(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
+        }
+
+        // now, in seconds from UserDataExt.startTime (the time of an unlock's end)
+        private static int PropTime()
+        {
+            return (int)(DateTime.UtcNow - UserDataExt.startTime).TotalSeconds;
+        }
+
+        // how much of a price's item the player has
+        private static int Owned(UserData user, int item)
+        {
+            return item == 10000 ? user.gold : user.GetItemNum(item);
+        }
+
+        // takes a price off; an item's is listed in paid with a negative quantity, as the client takes it off
+        private static void Pay(UserData user, int item, int count, List<BagItem> paid)
+        {
+            if (item == 10000)
+            {
+                user.gold -= count;
+                return;
+            }
+            user.Items.First(i => i.itemId == item).count -= count;
+            paid.Add(new BagItem { id = item, quantity = -count });
+        }
+
+        // the player's resources after the request, as the client sets them (processUpperbarItems)
+        private static T HeroPropResult<T>(UserData user, T result) where T : ResourceResult
+        {
+            result.Gold = user.gold;
+            result.Diamond = user.diamond;
+            result.Energy = user.energy;
+            result.Stamia = user.hp;
+            return result;
+        }
+    }
+}
