@@ -56,20 +56,23 @@ static class Program
                 else UICamera.Notify(target, "OnClick", null);
                 return true;
             default:
-                Console.WriteLine("commands: click <object name or path>, dump, quit");
+                Console.WriteLine("commands: click <object name or path>[#n], dump, quit");
                 return true;
         }
     }
 
     static Transform[] RootsOf(Transform[] all) { return all.Where(t => t.parent == null).ToArray(); }
 
-    // An object is looked for by path from a root, else by name anywhere among the active objects.
+    // An object is looked for by path from a root, else by name anywhere among the active objects; "<name>#n" is the
+    // n-th of them (from 0), for the items of a list.
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name);
+        int hash = name.LastIndexOf('#'), index = 0;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+        GameObject go = index == 0 ? GameObject.Find(name) : null;
         if (go != null) return go;
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .FirstOrDefault(g => g.name == name || Path(g.transform).EndsWith("/" + name));
+            .Where(g => g.name == name || Path(g.transform).EndsWith("/" + name)).Skip(index).FirstOrDefault();
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
