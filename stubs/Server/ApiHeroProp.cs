@@ -6,9 +6,9 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero through ConversionMenuBuyHero) and the
-    // prop menu (PropUnlockMenuLogic: to battle, unlocking for a time through BuyPropConfirmMenu). A price is an item
-    // and a count as the tables give them: item 10000 is gold, any other is taken from the player's items.
+    // The hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero is api/heroShop, ApiPet.cs) and the prop
+    // menu (PropUnlockMenuLogic: to battle, unlocking for a time through BuyPropConfirmMenu). A price is an item and a
+    // count as the tables give them: item 10000 is gold, any other is taken from the player's items.
     public partial class Server
     {
         // fragments to evolve a hero of each star (HeroConfigData.GetEvoFragment; no table holds them)
@@ -19,7 +19,6 @@ namespace GameServer
         private void AddHeroPropHandlers()
         {
             api["api/hero"] = Hero;
-            api["api/heroShop"] = HeroShop;
             api["api/prop/toBattle"] = PropToBattle;
             api["api/prop/tempUnlock"] = PropTempUnlock;
         }
@@ -79,7 +78,7 @@ namespace GameServer
                 Pay(user, items[i], counts[i], paid);
             }
             hero.level++;
-            return HeroPropResult(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
+            return ResourcesAfter(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
         }
 
         // one star up for the hero's fragments (costSoul: what was taken, a negative quantity)
@@ -102,55 +101,7 @@ namespace GameServer
             List<BagItem> paid = new List<BagItem>();
             Pay(user, fragment, EvoFragments[hero.star], paid);
             hero.star++;
-            return HeroPropResult(user, new HeroEvoResult { Success = true, costSoul = paid[0] });
-        }
-
-        // purchaseHeroStore (key, count): count times the rftStore row's goods for its price (costType 0 gold,
-        // 1 diamonds); a hero (items 15000-15499) is unlocked, other goods go to the items
-        private object HeroShop(Call call)
-        {
-            UserData user = call.Player.Data;
-            JsonNode row = tables.Table("rftStore")[call.Args["key"] ?? ""];
-            int count;
-            if (row == null || !int.TryParse(call.Args["count"], out count) || count < 1)
-            {
-                return null;
-            }
-            int price = (int)row["costValue"] * count;
-            bool gold = (int)row["costType"] == 0;
-            if ((gold ? user.gold : user.diamond) < price)
-            {
-                return new RewardResult { Success = false, Message = gold ? "金币不足" : "钻石不足" };
-            }
-            if (gold)
-            {
-                user.gold -= price;
-            }
-            else
-            {
-                user.diamond -= price;
-            }
-            int goods = (int)row["goods"];
-            int quantity = (int)row["quantity"] * count;
-            if (goods >= 15000 && goods < 15500)
-            {
-                int heroId = (int)tables.Table("item")[goods.ToString()]["detail"];
-                HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == heroId);
-                if (hero == null)
-                {
-                    hero = new HeroData { id = user.Heroes.Count + 1, configID = heroId, equip0 = -1, equip1 = -1, equip2 = -1, equip3 = -1 };
-                    user.Heroes.Add(hero);
-                }
-                hero.unlocked = true;
-                hero.level = 1;
-                hero.star = (int)tables.Table("Hero")[heroId.ToString()]["star"];
-            }
-            else
-            {
-                user.AddItem(goods, quantity);
-            }
-            List<BagItem> rewards = new List<BagItem> { new BagItem { id = goods, quantity = quantity } };
-            return HeroPropResult(user, new RewardResult { Success = true, Rewards = rewards, Equips = new List<EquipData>() });
+            return ResourcesAfter(user, new HeroEvoResult { Success = true, costSoul = paid[0] });
         }
 
         // toBattleProp (propId: the PropData's id): the prop takes the battle slot of its kind (prop0 for 101x ...
@@ -195,7 +146,7 @@ namespace GameServer
             Pay(user, item, count, new List<BagItem>());
             prop.expire = Math.Max(prop.expire, PropTime()) + PropUnlockDays * 24 * 3600;
             prop.expireUnlocked = true;
-            return HeroPropResult(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
+            return ResourcesAfter(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
         }
 
         // now, in seconds from UserDataExt.startTime (the time of an unlock's end)
@@ -220,16 +171,6 @@ namespace GameServer
             }
             user.Items.First(i => i.itemId == item).count -= count;
             paid.Add(new BagItem { id = item, quantity = -count });
-        }
-
-        // the player's resources after the request, as the client sets them (processUpperbarItems)
-        private static T HeroPropResult<T>(UserData user, T result) where T : ResourceResult
-        {
-            result.Gold = user.gold;
-            result.Diamond = user.diamond;
-            result.Energy = user.energy;
-            result.Stamia = user.hp;
-            return result;
         }
     }
 }
