@@ -32,6 +32,7 @@ namespace GameServer
             AddPetHandlers();
             AddMailHandlers();
             AddRankHandlers();
+            AddHeroPropHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
