@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using RalbeTia.Models;
+
+namespace GameServer
+{
+    // The level select (LevelSelectMenuLogic, "GatesMenu"): entering a PVE level and the star box of a map.
+    public partial class Server
+    {
+        private void AddLevelSelectHandlers()
+        {
+            api["api/gamelevel"] = EnterLevel;
+            api["api/treasurebox"] = TreasureBox;
+        }
+
+        // enterLevel (scene, level, isHard): the level (stage scene * 10 + level) must be open to the player, as the
+        // level select shows it (normal: up to bestLevel; hard: a map whose normal levels are all passed, up to
+        // starBestLevel); it takes the stage's stamina (enter1 normal, enter2 hard) and gives the race's token
+        private object EnterLevel(Call call)
+        {
+            int scene, level;
+            bool isHard;
+            if (!int.TryParse(call.Args["scene"], out scene) || !int.TryParse(call.Args["level"], out level)
+                || !bool.TryParse(call.Args["isHard"], out isHard))
+            {
+                return null;
+            }
+            UserData user = call.Player.Data;
+            JsonObject stages = tables.Table("stage");
+            JsonNode stage = stages[(scene * 10 + level).ToString()];
+            int maxLevel = stages.Max(s => int.Parse(s.Key)) + 1;
+            int passedMaps = user.bestLevel >= maxLevel ? stages.Select(s => int.Parse(s.Key) / 10).Distinct().Count() : user.bestLevel / 10;
+            bool open = isHard ? scene < passedMaps && scene * 10 + level <= user.starBestLevel : scene * 10 + level <= user.bestLevel;
+            if (stage == null || !open)
+            {
+                return new LevelStartResult { Success = false, Message = "关卡未解锁" };
+            }
+            Stamina(call);
+            int cost = (int)stage[isHard ? "enter2" : "enter1"];
+            if (user.hp < cost)
+            {
+                return new LevelStartResult { Success = false, Message = "体力不足", Stamia = user.hp, Energy = user.energy };
+            }
+            user.hp -= cost;
+            return new LevelStartResult
+            {
+                Success = true,
+                Message = string.Empty,
+                Token = Guid.NewGuid().ToString(),
+                Stamia = user.hp,
+                lastRestore = user.lastHpRestore,
+                Energy = user.energy,
+            };
+        }
+
+        // openStarTreasureBox (treasureId = map): once, when the player's levels of that map hold all 15 stars (the
+        // three tasks of each level); gives the starBox table's loot
+        private object TreasureBox(Call call)
+        {
+            int map;
+            JsonNode loot;
+            if (!int.TryParse(call.Args["treasureId"], out map) || (loot = tables.Table("starBox")[map.ToString()]) == null)
+            {
+                return null;
+            }
+            UserData user = call.Player.Data;
+            if (user.OpenedTreasureBoxes.Contains(map))
+            {
+                return new RewardResult { Success = false, Message = "宝箱已领取" };
+            }
+            int stars = user.Levels.Where(l => l.level / 10 == map).Sum(l => (l.task0 ? 1 : 0) + (l.task1 ? 1 : 0) + (l.task2 ? 1 : 0));
+            if (stars < 15)
+            {
+                return new RewardResult { Success = false, Message = "星星不足15颗，无法领取宝箱" };
+            }
+            JsonNode items = tables.Table("loot")[loot.ToString()];
+            List<BagItem> rewards = new List<BagItem>();
+            for (int i = 0; i < items["item"].AsArray().Count; i++)
+            {
+                BagItem item = new BagItem { id = (int)items["item"][i], quantity = (int)items["quantity"][i] };
+                rewards.Add(item);
+                switch (item.id)
+                {
+                    case 10000:
+                        user.gold += item.quantity;
+                        break;
+                    case 10001:
+                        user.diamond += item.quantity;
+                        break;
+                    case 10005:
+                        user.energy += item.quantity;
+                        break;
+                    default:
+                        ItemData owned = user.Items.FirstOrDefault(d => d.itemId == item.id);
+                        if (owned == null)
+                        {
+                            user.Items.Add(new ItemData { itemId = item.id, count = item.quantity });
+                        }
+                        else
+                        {
+                            owned.count += item.quantity;
+                        }
+                        break;
+                }
+            }
+            user.OpenedTreasureBoxes.Add(map);
+            return new RewardResult
+            {
+                Success = true,
+                Message = string.Empty,
+                Gold = user.gold,
+                Diamond = user.diamond,
+                Energy = user.energy,
+                Stamia = user.hp,
+                Rewards = rewards,
+                Equips = new List<EquipData>(),
+            };
+        }
+    }
+}
