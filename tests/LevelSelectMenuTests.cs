@@ -53,6 +53,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelAboveThePlayersAttackRecommendsGettingStrongerOrStartsAnyway()
+        {
+            using (var lobby = new Lobby())
+            {
+                OpenLevelSelect(lobby, 4, 0, 4);
+                Lobby.Click("UnLockLevel");
+                Assert.NotNull(Lobby.Menu<RecommandMenu>());
+                Assert.Equal(8, lobby.Record.hp);
+
+                Lobby.Click("btnForce");
+                Assert.True(Lobby.Until(() => SceneManager.GetActiveScene().name == "Map_0_4"));
+                Assert.Equal(8 - 5, lobby.Record.hp);
+            }
+        }
+
+        [Fact]
         public void ALockedLevelAndTooLittleStaminaAreRefused()
         {
             using (var lobby = new Lobby())
