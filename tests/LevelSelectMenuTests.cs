@@ -44,7 +44,7 @@ namespace Tests
                 Lobby.Click("UnLockLevel");
 
                 Assert.True(Lobby.Until(() => SceneManager.GetActiveScene().name == "Map_0_0"));
-                Assert.Equal(8 - 5, lobby.Record.hp);
+                Assert.Equal(8 - 1, lobby.Record.hp);
                 Assert.Equal(lobby.Record.hp, UserData.Instance.hp);
                 Assert.True(Guid.TryParse(ClientBattleManager.LevelToken, out _));
                 Assert.Equal("Map_0_0", Lobby.Menu<LoadingSceneMenuLogic>().sceneName);
@@ -64,7 +64,7 @@ namespace Tests
 
                 Lobby.Click("btnForce");
                 Assert.True(Lobby.Until(() => SceneManager.GetActiveScene().name == "Map_0_4"));
-                Assert.Equal(8 - 5, lobby.Record.hp);
+                Assert.Equal(8 - 1, lobby.Record.hp);
             }
         }
 
@@ -78,12 +78,12 @@ namespace Tests
                 Assert.Null(Lobby.Active("UnLockLevel"));
                 Assert.NotNull(Lobby.Active("unlockBtn/tips3"));
 
-                // the server's record has too little stamina for the level (enter1: 5)
-                lobby.Record.hp = 4;
+                // the server's record has no stamina left
+                lobby.Record.hp = 0;
                 Lobby.Click("map0/levelList/level0");
                 Lobby.Click("UnLockLevel");
                 Assert.True(Lobby.Until(() => FloatingText() == "体力不足"));
-                Assert.Equal(4, lobby.Record.hp);
+                Assert.Equal(0, lobby.Record.hp);
 
                 // none left in the client: it does not ask
                 UserData.Instance.hp = 0;
@@ -91,7 +91,7 @@ namespace Tests
                 Lobby.Click("UnLockLevel");
                 Assert.True(Lobby.Until(() => FloatingText() == "体力不足"));
                 Assert.NotEqual("Map_0_0", SceneManager.GetActiveScene().name);
-                Assert.Equal(4, lobby.Record.hp);
+                Assert.Equal(0, lobby.Record.hp);
             }
         }
 

@@ -17,7 +17,7 @@ namespace GameServer
 
         // enterLevel (scene, level, isHard): the level (stage scene * 10 + level) must be open to the player, as the
         // level select shows it (normal: up to bestLevel; hard: a map whose normal levels are all passed, up to
-        // starBestLevel); it takes the stage's stamina (enter1 normal, enter2 hard) and gives the race's token
+        // starBestLevel); a race takes one stamina (the client refuses below 1) and gets a token
         private object EnterLevel(Call call)
         {
             int scene, level;
@@ -29,21 +29,22 @@ namespace GameServer
             }
             UserData user = call.Player.Data;
             JsonObject stages = tables.Table("stage");
-            JsonNode stage = stages[(scene * 10 + level).ToString()];
+            int key = scene * 10 + level;
             int maxLevel = stages.Max(s => int.Parse(s.Key)) + 1;
-            int passedMaps = user.bestLevel >= maxLevel ? stages.Select(s => int.Parse(s.Key) / 10).Distinct().Count() : user.bestLevel / 10;
-            bool open = isHard ? scene < passedMaps && scene * 10 + level <= user.starBestLevel : scene * 10 + level <= user.bestLevel;
-            if (stage == null || !open)
+            int passedMaps = user.bestLevel >= maxLevel
+                ? stages.Select(s => int.Parse(s.Key) / 10).Distinct().Count()
+                : user.bestLevel / 10;
+            bool open = isHard ? scene < passedMaps && key <= user.starBestLevel : key <= user.bestLevel;
+            if (stages[key.ToString()] == null || !open)
             {
                 return new LevelStartResult { Success = false, Message = "关卡未解锁" };
             }
-            Stamina(call);
-            int cost = (int)stage[isHard ? "enter2" : "enter1"];
-            if (user.hp < cost)
+            Stamina(call); // the stamina restored since the last count
+            if (user.hp < 1)
             {
                 return new LevelStartResult { Success = false, Message = "体力不足", Stamia = user.hp, Energy = user.energy };
             }
-            user.hp -= cost;
+            user.hp--;
             return new LevelStartResult
             {
                 Success = true,
@@ -70,7 +71,8 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "宝箱已领取" };
             }
-            int stars = user.Levels.Where(l => l.level / 10 == map).Sum(l => (l.task0 ? 1 : 0) + (l.task1 ? 1 : 0) + (l.task2 ? 1 : 0));
+            int stars = user.Levels.Where(l => l.level / 10 == map)
+                .Sum(l => (l.task0 ? 1 : 0) + (l.task1 ? 1 : 0) + (l.task2 ? 1 : 0));
             if (stars < 15)
             {
                 return new RewardResult { Success = false, Message = "星星不足15颗，无法领取宝箱" };
