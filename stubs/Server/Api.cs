@@ -33,6 +33,7 @@ namespace GameServer
             AddMailHandlers();
             AddRankHandlers();
             AddHeroPropHandlers();
+            AddLevelSelectHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
