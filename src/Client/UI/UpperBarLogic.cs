@@ -57,6 +57,24 @@ public class UpperBarLogic : MenuBase
         TxtStamina.text = isEnergy ? user.energy.ToString() : user.hp + "/" + user.maxHp;
     }
 
+    // The counters' buttons: gold and stamina are bought with diamonds (ConversionMenu), diamonds in the shop.
+    public override void OnClick(GameObject btn)
+    {
+        UIManager ui = SparkSingleton<UIManager>.Instance;
+        switch (btn.name)
+        {
+            case "gold":
+                ui.popMenu<DiamondBuyCoinBar>("ConversionMenu").simpleToBuyGlod();
+                break;
+            case "stamina":
+                ui.popMenu<DiamondBuyCoinBar>("ConversionMenu").simpleToBuyStamia();
+                break;
+            case "diamond":
+                ui.popMenu<ShopMenuLogic>("ShopMenu").switchTo("btnAddDiamond");
+                break;
+        }
+    }
+
     public void hideMe(bool hide = true)
     {
         cachedGameObject.SetActive(!hide);

@@ -1,0 +1,51 @@
+using RalbeTia.Models;
+using Xunit;
+
+namespace Tests
+{
+    // The shops from the main menu: the upper bar's counters, ShopMenu20 and ShopMenu (tails), billing.
+    [Collection("Engine")]
+    public class ShopMenuTests
+    {
+        static bool Floating(string text)
+        {
+            return FloatingBarMenu.me != null && FloatingBarMenu.me.contentLabel.text == text;
+        }
+
+        [Fact]
+        public void UpperBarBuysGoldAndStaminaWithDiamonds()
+        {
+            using (var lobby = new Lobby())
+            {
+                Lobby.Click("UpperBar/gold");
+                Assert.True(Lobby.Until(() => Lobby.Menu<DiamondBuyCoinBar>() != null));
+                Lobby.Click("sure");
+                Assert.True(Lobby.Until(() => UpperBarLogic.Instance.TxtGold.text == "41000"));
+                Assert.Equal(41000, lobby.Record.gold);
+                Assert.Equal(50, lobby.Record.diamond);
+                Assert.Equal("50", UpperBarLogic.Instance.TxtDiamond.text);
+                Lobby.Click("cancel");
+                Assert.True(Lobby.Until(() => Lobby.Active("cancel") == null));
+
+                Lobby.Click("UpperBar/stamina");
+                Assert.True(Lobby.Until(() => Lobby.Menu<DiamondBuyCoinBar>() != null));
+                Lobby.Click("sure");
+                Assert.True(Lobby.Until(() => Floating("购买成功，体力+8")));
+                Assert.Equal("16/8", UpperBarLogic.Instance.TxtStamina.text);
+                Assert.Equal(16, lobby.Record.hp);
+                Assert.Equal(1, lobby.Record.dailyHp);
+                Assert.Equal(30, lobby.Record.diamond);
+                Lobby.Click("cancel");
+                Assert.True(Lobby.Until(() => Lobby.Active("cancel") == null));
+
+                // 30 diamonds left, gold costs 50
+                Lobby.Click("UpperBar/gold");
+                Assert.True(Lobby.Until(() => Lobby.Menu<DiamondBuyCoinBar>() != null));
+                Lobby.Click("sure");
+                Assert.True(Lobby.Until(() => Floating("钻石不足")));
+                Assert.Equal(30, lobby.Record.diamond);
+                Assert.Equal(41000, lobby.Record.gold);
+            }
+        }
+    }
+}
