@@ -1,4 +1,5 @@
 using RalbeTia.Models;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -45,6 +46,27 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Floating("钻石不足")));
                 Assert.Equal(30, lobby.Record.diamond);
                 Assert.Equal(41000, lobby.Record.gold);
+            }
+        }
+
+        [Fact]
+        public void ShopMenu20BuysWithDiamondsAndRefusesWhatTheyDoNotPayFor()
+        {
+            using (var lobby = new Lobby())
+            {
+                Lobby.Click("btnShop");
+                Assert.True(Lobby.Until(() => Lobby.Active("HeroGrid/15001/BtnBuy") != null), string.Join(" | ", UnityEngine.Engine.Errors));
+                Lobby.Click("HeroGrid/15001/BtnBuy");
+                Assert.True(Lobby.Until(() => Floating("钻石不足")));
+
+                Lobby.Click("MatShop");
+                Assert.True(Lobby.Until(() => Lobby.Active("ItemGrid/10030/BtnBuy") != null));
+                Lobby.Click("ItemGrid/10030/BtnBuy");
+                Assert.True(Lobby.Until(() => Lobby.Menu<ConversionMenuBuyHeroLogic>() != null));
+                Lobby.Click("btnConfirm");
+                Assert.True(Lobby.Until(() => UpperBarLogic.Instance.TxtDiamond.text == "50"), string.Join(" | ", UnityEngine.Engine.Errors));
+                Assert.Equal(50, lobby.Record.diamond);
+                Assert.Equal(5, lobby.Record.Items.Single(i => i.itemId == 10030).count);
             }
         }
     }

@@ -158,7 +158,7 @@ public class superMarketMenuLogic :URMenuBase{
     {
         try
         {
-            cost[remoteKey] = (int) remoteData[remoteKey];
+            cost[remoteKey] = Convert.ToInt32(remoteData[remoteKey]);
         }
         catch
         {
