@@ -13,6 +13,12 @@ namespace Tests
             return FloatingBarMenu.me != null && FloatingBarMenu.me.contentLabel.text == text;
         }
 
+        // no request on its way (the wait panel of URRestClient is closed)
+        static bool Idle()
+        {
+            return SparkSingleton<UIManager>.Instance.getMenu("WaitPanel") == null;
+        }
+
         [Fact]
         public void UpperBarBuysGoldAndStaminaWithDiamonds()
         {
@@ -55,7 +61,7 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Lobby.Click("btnShop");
-                Assert.True(Lobby.Until(() => Lobby.Active("HeroGrid/15001/BtnBuy") != null), string.Join(" | ", UnityEngine.Engine.Errors));
+                Assert.True(Lobby.Until(() => Lobby.Active("HeroGrid/15001/BtnBuy") != null && Idle()));
                 Lobby.Click("HeroGrid/15001/BtnBuy");
                 Assert.True(Lobby.Until(() => Floating("钻石不足")));
 
@@ -67,6 +73,31 @@ namespace Tests
                 Assert.True(Lobby.Until(() => UpperBarLogic.Instance.TxtDiamond.text == "50"), string.Join(" | ", UnityEngine.Engine.Errors));
                 Assert.Equal(50, lobby.Record.diamond);
                 Assert.Equal(5, lobby.Record.Items.Single(i => i.itemId == 10030).count);
+            }
+        }
+
+        [Fact]
+        public void TailIsBoughtAndWornInShopMenu20()
+        {
+            using (var lobby = new Lobby())
+            {
+                Lobby.Click("btnShop");
+                Assert.True(Lobby.Until(() => Lobby.Active("HeroGrid/15001/BtnBuy") != null && Idle()));
+                Lobby.Click("TrailShop");
+                Assert.True(Lobby.Until(() => Lobby.Active("buyBtn") != null));
+                Lobby.Click("buyBtn");
+                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null && UserData.Instance.tail == 13101));
+                Assert.Equal("星光尾迹", Lobby.Menu<NewFunctionMenu>().mName.text);
+                Lobby.Click("btnOK");
+                Assert.True(Lobby.Until(() => Lobby.Active("hasSelectBtn") != null));
+                Assert.Equal(13101, lobby.Record.tail);
+                Assert.Equal(13101, UserData.Instance.tail);
+                Assert.Equal(70, lobby.Record.diamond);
+                Assert.Equal("70", UpperBarLogic.Instance.TxtDiamond.text);
+                Assert.True(lobby.Record.Items.Single(i => i.itemId == 13101).count > 0);
+
+                Lobby.Click("btnPreview");
+                Assert.True(Lobby.Until(() => Lobby.Menu<TailPreViewMenu>() != null && Lobby.Menu<TailPreViewMenu>().mTailName.text == "星光尾迹"));
             }
         }
     }
