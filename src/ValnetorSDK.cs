@@ -2,7 +2,7 @@ using UnityEngine;
 
 // The sign-in of the development build, which has no channel SDK: login shows RegisterLoginMenu, where the player
 // types a passport (or takes the +ID: one of the command line); doLogin has the center check that passport and
-// reports the answer to SparkSDKManager. Charging is not available here: it always answers unpaid.
+// reports the answer to SparkSDKManager. Charging is not available here: billing always answers unpaid.
 public class ValnetorSDK : SparkSDK
 {
     public override string channelID
@@ -30,9 +30,10 @@ public class ValnetorSDK : SparkSDK
         logoutCallback(string.Empty);
     }
 
+    // The order goes to billing (the center's "sdk"), which does not take the payment: unpaid.
     public override void charge(string goodType)
     {
-        chargeCallback(false, "当前版本不支持充值");
+        StartCoroutine(getOrderData(goodType, order => chargeCallback(false, "当前版本不支持充值")));
     }
 
     // The center answers the session token (a GUID) for an accepted passport, else its refusal message.

@@ -70,7 +70,7 @@ namespace Tests
                 Lobby.Click("ItemGrid/10030/BtnBuy");
                 Assert.True(Lobby.Until(() => Lobby.Menu<ConversionMenuBuyHeroLogic>() != null));
                 Lobby.Click("btnConfirm");
-                Assert.True(Lobby.Until(() => UpperBarLogic.Instance.TxtDiamond.text == "50"), string.Join(" | ", UnityEngine.Engine.Errors));
+                Assert.True(Lobby.Until(() => UpperBarLogic.Instance.TxtDiamond.text == "50"));
                 Assert.Equal(50, lobby.Record.diamond);
                 Assert.Equal(5, lobby.Record.Items.Single(i => i.itemId == 10030).count);
             }
@@ -98,6 +98,30 @@ namespace Tests
 
                 Lobby.Click("btnPreview");
                 Assert.True(Lobby.Until(() => Lobby.Menu<TailPreViewMenu>() != null && Lobby.Menu<TailPreViewMenu>().mTailName.text == "星光尾迹"));
+            }
+        }
+
+        [Fact]
+        public void ShopMenuSellsTheHeroTailForDiamondsAndDiamondsForMoneyUnpaid()
+        {
+            using (var lobby = new Lobby())
+            {
+                Lobby.Click("btnTail");
+                Assert.True(Lobby.Until(() => Lobby.Active("ItemGrid/Dress100") != null && Idle()));
+                Lobby.Click("ItemGrid/Dress100");
+                Assert.True(Lobby.Until(() => Lobby.Active("PveTrophiesMenu/Tips") != null));
+                Assert.Equal(70, lobby.Record.diamond);
+                Assert.Equal("70", UpperBarLogic.Instance.TxtDiamond.text);
+                Assert.True(lobby.Record.Items.Single(i => i.itemId == 13101).count > 0);
+                Lobby.Click("btnConfirm");
+                Assert.True(Lobby.Until(() => Lobby.Active("btnConfirm") == null));
+
+                Lobby.Click("btnAddDiamond");
+                Assert.True(Lobby.Until(() => Lobby.Active("ItemGrid/Diamond60") != null));
+                Lobby.Click("ItemGrid/Diamond60");
+                Assert.True(Lobby.Until(() => Floating("充值失败，未支付")), string.Join(" | ", UnityEngine.Engine.Errors));
+                Assert.Equal(70, lobby.Record.diamond);
+                Assert.Equal(0, lobby.Record.costRMB);
             }
         }
     }
