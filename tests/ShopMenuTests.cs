@@ -119,7 +119,7 @@ namespace Tests
                 Lobby.Click("btnAddDiamond");
                 Assert.True(Lobby.Until(() => Lobby.Active("ItemGrid/Diamond60") != null));
                 Lobby.Click("ItemGrid/Diamond60");
-                Assert.True(Lobby.Until(() => Floating("充值失败，未支付")), string.Join(" | ", UnityEngine.Engine.Errors));
+                Assert.True(Lobby.Until(() => Floating("充值失败，未支付")));
                 Assert.Equal(70, lobby.Record.diamond);
                 Assert.Equal(0, lobby.Record.costRMB);
             }
