@@ -27,6 +27,7 @@ namespace GameServer
         };
 
         private const int DailyHpTimes = 10;
+        private readonly Random random = new Random();
         private static readonly DateTime ItemTimeStart = new DateTime(2015, 7, 1, 0, 0, 0, DateTimeKind.Utc);
 
         private void AddShopHandlers()
@@ -37,10 +38,12 @@ namespace GameServer
             api["api/ladderpurchase"] = call => CoinShop(call, "ladderStore", 10010, "徽章不足");
             api["api/bountyShop"] = call => CoinShop(call, "bountyStore", 10004, "赏金币不足");
             api["api/tail"] = Tail;
+            api["api/tokenpurchase"] = TokenPurchase;
         }
 
         // getItemCost (shopType): 1 the goods' prices (money goods in yuan, the dresses "Dress<id>" of the dress
-        // table in diamonds), 2 the token shop's goods (the ladderStore table), as JSON objects
+        // table in diamonds), 2 the token shop's goods (the bountyStore table, paid in tokens, item 10004), as JSON
+        // objects
         private object ShopQuery(Call call)
         {
             if (call.Args["shopType"] == "1")
@@ -54,9 +57,9 @@ namespace GameServer
             }
             if (call.Args["shopType"] == "2")
             {
-                return tables.Table("ladderStore").ToDictionary(row => row.Key, row => new TokenItemData
+                return tables.Table("bountyStore").ToDictionary(row => row.Key, row => new TokenItemData
                 {
-                    id = (int)row.Value["id"],
+                    id = int.Parse(row.Key),
                     item = (int)row.Value["item"],
                     quantity = (int)row.Value["quantity"],
                     price = (int)row.Value["price"],
@@ -164,16 +167,49 @@ namespace GameServer
             return new CommonResult { Success = true };
         }
 
+        // doTokenPurchase (id): the token shop's good (bountyStore row), paid in tokens (item 10004, a negative
+        // reward); doTokenLottery (no parameters): 500 tokens for a random row of the loot table (TokenShopMenuLogic
+        // takes the tokens off itself)
+        private object TokenPurchase(Call call)
+        {
+            const int token = 10004;
+            const int lotteryPrice = 500;
+            UserData user = call.Player.Data;
+            ItemData tokens = user.Items.FirstOrDefault(i => i.itemId == token);
+            string id = call.Args["id"];
+            JsonNode row = id != null ? tables.Table("bountyStore")[id] : null;
+            if (id != null && row == null)
+            {
+                return new RewardResult { Success = false, Message = "没有这个商品" };
+            }
+            int price = row != null ? (int)row["price"] : lotteryPrice;
+            if (tokens == null || tokens.count < price)
+            {
+                return new RewardResult { Success = false, Message = "徽章不足" };
+            }
+            tokens.count -= price;
+            if (row != null)
+            {
+                RewardResult result = Bought(user, (int)row["item"], (int)row["quantity"], false);
+                result.Rewards.Add(new BagItem { id = token, quantity = -price });
+                return result;
+            }
+            List<JsonNode> loots = tables.Table("loot").Select(l => l.Value).ToList();
+            JsonNode loot = loots[random.Next(loots.Count)];
+            JsonArray items = loot["item"].AsArray();
+            return Rewarded(user, items.Select((item, i) => Give(user, (int)item, (int)loot["quantity"][i], false)).ToList());
+        }
+
         // seconds from the items' time start (UserDataExt.startTime) to now plus some days
         private static int ItemTime(int days)
         {
             return (int)(DateTime.UtcNow.AddDays(days) - ItemTimeStart).TotalSeconds;
         }
 
-        // Gives a bought item, as UserDataExt.processSpecialItems reads the reward: gold; stamina (hp); a hero or pet
-        // (item 15000-15499, 16500-16999) unlocked; a timed item for that many days (its count is its end); else more
-        // of the item. The answer carries the resources after the purchase.
-        private RewardResult Bought(UserData user, int item, int quantity, bool timed)
+        // Gives a bought item, as UserDataExt.processSpecialItems reads the reward: gold, diamonds, stamina (hp), exp;
+        // a hero or pet (item 15000-15499, 16500-16999) unlocked; a timed item for that many days (its count is its
+        // end); else more of the item.
+        private BagItem Give(UserData user, int item, int quantity, bool timed)
         {
             BagItem reward = new BagItem { id = item, quantity = quantity };
             ItemData owned = user.Items.FirstOrDefault(i => i.itemId == item);
@@ -181,9 +217,17 @@ namespace GameServer
             {
                 user.gold += quantity;
             }
+            else if (item == 10001)
+            {
+                user.diamond += quantity;
+            }
             else if (item == 10008)
             {
                 user.hp += quantity;
+            }
+            else if (item == 10007)
+            {
+                user.exp += quantity;
             }
             else if (item >= 15000 && item < 15500 || item >= 16500 && item < 17000)
             {
@@ -230,6 +274,12 @@ namespace GameServer
             {
                 owned.count += quantity;
             }
+            return reward;
+        }
+
+        // the answer to a purchase: the rewards and the resources after it
+        private static RewardResult Rewarded(UserData user, List<BagItem> rewards)
+        {
             return new RewardResult
             {
                 Success = true,
@@ -238,9 +288,14 @@ namespace GameServer
                 Diamond = user.diamond,
                 Energy = user.energy,
                 Stamia = user.hp,
-                Rewards = new List<BagItem> { reward },
+                Rewards = rewards,
                 Equips = new List<EquipData>(),
             };
+        }
+
+        private RewardResult Bought(UserData user, int item, int quantity, bool timed)
+        {
+            return Rewarded(user, new List<BagItem> { Give(user, item, quantity, timed) });
         }
     }
 }
