@@ -129,15 +129,19 @@ namespace GameServer
         }
 
         // purchaseLadderStore / purchaseBountyStore (itemId): the shop's row of that item, paid in the shop's coin
-        // (the coin spent is a negative reward)
         private object CoinShop(Call call, string table, int coin, string notEnough)
         {
             JsonNode row = tables.Table(table).Select(r => r.Value).FirstOrDefault(r => r["item"].ToString() == call.Args["itemId"]);
+            return PaidInCoins(call.Player.Data, row, coin, notEnough);
+        }
+
+        // a shop row {item, quantity, price} bought with coins; the coins spent are a negative reward
+        private RewardResult PaidInCoins(UserData user, JsonNode row, int coin, string notEnough)
+        {
             if (row == null)
             {
                 return new RewardResult { Success = false, Message = "没有这个商品" };
             }
-            UserData user = call.Player.Data;
             ItemData coins = user.Items.FirstOrDefault(i => i.itemId == coin);
             if (coins == null || coins.count < (int)row["price"])
             {
@@ -159,7 +163,7 @@ namespace GameServer
             }
             UserData user = call.Player.Data;
             ItemData tail = user.Items.FirstOrDefault(i => i.itemId == tailId);
-            if (tailId != -1 && (tail == null || tail.count <= ItemTime(0)))
+            if (tailId != -1 && (tail == null || tail.count <= ItemTimeNow()))
             {
                 return new CommonResult { Success = false, Message = "尚未拥有这个尾迹" };
             }
@@ -167,43 +171,33 @@ namespace GameServer
             return new CommonResult { Success = true };
         }
 
-        // doTokenPurchase (id): the token shop's good (bountyStore row), paid in tokens (item 10004, a negative
-        // reward); doTokenLottery (no parameters): 500 tokens for a random row of the loot table (TokenShopMenuLogic
-        // takes the tokens off itself)
+        // doTokenPurchase (id): the token shop's good (bountyStore row), paid in tokens (item 10004); doTokenLottery (no
+        // parameters): 500 tokens for a random row of the loot table (TokenShopMenuLogic takes the tokens off itself)
         private object TokenPurchase(Call call)
         {
             const int token = 10004;
             const int lotteryPrice = 500;
             UserData user = call.Player.Data;
-            ItemData tokens = user.Items.FirstOrDefault(i => i.itemId == token);
-            string id = call.Args["id"];
-            JsonNode row = id != null ? tables.Table("bountyStore")[id] : null;
-            if (id != null && row == null)
+            if (call.Args["id"] != null)
             {
-                return new RewardResult { Success = false, Message = "没有这个商品" };
+                return PaidInCoins(user, tables.Table("bountyStore")[call.Args["id"]], token, "徽章不足");
             }
-            int price = row != null ? (int)row["price"] : lotteryPrice;
-            if (tokens == null || tokens.count < price)
+            ItemData tokens = user.Items.FirstOrDefault(i => i.itemId == token);
+            if (tokens == null || tokens.count < lotteryPrice)
             {
                 return new RewardResult { Success = false, Message = "徽章不足" };
             }
-            tokens.count -= price;
-            if (row != null)
-            {
-                RewardResult result = Bought(user, (int)row["item"], (int)row["quantity"], false);
-                result.Rewards.Add(new BagItem { id = token, quantity = -price });
-                return result;
-            }
+            tokens.count -= lotteryPrice;
             List<JsonNode> loots = tables.Table("loot").Select(l => l.Value).ToList();
             JsonNode loot = loots[random.Next(loots.Count)];
             JsonArray items = loot["item"].AsArray();
             return Rewarded(user, items.Select((item, i) => Give(user, (int)item, (int)loot["quantity"][i], false)).ToList());
         }
 
-        // seconds from the items' time start (UserDataExt.startTime) to now plus some days
-        private static int ItemTime(int days)
+        // now, in seconds from the items' time start (UserDataExt.startTime)
+        private static int ItemTimeNow()
         {
-            return (int)(DateTime.UtcNow.AddDays(days) - ItemTimeStart).TotalSeconds;
+            return (int)(DateTime.UtcNow - ItemTimeStart).TotalSeconds;
         }
 
         // Gives a bought item, as UserDataExt.processSpecialItems reads the reward: gold, diamonds, stamina (hp), exp;
@@ -255,7 +249,7 @@ namespace GameServer
             }
             else if (timed)
             {
-                int end = Math.Max(owned != null ? owned.count : 0, ItemTime(0)) + quantity * 24 * 3600;
+                int end = Math.Max(owned != null ? owned.count : 0, ItemTimeNow()) + quantity * 24 * 3600;
                 reward.quantity = end;
                 if (owned == null)
                 {
