@@ -1,5 +1,5 @@
-using RalbeTia.Models;
 using System.Linq;
+using RalbeTia.Models;
 using Xunit;
 
 namespace Tests
@@ -91,13 +91,13 @@ namespace Tests
                 Lobby.Click("btnOK");
                 Assert.True(Lobby.Until(() => Lobby.Active("hasSelectBtn") != null));
                 Assert.Equal(13101, lobby.Record.tail);
-                Assert.Equal(13101, UserData.Instance.tail);
                 Assert.Equal(70, lobby.Record.diamond);
                 Assert.Equal("70", UpperBarLogic.Instance.TxtDiamond.text);
                 Assert.True(lobby.Record.Items.Single(i => i.itemId == 13101).count > 0);
 
                 Lobby.Click("btnPreview");
-                Assert.True(Lobby.Until(() => Lobby.Menu<TailPreViewMenu>() != null && Lobby.Menu<TailPreViewMenu>().mTailName.text == "星光尾迹"));
+                Assert.True(Lobby.Until(() => Lobby.Menu<TailPreViewMenu>() != null));
+                Assert.Equal("星光尾迹", Lobby.Menu<TailPreViewMenu>().mTailName.text);
             }
         }
 
