@@ -112,7 +112,7 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Active("PveTrophiesMenu/Tips") != null));
                 Assert.Equal(70, lobby.Record.diamond);
                 Assert.Equal("70", UpperBarLogic.Instance.TxtDiamond.text);
-                Assert.True(lobby.Record.Items.Single(i => i.itemId == 13101).count > 0);
+                Assert.Equal(lobby.Record.Items.Single(i => i.itemId == 13101).count, UserData.Instance.GetItemNum(13101));
                 Lobby.Click("btnConfirm");
                 Assert.True(Lobby.Until(() => Lobby.Active("btnConfirm") == null));
 

@@ -77,6 +77,7 @@ public class UIShowCostItem : SparkBehaviour {
                     if (result.Success && result.Rewards.Count > 0)
                     {
                         UserData.Instance.processUpperbarItems(result.Gold, result.Diamond, result.Energy, result.Stamia);
+                        UserData.Instance.processSpecialItems(result.Rewards, result.Equips);
                         SparkSingleton<GuideManager>.Instance.UpdateRedIconCondtion();
                         TrophiesMenuLogic trophicsMenu = SparkSingleton<UIManager>.Instance.popMenu<TrophiesMenuLogic>("PveTrophiesMenu",true);
 			            trophicsMenu.toSelectLevel = false;
