@@ -29,11 +29,11 @@ namespace GameServer
             api["api/activetask"] = call => TaskReport(call, "activetask");
             AddBoxHandlers();
             AddEquipHandlers();
-            AddPetHandlers();
             AddMailHandlers();
             AddRankHandlers();
             AddHeroPropHandlers();
             AddLevelSelectHandlers();
+            AddShopHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

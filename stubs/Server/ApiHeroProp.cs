@@ -6,7 +6,7 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero is api/heroShop, ApiPet.cs) and the prop
+    // The hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero is api/heroShop, ApiShop.cs) and the prop
     // menu (PropUnlockMenuLogic: to battle, unlocking for a time through BuyPropConfirmMenu). A price is an item and a
     // count as the tables give them: item 10000 is gold, any other is taken from the player's items.
     public partial class Server

@@ -5,15 +5,10 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The pet menu's requests (PetMenuLogic): api/pet (upgrade, evolve, toBattle) and the pet bought in the store
-    // (api/heroShop).
+    // The pet menu's requests (PetMenuLogic): api/pet (upgrade, evolve, toBattle); a pet is bought in the store
+    // (api/heroShop, ApiShop.cs).
     public partial class Server
     {
-        private void AddPetHandlers()
-        {
-            api["api/heroShop"] = HeroShop;
-        }
-
         // api/pet: upgradePet / evolvePet / toBattlePet (action, petId); the pet must be the player's
         private object Pet(Call call)
         {
@@ -101,75 +96,6 @@ namespace GameServer
                 Success = true,
                 costSoul = new BagItem { id = fragment, quantity = -need },
                 NewConfigId = pet.configId,
-            });
-        }
-
-        // purchaseHeroStore (key, count): count times the rftStore row's goods for its price (costType 0 gold,
-        // 1 diamond); a hero or pet (items 15000-15499, 16500-16999) is unlocked, other goods go to the items
-        // (equipment, item type 9, is not served here)
-        private object HeroShop(Call call)
-        {
-            UserData user = call.Player.Data;
-            int count;
-            JsonNode row = tables.Table("rftStore")[call.Args["key"] ?? ""];
-            if (row == null || !int.TryParse(call.Args["count"], out count) || count < 1
-                || (int)tables.Table("item")[row["goods"].ToString()]["type"] == 9)
-            {
-                return null;
-            }
-            int price = (int)row["costValue"] * count;
-            int costType = (int)row["costType"];
-            if (costType == 0 ? user.gold < price : user.diamond < price)
-            {
-                return new RewardResult { Success = false, Message = costType == 0 ? "金币不足" : "钻石不足" };
-            }
-            if (costType == 0)
-            {
-                user.gold -= price;
-            }
-            else
-            {
-                user.diamond -= price;
-            }
-            int goods = (int)row["goods"];
-            int quantity = (int)row["quantity"] * count;
-            int detail = (int)tables.Table("item")[goods.ToString()]["detail"];
-            if (goods >= 16500 && goods < 17000)
-            {
-                PetData pet = user.Pets.FirstOrDefault(p => p.configId == detail);
-                if (pet == null)
-                {
-                    user.Pets.Add(pet = new PetData { configId = detail });
-                }
-                pet.unlocked = true;
-                pet.level = 1;
-                pet.star = (int)tables.Table("pet")[detail.ToString()]["star"];
-            }
-            else if (goods >= 15000 && goods < 15500)
-            {
-                HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == detail);
-                if (hero == null)
-                {
-                    user.Heroes.Add(hero = new HeroData { id = user.Heroes.Count + 1, configID = detail, equip0 = -1, equip1 = -1, equip2 = -1, equip3 = -1 });
-                }
-                hero.unlocked = true;
-                hero.level = 1;
-                hero.star = (int)tables.Table("Hero")[detail.ToString()]["star"];
-            }
-            else
-            {
-                ItemData item = user.Items.FirstOrDefault(i => i.itemId == goods);
-                if (item == null)
-                {
-                    user.Items.Add(item = new ItemData { itemId = goods });
-                }
-                item.count += quantity;
-            }
-            return ResourcesAfter(user, new RewardResult
-            {
-                Success = true,
-                Rewards = new List<BagItem> { new BagItem { id = goods, quantity = quantity } },
-                Equips = new List<EquipData>(),
             });
         }
 
