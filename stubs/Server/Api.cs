@@ -27,6 +27,7 @@ namespace GameServer
             api["api/dailytask"] = call => TaskReport(call, "dailyTask");
             api["api/growthtask"] = call => TaskReport(call, "growthTask");
             api["api/activetask"] = call => TaskReport(call, "activetask");
+            AddActivityHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

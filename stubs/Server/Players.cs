@@ -220,13 +220,19 @@ namespace GameServer
             user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, task = uint.Parse(task), type = type });
         }
 
-        // the sign-in of the dailySign table (RMDEMO_Manager.IsNeedSignIn): one '0' (not signed) or '1' per day since
-        // its start, up to today
+        // the sign-in of this period of the dailySign table (SignMenu, RMDEMO_Manager.IsNeedSignIn): one '0' (not
+        // signed) or '1' for each day of the period, each extraReward box and the refill; a new period starts over
         private string SignData(UserData user)
         {
-            DateTime start = DateTime.Parse((string)tables.Table("dailySign")["startTime"]);
-            int days = (int)Math.Floor((DateTime.Now - start).TotalDays) + 1;
-            return (user.signDataNew ?? "").PadRight(Math.Max(days, 0), '0');
+            int length = tables.Table("dailySign")["loginReward"].AsArray().Count
+                + tables.Table("dailySign")["extraReward"].AsArray().Count + 1;
+            DateTime period;
+            if (!signPeriods.TryGetValue(user.id, out period) || period != SignPeriodStart() || user.signDataNew == null)
+            {
+                signPeriods[user.id] = SignPeriodStart();
+                user.signDataNew = new string('0', length);
+            }
+            return user.signDataNew;
         }
 
         // what the friends list and the pushes show of a player

@@ -447,7 +447,7 @@ public class RMDEMO_Manager : SparkSingleton<RMDEMO_Manager>
 
         int day = (int)Mathf.Floor((float)(now - startTime).TotalDays);
 
-        return UserData.Instance.signDataNew[day] == '0';
+        return UserData.Instance.signDataNew[day % DailySignConfig.Instance.loginReward.Count] == '0';
 
     }
     

@@ -11,6 +11,8 @@ public class ActivityMenuLogic2 : URMenuBase, IWaitEvent
 
     public UIToggle[] Tabs;
     public GameObject[] Pages;
+    // the days of the week check-in page
+    public MiniActivityMenuLogic[] WeekDays;
 
     private bool closed = false;
 
@@ -18,6 +20,17 @@ public class ActivityMenuLogic2 : URMenuBase, IWaitEvent
     {
         base.onStart();
         ShowPage(menindex);
+        StartCoroutine(InitWeekDays());
+    }
+
+    // Each day of the week check-in with its rewards, once the week's rewards are fetched.
+    System.Collections.IEnumerator InitWeekDays()
+    {
+        yield return StartCoroutine(WeekRewardConfig.BuildWeekRewardInstance());
+        for (int i = 0; i < WeekDays.Length; i++)
+        {
+            WeekDays[i].Init(i, WeekRewardConfig.Instance.GetReward(i + 1));
+        }
     }
 
     // The login package's days are over: the days since registering went past its rewards.
@@ -52,6 +65,10 @@ public class ActivityMenuLogic2 : URMenuBase, IWaitEvent
         for (int i = 0; i < Pages.Length; i++)
         {
             Pages[i].SetActive(i == index);
+        }
+        if (index < Pages.Length && Pages[index].GetComponent<SignMenu>() != null)
+        {
+            Pages[index].GetComponent<SignMenu>().Init();
         }
     }
 
