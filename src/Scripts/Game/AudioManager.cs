@@ -51,13 +51,16 @@ public class AudioManager : SparkSingleton<AudioManager>
         musicPlaying = false;
     }
 
+    // the volumes are the player's settings too (UserConfig, which the settings menu reads them back from)
     public void SetBgmVolume(float volume)
     {
         bgmVolume = volume;
+        RalbeTia.GameConfig.UserConfig.Instance.SetBgmVolume(volume);
     }
 
     public void SetSoundVolume(float volume)
     {
         soundVolume = volume;
+        RalbeTia.GameConfig.UserConfig.Instance.SetSoundVolume(volume);
     }
 }
