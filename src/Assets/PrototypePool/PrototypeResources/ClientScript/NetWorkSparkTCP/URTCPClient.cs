@@ -464,13 +464,12 @@ public class URTCPClient : SparkTCPClient
         }
         try
         {
-
-            this._socket.Send(sendBuffer.GetBuffer(), (int)sendBuffer.Position, 0);
-
             if (task != null && task.rpc_id > 0)
             {
                 this.rpcQueue.Add((byte)task.rpc_id, task);
             }
+
+            this._socket.Send(sendBuffer.GetBuffer(), (int)sendBuffer.Position, 0);
 
 
         }
