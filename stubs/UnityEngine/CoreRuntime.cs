@@ -368,7 +368,8 @@ namespace UnityEngine
                     case WaitForEndOfFrame _: c.kind = WaitKind.EndOfFrame; return;
                     case WaitForFixedUpdate _: c.kind = inFixedStep ? WaitKind.NextFrame : WaitKind.Fixed; return;
                     case Coroutine other:
-                        if (other.state.done) continue;
+                        // one already finished still takes the frame (a loop that waits on one never spins in place)
+                        if (other.state.done) { c.kind = WaitKind.NextFrame; return; }
                         c.kind = WaitKind.Coroutine; c.waitingOn = other.state; return;
                     case AsyncOperation op:
                         c.kind = WaitKind.Async; c.operation = op; return;
