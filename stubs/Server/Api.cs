@@ -34,6 +34,7 @@ namespace GameServer
             AddHeroPropHandlers();
             AddLevelSelectHandlers();
             AddShopHandlers();
+            AddActivityHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
