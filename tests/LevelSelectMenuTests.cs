@@ -13,7 +13,7 @@ namespace Tests
     public class LevelSelectMenuTests
     {
         // The player's progress on the server and in the client (the stand-in's new player has passed no level,
-        // bestLevel -1; the level select opens from level 0 on), then btnPVE once the main menu has loaded.
+        // bestLevel 0; the level select opens from level 0 on), then btnPVE once the main menu has loaded.
         static void OpenLevelSelect(Lobby lobby, int bestLevel, int starBestLevel, int starredLevels)
         {
             foreach (UserData user in new[] { lobby.Record, UserData.Instance })

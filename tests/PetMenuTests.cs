@@ -38,10 +38,11 @@ namespace Tests
         }
 
         [Fact]
-        public void LockedForANewPlayer()
+        public void LockedBeforeTheFirstLevelIsOpen()
         {
             using (var lobby = new Lobby())
             {
+                lobby.Record.bestLevel = UserData.Instance.bestLevel = -1;
                 Lobby.Click("btnMounts");
                 Assert.True(Lobby.Until(() => Lobby.CommonMenu(t => t.Contains("通过第1关后开放")) != null));
                 Assert.Null(Lobby.Menu<PetMenuLogic>());

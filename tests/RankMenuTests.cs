@@ -17,7 +17,8 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 PlayerRankManager.rankGroupList = null; // another test's server may have filled it
-                uint friend = lobby.Server.AskFriend("friend-" + Guid.NewGuid().ToString("N"), UserData.Instance.id);
+                string passport = "friend-" + Guid.NewGuid().ToString("N");
+                uint friend = lobby.Server.AskFriend(passport, UserData.Instance.id);
                 Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "2"));
                 Lobby.Click("btnMail");
                 Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() != null && Lobby.Active("SystemList") == null));
@@ -30,7 +31,7 @@ namespace Tests
 
                 Lobby.Click("btnRank");
                 Assert.True(Lobby.Until(() => Rows().Length == 2));
-                Assert.Contains(friend.ToString(), Rows());
+                Assert.Contains(passport, Rows());
                 Assert.Contains(UserData.Instance.name, Rows());
                 Engine.Frame(1f / 60f); // the rows' start wires their buttons
                 Lobby.Click("BtnSendHp");

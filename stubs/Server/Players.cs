@@ -118,7 +118,7 @@ namespace GameServer
             Player player;
             if (!players.TryGetValue(passport, out player))
             {
-                player = new Player { Passport = passport, Data = NewUser(++lastUserId) };
+                player = new Player { Passport = passport, Data = NewUser(++lastUserId, passport) };
                 player.Mails.Add(WelcomeMail());
                 players[passport] = player;
                 playersById[player.Data.id] = player;
@@ -126,16 +126,17 @@ namespace GameServer
             return player;
         }
 
-        // A new player: named by its id, no level passed yet (bestLevel -1, as the main menu reads it), with
-        // the heroes, pets and props that cost nothing in the tables, today's daily tasks and the first growth task of
-        // each series.
-        private UserData NewUser(uint id)
+        // A new player, as the tutorial and the naming leave one (they are not played here: RMDEMO_Manager sends a
+        // player still named by its id, with bestLevel 0, to them): named after its passport, the first level open
+        // (bestLevel 0), with the heroes, pets and props that cost nothing in the tables, today's daily tasks and the
+        // first growth task of each series.
+        private UserData NewUser(uint id, string passport)
         {
             UserData user = new UserData
             {
                 id = id,
-                name = id.ToString(),
-                bestLevel = -1,
+                name = passport,
+                bestLevel = 0,
                 registerTime = Now(),
                 gold = NewGold,
                 diamond = NewDiamond,
