@@ -1,6 +1,7 @@
 // The start: does Unity's part for the game's scripts. Creates the first scene's objects, runs the frame loop in
-// real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `dump` prints the
-// active UI objects with their label texts, `quit` ends. Debug.Log goes to standard output.
+// real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `type <object> <text>`
+// puts the text in that object's input (UIInput), `dump` prints the active UI objects with their label texts, `quit`
+// ends. Debug.Log goes to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -50,26 +51,41 @@ static class Program
             case "dump":
                 foreach (Transform root in RootsOf(UnityEngine.Object.FindObjectsOfType<Transform>())) Dump(root, 0);
                 return true;
+            case "type":
+                string name = arg.Split(' ')[0];
+                UIInput field = Find(name)?.GetComponent<UIInput>();
+                if (field == null) Console.WriteLine("no active input " + name);
+                else field.value = arg.Substring(name.Length).Trim();
+                return true;
             case "click":
+            case "press":
                 GameObject target = Find(arg);
                 if (target == null) Console.WriteLine("no active object " + arg);
-                else UICamera.Notify(target, "OnClick", null);
+                else if (verb == "click") UICamera.Notify(target, "OnClick", null);
+                else
+                {
+                    UICamera.Notify(target, "OnPress", true);
+                    UICamera.Notify(target, "OnPress", false);
+                }
                 return true;
             default:
-                Console.WriteLine("commands: click <object name or path>, dump, quit");
+                Console.WriteLine("commands: click <object name or path>[#n], press <object>, type <input name or path> <text>, dump, quit");
                 return true;
         }
     }
 
     static Transform[] RootsOf(Transform[] all) { return all.Where(t => t.parent == null).ToArray(); }
 
-    // An object is looked for by path from a root, else by name anywhere among the active objects.
+    // An object is looked for by path from a root, else by name anywhere among the active objects; "<name>#n" is the
+    // n-th of them (from 0), for the items of a list.
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name);
+        int hash = name.LastIndexOf('#'), index = 0;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+        GameObject go = index == 0 ? GameObject.Find(name) : null;
         if (go != null) return go;
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .FirstOrDefault(g => g.name == name || Path(g.transform).EndsWith("/" + name));
+            .Where(g => g.name == name || Path(g.transform).EndsWith("/" + name)).Skip(index).FirstOrDefault();
     }
 
     static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

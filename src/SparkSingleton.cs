@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // Base of the managers: Instance finds the object in the scene, or creates one named after T that is kept across
-// scene loads (not a level's own settings). instance stays null while there is none (a subclass's Awake reads it to know whether it is the first).
+// scene loads (not a level's own settings). instance stays null while there is none (a subclass's Awake reads it to
+// know whether it is the first).
 // Subclasses declare their own Awake, so nothing here depends on Awake.
 public class SparkSingleton<T> : SparkBehaviour where T : SparkSingleton<T>
 {

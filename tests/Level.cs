@@ -8,19 +8,20 @@ namespace Tests
     // trigger, the end point, the level's PVELevelConfig and PVEBattleInit with its AI, as the designer placed them.
     public static class Level
     {
-        public static void PlaceOnLoad(string scene, int level, float length = 30f)
+        // the level's AI start behind the player, or (ahead) near the end
+        public static void PlaceOnLoad(string scene, int level, float length = 30f, int ais = 1, bool ahead = false)
         {
             System.Action<Scene, LoadSceneMode> place = null;
             place = (loaded, mode) =>
             {
                 if (loaded.name != scene) return;
                 SceneManager.sceneLoaded -= place;
-                Place(level, length);
+                Place(level, length, ais, ahead);
             };
             SceneManager.sceneLoaded += place;
         }
 
-        static void Place(int level, float length)
+        static void Place(int level, float length, int ais, bool ahead)
         {
             var ground = new GameObject("Ground");
             ground.tag = "Ground";
@@ -32,15 +33,20 @@ namespace Tests
             Trigger<StartTrigger>("StartTrigger", 1f);
             Trigger<EndPointCheck>("EndPointCheck", length);
 
-            var ai = Object.Instantiate(Resources.Load<GameObject>("Client/Character/AIBase"));
-            ai.transform.position = new Vector3(-1, 0.6f, 0);
-            ai.SetActive(false);
+            var heroes = new List<AI>();
+            for (int i = 0; i < ais; i++)
+            {
+                var ai = Object.Instantiate(Resources.Load<GameObject>("Client/Character/AIBase"));
+                ai.transform.position = new Vector3(ahead ? length - 3 - i : -1 - i, 0.6f, 0);
+                ai.SetActive(false);
+                heroes.Add(ai.GetComponent<AI>());
+            }
 
             var go = new GameObject("Level");
             go.SetActive(false);
             go.AddComponent<PVELevelConfig>().level = level;
             PVEBattleInit init = go.AddComponent<PVEBattleInit>();
-            init.MainTaskHeros = new List<AI> { ai.GetComponent<AI>() };
+            init.MainTaskHeros = heroes;
             init.StarTaskHeros = new List<AI>();
             go.SetActive(true);
         }

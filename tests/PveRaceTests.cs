@@ -5,27 +5,74 @@ using Xunit;
 
 namespace Tests
 {
+    // A PVE race from the main menu: level select -> api/gamelevel -> LoadingSceneMenu -> the level (placed on its
+    // scene's load) -> the race -> the result reported -> the result menu.
     [Collection("Engine")]
     public class PveRaceTests
     {
+        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
+
+        // the level select's Start on level 0, its scene placed as its designer made it
+        static void StartRace(int ais = 1, bool ahead = false)
+        {
+            Level.PlaceOnLoad("Map_0_0", 0, 30f, ais, ahead);
+            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+            Lobby.Click("btnPVE");
+            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
+                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
+            Lobby.Click("UnLockLevel");
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+        }
+
         [Fact]
-        public void Race_RunsFromTheStartToTheResult()
+        public void Race_RunsFromLevelSelectToTheResult_AndTheRecordHasIt()
         {
             using (var lobby = new Lobby())
             {
-                Level.PlaceOnLoad("Map_0_0", 0);
-                // TEMP: what level select does after api/gamelevel
-                ClientBattleManager.LevelToken = "t";
-                var players = (System.Collections.IDictionary)typeof(GameServer.Server).GetField("playersById", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lobby.Server);
-                var pl = players[UserData.Instance.id]; pl.GetType().GetField("LevelToken").SetValue(pl, "t");
-                SparkSingleton<PlayerPrefsManager>.Instance.SetInt("targetLevel", 0);
-                SparkSingleton<PlayerPrefsManager>.Instance.SetInt("targetMode", 0);
-                SparkSingleton<UIManager>.Instance.unpopAll();
-                SparkSingleton<UIManager>.Instance.popMenu<LoadingSceneMenuLogic>("LoadingSceneMenu").sceneName = "Map_0_0";
-                Assert.True(Lobby.Until(() => Player.Instance != null, 2000), "no hero; errors: " + string.Join(" | ", Engine.Errors));
-                for (int i = 0; i < 20; i++) { Lobby.Until(() => false, 30); var pc = Player.Instance.transform.Find("PhysicalCheck/PhysicalAttribute3"); System.Console.WriteLine("DBG " + Player.Instance.transform.position + " v=" + Player.Instance.GetComponent<Rigidbody2D>().velocity + " col=" + pc.gameObject.activeInHierarchy + " r=" + pc.GetComponent<CircleCollider2D>().radius + " ground=" + GameObject.Find("Ground")?.transform.position + " menus=" + string.Join(",", SparkSingleton<UIManager>.Instance.transform.Cast<Transform>().Select(t => t.name))); }
-                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000),
-                    "no result; x=" + Player.Instance.transform.position + " attr=" + (Player.Instance.heroAttr.attackValueAdd == null) + (Player.Instance.heroAttr.critical == null) + " comps=" + string.Join(",", Player.Instance.GetComponents<Component>().Select(c => c.GetType().Name)) + " errors: " + string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split((char)10).Take(3))).Distinct()));
+                int gold = lobby.Record.gold;
+                StartRace();
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Errors());
+                Assert.Equal(1, lobby.Record.bestLevel);
+                Assert.True(lobby.Record.gold > gold);
+                Assert.Equal(lobby.Record.gold, UserData.Instance.gold);
+                Assert.Equal(3, UserData.Instance.Levels.Single(l => l.level == 0).easyStar);
+                Assert.True(Lobby.Until(() => Lobby.Active("btnReturn") != null, 1000), Errors());
+                Lobby.Click("btnReturn");
+                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Errors());
+            }
+        }
+    
+
+        // two AI finish before the player: the main condition (finish among the first two) fails, the server answers
+        // a lost race and the lose menu leads back to level select
+        [Fact]
+        public void LostRace_ShowsTheLoseMenu_AndTheLevelStaysNew()
+        {
+            using (var lobby = new Lobby())
+            {
+                StartRace(2, true);
+                Assert.True(Lobby.Until(() => Lobby.Menu<LoseMenuLogicPVE>() != null, 6000), Errors());
+                Assert.Equal(0, lobby.Record.bestLevel);
+                Assert.Empty(lobby.Record.Levels);
+                Lobby.Click("btnConfirm");
+                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Errors());
+            }
+        }
+
+        // pause from the HUD, then quit: the main menu comes back; the race is not reported
+        [Fact]
+        public void Pause_ThenQuit_GoesBackToTheMainMenu()
+        {
+            using (var lobby = new Lobby())
+            {
+                StartRace();
+                UICamera.Notify(Lobby.Active("btnPause"), "OnPress", true); // the HUD answers presses
+                Assert.True(Lobby.Until(() => Lobby.Menu<PauseMenuLogicPVE>() != null), Errors());
+                Assert.True(Lobby.Until(() => Time.timeScale == 0f));
+                Lobby.Click("btnQuit");
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<PauseMenuLogicPVE>() == null, 3000), Errors());
+                Assert.Equal(1f, Time.timeScale);
+                Assert.Equal(0, lobby.Record.bestLevel);
             }
         }
     }

@@ -122,23 +122,25 @@ namespace GameServer
             Player player;
             if (!players.TryGetValue(passport, out player))
             {
-                player = new Player { Passport = passport, Data = NewUser(++lastUserId) };
+                player = new Player { Passport = passport, Data = NewUser(++lastUserId, passport) };
+                player.Mails.Add(WelcomeMail());
                 players[passport] = player;
                 playersById[player.Data.id] = player;
             }
             return player;
         }
 
-        // A new player: named by its id, no level passed yet (bestLevel -1, as the main menu reads it), with
-        // the heroes, pets and props that cost nothing in the tables, today's daily tasks and the first growth task of
-        // each series.
-        private UserData NewUser(uint id)
+        // A new player, as the tutorial and the naming leave one (they are not played here: RMDEMO_Manager sends a
+        // player still named by its id, with bestLevel 0, to them): named after its passport, the first level open
+        // (bestLevel 0), with the heroes, pets and props that cost nothing in the tables, today's daily tasks and the
+        // first growth task of each series.
+        private UserData NewUser(uint id, string passport)
         {
             UserData user = new UserData
             {
                 id = id,
-                name = id.ToString(),
-                bestLevel = -1,
+                name = passport,
+                bestLevel = 0,
                 registerTime = Now(),
                 gold = NewGold,
                 diamond = NewDiamond,
@@ -192,12 +194,11 @@ namespace GameServer
                     user.Pets.Add(new PetData { configId = int.Parse(pet.Key), level = 1, star = star, unlocked = true });
                 }
             }
+            // every prop, locked unless it costs nothing (the prop menu looks each one up)
             foreach (KeyValuePair<string, JsonNode> prop in tables.Table("propUnlock"))
             {
-                if ((int)prop.Value["value"] == 0 && prop.Value["costValue"].AsArray().All(c => (int)c == 0))
-                {
-                    user.Props.Add(new PropData { id = user.Props.Count + 1, propCfg = int.Parse(prop.Key), unlocked = true });
-                }
+                bool free = (int)prop.Value["value"] == 0 && prop.Value["costValue"].AsArray().All(c => (int)c == 0);
+                user.Props.Add(new PropData { id = user.Props.Count + 1, propCfg = int.Parse(prop.Key), unlocked = free });
             }
             user.currentHeroCfg = (ushort)user.Heroes[0].configID;
             user.currentPetCfg = (ushort)user.Pets[0].configId;
@@ -226,13 +227,19 @@ namespace GameServer
             user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, task = uint.Parse(task), type = type });
         }
 
-        // the sign-in of the dailySign table (RMDEMO_Manager.IsNeedSignIn): one '0' (not signed) or '1' per day since
-        // its start, up to today
+        // the sign-in of this period of the dailySign table (SignMenu, RMDEMO_Manager.IsNeedSignIn): one '0' (not
+        // signed) or '1' for each day of the period, each extraReward box and the refill; a new period starts over
         private string SignData(UserData user)
         {
-            DateTime start = DateTime.Parse((string)tables.Table("dailySign")["startTime"]);
-            int days = (int)Math.Floor((DateTime.Now - start).TotalDays) + 1;
-            return (user.signDataNew ?? "").PadRight(Math.Max(days, 0), '0');
+            int length = tables.Table("dailySign")["loginReward"].AsArray().Count
+                + tables.Table("dailySign")["extraReward"].AsArray().Count + 1;
+            DateTime period;
+            if (!signPeriods.TryGetValue(user.id, out period) || period != SignPeriodStart() || user.signDataNew == null)
+            {
+                signPeriods[user.id] = SignPeriodStart();
+                user.signDataNew = new string('0', length);
+            }
+            return user.signDataNew;
         }
 
         // what the friends list and the pushes show of a player
