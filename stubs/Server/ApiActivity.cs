@@ -45,7 +45,7 @@ namespace GameServer
             }
             user.signDataNew = sign.Remove(today, 1).Insert(today, "1");
             JsonNode reward = tables.Table("dailySign")["loginReward"][today];
-            return GiveActivityRewards(user, new[] { (int)reward["item"] }, new[] { (int)reward["quantity"] });
+            return Rewarded(user, new[] { new BagItem { id = (int)reward["item"], quantity = (int)reward["quantity"] } });
         }
 
         // RequestRefillSign (no parameters): the first day of the period missed before today signed, its loginReward
@@ -66,7 +66,7 @@ namespace GameServer
             }
             user.signDataNew = sign.Remove(missed, 1).Insert(missed, "1").Remove(sign.Length - 1) + "1";
             JsonNode reward = tables.Table("dailySign")["loginReward"][missed];
-            return GiveActivityRewards(user, new[] { (int)reward["item"] }, new[] { (int)reward["quantity"] });
+            return Rewarded(user, new[] { new BagItem { id = (int)reward["item"], quantity = (int)reward["quantity"] } });
         }
 
         // RequestBonusSignReward (index): the index-th box opened once the period has that many days signed, its
@@ -91,8 +91,8 @@ namespace GameServer
                 return new RewardResult { Success = false, Message = "签到天数不够" };
             }
             user.signDataNew = sign.Remove(days.Count + index, 1).Insert(days.Count + index, "1");
-            return GiveActivityRewards(user, boxes[index]["extraItem"].AsArray().Select(i => (int)i),
-                boxes[index]["extraQuantity"].AsArray().Select(q => (int)q));
+            return Rewarded(user, boxes[index]["extraItem"].AsArray()
+                .Select((item, i) => new BagItem { id = (int)item, quantity = (int)boxes[index]["extraQuantity"][i] }));
         }
 
         // SendFirstWeekSignRequest (Id): the login package of today (the Id-th day since registering, Id-1 in the
@@ -115,7 +115,7 @@ namespace GameServer
                 return new RewardResult { Success = false, Message = "今日已完成签到" };
             }
             user.checkInData.weekDaysStr = int.Parse(day.ToString() + user.checkInData.weekDaysStr);
-            return GiveActivityRewards(user, new[] { (int)reward["item"] }, new[] { (int)reward["quantity"] });
+            return Rewarded(user, new[] { new BagItem { id = (int)reward["item"], quantity = (int)reward["quantity"] } });
         }
 
         // getWeekCheckAll (no parameters): the week's rewards, the JSON WeekRewardConfig reads: day n (1-7) gives the
@@ -123,10 +123,10 @@ namespace GameServer
         // weekCheckData.weekCheckStr), its reward given
         private object WeekCheckIn(Call call)
         {
-            List<JsonNode> loots = tables.Table("loot").Select(l => l.Value).ToList();
+            List<KeyValuePair<string, JsonNode>> loots = tables.Table("loot").ToList();
             if (call.Args["timOfAllCheck"] == null)
             {
-                Dictionary<string, JsonNode> config = Enumerable.Range(1, 7).ToDictionary(d => d.ToString(), d => loots[d - 1]);
+                Dictionary<string, JsonNode> config = Enumerable.Range(1, 7).ToDictionary(d => d.ToString(), d => loots[d - 1].Value);
                 return new CommonResult { Success = true, Message = JsonSerializer.Serialize(config, Json) };
             }
             UserData user = call.Player.Data;
@@ -140,120 +140,13 @@ namespace GameServer
                 return new RewardResult { Success = false, Message = "领取过了哦" };
             }
             user.weekCheckData.weekCheckStr |= (byte)(1 << (day - 1));
-            return GiveActivityRewards(user, loots[day - 1]["item"].AsArray().Select(i => (int)i),
-                loots[day - 1]["quantity"].AsArray().Select(q => (int)q));
+            return Rewarded(user, Loot(loots[day - 1].Key));
         }
 
         // whole days (UTC dates) from the player's registering to today
         private static int DaysSinceRegister(UserData user)
         {
             return (DateTime.UtcNow.Date - DateTimeOffset.FromUnixTimeSeconds(user.registerTime).UtcDateTime.Date).Days;
-        }
-
-        // The rewards put on the record as UserData.processSpecialItems takes them: gold, diamonds, energy, experience
-        // (levels raised by the accountLevel table), a hero or pet unlocked (or its fragments when it already is), a
-        // time-limited card's end moved on by its days (the reward then carries the end, as the client reads it), any
-        // other item counted; the answer carries the resources after it.
-        private RewardResult GiveActivityRewards(UserData user, IEnumerable<int> items, IEnumerable<int> quantities)
-        {
-            List<BagItem> rewards = items.Zip(quantities, (id, quantity) => new BagItem { id = id, quantity = quantity }).ToList();
-            foreach (BagItem reward in rewards)
-            {
-                JsonNode item = tables.Table("item")[reward.id.ToString()];
-                int detail = (int)item["detail"];
-                if (reward.id == 10000)
-                {
-                    user.gold += reward.quantity;
-                }
-                else if (reward.id == 10001)
-                {
-                    user.diamond += reward.quantity;
-                }
-                else if (reward.id == 10005)
-                {
-                    user.energy += reward.quantity;
-                }
-                else if (reward.id == 10007)
-                {
-                    user.exp += reward.quantity;
-                    JsonObject levels = tables.Table("accountLevel");
-                    int needed = 0;
-                    for (int level = 0; level <= user.level; level++)
-                    {
-                        needed += levels.ContainsKey(level.ToString()) ? (int)levels[level.ToString()] : 0;
-                    }
-                    while (levels.ContainsKey(user.level.ToString()) && user.exp >= needed)
-                    {
-                        user.level++;
-                        needed += levels.ContainsKey(user.level.ToString()) ? (int)levels[user.level.ToString()] : 0;
-                    }
-                }
-                else if (reward.id >= 15000 && reward.id < 15500 && !user.Heroes.Any(h => h.configID == detail && h.unlocked))
-                {
-                    user.Heroes.RemoveAll(h => h.configID == detail);
-                    user.Heroes.Add(new HeroData
-                    {
-                        id = user.Heroes.Count + 1,
-                        configID = detail,
-                        level = 1,
-                        star = (int)tables.Table("Hero")[detail.ToString()]["star"],
-                        unlocked = true,
-                        equip0 = -1,
-                        equip1 = -1,
-                        equip2 = -1,
-                        equip3 = -1,
-                    });
-                }
-                else if (reward.id >= 16500 && reward.id < 17000 && !user.Pets.Any(p => p.configId == detail && p.unlocked))
-                {
-                    user.Pets.RemoveAll(p => p.configId == detail);
-                    int star = (int)tables.Table("pet")[detail.ToString()]["star"];
-                    user.Pets.Add(new PetData { configId = detail, level = 1, star = star, unlocked = true });
-                }
-                else if (reward.id >= 13000 && reward.id < 14000)
-                {
-                    ItemData card = ActivityItem(user, reward.id);
-                    card.count = Math.Max(card.count, Now()) + reward.quantity * 24 * 3600;
-                    reward.quantity = card.count;
-                }
-                else
-                {
-                    int id = reward.id;
-                    int quantity = reward.quantity;
-                    if (reward.id >= 15000 && reward.id < 15500 || reward.id >= 16500 && reward.id < 17000)
-                    {
-                        // an unlocked hero or pet comes as its fragments, as many as its star gives (GetFragmentByStar)
-                        JsonNode config = tables.Table(reward.id < 15500 ? "Hero" : "pet")[detail.ToString()];
-                        int star = (int)config["star"];
-                        id = (int)config["fragment"];
-                        quantity = star == 1 ? 7 : star == 2 ? 18 : 30;
-                    }
-                    ActivityItem(user, id).count += quantity;
-                }
-            }
-            return new RewardResult
-            {
-                Success = true,
-                Message = string.Empty,
-                Rewards = rewards,
-                Equips = new List<EquipData>(),
-                Gold = user.gold,
-                Diamond = user.diamond,
-                Energy = user.energy,
-                Stamia = user.hp,
-            };
-        }
-
-        // the player's item of that id, added at 0 when there is none
-        private static ItemData ActivityItem(UserData user, int id)
-        {
-            ItemData item = user.Items.FirstOrDefault(i => i.itemId == id);
-            if (item == null)
-            {
-                item = new ItemData { itemId = id, count = 0 };
-                user.Items.Add(item);
-            }
-            return item;
         }
     }
 }

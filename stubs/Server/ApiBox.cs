@@ -75,15 +75,15 @@ namespace GameServer
             bool free = !continuous && (gold ? box.gbLastTimes > 0 && box.gbNextTime <= now : box.dbNextTime <= now);
             int cost = gold ? BoxGoldCost : BoxDiamondCost;
             int price = free ? 0 : continuous ? (int)Math.Round(cost * BoxContinuousTimes * BoxDiscount) : cost;
-            if ((gold ? user.gold : user.diamond) < price)
+            if (Owned(user, gold ? 10000 : 10001) < price)
             {
                 return new LotteryRewardResult { Success = false, Message = gold ? "胜利币不足" : "钻石不足" };
             }
-            BoxPay(user, gold ? 10000 : 10001, price);
-            List<BagItem> rewards = new List<BagItem> { new BagItem { id = -1 } };
+            Pay(user, gold ? 10000 : 10001, price);
+            List<BagItem> draws = new List<BagItem>();
             for (int i = 0; i < (continuous ? BoxContinuousTimes : 1); i++)
             {
-                rewards.Add(BoxGive(user, BoxDraw(!gold && ++user.diamondLotteryCount % 10 == 0 ? 1 : 0)));
+                draws.Add(BoxDraw(!gold && ++user.diamondLotteryCount % 10 == 0 ? 1 : 0));
             }
             if (free && gold)
             {
@@ -94,22 +94,22 @@ namespace GameServer
             {
                 box.dbNextTime = now + BoxFreeInterval;
             }
-            LotteryRewardResult result = BoxResult(new LotteryRewardResult(), user, rewards);
-            result.DiamondLotteryCount = user.diamondLotteryCount;
-            result.Message = (gold ? box.gbNextTime : box.dbNextTime).ToString();
-            return result;
+            return Rewarded(user, draws, new BagItem { id = -1 }, new LotteryRewardResult
+            {
+                DiamondLotteryCount = user.diamondLotteryCount,
+                Message = (gold ? box.gbNextTime : box.dbNextTime).ToString(),
+            });
         }
 
         // GetFragBox (ItemID): FragCost fragments of a hero or pet for a draw of lottery group 2
         private object StoneBox(UserData user, int itemId)
         {
-            ItemData fragments = user.Items.FirstOrDefault(i => i.itemId == itemId);
-            if (fragments == null || fragments.count < BoxFragCost)
+            if (Owned(user, itemId) < BoxFragCost)
             {
                 return new RewardResult { Success = false, Message = "斗魂不足" };
             }
-            fragments.count -= BoxFragCost;
-            return BoxResult(new RewardResult(), user, new List<BagItem> { BoxGive(user, BoxDraw(2)) });
+            Pay(user, itemId, BoxFragCost);
+            return Rewarded(user, new[] { BoxDraw(2) });
         }
 
         // GetTreasureBox (IsContinuous): one draw of every lottery group for a key or TreasureOnce diamonds, or ten
@@ -122,27 +122,14 @@ namespace GameServer
             {
                 return null;
             }
-            ItemData key = user.Items.FirstOrDefault(i => i.itemId == TreasureKey && i.count > 0);
+            bool key = !continuous && Owned(user, TreasureKey) > 0;
             int price = continuous ? TreasureTenth : TreasureOnce;
-            if ((continuous || key == null) && user.diamond < price)
+            if (!key && user.diamond < price)
             {
                 return new RewardResult { Success = false, Message = "钻石不足" };
             }
-            List<BagItem> rewards = new List<BagItem>();
-            if (!continuous && key != null)
-            {
-                key.count--;
-                rewards.Add(new BagItem { id = TreasureKey, quantity = -1 });
-            }
-            else
-            {
-                rewards.Add(BoxPay(user, 10001, price));
-            }
-            for (int i = 0; i < (continuous ? BoxContinuousTimes : 1); i++)
-            {
-                rewards.Add(BoxGive(user, BoxDraw(-1)));
-            }
-            return BoxResult(new RewardResult(), user, rewards);
+            return Rewarded(user, Enumerable.Range(0, continuous ? BoxContinuousTimes : 1).Select(i => BoxDraw(-1)),
+                key ? Pay(user, TreasureKey, 1) : Pay(user, 10001, price));
         }
 
         // getFirstChargeFragment (userid): once the player has paid, the first charge's pet
@@ -158,8 +145,7 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "已经领取过了" };
             }
-            BagItem gift = BoxGive(user, new BagItem { id = FirstChargePet, quantity = 1 });
-            return BoxResult(new RewardResult(), user, new List<BagItem> { gift });
+            return Rewarded(user, new[] { new BagItem { id = FirstChargePet, quantity = 1 } });
         }
 
         // Request24hourActive (no parameters): the first day's gift (the record's task of type First24Reward, val its
@@ -180,14 +166,8 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "钻石不足" };
             }
-            List<BagItem> rewards = new List<BagItem> { BoxPay(user, 10001, First24Price) };
-            JsonNode loot = tables.Table("loot")[First24Loot];
-            for (int i = 0; i < loot["item"].AsArray().Count; i++)
-            {
-                rewards.Add(BoxGive(user, new BagItem { id = (int)loot["item"][i], quantity = (int)loot["quantity"][i] }));
-            }
             task.rewardGot = true;
-            return BoxResult(new RewardResult(), user, rewards);
+            return Rewarded(user, Loot(First24Loot), Pay(user, 10001, First24Price));
         }
 
         // a draw from the lottery rows of that group (-1: every row)
@@ -199,85 +179,6 @@ namespace GameServer
             JsonNode row = rows.First(r => (pick -= (int)r["weight"]) < 0);
             string id = tables.Table("item").First(i => (string)i.Value["name"] == (string)row["name"]).Key;
             return new BagItem { id = int.Parse(id), quantity = boxRandom.Next((int)row["minimum"], (int)row["limit"] + 1) };
-        }
-
-        // the price in gold (10000) or diamonds (10001), taken off
-        private static BagItem BoxPay(UserData user, int currency, int price)
-        {
-            if (currency == 10000)
-            {
-                user.gold -= price;
-            }
-            else
-            {
-                user.diamond -= price;
-            }
-            return new BagItem { id = currency, quantity = -price };
-        }
-
-        // The item given to the record as the client's processSpecialItems counts it: gold and diamonds (item types
-        // 1, 2) to the upper bar; a hero or pet (item types 33, 35) unlocked, or its fragments (7, 18 or 30 by its
-        // star) when it is unlocked already; anything else to the bag.
-        private BagItem BoxGive(UserData user, BagItem item)
-        {
-            JsonNode config = tables.Table("item")[item.id.ToString()];
-            int type = (int)config["type"];
-            int detail = (int)config["detail"];
-            HeroData hero = user.Heroes.FirstOrDefault(h => h.configID == detail);
-            PetData pet = user.Pets.FirstOrDefault(p => p.configId == detail);
-            if (type == 1 || type == 2)
-            {
-                user.gold += type == 1 ? item.quantity : 0;
-                user.diamond += type == 2 ? item.quantity : 0;
-                return item;
-            }
-            if ((type == 33 && (hero == null || !hero.unlocked)) || (type == 35 && (pet == null || !pet.unlocked)))
-            {
-                JsonNode spec = tables.Table(type == 33 ? "Hero" : "pet")[detail.ToString()];
-                if (type == 33)
-                {
-                    user.Heroes.Remove(hero);
-                    user.Heroes.Add(new HeroData { id = user.Heroes.Count + 1, configID = detail, level = 1, star = (int)spec["star"],
-                        unlocked = true, equip0 = -1, equip1 = -1, equip2 = -1, equip3 = -1 });
-                }
-                else
-                {
-                    user.Pets.Remove(pet);
-                    user.Pets.Add(new PetData { configId = detail, level = 1, star = (int)spec["star"], unlocked = true });
-                }
-                return item;
-            }
-            BagItem given = item;
-            if (type == 33 || type == 35)
-            {
-                int star = type == 33 ? hero.star : pet.star;
-                JsonNode spec = tables.Table(type == 33 ? "Hero" : "pet")[detail.ToString()];
-                given = new BagItem { id = (int)spec["fragment"], quantity = star == 1 ? 7 : star == 2 ? 18 : 30 };
-            }
-            ItemData bag = user.Items.FirstOrDefault(i => i.itemId == given.id);
-            if (bag == null)
-            {
-                user.Items.Add(new ItemData { itemId = given.id, count = given.quantity });
-            }
-            else
-            {
-                bag.count += given.quantity;
-            }
-            return item;
-        }
-
-        // the reward answer: the player's resources after it and the rewards
-        private static T BoxResult<T>(T result, UserData user, List<BagItem> rewards) where T : RewardResult
-        {
-            result.Success = true;
-            result.Message = string.Empty;
-            result.Gold = user.gold;
-            result.Diamond = user.diamond;
-            result.Energy = user.energy;
-            result.Stamia = user.hp;
-            result.Rewards = rewards;
-            result.Equips = new List<EquipData>();
-            return result;
         }
     }
 }

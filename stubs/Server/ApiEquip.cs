@@ -64,15 +64,10 @@ namespace GameServer
         // the materials (negative counts) taken from the player's items
         private static EquipResult EquipDone(UserData user, EquipData equip, List<BagItem> cost)
         {
-            foreach (BagItem item in cost)
+            return Resources(user, new EquipResult
             {
-                user.Items.First(i => i.itemId == item.id).count += item.quantity;
-            }
-            return new EquipResult
-            {
-                Success = true, equip = equip, costItems = cost,
-                Gold = user.gold, Diamond = user.diamond, Energy = user.energy, Stamia = user.hp,
-            };
+                Success = true, equip = equip, costItems = cost.Select(item => Pay(user, item.id, -item.quantity)).ToList(),
+            });
         }
 
         // wearEquip (id, hero): puts the equipment on the hero in its part's slot (equip0..3), off its former hero;
@@ -152,7 +147,7 @@ namespace GameServer
             {
                 return Refuse("金币不足");
             }
-            user.gold -= gold;
+            Pay(user, 10000, gold);
             equip.enchant = (byte)enchant;
             equip.exp = (uint)left;
             return EquipDone(user, equip, cost);
@@ -242,25 +237,7 @@ namespace GameServer
                 }
                 user.Equips.Remove(equip);
             }
-            List<BagItem> given = rewards.Where(r => r.Value > 0)
-                .Select(r => new BagItem { id = r.Key, quantity = r.Value }).ToList();
-            foreach (BagItem reward in given)
-            {
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == reward.id);
-                if (have == null)
-                {
-                    user.Items.Add(new ItemData { itemId = reward.id, count = reward.quantity });
-                }
-                else
-                {
-                    have.count += reward.quantity;
-                }
-            }
-            return new RewardResult
-            {
-                Success = true, Rewards = given,
-                Gold = user.gold, Diamond = user.diamond, Energy = user.energy, Stamia = user.hp,
-            };
+            return Rewarded(user, rewards.Where(r => r.Value > 0).Select(r => new BagItem { id = r.Key, quantity = r.Value }));
         }
     }
 }

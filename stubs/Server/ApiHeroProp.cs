@@ -11,7 +11,8 @@ namespace GameServer
     // count as the tables give them: item 10000 is gold, any other is taken from the player's items.
     public partial class Server
     {
-        // fragments to evolve a hero of each star (HeroConfigData.GetEvoFragment; no table holds them)
+        // fragments to evolve a hero or pet of each star (HeroConfigData, PetConfigData.GetEvoFragment; no table holds
+        // them)
         private static readonly int[] EvoFragments = { 0, 20, 25, 30, 40 };
         // how long a bought prop stays unlocked (no table holds it)
         private const int PropUnlockDays = 7;
@@ -62,9 +63,8 @@ namespace GameServer
                 return new HeroUpgradeResult { Success = false, Message = "已升至顶级" };
             }
             JsonNode row = levels[(hero.level + 1).ToString()];
-            List<int> items = row["cost"].AsArray().Select(c => (int)c).ToList();
-            List<int> counts = row["costValue"].AsArray().Select(c => (int)c).ToList();
-            if (items.Where((item, i) => Owned(user, item) < counts[i]).Any())
+            List<BagItem> cost = Price(row);
+            if (cost.Any(c => Owned(user, c.id) < c.quantity))
             {
                 return new HeroUpgradeResult { Success = false, Message = "资源不足" };
             }
@@ -72,13 +72,9 @@ namespace GameServer
             {
                 return new HeroUpgradeResult { Success = false, Message = "角色等级不能超过队伍等级哦" };
             }
-            List<BagItem> paid = new List<BagItem>();
-            for (int i = 0; i < items.Count; i++)
-            {
-                Pay(user, items[i], counts[i], paid);
-            }
+            List<BagItem> paid = cost.Select(c => Pay(user, c.id, c.quantity)).Where(c => c.id != 10000).ToList();
             hero.level++;
-            return ResourcesAfter(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
+            return Resources(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
         }
 
         // one star up for the hero's fragments (costSoul: what was taken, a negative quantity)
@@ -98,10 +94,9 @@ namespace GameServer
             {
                 return new HeroEvoResult { Success = false, Message = "碎片不足" };
             }
-            List<BagItem> paid = new List<BagItem>();
-            Pay(user, fragment, EvoFragments[hero.star], paid);
+            BagItem paid = Pay(user, fragment, EvoFragments[hero.star]);
             hero.star++;
-            return ResourcesAfter(user, new HeroEvoResult { Success = true, costSoul = paid[0] });
+            return Resources(user, new HeroEvoResult { Success = true, costSoul = paid });
         }
 
         // toBattleProp (propId: the PropData's id): the prop takes the battle slot of its kind (prop0 for 101x ...
@@ -112,7 +107,7 @@ namespace GameServer
             int propId;
             int.TryParse(call.Args["propId"], out propId);
             PropData prop = user.Props.FirstOrDefault(p => p.id == propId);
-            if (prop == null || !(prop.unlocked || prop.expireUnlocked && prop.expire > PropTime()))
+            if (prop == null || !(prop.unlocked || prop.expireUnlocked && prop.expire > ItemTime()))
             {
                 return new CommonResult { Success = false, Message = "道具还未解锁" };
             }
@@ -143,34 +138,17 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = item == 10000 ? "金币不足" : "道具不足" };
             }
-            Pay(user, item, count, new List<BagItem>());
-            prop.expire = Math.Max(prop.expire, PropTime()) + PropUnlockDays * 24 * 3600;
+            Pay(user, item, count);
+            prop.expire = Math.Max(prop.expire, ItemTime()) + PropUnlockDays * 24 * 3600;
             prop.expireUnlocked = true;
-            return ResourcesAfter(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
+            return Resources(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
         }
 
-        // now, in seconds from UserDataExt.startTime (the time of an unlock's end)
-        private static int PropTime()
+        // the price of a heroUpgrade or petUpgrade row: its cost items, costValue of each
+        private static List<BagItem> Price(JsonNode row)
         {
-            return (int)(DateTime.UtcNow - UserDataExt.startTime).TotalSeconds;
-        }
-
-        // how much of a price's item the player has
-        private static int Owned(UserData user, int item)
-        {
-            return item == 10000 ? user.gold : user.GetItemNum(item);
-        }
-
-        // takes a price off; an item's is listed in paid with a negative quantity, as the client takes it off
-        private static void Pay(UserData user, int item, int count, List<BagItem> paid)
-        {
-            if (item == 10000)
-            {
-                user.gold -= count;
-                return;
-            }
-            user.Items.First(i => i.itemId == item).count -= count;
-            paid.Add(new BagItem { id = item, quantity = -count });
+            return row["cost"].AsArray().Zip(row["costValue"].AsArray(),
+                (id, value) => new BagItem { id = (int)id, quantity = (int)value }).ToList();
         }
     }
 }

@@ -77,48 +77,8 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "星星不足15颗，无法领取宝箱" };
             }
-            JsonNode items = tables.Table("loot")[loot.ToString()];
-            List<BagItem> rewards = new List<BagItem>();
-            for (int i = 0; i < items["item"].AsArray().Count; i++)
-            {
-                BagItem item = new BagItem { id = (int)items["item"][i], quantity = (int)items["quantity"][i] };
-                rewards.Add(item);
-                switch (item.id)
-                {
-                    case 10000:
-                        user.gold += item.quantity;
-                        break;
-                    case 10001:
-                        user.diamond += item.quantity;
-                        break;
-                    case 10005:
-                        user.energy += item.quantity;
-                        break;
-                    default:
-                        ItemData owned = user.Items.FirstOrDefault(d => d.itemId == item.id);
-                        if (owned == null)
-                        {
-                            user.Items.Add(new ItemData { itemId = item.id, count = item.quantity });
-                        }
-                        else
-                        {
-                            owned.count += item.quantity;
-                        }
-                        break;
-                }
-            }
             user.OpenedTreasureBoxes.Add(map);
-            return new RewardResult
-            {
-                Success = true,
-                Message = string.Empty,
-                Gold = user.gold,
-                Diamond = user.diamond,
-                Energy = user.energy,
-                Stamia = user.hp,
-                Rewards = rewards,
-                Equips = new List<EquipData>(),
-            };
+            return Rewarded(user, Loot(loot.ToString()));
         }
     }
 }

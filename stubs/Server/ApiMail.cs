@@ -54,55 +54,11 @@ namespace GameServer
                 return new RewardResult { Success = false, Message = "邮件不存在或已领取" };
             }
             mails.RemoveAll(taken.Contains);
-            return GiveAttachments(call.Player.Data, taken);
-        }
-
-        // the attachments (pairs of item id, count) to the player: gold, diamonds, energy and friend hp (stamina, also
-        // counted in today's friendHp) to the resources, any other item to the items
-        private static RewardResult GiveAttachments(UserData user, List<MailListData> mails)
-        {
-            RewardResult result = new RewardResult { Success = true, Rewards = new List<BagItem>(), Equips = new List<EquipData>() };
-            foreach (MailListData mail in mails)
-            {
-                for (int i = 0; i + 1 < mail.items.Count; i += 2)
-                {
-                    int item = mail.items[i];
-                    int count = mail.items[i + 1];
-                    if (item == 10000)
-                    {
-                        user.gold += count;
-                    }
-                    else if (item == 10001)
-                    {
-                        user.diamond += count;
-                    }
-                    else if (item == 10005)
-                    {
-                        user.energy += count;
-                    }
-                    else if (item == 10008)
-                    {
-                        user.hp += count;
-                        user.friendHp += (short)count;
-                    }
-                    else
-                    {
-                        ItemData owned = user.Items.FirstOrDefault(d => d.itemId == item);
-                        if (owned == null)
-                        {
-                            owned = new ItemData { itemId = item };
-                            user.Items.Add(owned);
-                        }
-                        owned.count += count;
-                    }
-                    result.Rewards.Add(new BagItem { id = item, quantity = count });
-                }
-            }
-            result.Gold = user.gold;
-            result.Diamond = user.diamond;
-            result.Energy = user.energy;
-            result.Stamia = user.hp;
-            return result;
+            // the attachments are pairs of item id, count; friend hp (10008) is also counted in today's friendHp
+            List<BagItem> items = taken.SelectMany(m => Enumerable.Range(0, m.items.Count / 2)
+                .Select(i => new BagItem { id = m.items[2 * i], quantity = m.items[2 * i + 1] })).ToList();
+            call.Player.Data.friendHp += (short)items.Where(i => i.id == 10008).Sum(i => i.quantity);
+            return Rewarded(call.Player.Data, items);
         }
     }
 }

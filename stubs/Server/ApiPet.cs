@@ -47,30 +47,14 @@ namespace GameServer
             {
                 return new PetUpgradeResult { Success = false, Message = "坐骑等级不能超过队伍等级哦" };
             }
-            List<BagItem> cost = next["cost"].AsArray().Zip(next["costValue"].AsArray(),
-                (id, value) => new BagItem { id = (int)id, quantity = (int)value }).ToList();
-            if (!cost.All(c => c.id == 10000 ? user.gold >= c.quantity : OwnedCount(user, c.id) >= c.quantity))
+            List<BagItem> cost = Price(next);
+            if (cost.Any(c => Owned(user, c.id) < c.quantity))
             {
                 return new PetUpgradeResult { Success = false, Message = "资源不足" };
             }
-            foreach (BagItem c in cost)
-            {
-                if (c.id == 10000)
-                {
-                    user.gold -= c.quantity;
-                }
-                else
-                {
-                    user.Items.First(i => i.itemId == c.id).count -= c.quantity;
-                }
-            }
+            List<BagItem> paid = cost.Select(c => Pay(user, c.id, c.quantity)).Where(c => c.id != 10000).ToList();
             pet.level++;
-            return ResourcesAfter(user, new PetUpgradeResult
-            {
-                Success = true,
-                currentLevel = pet.level,
-                costItems = cost.Where(c => c.id != 10000).Select(c => new BagItem { id = c.id, quantity = -c.quantity }).ToList(),
-            });
+            return Resources(user, new PetUpgradeResult { Success = true, currentLevel = pet.level, costItems = paid });
         }
 
         // evolvePet: one star more for the pet's fragments, as many as PetConfigData.GetEvoFragment(star) asks, up to
@@ -79,40 +63,18 @@ namespace GameServer
         {
             JsonNode spec = tables.Table("pet")[pet.configId.ToString()];
             int fragment = (int)spec["fragment"];
-            int[] evoFragments = { 0, 20, 25, 30, 40 };
-            if (pet.star >= (int)spec["limitStar"] || pet.star >= evoFragments.Length)
+            if (pet.star >= (int)spec["limitStar"] || pet.star >= EvoFragments.Length)
             {
                 return new PetEvoResult { Success = false, Message = "星级已满" };
             }
-            int need = evoFragments[pet.star];
-            if (OwnedCount(user, fragment) < need)
+            int need = EvoFragments[pet.star];
+            if (Owned(user, fragment) < need)
             {
                 return new PetEvoResult { Success = false, Message = "碎片不足" };
             }
-            user.Items.First(i => i.itemId == fragment).count -= need;
+            BagItem paid = Pay(user, fragment, need);
             pet.star++;
-            return ResourcesAfter(user, new PetEvoResult
-            {
-                Success = true,
-                costSoul = new BagItem { id = fragment, quantity = -need },
-                NewConfigId = pet.configId,
-            });
-        }
-
-        private static int OwnedCount(UserData user, int itemId)
-        {
-            ItemData item = user.Items.FirstOrDefault(i => i.itemId == itemId);
-            return item != null ? item.count : 0;
-        }
-
-        // the player's resources after the request, as the client's processUpperbarItems takes them
-        private static T ResourcesAfter<T>(UserData user, T result) where T : ResourceResult
-        {
-            result.Gold = user.gold;
-            result.Diamond = user.diamond;
-            result.Energy = user.energy;
-            result.Stamia = user.hp;
-            return result;
+            return Resources(user, new PetEvoResult { Success = true, costSoul = paid, NewConfigId = pet.configId });
         }
     }
 }

@@ -40,7 +40,7 @@ namespace GameServer
             }
             if (user.isRename)
             {
-                user.diamond -= RenameDiamonds;
+                Pay(user, 10001, RenameDiamonds);
             }
             user.name = name;
             user.isRename = true;

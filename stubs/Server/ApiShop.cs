@@ -28,7 +28,6 @@ namespace GameServer
 
         private const int DailyHpTimes = 10;
         private readonly Random random = new Random();
-        private static readonly DateTime ItemTimeStart = new DateTime(2015, 7, 1, 0, 0, 0, DateTimeKind.Utc);
 
         private void AddShopHandlers()
         {
@@ -94,12 +93,12 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "钻石不足" };
             }
-            user.diamond -= good[0];
+            Pay(user, 10001, good[0]);
             if (itemId == "Stamia")
             {
                 user.dailyHp++;
             }
-            return Bought(user, good[1], good[2], dress != null);
+            return Rewarded(user, new[] { new BagItem { id = good[1], quantity = good[2] } });
         }
 
         // purchaseHeroStore (key, count): count times the rftStore row's goods, for its price in gold or diamonds
@@ -113,19 +112,13 @@ namespace GameServer
             }
             UserData user = call.Player.Data;
             int cost = (int)row["costValue"] * count;
-            if ((int)row["costType"] == 0 ? user.gold < cost : user.diamond < cost)
+            int currency = 10000 + (int)row["costType"];
+            if (Owned(user, currency) < cost)
             {
-                return new RewardResult { Success = false, Message = (int)row["costType"] == 0 ? "金币不足" : "钻石不足" };
+                return new RewardResult { Success = false, Message = currency == 10000 ? "金币不足" : "钻石不足" };
             }
-            if ((int)row["costType"] == 0)
-            {
-                user.gold -= cost;
-            }
-            else
-            {
-                user.diamond -= cost;
-            }
-            return Bought(user, (int)row["goods"], (int)row["quantity"] * count, false);
+            Pay(user, currency, cost);
+            return Rewarded(user, new[] { new BagItem { id = (int)row["goods"], quantity = (int)row["quantity"] * count } });
         }
 
         // purchaseLadderStore / purchaseBountyStore (itemId): the shop's row of that item, paid in the shop's coin
@@ -142,14 +135,13 @@ namespace GameServer
             {
                 return new RewardResult { Success = false, Message = "没有这个商品" };
             }
-            ItemData coins = user.Items.FirstOrDefault(i => i.itemId == coin);
-            if (coins == null || coins.count < (int)row["price"])
+            if (Owned(user, coin) < (int)row["price"])
             {
                 return new RewardResult { Success = false, Message = notEnough };
             }
-            coins.count -= (int)row["price"];
-            RewardResult result = Bought(user, (int)row["item"], (int)row["quantity"], false);
-            result.Rewards.Add(new BagItem { id = coin, quantity = -(int)row["price"] });
+            BagItem paid = Pay(user, coin, (int)row["price"]);
+            RewardResult result = Rewarded(user, new[] { new BagItem { id = (int)row["item"], quantity = (int)row["quantity"] } });
+            result.Rewards.Add(paid);
             return result;
         }
 
@@ -163,7 +155,7 @@ namespace GameServer
             }
             UserData user = call.Player.Data;
             ItemData tail = user.Items.FirstOrDefault(i => i.itemId == tailId);
-            if (tailId != -1 && (tail == null || tail.count <= ItemTimeNow()))
+            if (tailId != -1 && (tail == null || tail.count <= ItemTime()))
             {
                 return new CommonResult { Success = false, Message = "尚未拥有这个尾迹" };
             }
@@ -182,114 +174,13 @@ namespace GameServer
             {
                 return PaidInCoins(user, tables.Table("bountyStore")[call.Args["id"]], token, "徽章不足");
             }
-            ItemData tokens = user.Items.FirstOrDefault(i => i.itemId == token);
-            if (tokens == null || tokens.count < lotteryPrice)
+            if (Owned(user, token) < lotteryPrice)
             {
                 return new RewardResult { Success = false, Message = "徽章不足" };
             }
-            tokens.count -= lotteryPrice;
-            List<JsonNode> loots = tables.Table("loot").Select(l => l.Value).ToList();
-            JsonNode loot = loots[random.Next(loots.Count)];
-            JsonArray items = loot["item"].AsArray();
-            return Rewarded(user, items.Select((item, i) => Give(user, (int)item, (int)loot["quantity"][i], false)).ToList());
-        }
-
-        // now, in seconds from the items' time start (UserDataExt.startTime)
-        private static int ItemTimeNow()
-        {
-            return (int)(DateTime.UtcNow - ItemTimeStart).TotalSeconds;
-        }
-
-        // Gives a bought item, as UserDataExt.processSpecialItems reads the reward: gold, diamonds, stamina (hp), exp;
-        // a hero or pet (item 15000-15499, 16500-16999) unlocked; a timed item for that many days (its count is its
-        // end); else more of the item.
-        private BagItem Give(UserData user, int item, int quantity, bool timed)
-        {
-            BagItem reward = new BagItem { id = item, quantity = quantity };
-            ItemData owned = user.Items.FirstOrDefault(i => i.itemId == item);
-            if (item == 10000)
-            {
-                user.gold += quantity;
-            }
-            else if (item == 10001)
-            {
-                user.diamond += quantity;
-            }
-            else if (item == 10008)
-            {
-                user.hp += quantity;
-            }
-            else if (item == 10007)
-            {
-                user.exp += quantity;
-            }
-            else if (item >= 15000 && item < 15500 || item >= 16500 && item < 17000)
-            {
-                int config = (int)tables.Table("item")[item.ToString()]["detail"];
-                if (item < 15500)
-                {
-                    user.Heroes.Add(new HeroData
-                    {
-                        id = user.Heroes.Count + 1,
-                        configID = config,
-                        level = 1,
-                        star = (int)tables.Table("Hero")[config.ToString()]["star"],
-                        unlocked = true,
-                        equip0 = -1,
-                        equip1 = -1,
-                        equip2 = -1,
-                        equip3 = -1,
-                    });
-                }
-                else
-                {
-                    int star = (int)tables.Table("pet")[config.ToString()]["star"];
-                    user.Pets.Add(new PetData { configId = config, level = 1, star = star, unlocked = true });
-                }
-            }
-            else if (timed)
-            {
-                int end = Math.Max(owned != null ? owned.count : 0, ItemTimeNow()) + quantity * 24 * 3600;
-                reward.quantity = end;
-                if (owned == null)
-                {
-                    user.Items.Add(new ItemData { itemId = item, count = end });
-                }
-                else
-                {
-                    owned.count = end;
-                }
-            }
-            else if (owned == null)
-            {
-                user.Items.Add(new ItemData { itemId = item, count = quantity });
-            }
-            else
-            {
-                owned.count += quantity;
-            }
-            return reward;
-        }
-
-        // the answer to a purchase: the rewards and the resources after it
-        private static RewardResult Rewarded(UserData user, List<BagItem> rewards)
-        {
-            return new RewardResult
-            {
-                Success = true,
-                Message = string.Empty,
-                Gold = user.gold,
-                Diamond = user.diamond,
-                Energy = user.energy,
-                Stamia = user.hp,
-                Rewards = rewards,
-                Equips = new List<EquipData>(),
-            };
-        }
-
-        private RewardResult Bought(UserData user, int item, int quantity, bool timed)
-        {
-            return Rewarded(user, new List<BagItem> { Give(user, item, quantity, timed) });
+            Pay(user, token, lotteryPrice);
+            JsonObject loots = tables.Table("loot");
+            return Rewarded(user, Loot(loots.ElementAt(random.Next(loots.Count)).Key));
         }
     }
 }

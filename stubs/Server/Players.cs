@@ -168,26 +168,14 @@ namespace GameServer
             {
                 if ((int)hero.Value["costValue"] == 0)
                 {
-                    user.Heroes.Add(new HeroData
-                    {
-                        id = user.Heroes.Count + 1,
-                        configID = int.Parse(hero.Key),
-                        level = 1,
-                        star = (int)hero.Value["star"],
-                        unlocked = true,
-                        equip0 = -1,
-                        equip1 = -1,
-                        equip2 = -1,
-                        equip3 = -1,
-                    });
+                    Unlock(user, true, int.Parse(hero.Key));
                 }
             }
             foreach (KeyValuePair<string, JsonNode> pet in tables.Table("petUnlock"))
             {
                 if ((int)pet.Value == 0)
                 {
-                    int star = (int)tables.Table("pet")[pet.Key]["star"];
-                    user.Pets.Add(new PetData { configId = int.Parse(pet.Key), level = 1, star = star, unlocked = true });
+                    Unlock(user, false, int.Parse(pet.Key));
                 }
             }
             // every prop, locked unless it costs nothing (the prop menu looks each one up)
@@ -221,6 +209,158 @@ namespace GameServer
         private static void AddTask(UserData user, string task, int type)
         {
             user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, task = uint.Parse(task), type = type });
+        }
+
+        // a hero or pet (of the Hero or pet table) unlocked at level 1 with the table's star, in place of a locked one
+        private void Unlock(UserData user, bool hero, int config)
+        {
+            int star = (int)tables.Table(hero ? "Hero" : "pet")[config.ToString()]["star"];
+            if (hero)
+            {
+                user.Heroes.RemoveAll(h => h.configID == config);
+                user.Heroes.Add(new HeroData { id = user.Heroes.Count + 1, configID = config, level = 1, star = star, unlocked = true,
+                    equip0 = -1, equip1 = -1, equip2 = -1, equip3 = -1 });
+            }
+            else
+            {
+                user.Pets.RemoveAll(p => p.configId == config);
+                user.Pets.Add(new PetData { configId = config, level = 1, star = star, unlocked = true });
+            }
+        }
+
+        // The item given to the record as UserDataExt.processSpecialItems counts it: gold, diamonds, energy, stamina
+        // (hp), exp (the level raised as ExpManager counts it from the accountLevel table); a hero or pet (items
+        // 15000-15499, 16500-16999) unlocked, or its fragments (as many as its star gives, GetFragmentByStar) when it
+        // is already; a timed item (13000-13999) for that many days more (its count, and the answer's quantity, is its
+        // end: ItemTime); any other item counted in the bag.
+        private BagItem Give(UserData user, BagItem item)
+        {
+            int id = item.id;
+            bool hero = id >= 15000 && id < 15500;
+            if (id == 10000)
+            {
+                user.gold += item.quantity;
+            }
+            else if (id == 10001)
+            {
+                user.diamond += item.quantity;
+            }
+            else if (id == 10005)
+            {
+                user.energy += item.quantity;
+            }
+            else if (id == 10008)
+            {
+                user.hp += item.quantity;
+            }
+            else if (id == 10007)
+            {
+                user.exp += item.quantity;
+                JsonObject levels = tables.Table("accountLevel");
+                while (levels.ContainsKey(user.level.ToString())
+                    && user.exp >= levels.Where(l => int.Parse(l.Key) <= user.level).Sum(l => (int)l.Value))
+                {
+                    user.level++;
+                }
+            }
+            else if (hero || id >= 16500 && id < 17000)
+            {
+                int config = (int)tables.Table("item")[id.ToString()]["detail"];
+                JsonNode spec = tables.Table(hero ? "Hero" : "pet")[config.ToString()];
+                int star = (int)spec["star"];
+                if (hero ? user.Heroes.Any(h => h.configID == config && h.unlocked) : user.Pets.Any(p => p.configId == config && p.unlocked))
+                {
+                    Item(user, (int)spec["fragment"]).count += star == 1 ? 7 : star == 2 ? 18 : 30;
+                }
+                else
+                {
+                    Unlock(user, hero, config);
+                }
+            }
+            else if (id >= 13000 && id < 14000)
+            {
+                ItemData timed = Item(user, id);
+                item.quantity = timed.count = Math.Max(timed.count, ItemTime()) + item.quantity * 24 * 3600;
+            }
+            else
+            {
+                Item(user, id).count += item.quantity;
+            }
+            return item;
+        }
+
+        // the player's item of that id, added at 0 when there is none
+        private static ItemData Item(UserData user, int id)
+        {
+            ItemData item = user.Items.FirstOrDefault(i => i.itemId == id);
+            if (item == null)
+            {
+                item = new ItemData { itemId = id };
+                user.Items.Add(item);
+            }
+            return item;
+        }
+
+        // now, in seconds from UserDataExt.startTime (the time a timed item, a tail or an unlock ends)
+        private static int ItemTime()
+        {
+            return (int)(DateTime.UtcNow - UserDataExt.startTime).TotalSeconds;
+        }
+
+        // how much the player has of a price's item: gold (10000), diamonds (10001) or an item
+        private static int Owned(UserData user, int item)
+        {
+            return item == 10000 ? user.gold : item == 10001 ? user.diamond : user.GetItemNum(item);
+        }
+
+        // takes a price off; the answer lists it as a negative quantity, as the client takes it off
+        private static BagItem Pay(UserData user, int item, int count)
+        {
+            if (item == 10000)
+            {
+                user.gold -= count;
+            }
+            else if (item == 10001)
+            {
+                user.diamond -= count;
+            }
+            else
+            {
+                user.Items.First(i => i.itemId == item).count -= count;
+            }
+            return new BagItem { id = item, quantity = -count };
+        }
+
+        // a row of the loot table (by its id): the items it gives
+        private List<BagItem> Loot(string id)
+        {
+            JsonNode row = tables.Table("loot")[id];
+            return row["item"].AsArray().Select((item, i) => new BagItem { id = (int)item, quantity = (int)row["quantity"][i] }).ToList();
+        }
+
+        // the player's resources after the request, as the client's processUpperbarItems takes them
+        private static T Resources<T>(UserData user, T result) where T : ResourceResult
+        {
+            result.Gold = user.gold;
+            result.Diamond = user.diamond;
+            result.Energy = user.energy;
+            result.Stamia = user.hp;
+            return result;
+        }
+
+        // the answer to a reward: the price paid, if any, first, then the items given to the record (Give); the
+        // resources after them
+        private RewardResult Rewarded(UserData user, IEnumerable<BagItem> items, BagItem paid = null, RewardResult result = null)
+        {
+            result = result ?? new RewardResult { Message = string.Empty };
+            result.Success = true;
+            result.Rewards = items.Select(item => Give(user, item)).ToList();
+            if (paid != null)
+            {
+                result.Rewards.Insert(0, paid);
+            }
+            result.Equips = new List<EquipData>();
+            return Resources(user, result);
         }
 
         // the sign-in of this period of the dailySign table (SignMenu, RMDEMO_Manager.IsNeedSignIn): one '0' (not
