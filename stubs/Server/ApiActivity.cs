@@ -41,7 +41,7 @@ namespace GameServer
             int today = (DateTime.UtcNow.Date - SignPeriodStart()).Days;
             if (sign[today] == '1')
             {
-                return new RewardResult { Success = false, Message = "今天已经签到过了" };
+                return Refuse("今天已经签到过了");
             }
             user.signDataNew = sign.Remove(today, 1).Insert(today, "1");
             JsonNode reward = tables.Table("dailySign")["loginReward"][today];
@@ -58,11 +58,11 @@ namespace GameServer
             int missed = sign.IndexOf('0');
             if (sign[sign.Length - 1] == '1')
             {
-                return new RewardResult { Success = false, Message = "本期已经补签过了" };
+                return Refuse("本期已经补签过了");
             }
             if (missed < 0 || missed >= today)
             {
-                return new RewardResult { Success = false, Message = "没有漏签的日子" };
+                return Refuse("没有漏签的日子");
             }
             user.signDataNew = sign.Remove(missed, 1).Insert(missed, "1").Remove(sign.Length - 1) + "1";
             JsonNode reward = tables.Table("dailySign")["loginReward"][missed];
@@ -84,11 +84,11 @@ namespace GameServer
             }
             if (sign[days.Count + index] == '1')
             {
-                return new RewardResult { Success = false, Message = "这个宝箱已经打开过了" };
+                return Refuse("这个宝箱已经打开过了");
             }
             if (sign.Take(days.Count).Count(c => c == '1') < (int)boxes[index]["total"])
             {
-                return new RewardResult { Success = false, Message = "签到天数不够" };
+                return Refuse("签到天数不够");
             }
             user.signDataNew = sign.Remove(days.Count + index, 1).Insert(days.Count + index, "1");
             return Rewarded(user, boxes[index]["extraItem"].AsArray()
@@ -108,11 +108,11 @@ namespace GameServer
             JsonNode reward = tables.Table("firstWeekReward")[(day - 1).ToString()];
             if (day != DaysSinceRegister(user) + 1 || reward == null)
             {
-                return new RewardResult { Success = false, Message = "不是今天的礼包" };
+                return Refuse("不是今天的礼包");
             }
             if (user.checkInData.weekDaysStr.ToString().Contains(day.ToString()))
             {
-                return new RewardResult { Success = false, Message = "今日已完成签到" };
+                return Refuse("今日已完成签到");
             }
             user.checkInData.weekDaysStr = int.Parse(day.ToString() + user.checkInData.weekDaysStr);
             return Rewarded(user, new[] { new BagItem { id = (int)reward["item"], quantity = (int)reward["quantity"] } });
@@ -133,11 +133,11 @@ namespace GameServer
             int day = DaysSinceRegister(user) + 1;
             if (day > 7)
             {
-                return new RewardResult { Success = false, Message = "已经错过时间了哦" };
+                return Refuse("已经错过时间了哦");
             }
             if ((user.weekCheckData.weekCheckStr & (1 << (day - 1))) != 0)
             {
-                return new RewardResult { Success = false, Message = "领取过了哦" };
+                return Refuse("领取过了哦");
             }
             user.weekCheckData.weekCheckStr |= (byte)(1 << (day - 1));
             return Rewarded(user, Loot(loots[day - 1].Key));

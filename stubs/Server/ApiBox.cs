@@ -77,7 +77,7 @@ namespace GameServer
             int price = free ? 0 : continuous ? (int)Math.Round(cost * BoxContinuousTimes * BoxDiscount) : cost;
             if (Owned(user, gold ? 10000 : 10001) < price)
             {
-                return new LotteryRewardResult { Success = false, Message = gold ? "胜利币不足" : "钻石不足" };
+                return Refuse(gold ? "胜利币不足" : "钻石不足");
             }
             Pay(user, gold ? 10000 : 10001, price);
             List<BagItem> draws = new List<BagItem>();
@@ -106,7 +106,7 @@ namespace GameServer
         {
             if (Owned(user, itemId) < BoxFragCost)
             {
-                return new RewardResult { Success = false, Message = "斗魂不足" };
+                return Refuse("斗魂不足");
             }
             Pay(user, itemId, BoxFragCost);
             return Rewarded(user, new[] { BoxDraw(2) });
@@ -126,7 +126,7 @@ namespace GameServer
             int price = continuous ? TreasureTenth : TreasureOnce;
             if (!key && user.diamond < price)
             {
-                return new RewardResult { Success = false, Message = "钻石不足" };
+                return Refuse("钻石不足");
             }
             return Rewarded(user, Enumerable.Range(0, continuous ? BoxContinuousTimes : 1).Select(i => BoxDraw(-1)),
                 key ? Pay(user, TreasureKey, 1) : Pay(user, 10001, price));
@@ -138,12 +138,12 @@ namespace GameServer
             UserData user = call.Player.Data;
             if (user.costRMB == 0)
             {
-                return new RewardResult { Success = false, Message = "首次充值后才能领取" };
+                return Refuse("首次充值后才能领取");
             }
             int pet = (int)tables.Table("item")[FirstChargePet.ToString()]["detail"];
             if (user.Pets.Any(p => p.configId == pet && p.unlocked))
             {
-                return new RewardResult { Success = false, Message = "已经领取过了" };
+                return Refuse("已经领取过了");
             }
             return Rewarded(user, new[] { new BagItem { id = FirstChargePet, quantity = 1 } });
         }
@@ -156,15 +156,15 @@ namespace GameServer
             TaskStatus task = user.TaskStatuses.FirstOrDefault(t => t.type == (int)ActiveType.First24Reward);
             if (task == null || task.rewardGot || Now() > task.val + 24 * 3600)
             {
-                return new RewardResult { Success = false, Message = "活动已结束" };
+                return Refuse("活动已结束");
             }
             if (user.costRMB < First24Paid)
             {
-                return new RewardResult { Success = false, Message = "累计充值24元才能购买该礼包哦" };
+                return Refuse("累计充值24元才能购买该礼包哦");
             }
             if (user.diamond < First24Price)
             {
-                return new RewardResult { Success = false, Message = "钻石不足" };
+                return Refuse("钻石不足");
             }
             task.rewardGot = true;
             return Rewarded(user, Loot(First24Loot), Pay(user, 10001, First24Price));

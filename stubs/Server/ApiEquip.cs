@@ -51,11 +51,6 @@ namespace GameServer
             return call.Args.Count == 1 ? EvoEquip(user, equip) : null;
         }
 
-        private static CommonResult Refuse(string message)
-        {
-            return new CommonResult { Success = false, Message = message };
-        }
-
         private JsonNode EquipConfigOf(int equip)
         {
             return tables.Table("equipment_new")[equip.ToString()];

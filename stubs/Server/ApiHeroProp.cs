@@ -41,7 +41,7 @@ namespace GameServer
                 case "toBattle":
                     if (hero == null || !(hero.unlocked || hero.expireUnlocked))
                     {
-                        return new CommonResult { Success = false, Message = "还未解锁" };
+                        return Refuse("还未解锁");
                     }
                     user.currentHeroCfg = (ushort)heroId;
                     return new CommonResult { Success = true };
@@ -55,22 +55,22 @@ namespace GameServer
         {
             if (hero == null || !hero.unlocked)
             {
-                return new HeroUpgradeResult { Success = false, Message = "还未解锁" };
+                return Refuse("还未解锁");
             }
             JsonObject levels = tables.Table("heroUpgrade")[hero.configID.ToString()].AsObject();
             if (hero.level >= levels.Count)
             {
-                return new HeroUpgradeResult { Success = false, Message = "已升至顶级" };
+                return Refuse("已升至顶级");
             }
             JsonNode row = levels[(hero.level + 1).ToString()];
             List<BagItem> cost = Price(row);
             if (cost.Any(c => Owned(user, c.id) < c.quantity))
             {
-                return new HeroUpgradeResult { Success = false, Message = "资源不足" };
+                return Refuse("资源不足");
             }
             if (user.level + 1 <= hero.level)
             {
-                return new HeroUpgradeResult { Success = false, Message = "角色等级不能超过队伍等级哦" };
+                return Refuse("角色等级不能超过队伍等级哦");
             }
             List<BagItem> paid = cost.Select(c => Pay(user, c.id, c.quantity)).Where(c => c.id != 10000).ToList();
             hero.level++;
@@ -82,17 +82,17 @@ namespace GameServer
         {
             if (hero == null || !hero.unlocked)
             {
-                return new HeroEvoResult { Success = false, Message = "还未解锁" };
+                return Refuse("还未解锁");
             }
             JsonNode config = tables.Table("Hero")[hero.configID.ToString()];
             if (hero.star >= (int)config["limitStar"])
             {
-                return new HeroEvoResult { Success = false, Message = "星级已满" };
+                return Refuse("星级已满");
             }
             int fragment = (int)config["fragment"];
             if (Owned(user, fragment) < EvoFragments[hero.star])
             {
-                return new HeroEvoResult { Success = false, Message = "碎片不足" };
+                return Refuse("碎片不足");
             }
             BagItem paid = Pay(user, fragment, EvoFragments[hero.star]);
             hero.star++;
@@ -109,7 +109,7 @@ namespace GameServer
             PropData prop = user.Props.FirstOrDefault(p => p.id == propId);
             if (prop == null || !(prop.unlocked || prop.expireUnlocked && prop.expire > ItemTime()))
             {
-                return new CommonResult { Success = false, Message = "道具还未解锁" };
+                return Refuse("道具还未解锁");
             }
             int[] ids = user.getPropIds();
             ids[prop.propCfg / 10 % 10 - 1] = prop.propCfg;
@@ -130,13 +130,13 @@ namespace GameServer
             JsonNode row = tables.Table("propUnlock")[propId.ToString()];
             if (prop == null || row == null || (int)row["unlockType"] != 1 || type < 0 || type >= row["costType"].AsArray().Count)
             {
-                return new RewardResult { Success = false, Message = "这个道具不能购买" };
+                return Refuse("这个道具不能购买");
             }
             int item = (int)row["costType"][type];
             int count = (int)row["costValue"][type];
             if (Owned(user, item) < count)
             {
-                return new RewardResult { Success = false, Message = item == 10000 ? "金币不足" : "道具不足" };
+                return Refuse(item == 10000 ? "金币不足" : "道具不足");
             }
             Pay(user, item, count);
             prop.expire = Math.Max(prop.expire, ItemTime()) + PropUnlockDays * 24 * 3600;

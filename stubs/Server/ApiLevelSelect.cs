@@ -37,7 +37,7 @@ namespace GameServer
             bool open = isHard ? scene < passedMaps && key <= user.starBestLevel : key <= user.bestLevel;
             if (stages[key.ToString()] == null || !open)
             {
-                return new LevelStartResult { Success = false, Message = "关卡未解锁" };
+                return Refuse("关卡未解锁");
             }
             Stamina(call); // the stamina restored since the last count
             if (user.hp < 1)
@@ -69,13 +69,13 @@ namespace GameServer
             UserData user = call.Player.Data;
             if (user.OpenedTreasureBoxes.Contains(map))
             {
-                return new RewardResult { Success = false, Message = "宝箱已领取" };
+                return Refuse("宝箱已领取");
             }
             int stars = user.Levels.Where(l => l.level / 10 == map)
                 .Sum(l => (l.task0 ? 1 : 0) + (l.task1 ? 1 : 0) + (l.task2 ? 1 : 0));
             if (stars < 15)
             {
-                return new RewardResult { Success = false, Message = "星星不足15颗，无法领取宝箱" };
+                return Refuse("星星不足15颗，无法领取宝箱");
             }
             user.OpenedTreasureBoxes.Add(map);
             return Rewarded(user, Loot(loot.ToString()));

@@ -51,7 +51,7 @@ namespace GameServer
             }
             if (taken.Count == 0)
             {
-                return new RewardResult { Success = false, Message = "邮件不存在或已领取" };
+                return Refuse("邮件不存在或已领取");
             }
             mails.RemoveAll(taken.Contains);
             // the attachments are pairs of item id, count; friend hp (10008) is also counted in today's friendHp

@@ -19,14 +19,14 @@ namespace GameServer
             {
                 case "upgrade":
                     return pet != null && pet.unlocked ? UpgradePet(call.Player.Data, pet)
-                        : new PetUpgradeResult { Success = false, Message = "还未解锁" };
+                        : Refuse("还未解锁");
                 case "evolve":
                     return pet != null && pet.unlocked ? EvolvePet(call.Player.Data, pet)
-                        : new PetEvoResult { Success = false, Message = "还未解锁" };
+                        : Refuse("还未解锁");
                 case "toBattle":
                     if (pet == null || !(pet.unlocked || pet.expireUnlocked))
                     {
-                        return new CommonResult { Success = false, Message = "没有这个宠物" };
+                        return Refuse("没有这个宠物");
                     }
                     call.Player.Data.currentPetCfg = (ushort)petId;
                     return new CommonResult { Success = true };
@@ -36,21 +36,21 @@ namespace GameServer
 
         // upgradePet: the next level's cost of the petUpgrade table (gold 10000, else items) is taken; the pet's level
         // stays below the player's (level + 1, as the menu shows it) and the table's last level
-        private PetUpgradeResult UpgradePet(UserData user, PetData pet)
+        private object UpgradePet(UserData user, PetData pet)
         {
             JsonNode next = tables.Table("petUpgrade")[pet.configId.ToString()][(pet.level + 1).ToString()];
             if (next == null)
             {
-                return new PetUpgradeResult { Success = false, Message = "已升至顶级" };
+                return Refuse("已升至顶级");
             }
             if (user.level + 1 <= pet.level)
             {
-                return new PetUpgradeResult { Success = false, Message = "坐骑等级不能超过队伍等级哦" };
+                return Refuse("坐骑等级不能超过队伍等级哦");
             }
             List<BagItem> cost = Price(next);
             if (cost.Any(c => Owned(user, c.id) < c.quantity))
             {
-                return new PetUpgradeResult { Success = false, Message = "资源不足" };
+                return Refuse("资源不足");
             }
             List<BagItem> paid = cost.Select(c => Pay(user, c.id, c.quantity)).Where(c => c.id != 10000).ToList();
             pet.level++;
@@ -59,18 +59,18 @@ namespace GameServer
 
         // evolvePet: one star more for the pet's fragments, as many as PetConfigData.GetEvoFragment(star) asks, up to
         // the pet's limitStar
-        private PetEvoResult EvolvePet(UserData user, PetData pet)
+        private object EvolvePet(UserData user, PetData pet)
         {
             JsonNode spec = tables.Table("pet")[pet.configId.ToString()];
             int fragment = (int)spec["fragment"];
             if (pet.star >= (int)spec["limitStar"] || pet.star >= EvoFragments.Length)
             {
-                return new PetEvoResult { Success = false, Message = "星级已满" };
+                return Refuse("星级已满");
             }
             int need = EvoFragments[pet.star];
             if (Owned(user, fragment) < need)
             {
-                return new PetEvoResult { Success = false, Message = "碎片不足" };
+                return Refuse("碎片不足");
             }
             BagItem paid = Pay(user, fragment, need);
             pet.star++;

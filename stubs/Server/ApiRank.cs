@@ -28,15 +28,15 @@ namespace GameServer
             string[] forbidden = ((string)tables.Table("nameForbidden")["name"]).ToLower().Split('、');
             if (name.Trim().Length == 0)
             {
-                return new CommonResult { Success = false, Message = "名字不能为空" };
+                return Refuse("名字不能为空");
             }
             if (forbidden.Any(word => name.ToLower().Contains(word)))
             {
-                return new CommonResult { Success = false, Message = "用户名无效" };
+                return Refuse("用户名无效");
             }
             if (user.isRename && user.diamond < RenameDiamonds)
             {
-                return new CommonResult { Success = false, Message = "钻石不足" };
+                return Refuse("钻石不足");
             }
             if (user.isRename)
             {

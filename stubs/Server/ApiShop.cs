@@ -83,15 +83,15 @@ namespace GameServer
             }
             else if (itemId == null || !DiamondGoods.TryGetValue(itemId, out good))
             {
-                return new RewardResult { Success = false, Message = "该商品需要充值购买" };
+                return Refuse("该商品需要充值购买");
             }
             if (itemId == "Stamia" && user.dailyHp >= DailyHpTimes)
             {
-                return new RewardResult { Success = false, Message = "已达到今日兑换次数上限" };
+                return Refuse("已达到今日兑换次数上限");
             }
             if (user.diamond < good[0])
             {
-                return new RewardResult { Success = false, Message = "钻石不足" };
+                return Refuse("钻石不足");
             }
             Pay(user, 10001, good[0]);
             if (itemId == "Stamia")
@@ -108,14 +108,14 @@ namespace GameServer
             JsonNode row = tables.Table("rftStore")[call.Args["key"] ?? ""];
             if (row == null || !int.TryParse(call.Args["count"], out count) || count < 1 || (int)row["costType"] > 1)
             {
-                return new RewardResult { Success = false, Message = "没有这个商品" };
+                return Refuse("没有这个商品");
             }
             UserData user = call.Player.Data;
             int cost = (int)row["costValue"] * count;
             int currency = 10000 + (int)row["costType"];
             if (Owned(user, currency) < cost)
             {
-                return new RewardResult { Success = false, Message = currency == 10000 ? "金币不足" : "钻石不足" };
+                return Refuse(currency == 10000 ? "金币不足" : "钻石不足");
             }
             Pay(user, currency, cost);
             return Rewarded(user, new[] { new BagItem { id = (int)row["goods"], quantity = (int)row["quantity"] * count } });
@@ -129,15 +129,15 @@ namespace GameServer
         }
 
         // a shop row {item, quantity, price} bought with coins; the coins spent are a negative reward
-        private RewardResult PaidInCoins(UserData user, JsonNode row, int coin, string notEnough)
+        private object PaidInCoins(UserData user, JsonNode row, int coin, string notEnough)
         {
             if (row == null)
             {
-                return new RewardResult { Success = false, Message = "没有这个商品" };
+                return Refuse("没有这个商品");
             }
             if (Owned(user, coin) < (int)row["price"])
             {
-                return new RewardResult { Success = false, Message = notEnough };
+                return Refuse(notEnough);
             }
             BagItem paid = Pay(user, coin, (int)row["price"]);
             RewardResult result = Rewarded(user, new[] { new BagItem { id = (int)row["item"], quantity = (int)row["quantity"] } });
@@ -157,7 +157,7 @@ namespace GameServer
             ItemData tail = user.Items.FirstOrDefault(i => i.itemId == tailId);
             if (tailId != -1 && (tail == null || tail.count <= ItemTime()))
             {
-                return new CommonResult { Success = false, Message = "尚未拥有这个尾迹" };
+                return Refuse("尚未拥有这个尾迹");
             }
             user.tail = tailId;
             return new CommonResult { Success = true };
@@ -176,7 +176,7 @@ namespace GameServer
             }
             if (Owned(user, token) < lotteryPrice)
             {
-                return new RewardResult { Success = false, Message = "徽章不足" };
+                return Refuse("徽章不足");
             }
             Pay(user, token, lotteryPrice);
             JsonObject loots = tables.Table("loot");

@@ -338,6 +338,12 @@ namespace GameServer
             return row["item"].AsArray().Select((item, i) => new BagItem { id = (int)item, quantity = (int)row["quantity"][i] }).ToList();
         }
 
+        // the answer to a refused request, its message shown by the client
+        private static CommonResult Refuse(string message)
+        {
+            return new CommonResult { Success = false, Message = message };
+        }
+
         // the player's resources after the request, as the client's processUpperbarItems takes them
         private static T Resources<T>(UserData user, T result) where T : ResourceResult
         {
