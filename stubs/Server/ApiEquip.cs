@@ -107,12 +107,11 @@ namespace GameServer
             List<BagItem> cost = new List<BagItem>();
             for (int i = 0; i < itemIds.Count && i < counts.Count; i++)
             {
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == itemIds[i]);
                 if (counts[i] <= 0)
                 {
                     continue;
                 }
-                if (!EquipUpConfig.ExpMaterialDic.ContainsKey(itemIds[i]) || have == null || have.count < counts[i])
+                if (!EquipUpConfig.ExpMaterialDic.ContainsKey(itemIds[i]) || Owned(user, itemIds[i]) < counts[i])
                 {
                     return Refuse("强化材料不足");
                 }
@@ -169,9 +168,8 @@ namespace GameServer
                 List<EquipData> spare = user.Equips
                     .Where(e => e.hero == 0 && e != equip && (int)EquipConfigOf(e.equip)["itemId"] == itemId)
                     .OrderByDescending(e => e.enchant).Take(count).ToList();
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == itemId);
                 bool isEquip = itemId > 31000 && itemId < 40000;
-                if (isEquip ? spare.Count < count : have == null || have.count < count)
+                if (isEquip ? spare.Count < count : Owned(user, itemId) < count)
                 {
                     return Refuse("进化材料不足");
                 }

@@ -154,8 +154,7 @@ namespace GameServer
                 return null;
             }
             UserData user = call.Player.Data;
-            ItemData tail = user.Items.FirstOrDefault(i => i.itemId == tailId);
-            if (tailId != -1 && (tail == null || tail.count <= ItemTime()))
+            if (tailId != -1 && Owned(user, tailId) <= ItemTime())
             {
                 return Refuse("尚未拥有这个尾迹");
             }
