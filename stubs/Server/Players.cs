@@ -268,7 +268,8 @@ namespace GameServer
                 int config = (int)tables.Table("item")[id.ToString()]["detail"];
                 JsonNode spec = tables.Table(hero ? "Hero" : "pet")[config.ToString()];
                 int star = (int)spec["star"];
-                if (hero ? user.Heroes.Any(h => h.configID == config && h.unlocked) : user.Pets.Any(p => p.configId == config && p.unlocked))
+                if (hero ? user.Heroes.Any(h => h.configID == config && h.unlocked)
+                    : user.Pets.Any(p => p.configId == config && p.unlocked))
                 {
                     Item(user, (int)spec["fragment"]).count += star == 1 ? 7 : star == 2 ? 18 : 30;
                 }
@@ -335,7 +336,8 @@ namespace GameServer
         private List<BagItem> Loot(string id)
         {
             JsonNode row = tables.Table("loot")[id];
-            return row["item"].AsArray().Select((item, i) => new BagItem { id = (int)item, quantity = (int)row["quantity"][i] }).ToList();
+            return row["item"].AsArray()
+                .Select((item, i) => new BagItem { id = (int)item, quantity = (int)row["quantity"][i] }).ToList();
         }
 
         // the answer to a refused request, its message shown by the client
