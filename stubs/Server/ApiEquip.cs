@@ -51,11 +51,6 @@ namespace GameServer
             return call.Args.Count == 1 ? EvoEquip(user, equip) : null;
         }
 
-        private static CommonResult Refuse(string message)
-        {
-            return new CommonResult { Success = false, Message = message };
-        }
-
         private JsonNode EquipConfigOf(int equip)
         {
             return tables.Table("equipment_new")[equip.ToString()];
@@ -64,15 +59,10 @@ namespace GameServer
         // the materials (negative counts) taken from the player's items
         private static EquipResult EquipDone(UserData user, EquipData equip, List<BagItem> cost)
         {
-            foreach (BagItem item in cost)
+            return Resources(user, new EquipResult
             {
-                user.Items.First(i => i.itemId == item.id).count += item.quantity;
-            }
-            return new EquipResult
-            {
-                Success = true, equip = equip, costItems = cost,
-                Gold = user.gold, Diamond = user.diamond, Energy = user.energy, Stamia = user.hp,
-            };
+                Success = true, equip = equip, costItems = cost.Select(item => Pay(user, item.id, -item.quantity)).ToList(),
+            });
         }
 
         // wearEquip (id, hero): puts the equipment on the hero in its part's slot (equip0..3), off its former hero;
@@ -117,12 +107,11 @@ namespace GameServer
             List<BagItem> cost = new List<BagItem>();
             for (int i = 0; i < itemIds.Count && i < counts.Count; i++)
             {
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == itemIds[i]);
                 if (counts[i] <= 0)
                 {
                     continue;
                 }
-                if (!EquipUpConfig.ExpMaterialDic.ContainsKey(itemIds[i]) || have == null || have.count < counts[i])
+                if (!EquipUpConfig.ExpMaterialDic.ContainsKey(itemIds[i]) || Owned(user, itemIds[i]) < counts[i])
                 {
                     return Refuse("强化材料不足");
                 }
@@ -152,7 +141,7 @@ namespace GameServer
             {
                 return Refuse("金币不足");
             }
-            user.gold -= gold;
+            Pay(user, 10000, gold);
             equip.enchant = (byte)enchant;
             equip.exp = (uint)left;
             return EquipDone(user, equip, cost);
@@ -179,9 +168,8 @@ namespace GameServer
                 List<EquipData> spare = user.Equips
                     .Where(e => e.hero == 0 && e != equip && (int)EquipConfigOf(e.equip)["itemId"] == itemId)
                     .OrderByDescending(e => e.enchant).Take(count).ToList();
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == itemId);
                 bool isEquip = itemId > 31000 && itemId < 40000;
-                if (isEquip ? spare.Count < count : have == null || have.count < count)
+                if (isEquip ? spare.Count < count : Owned(user, itemId) < count)
                 {
                     return Refuse("进化材料不足");
                 }
@@ -242,25 +230,7 @@ namespace GameServer
                 }
                 user.Equips.Remove(equip);
             }
-            List<BagItem> given = rewards.Where(r => r.Value > 0)
-                .Select(r => new BagItem { id = r.Key, quantity = r.Value }).ToList();
-            foreach (BagItem reward in given)
-            {
-                ItemData have = user.Items.FirstOrDefault(item => item.itemId == reward.id);
-                if (have == null)
-                {
-                    user.Items.Add(new ItemData { itemId = reward.id, count = reward.quantity });
-                }
-                else
-                {
-                    have.count += reward.quantity;
-                }
-            }
-            return new RewardResult
-            {
-                Success = true, Rewards = given,
-                Gold = user.gold, Diamond = user.diamond, Energy = user.energy, Stamia = user.hp,
-            };
+            return Rewarded(user, rewards.Where(r => r.Value > 0).Select(r => new BagItem { id = r.Key, quantity = r.Value }));
         }
     }
 }

@@ -11,7 +11,8 @@ namespace GameServer
     // count as the tables give them: item 10000 is gold, any other is taken from the player's items.
     public partial class Server
     {
-        // fragments to evolve a hero of each star (HeroConfigData.GetEvoFragment; no table holds them)
+        // fragments to evolve a hero or pet of each star (HeroConfigData, PetConfigData.GetEvoFragment; no table holds
+        // them)
         private static readonly int[] EvoFragments = { 0, 20, 25, 30, 40 };
         // how long a bought prop stays unlocked (no table holds it)
         private const int PropUnlockDays = 7;
@@ -40,7 +41,7 @@ namespace GameServer
                 case "toBattle":
                     if (hero == null || !(hero.unlocked || hero.expireUnlocked))
                     {
-                        return new CommonResult { Success = false, Message = "还未解锁" };
+                        return Refuse("还未解锁");
                     }
                     user.currentHeroCfg = (ushort)heroId;
                     return new CommonResult { Success = true };
@@ -54,31 +55,26 @@ namespace GameServer
         {
             if (hero == null || !hero.unlocked)
             {
-                return new HeroUpgradeResult { Success = false, Message = "还未解锁" };
+                return Refuse("还未解锁");
             }
             JsonObject levels = tables.Table("heroUpgrade")[hero.configID.ToString()].AsObject();
             if (hero.level >= levels.Count)
             {
-                return new HeroUpgradeResult { Success = false, Message = "已升至顶级" };
+                return Refuse("已升至顶级");
             }
             JsonNode row = levels[(hero.level + 1).ToString()];
-            List<int> items = row["cost"].AsArray().Select(c => (int)c).ToList();
-            List<int> counts = row["costValue"].AsArray().Select(c => (int)c).ToList();
-            if (items.Where((item, i) => Owned(user, item) < counts[i]).Any())
+            List<BagItem> cost = Price(row);
+            if (cost.Any(c => Owned(user, c.id) < c.quantity))
             {
-                return new HeroUpgradeResult { Success = false, Message = "资源不足" };
+                return Refuse("资源不足");
             }
             if (user.level + 1 <= hero.level)
             {
-                return new HeroUpgradeResult { Success = false, Message = "角色等级不能超过队伍等级哦" };
+                return Refuse("角色等级不能超过队伍等级哦");
             }
-            List<BagItem> paid = new List<BagItem>();
-            for (int i = 0; i < items.Count; i++)
-            {
-                Pay(user, items[i], counts[i], paid);
-            }
+            List<BagItem> paid = cost.Select(c => Pay(user, c.id, c.quantity)).Where(c => c.id != 10000).ToList();
             hero.level++;
-            return ResourcesAfter(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
+            return Resources(user, new HeroUpgradeResult { Success = true, currentLevel = hero.level, costItems = paid });
         }
 
         // one star up for the hero's fragments (costSoul: what was taken, a negative quantity)
@@ -86,22 +82,21 @@ namespace GameServer
         {
             if (hero == null || !hero.unlocked)
             {
-                return new HeroEvoResult { Success = false, Message = "还未解锁" };
+                return Refuse("还未解锁");
             }
             JsonNode config = tables.Table("Hero")[hero.configID.ToString()];
             if (hero.star >= (int)config["limitStar"])
             {
-                return new HeroEvoResult { Success = false, Message = "星级已满" };
+                return Refuse("星级已满");
             }
             int fragment = (int)config["fragment"];
             if (Owned(user, fragment) < EvoFragments[hero.star])
             {
-                return new HeroEvoResult { Success = false, Message = "碎片不足" };
+                return Refuse("碎片不足");
             }
-            List<BagItem> paid = new List<BagItem>();
-            Pay(user, fragment, EvoFragments[hero.star], paid);
+            BagItem paid = Pay(user, fragment, EvoFragments[hero.star]);
             hero.star++;
-            return ResourcesAfter(user, new HeroEvoResult { Success = true, costSoul = paid[0] });
+            return Resources(user, new HeroEvoResult { Success = true, costSoul = paid });
         }
 
         // toBattleProp (propId: the PropData's id): the prop takes the battle slot of its kind (prop0 for 101x ...
@@ -112,9 +107,9 @@ namespace GameServer
             int propId;
             int.TryParse(call.Args["propId"], out propId);
             PropData prop = user.Props.FirstOrDefault(p => p.id == propId);
-            if (prop == null || !(prop.unlocked || prop.expireUnlocked && prop.expire > PropTime()))
+            if (prop == null || !(prop.unlocked || prop.expireUnlocked && prop.expire > ItemTime()))
             {
-                return new CommonResult { Success = false, Message = "道具还未解锁" };
+                return Refuse("道具还未解锁");
             }
             int[] ids = user.getPropIds();
             ids[prop.propCfg / 10 % 10 - 1] = prop.propCfg;
@@ -135,42 +130,25 @@ namespace GameServer
             JsonNode row = tables.Table("propUnlock")[propId.ToString()];
             if (prop == null || row == null || (int)row["unlockType"] != 1 || type < 0 || type >= row["costType"].AsArray().Count)
             {
-                return new RewardResult { Success = false, Message = "这个道具不能购买" };
+                return Refuse("这个道具不能购买");
             }
             int item = (int)row["costType"][type];
             int count = (int)row["costValue"][type];
             if (Owned(user, item) < count)
             {
-                return new RewardResult { Success = false, Message = item == 10000 ? "金币不足" : "道具不足" };
+                return Refuse(item == 10000 ? "金币不足" : "道具不足");
             }
-            Pay(user, item, count, new List<BagItem>());
-            prop.expire = Math.Max(prop.expire, PropTime()) + PropUnlockDays * 24 * 3600;
+            Pay(user, item, count);
+            prop.expire = Math.Max(prop.expire, ItemTime()) + PropUnlockDays * 24 * 3600;
             prop.expireUnlocked = true;
-            return ResourcesAfter(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
+            return Resources(user, new RewardResult { Success = true, Message = prop.expire.ToString() });
         }
 
-        // now, in seconds from UserDataExt.startTime (the time of an unlock's end)
-        private static int PropTime()
+        // the price of a heroUpgrade or petUpgrade row: its cost items, costValue of each
+        private static List<BagItem> Price(JsonNode row)
         {
-            return (int)(DateTime.UtcNow - UserDataExt.startTime).TotalSeconds;
-        }
-
-        // how much of a price's item the player has
-        private static int Owned(UserData user, int item)
-        {
-            return item == 10000 ? user.gold : user.GetItemNum(item);
-        }
-
-        // takes a price off; an item's is listed in paid with a negative quantity, as the client takes it off
-        private static void Pay(UserData user, int item, int count, List<BagItem> paid)
-        {
-            if (item == 10000)
-            {
-                user.gold -= count;
-                return;
-            }
-            user.Items.First(i => i.itemId == item).count -= count;
-            paid.Add(new BagItem { id = item, quantity = -count });
+            return row["cost"].AsArray().Zip(row["costValue"].AsArray(),
+                (id, value) => new BagItem { id = (int)id, quantity = (int)value }).ToList();
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using RalbeTia.Models;
@@ -37,7 +36,7 @@ namespace GameServer
             bool open = isHard ? scene < passedMaps && key <= user.starBestLevel : key <= user.bestLevel;
             if (stages[key.ToString()] == null || !open)
             {
-                return new LevelStartResult { Success = false, Message = "关卡未解锁" };
+                return Refuse("关卡未解锁");
             }
             Stamina(call); // the stamina restored since the last count
             if (user.hp < 1)
@@ -72,56 +71,16 @@ namespace GameServer
             UserData user = call.Player.Data;
             if (user.OpenedTreasureBoxes.Contains(map))
             {
-                return new RewardResult { Success = false, Message = "宝箱已领取" };
+                return Refuse("宝箱已领取");
             }
             int stars = user.Levels.Where(l => l.level / 10 == map)
                 .Sum(l => (l.task0 ? 1 : 0) + (l.task1 ? 1 : 0) + (l.task2 ? 1 : 0));
             if (stars < 15)
             {
-                return new RewardResult { Success = false, Message = "星星不足15颗，无法领取宝箱" };
-            }
-            JsonNode items = tables.Table("loot")[loot.ToString()];
-            List<BagItem> rewards = new List<BagItem>();
-            for (int i = 0; i < items["item"].AsArray().Count; i++)
-            {
-                BagItem item = new BagItem { id = (int)items["item"][i], quantity = (int)items["quantity"][i] };
-                rewards.Add(item);
-                switch (item.id)
-                {
-                    case 10000:
-                        user.gold += item.quantity;
-                        break;
-                    case 10001:
-                        user.diamond += item.quantity;
-                        break;
-                    case 10005:
-                        user.energy += item.quantity;
-                        break;
-                    default:
-                        ItemData owned = user.Items.FirstOrDefault(d => d.itemId == item.id);
-                        if (owned == null)
-                        {
-                            user.Items.Add(new ItemData { itemId = item.id, count = item.quantity });
-                        }
-                        else
-                        {
-                            owned.count += item.quantity;
-                        }
-                        break;
-                }
+                return Refuse("星星不足15颗，无法领取宝箱");
             }
             user.OpenedTreasureBoxes.Add(map);
-            return new RewardResult
-            {
-                Success = true,
-                Message = string.Empty,
-                Gold = user.gold,
-                Diamond = user.diamond,
-                Energy = user.energy,
-                Stamia = user.hp,
-                Rewards = rewards,
-                Equips = new List<EquipData>(),
-            };
+            return Rewarded(user, Loot(loot.ToString()));
         }
     }
 }
