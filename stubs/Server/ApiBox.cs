@@ -32,8 +32,6 @@ namespace GameServer
         private const int First24Paid = 2400;
         private const string First24Loot = "1003";
 
-        private readonly Random boxRandom = new Random();
-
         private void AddBoxHandlers()
         {
             api["api/lottery"] = Lottery;
@@ -175,10 +173,10 @@ namespace GameServer
         {
             List<JsonNode> rows = tables.Table("lottery").Select(r => r.Value)
                 .Where(r => group < 0 || (int)r["lotteryGroup"] == group).ToList();
-            int pick = boxRandom.Next(rows.Sum(r => (int)r["weight"]));
+            int pick = random.Next(rows.Sum(r => (int)r["weight"]));
             JsonNode row = rows.First(r => (pick -= (int)r["weight"]) < 0);
             string id = tables.Table("item").First(i => (string)i.Value["name"] == (string)row["name"]).Key;
-            return new BagItem { id = int.Parse(id), quantity = boxRandom.Next((int)row["minimum"], (int)row["limit"] + 1) };
+            return new BagItem { id = int.Parse(id), quantity = random.Next((int)row["minimum"], (int)row["limit"] + 1) };
         }
     }
 }

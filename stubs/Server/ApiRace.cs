@@ -22,7 +22,7 @@ namespace GameServer
         // judged against the stage table as the client's conditions judge them (relation 1 >, 2 <, 3 =, 4 >=, 5 <=).
         // A failed main condition is a lost race. Else: normal mode stars by the finishing place (the main condition's
         // measure is the place - 1: first 3, second 2, else 1), hard mode the tasks done; the next level opens when it
-        // was the newest; the stage's gold and its loot are given; the daily tasks' statuses are kept.
+        // was the newest; the stage's gold and its loot are given (Give); the daily tasks' statuses are kept.
         private object LevelResult(Call call)
         {
             Player player = call.Player;
@@ -89,45 +89,23 @@ namespace GameServer
                 }
             }
 
-            List<BagItem> rewards = new List<BagItem>();
-            int gold = (int)stage["gold"][hard ? 1 : 0];
-            user.gold += gold;
-            rewards.Add(new BagItem { id = 10000, quantity = gold });
+            List<BagItem> rewards = new List<BagItem> { new BagItem { id = 10000, quantity = (int)stage["gold"][hard ? 1 : 0] } };
             JsonArray loots = stage[hard ? "hardReward" : "easyReward"].AsArray();
             JsonArray chances = stage[hard ? "hardProb" : "easyProb"].AsArray();
             for (int i = 0; i < loots.Count; i++)
             {
-                if (boxRandom.Next(100) >= (int)chances[i])
+                if (random.Next(100) < (int)chances[i])
                 {
-                    continue;
-                }
-                JsonNode loot = tables.Table("loot")[loots[i].ToString()];
-                for (int j = 0; j < loot["item"].AsArray().Count; j++)
-                {
-                    BagItem item = new BagItem { id = (int)loot["item"][j], quantity = (int)loot["quantity"][j] };
-                    rewards.Add(item.id == 10007 ? GiveExp(user, item) : BoxGive(user, item));
+                    rewards.AddRange(Loot(loots[i].ToString()));
                 }
             }
-            LevelCompleteResult result = BoxResult(new LevelCompleteResult(), user, rewards);
+            LevelCompleteResult result = (LevelCompleteResult)Rewarded(user, rewards, null, new LevelCompleteResult { Message = string.Empty });
             result.IsHard = hard;
             result.easyStar = stars;
             result.TaskCompleteStatus = tasks;
             result.BestLevel = user.bestLevel;
             result.StarBestLevel = user.starBestLevel;
             return result;
-        }
-
-        // experience (item 10007) raises the account level as the client's ExpManager counts it
-        private BagItem GiveExp(UserData user, BagItem item)
-        {
-            JsonObject levels = tables.Table("accountLevel");
-            user.exp += item.quantity;
-            while (levels[user.level.ToString()] != null
-                && user.exp >= levels.Where(l => int.Parse(l.Key) <= user.level).Sum(l => (int)l.Value))
-            {
-                user.level++;
-            }
-            return item;
         }
 
         private static bool Meets(int value, int relation, int target)
