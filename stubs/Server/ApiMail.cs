@@ -8,8 +8,8 @@ namespace GameServer
     // The mails themselves come over TCP (Social.cs).
     public partial class Server
     {
-        // the new player's welcome mail from the system (sender below 10000): 200 gold and 20 diamonds
-        private static readonly int[] WelcomeItems = { 10000, 200, 10001, 20 };
+        // the new player's welcome mail from the system (sender below 10000): 200 gold, 20 diamonds and a straw hat
+        private static readonly int[] WelcomeItems = { 10000, 200, 10001, 20, 31101, 1 };
 
         private void AddMailHandlers()
         {

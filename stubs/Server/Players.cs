@@ -360,18 +360,33 @@ namespace GameServer
             return result;
         }
 
-        // the answer to a reward: the price paid, if any, first, then the items given to the record (Give); the
-        // resources after them
+        // the answer to a reward: the price paid, if any, first, then the items given to the record (Give), an
+        // equipment item (item type 9) as a new equipment of the player's (its Equips, as processSpecialItems takes
+        // them); the resources after them
         private RewardResult Rewarded(UserData user, IEnumerable<BagItem> items, BagItem paid = null, RewardResult result = null)
         {
             result = result ?? new RewardResult { Message = string.Empty };
             result.Success = true;
-            result.Rewards = items.Select(item => Give(user, item)).ToList();
+            result.Equips = new List<EquipData>();
+            result.Rewards = new List<BagItem>();
+            foreach (BagItem item in items)
+            {
+                JsonNode config = tables.Table("item")[item.id.ToString()];
+                for (int i = 0; config != null && (int)config["type"] == 9 && i < item.quantity; i++)
+                {
+                    EquipData equip = new EquipData { id = user.Equips.Select(e => e.id).DefaultIfEmpty(0).Max() + 1, equip = (ushort)(int)config["detail"] };
+                    user.Equips.Add(equip);
+                    result.Equips.Add(equip);
+                }
+                if (config == null || (int)config["type"] != 9)
+                {
+                    result.Rewards.Add(Give(user, item));
+                }
+            }
             if (paid != null)
             {
                 result.Rewards.Insert(0, paid);
             }
-            result.Equips = new List<EquipData>();
             return Resources(user, result);
         }
 
