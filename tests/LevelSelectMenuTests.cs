@@ -116,7 +116,7 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Menu<TrophiesMenuLogic>() != null));
                 Assert.Equal(gold + 300, lobby.Record.gold);
                 Assert.Equal(gold + 300, UserData.Instance.gold);
-                Assert.Equal(1, lobby.Record.Items.Single(i => i.itemId == 31101).count);
+                Assert.Single(lobby.Record.Equips, e => e.equip == 101); // item 31101, the straw hat
                 Assert.Equal(new[] { 0 }, lobby.Record.OpenedTreasureBoxes);
 
                 Lobby.Click("starBox");

@@ -36,6 +36,7 @@ namespace GameServer
             AddShopHandlers();
             AddActivityHandlers();
             AddRaceHandlers();
+            AddTaskHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
