@@ -6,7 +6,7 @@ public class Buff91 : BattleBuffBase
 	protected float time;
 	
 	protected virtual int propBaseId{
-		get{return (int)PropType.Missile;}
+		get{return (int)PropBaseId.Missile;}
 	}
 	
 	protected virtual int buffId{

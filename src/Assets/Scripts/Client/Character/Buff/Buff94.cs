@@ -3,7 +3,7 @@ using UnityEngine;
 public class Buff94 : Buff91 {
 		
 	protected override int propBaseId{
-		get{return (int)PropType.Shield;}
+		get{return (int)PropBaseId.Shield;}
 	}
 	
 	protected override int buffId{
