@@ -37,8 +37,8 @@ namespace Tests
 
         static float Power(Hero hero) { return hero.GetComponent<RunMotor>().Power; }
 
-        // boots 501: max stamina +20 (165 without), missile attack +10%, speed +10% (run power 9 without); the AI
-        // wear the aiEquip table's equipment of their level
+        // boots 501: max stamina +20 (165 without), missile attack +10%, speed +10% (run power 9 without); the hero's
+        // unlocked skill and prop add their attack; the AI wear the aiEquip table's equipment of their level
         [Fact]
         public void EquipmentBuffs_RaiseMaxStaminaSpeedAndPropAttack_AtRaceStart()
         {
@@ -49,6 +49,7 @@ namespace Tests
                 Assert.Equal(185f, hero.Stamina);
                 Assert.Equal(9.9f, Power(hero), 3);
                 Assert.Equal(0.1f, hero.heroAttr.propAttackAddRation[1], 3);
+                Assert.Equal(23f, hero.heroAttr.attackValueAdd[1]); // the hero's skill 烈焰 +15, the missile prop's +8
                 Assert.NotNull(Object.FindObjectOfType<AI>().GetComponent<Buff45>());
             }
         }
@@ -61,7 +62,7 @@ namespace Tests
             {
                 Player hero = StartRace(lobby, 502);
                 Assert.Null(hero.CurrentProp[0]);
-                Assert.True(Lobby.Until(() => Object.FindObjectsOfType<UIShowBuffEffectBarItem>().Any(i => i.gameObject.activeInHierarchy)), Errors());
+                Assert.True(Lobby.Until(() => Object.FindObjectsOfType<UIShowBuffEffectBarItem>().Any(i => i.gameObject.activeInHierarchy && i.m_centerText.text == "即将获得")), Errors());
                 Assert.True(Lobby.Until(() => hero.CurrentProp[0] != null), Errors());
                 Assert.IsAssignableFrom<propMissile1>(hero.CurrentProp[0]);
             }
