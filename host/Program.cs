@@ -22,9 +22,11 @@ static class Program
         }) { IsBackground = true };
         reader.Start();
 
-        // The first scene: the game's boot class creates its objects and reads its settings (+CENTER:, +TCPPORT:) from
-        // the command line itself.
-        new GameObject("ClientBoot").AddComponent<ClientBoot>();
+        // The first scene: the game's boot class creates its objects and reads its settings (+CENTER:, +TCPPORT:,
+        // +LOBBYPORT:) from the command line itself; with +RACESERVER the race server's (ServerBoot, ServerManager's
+        // settings +LVNAME: +HOST: +PORT: +LOBBYHOST: +LOBBYPORT: +APIPATH:).
+        if (Environment.GetCommandLineArgs().Contains("+RACESERVER")) new GameObject("ServerBoot").AddComponent<ServerBoot>();
+        else new GameObject("ClientBoot").AddComponent<ClientBoot>();
 
         var clock = Stopwatch.StartNew();
         double last = 0;

@@ -35,6 +35,7 @@ namespace GameServer
             AddLevelSelectHandlers();
             AddShopHandlers();
             AddActivityHandlers();
+            AddPvpHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

@@ -76,12 +76,13 @@ namespace GameServer
         }
 
         // httpPort, tcpPort: 0 = a free port; dataFolder: the config tables (null = the Config folder beside the
-        // program, else the repository's src/Config)
-        public static Server Start(int httpPort = 0, int tcpPort = 0, string dataFolder = null)
+        // program, else the repository's src/Config); lobbyPort: the lobby's (Lobby.cs), 0 = a free port
+        public static Server Start(int httpPort = 0, int tcpPort = 0, string dataFolder = null, int lobbyPort = 0)
         {
             Server server = new Server(dataFolder ?? Tables.DefaultFolder());
             server.StartHttp(httpPort != 0 ? httpPort : FreePort());
             server.StartSocial(tcpPort);
+            server.StartLobby(lobbyPort);
             return server;
         }
 
@@ -89,6 +90,7 @@ namespace GameServer
         {
             http.Close();
             StopSocial();
+            lobbyListener.Stop();
         }
 
         private static int FreePort()
@@ -174,7 +176,7 @@ namespace GameServer
                 {
                     call.Token = request.Headers["token"];
                     call.Player = PlayerOfToken(call.Token);
-                    if (path.StartsWith("RalbeTia/") && call.Player == null)
+                    if (path.StartsWith("RalbeTia/") && call.Player == null && !raceServerApi.Contains(path))
                     {
                         status = 401;
                     }

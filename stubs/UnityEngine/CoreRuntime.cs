@@ -68,6 +68,8 @@ namespace UnityEngine
                 || (c.kind == WaitKind.Realtime && Time.realtimeSinceStartup >= c.until)
                 || (c.kind == WaitKind.Coroutine && c.waitingOn.done)
                 || (c.kind == WaitKind.Async && c.operation.isDone)));
+            uLink.Network.Pump();
+            uLobby.Lobby.Pump();
             foreach (var s in scheduled.Where(s => s.Key <= Time.time).ToList())
             {
                 scheduled.Remove(s);

@@ -1,12 +1,14 @@
 // Stands in for uLink's Network (peer state, view ids, RPC delivery, Instantiate/Destroy, groups, buffered RPCs, clock),
-// NetworkTime, NetworkConfig, NetworkPlayerApproval and NetworkSocket. One process, no connection yet: what reaches this
-// peer runs here; what would reach another peer goes through Network.Send, the one place where traffic leaves the peer
-// (it is dropped while no transport is set).
+// NetworkTime, NetworkConfig, NetworkPlayerApproval and NetworkSocket. What reaches this peer runs here; what reaches
+// another goes through Network.Send, over a loopback TCP connection per client (Wire.cs; NetworkNet.cs holds the
+// connection side): a server listens on its port, a client connects, is approved, and then the server relays.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 
@@ -91,7 +93,7 @@ namespace uLink
         public int averagePing;
     }
 
-    public static class Network
+    public static partial class Network
     {
         static NetworkPeerType peer = NetworkPeerType.Disconnected;
         static NetworkPlayer localPlayer = NetworkPlayer.unassigned;
@@ -107,8 +109,6 @@ namespace uLink
         static readonly List<PeerMessage> bufferedRPCs = new List<PeerMessage>();
         static readonly List<PeerMessage> bufferedInstantiates = new List<PeerMessage>();
 
-        // The way out of this peer; null until a transport exists, and then nothing leaves.
-        internal static Action<PeerMessage> transport;
         // What this client sends with its connect request (read by the server's approval).
         internal static BitStream ownLoginData;
 
@@ -150,6 +150,7 @@ namespace uLink
             listenPortValue = listenPort;
             peer = NetworkPeerType.Server;
             localPlayer = NetworkPlayer.server;
+            Listen(listenPort);
             Engine.Schedule(Time.time, () => { if (isServer) Broadcast("uLink_OnServerInitialized", localPlayer); });
             return NetworkConnectionError.NoError;
         }
@@ -162,6 +163,7 @@ namespace uLink
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification, int timeout)
         {
             if (!connected.Remove(target)) return;
+            if (isServer) Drop(target, true);
             if (isServer) Engine.Schedule(Time.time, () => Broadcast("uLink_OnPlayerDisconnected", target));
             else Engine.Schedule(Time.time, () => EndConnection(NetworkDisconnection.Disconnected));
         }
@@ -204,7 +206,8 @@ namespace uLink
             GetPlayerState(NetworkPlayer.server).endpoint = server as NetworkEndPoint ?? new NetworkEndPoint(server);
             ownLoginData = login;
             peer = NetworkPeerType.Connecting;
-            // No transport: nobody answers, so after the handshake retries the attempt fails on a later frame.
+            Dial(server.Address.ToString(), server.Port, login.GetDataByteArray());
+            // Nobody answers: after the handshake retries the attempt fails on a later frame.
             float wait = Math.Max(config.handshakeRetryDelay * Math.Max(config.handshakeRetriesMaxCount, 1), 0f);
             Engine.Schedule(Time.time + Math.Min(wait, config.timeoutDelay), () =>
             {
@@ -223,6 +226,7 @@ namespace uLink
             bool wasServer = isServer;
             bool wasConnected = peer != NetworkPeerType.Connecting;
             peer = NetworkPeerType.Disconnected;
+            CloseLinks();
             if (wasConnected) Broadcast(wasServer ? "uLink_OnServerUninitialized" : "uLink_OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
             ResetPeer();
         }
@@ -231,6 +235,7 @@ namespace uLink
         {
             if (peer != NetworkPeerType.Client) return;
             peer = NetworkPeerType.Disconnected;
+            CloseLinks();
             Broadcast("uLink_OnDisconnectedFromServer", mode);
             ResetPeer();
         }
@@ -239,6 +244,7 @@ namespace uLink
         internal static void Reset()
         {
             peer = NetworkPeerType.Disconnected;
+            CloseLinks();
             ResetPeer();
             lastViewID = 0;
             views.Clear();
@@ -442,21 +448,27 @@ namespace uLink
             var data = new BitStream(false);
             foreach (object o in initialData ?? new object[0]) data.WriteObject(typeof(object), o);
             NetworkPlayer realOwner = owner.isUnassigned ? localPlayer : owner;
-            NetworkViewID id = AllocateViewID();
-            GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);
-            NetworkView view = go.GetComponent<NetworkView>() ?? go.AddComponent<NetworkView>();
-            view.SetViewID(new NetworkViewID(id.id, realOwner), realOwner);
-            view.group = group;
-            view.prefabName = prefabNames[isServer ? 2 : realOwner == localPlayer ? 1 : 0];
-            view.initialDataValue = new BitStream(data.GetDataByteArray(), false);
+            NetworkViewID id = new NetworkViewID(AllocateViewID().id, realOwner);
             var msg = new PeerMessage
             {
-                kind = PeerMessage.Kind.Instantiate, sender = localPlayer, viewID = view.id, group = group, prefabs = prefabNames,
-                position = position, rotation = rotation, args = initialData ?? new object[0], timeInMillis = timeInMillis
+                kind = PeerMessage.Kind.Instantiate, sender = localPlayer, viewID = id, group = group, prefabs = prefabNames,
+                position = position, rotation = rotation, args = new object[] { data.GetDataByteArray() }, timeInMillis = timeInMillis
             };
             if (isServer) bufferedInstantiates.Add(msg);
             Send(msg);
-            go.SendMessage("uLink_OnNetworkInstantiate", new NetworkMessageInfo(localPlayer, msg.timeInMillis, NetworkFlags.Normal, view),
+            return Spawn(prefab, msg, prefabNames[isServer ? 2 : realOwner == localPlayer ? 1 : 0]);
+        }
+
+        // The object of an instantiation on this peer: the view set as the instantiating peer gave it, then told.
+        static GameObject Spawn(GameObject prefab, PeerMessage msg, string prefabName)
+        {
+            GameObject go = UnityEngine.Object.Instantiate(prefab, msg.position, msg.rotation);
+            NetworkView view = go.GetComponent<NetworkView>() ?? go.AddComponent<NetworkView>();
+            view.SetViewID(msg.viewID, msg.viewID.owner);
+            view.group = msg.group;
+            view.prefabName = prefabName;
+            view.initialDataValue = new BitStream((byte[])msg.args[0], false);
+            go.SendMessage("uLink_OnNetworkInstantiate", new NetworkMessageInfo(msg.sender, msg.timeInMillis, NetworkFlags.Normal, view),
                 SendMessageOptions.DontRequireReceiver);
             return go;
         }
@@ -495,11 +507,11 @@ namespace uLink
 
         // Messages --------------------------------------------------------------------------------------------------------
 
-        // The one place where traffic leaves this peer. Without a transport (no connection in this stand-in yet) it is dropped.
+        // The one place where traffic leaves this peer: a client's to the server, the server's to the clients it reaches.
         internal static void Send(PeerMessage msg)
         {
-            if (transport == null || peer == NetworkPeerType.Disconnected || peer == NetworkPeerType.Connecting) return;
-            transport(msg);
+            if (peer == NetworkPeerType.Client) Write(serverLink, msg);
+            else if (isServer) foreach (NetworkPlayer p in connected.ToList()) if (Reaches(msg, p)) Write(links[p], msg);
         }
 
         // Sends a uLink_On... message to every active object, as uLink does.

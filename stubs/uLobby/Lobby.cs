@@ -1,7 +1,8 @@
 // Stands in for uLobby (namespace uLobby: Lobby, LobbyPeer, LobbyConnectionStatus, LobbyConnectionError, ServerRegistry)
 // and its client account API (namespace uLobbyClient: AccountManager, Account, AccountError). It keeps the connection and
-// account state; with no lobby reachable (no transport yet) a connect attempt fails on a later frame. Lobby.Send is the one
-// place where a call leaves this peer; Lobby.Receive is where a call from the lobby would arrive.
+// account state. The lobby is the server stand-in's (stubs/Server/Lobby.cs), reached over loopback TCP (uLink's Wire.cs);
+// with no lobby there a connect attempt fails on a later frame. Lobby.Send is the one place where a call leaves this
+// peer; what the lobby sends is taken at each frame (Pump): its RPCs, the account answers, the end of the connection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,8 +37,8 @@ namespace uLobby
         static LobbyConnectionStatus status = LobbyConnectionStatus.Disconnected;
         static int attempt;
 
-        // The way out of this peer; null until a transport exists.
-        internal static Func<string, LobbyPeer, object[], bool> transport;
+        static uLink.WireConnection link;
+        static volatile uLink.WireConnection dialed;
 
         public static event Action OnConnected;
         public static event Action OnDisconnected;
@@ -70,7 +71,15 @@ namespace uLobby
             isServer = asServer;
             status = LobbyConnectionStatus.Connecting;
             int mine = ++attempt;
-            // No transport: nobody answers, so the attempt fails on a later frame.
+            new System.Threading.Thread(() =>
+            {
+                uLink.WireConnection made = uLink.WireConnection.Connect(lobbyEndPoint.Address.ToString(), lobbyEndPoint.Port);
+                if (made == null) return;
+                made.Tag = mine;
+                made.Send("hello", asServer);
+                dialed = made;
+            }) { IsBackground = true, Name = "uLobby connect" }.Start();
+            // Nobody answers: the attempt fails on a later frame.
             Engine.Schedule(Time.time + connectTimeout, () =>
             {
                 if (status != LobbyConnectionStatus.Connecting || mine != attempt) return;
@@ -85,6 +94,8 @@ namespace uLobby
         {
             status = LobbyConnectionStatus.Disconnected;
             attempt++;
+            link?.Close();
+            link = null;
             listeners.Clear();
             OnConnected = null;
             OnDisconnected = null;
@@ -99,6 +110,8 @@ namespace uLobby
             LobbyConnectionStatus was = status;
             attempt++;
             status = LobbyConnectionStatus.Disconnected;
+            link?.Close();
+            link = null;
             uLobbyClient.AccountManager.Reset();
             if (was == LobbyConnectionStatus.Connected)
             {
@@ -118,10 +131,43 @@ namespace uLobby
             Send(rpcName, target, args ?? new object[0]);
         }
 
-        internal static bool Send(string rpcName, LobbyPeer target, object[] args) { return transport != null && transport(rpcName, target, args); }
+        internal static bool Send(string rpcName, LobbyPeer target, object[] args)
+        {
+            if (link == null) return false;
+            link.Send(rpcName, args);
+            return true;
+        }
 
-        // Entry for the future transport: the lobby answered the connect, or called one of our [RPC] functions.
-        internal static void Connected()
+        // Takes what arrived since the last frame (called by the frame loop).
+        internal static void Pump()
+        {
+            uLink.WireConnection made = dialed;
+            if (made != null)
+            {
+                dialed = null;
+                if (status == LobbyConnectionStatus.Connecting && (int)made.Tag == attempt)
+                {
+                    link = made;
+                    Connected();
+                }
+                else made.Close();
+            }
+            uLink.WireConnection from = link;
+            while (from != null && from == link && from.Received.TryDequeue(out var call))
+            {
+                object[] args = call.Value;
+                switch (call.Key)
+                {
+                    case null: Disconnect(); break;
+                    case "LoggedIn": uLobbyClient.AccountManager.LoggedIn(new uLobbyClient.Account((string)args[0], (string)args[1])); break;
+                    case "LogInFailed": uLobbyClient.AccountManager.LogInFailed((string)args[0], (uLobbyClient.AccountError)(int)args[1]); break;
+                    default: Receive(call.Key, args); break;
+                }
+            }
+        }
+
+        // The lobby answered the connect.
+        static void Connected()
         {
             if (status != LobbyConnectionStatus.Connecting) return;
             status = LobbyConnectionStatus.Connected;

@@ -6,14 +6,15 @@ using UnityEngine;
 /// <summary>
 /// 客户端的第一个场景 (场景文件不在仓库里): 建出场景里的对象, 切换场景时保留, 并在它们的 Awake 之前给上场景里的值,
 /// 和 Unity 载入场景一样 (先建好、设好值, 再激活).
-/// 值来自设置: 命令行 +CENTER:url (中心服务器, URRestClient.CenterAPI) 和 +TCPPORT:port (TCP 社交服务器的端口,
-/// URTCPClient.port); 没有时用下面字段的值 (测试在激活本对象之前设置它们).
+/// 值来自设置: 命令行 +CENTER:url (中心服务器, URRestClient.CenterAPI), +TCPPORT:port (TCP 社交服务器的端口,
+/// URTCPClient.port) 和 +LOBBYPORT:port (大厅的端口, LobbyClient.lobbyPort); 没有时用下面字段的值 (测试在激活本对象之前设置它们).
 /// API、TCP 和大厅的地址由中心服务器登录时给出.
 /// </summary>
 public class ClientBoot : MonoBehaviour
 {
     public string centerUrl = "http://127.0.0.1:8080/URCenterServer/";
     public int tcpPort = 8081;
+    public int lobbyPort = 45000;
 
     private readonly List<GameObject> sceneObjects = new List<GameObject>();
 
@@ -29,11 +30,16 @@ public class ClientBoot : MonoBehaviour
         {
             tcpPort = int.Parse(arg);
         }
+        arg = getArg("+LOBBYPORT");
+        if (arg != null)
+        {
+            lobbyPort = int.Parse(arg);
+        }
 
         GameObject manager = Create("RMDEMO_Manager", typeof(RMDEMO_Manager));
         GameObject lobby = new GameObject("LobbyClient");
         lobby.SetActive(false);
-        lobby.AddComponent<LobbyClient>();
+        lobby.AddComponent<LobbyClient>().lobbyPort = lobbyPort;
         lobby.transform.parent = manager.transform;
         lobby.SetActive(true);
 
