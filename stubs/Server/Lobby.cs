@@ -42,6 +42,8 @@ namespace GameServer
             public readonly List<AccountWaitInfo> Racers = new List<AccountWaitInfo>();
             public LobbyPeer RaceServer;
             public bool Started;
+            // fills the room with AI racers after LobbyWait
+            public Timer Wait;
         }
 
         private TcpListener lobbyListener;
@@ -185,11 +187,18 @@ namespace GameServer
             {
                 room = new Room { Id = ++lastRoomId, PvpType = type };
                 rooms.Add(room);
-                new Timer(_ =>
+                room.Wait = new Timer(_ =>
                 {
                     lock (sync)
                     {
-                        StartRoom(room);
+                        try
+                        {
+                            StartRoom(room);
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine("[lobby] start: " + e.Message);
+                        }
                     }
                 }, null, LobbyWait, Timeout.InfiniteTimeSpan);
             }
