@@ -29,7 +29,13 @@ namespace Tests
                 listener.onRoomPlayerChange = infos => matched = infos;
                 listener.onStartMatch = (server, id) =>
                     RMDEMO_Client.Instance.ConnectServer(server, string.Empty, new object[] { UserData.Instance.GetCurrentHeroView(), id });
-                RMDEMO_Client.Instance.onConnectToServer = (infos, progress) => racers = infos;
+                RMDEMO_Client.Instance.onConnectToServer = (infos, progress) =>
+                {
+                    // the map scene as MatchMenuLogic loads it (scenes hold no content here): its PVPMap and level
+                    racers = infos;
+                    new GameObject("PVPMap").AddComponent<PVPMap>().m_level = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Server/Level/PVP_Forest"));
+                    progress(1f);
+                };
                 PVPPrepareMenu.selectedPVPType = 1;
                 RMDEMO_Client.Instance.StartPVPRace();
 
@@ -37,8 +43,11 @@ namespace Tests
                 Assert.Equal(GameServer.Server.RoomSize, matched.Length);
                 Assert.Equal(UserData.Instance.id, racers.Single(r => !r.isAI).id);
                 Assert.Equal(GameServer.Server.RoomSize - 1, racers.Count(r => r.isAI));
-                Assert.Equal(RMDEMO_Client.ConnectStatus.ConnectServer, RMDEMO_Client.Instance.PVPConnectStatus);
+                Assert.Equal(RMDEMO_Client.ConnectStatus.ClientReady, RMDEMO_Client.Instance.PVPConnectStatus);
                 Assert.False(RMDEMO_Client.Instance.networkView.viewID.isUnassigned);
+
+                Assert.True(Lobby.Until(() => UnityEngine.Object.FindObjectsOfType<HeroInit>().Length == GameServer.Server.RoomSize, 3000),
+                    "no heroes; race server: " + race.Output + "\nerrors: " + string.Join(" | ", Engine.Errors));
             }
         }
 

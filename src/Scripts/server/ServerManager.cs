@@ -365,7 +365,6 @@ public class ServerManager : SparkSingleton<ServerManager> {
 		if (waitingBattles.ContainsKey(token)) {
             var manager = waitingBattles[token];
             approval.Approve(manager.networkView.viewID, uLink.Network.player, manager.networkView.group, manager.LevelPosition, manager.TotalDistance, manager.RaceType, manager.awis);
-			waitingBattles.Remove(token);
 			Log4NetHelper.log("player approved. token:" + token);
 		}
 		else {
