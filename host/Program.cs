@@ -1,7 +1,7 @@
 // The start: does Unity's part for the game's scripts. Creates the first scene's objects, runs the frame loop in
 // real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `type <object> <text>`
-// puts the text in that object's input (UIInput), `dump` prints the active UI objects with their label texts, `quit`
-// ends. Debug.Log goes to standard output.
+// puts the text in that object's input (UIInput), `dump` prints the active UI objects with their label texts, `views`
+// the uLink network views (a race's heroes), `quit` ends. Debug.Log goes to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -53,6 +53,9 @@ static class Program
             case "dump":
                 foreach (Transform root in RootsOf(UnityEngine.Object.FindObjectsOfType<Transform>())) Dump(root, 0);
                 return true;
+            case "views":
+                foreach (uLink.NetworkView view in uLink.Network.networkViews) Console.WriteLine("view " + view);
+                return true;
             case "type":
                 string name = arg.Split(' ')[0];
                 UIInput field = Find(name)?.GetComponent<UIInput>();
@@ -65,7 +68,7 @@ static class Program
                 else UICamera.Notify(target, "OnClick", null);
                 return true;
             default:
-                Console.WriteLine("commands: click <object name or path>[#n], type <input name or path> <text>, dump, quit");
+                Console.WriteLine("commands: click <object name or path>[#n], type <input name or path> <text>, dump, views, quit");
                 return true;
         }
     }

@@ -36,10 +36,10 @@ namespace Tests
                     new GameObject("PVPMap").AddComponent<PVPMap>().m_level = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Server/Level/PVP_Forest"));
                     progress(1f);
                 };
-                PVPPrepareMenu.selectedPVPType = 1;
+                PVPPrepareMenu.selectedPVPType = 0;
                 RMDEMO_Client.Instance.StartPVPRace();
 
-                Assert.True(Lobby.Until(() => racers != null, 3000), "not connected; race server: " + race.Output + "\nerrors: " + string.Join(" | ", Engine.Errors) + " status " + RMDEMO_Client.Instance.PVPConnectStatus + " matched " + (matched?.Length));
+                Assert.True(Lobby.Until(() => racers != null, 3000), "not connected; race server: " + race.Output);
                 Assert.Equal(GameServer.Server.RoomSize, matched.Length);
                 Assert.Equal(UserData.Instance.id, racers.Single(r => !r.isAI).id);
                 Assert.Equal(GameServer.Server.RoomSize - 1, racers.Count(r => r.isAI));
@@ -47,7 +47,13 @@ namespace Tests
                 Assert.False(RMDEMO_Client.Instance.networkView.viewID.isUnassigned);
 
                 Assert.True(Lobby.Until(() => UnityEngine.Object.FindObjectsOfType<HeroInit>().Length == GameServer.Server.RoomSize, 3000),
-                    "no heroes; race server: " + race.Output + "\nerrors: " + string.Join(" | ", Engine.Errors));
+                    "no heroes; race server: " + race.Output);
+                // the race server holds the same heroes (host's "views"), and the race starts
+                race.Input("views");
+                foreach (HeroInit hero in UnityEngine.Object.FindObjectsOfType<HeroInit>())
+                    Assert.True(Lobby.Until(() => race.Output.Contains("(ViewID " + hero.networkView.viewID.id + ","), 500), race.Output);
+                Assert.Single(UnityEngine.Object.FindObjectsOfType<HeroInit>(), h => h.networkView.isOwner);
+                Assert.True(Lobby.Until(() => RMDEMO_Client.Instance.PVPConnectStatus == RMDEMO_Client.ConnectStatus.StartGame, 3000));
             }
         }
 
@@ -96,6 +102,11 @@ namespace Tests
             public string Output
             {
                 get { lock (lines) return string.Join("\n", lines); }
+            }
+
+            public void Input(string line)
+            {
+                process.StandardInput.WriteLine(line);
             }
 
             public static int FreePort()

@@ -10,13 +10,14 @@ namespace GameServer
     // player's token.
     public partial class Server
     {
-        private readonly HashSet<string> raceServerApi = new HashSet<string> { "RalbeTia/api/battleinfo" };
+        private readonly HashSet<string> raceServerApi = new HashSet<string> { "RalbeTia/api/battleinfo", "RalbeTia/api/pvpcost" };
 
         private void AddPvpHandlers()
         {
             Handler level = api["api/gamelevel"];
             api["api/gamelevel"] = call => call.Args["pvpType"] != null ? EnterPvp(call) : level(call);
             api["api/battleinfo"] = BattleInfo;
+            api["api/pvpcost"] = PvpCost;
         }
 
         // enterPVP (pvpType): the race types 0 to 6; the race's tickets are taken by the race server once it starts,
@@ -34,6 +35,25 @@ namespace GameServer
             {
                 Success = true, Message = string.Empty, Stamia = user.hp, Energy = user.energy, Gold = user.gold, Diamond = user.diamond
             };
+        }
+
+        // costPVPResource (pvpType, userIds: JSON list, token): each racer's ticket of the race, as the menus count
+        // them: a silver (10031) or gold cup (10032) ticket for types 3 and 4, a rank ticket (10030) for a rank race
+        // after the first one
+        private object PvpCost(Call call)
+        {
+            int type = int.Parse(call.Args["pvpType"] ?? "-1");
+            int ticket = type == 3 ? 10031 : type == 4 ? 10032 : type == 0 ? 10030 : 0;
+            foreach (uint id in JsonSerializer.Deserialize<List<uint>>(call.Args["userIds"] ?? "[]").Where(playersById.ContainsKey))
+            {
+                UserData user = playersById[id].Data;
+                ItemData item = user.Items.FirstOrDefault(i => i.itemId == ticket && i.count > 0);
+                if (item != null && (type != 0 || user.rankPlayed > 0))
+                {
+                    item.count--;
+                }
+            }
+            return new CommonResult { Success = true, Message = string.Empty };
         }
 
         // getCurrentBattleInfos (userIds: JSON list): each racer's hero, pet, battle props and tail from the records
