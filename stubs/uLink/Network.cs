@@ -146,11 +146,12 @@ namespace uLink
         {
             if (peer != NetworkPeerType.Disconnected) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
             if (maxConnections < 0 || listenPort < 0 || listenPort > 65535) return NetworkConnectionError.IncorrectParameters;
+            try { Listen(listenPort); }
+            catch (SocketException) { return NetworkConnectionError.CreateSocketOrThreadFailure; }
             maxConnectionsValue = maxConnections;
             listenPortValue = listenPort;
             peer = NetworkPeerType.Server;
             localPlayer = NetworkPlayer.server;
-            Listen(listenPort);
             Engine.Schedule(Time.time, () => { if (isServer) Broadcast("uLink_OnServerInitialized", localPlayer); });
             return NetworkConnectionError.NoError;
         }
