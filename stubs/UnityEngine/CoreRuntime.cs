@@ -70,6 +70,7 @@ namespace UnityEngine
                 || (c.kind == WaitKind.Async && c.operation.isDone)));
             uLink.Network.Pump();
             uLobby.Lobby.Pump();
+            Networking.NetworkServer.Pump();
             foreach (var s in scheduled.Where(s => s.Key <= Time.time).ToList())
             {
                 scheduled.Remove(s);

@@ -1,12 +1,17 @@
 // Stands in for Unity's UNet low-level messaging (UnityEngine.Networking): NetworkClient, NetworkServer, NetworkManager,
 // NetworkConnection, NetworkMessage/NetworkMessageDelegate, MessageBase, NetworkWriter/NetworkReader and MsgType.
-// One process, no connection yet: a server listens but nobody comes; a client's connect fails on a later frame with
-// MsgType.Disconnect. Outgoing messages pass NetworkConnection.Send, the one place where a message leaves the peer.
+// A server listens on a loopback TCP port, a client connects to it (uLink's Wire.cs carries the messages); a client
+// that reaches nobody gets MsgType.Disconnect on a later frame. Outgoing messages pass NetworkConnection.Send, the one
+// place where a message leaves the peer; what arrives is taken at each frame (NetworkServer.Pump).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using uLink;
 
 namespace UnityEngine.Networking
 {
@@ -127,18 +132,35 @@ namespace UnityEngine.Networking
             connectionId = ++lastId;
         }
 
-        // Where a message leaves this peer; without a transport (none yet) nothing is connected, so nothing is sent.
-        internal static Func<NetworkConnection, short, byte[], bool> transport;
+        internal WireConnection link;
 
         public virtual bool Send(short msgType, MessageBase msg)
         {
-            if (!isConnected || transport == null) return false;
+            if (!isConnected || link == null) return false;
             var w = new NetworkWriter();
             msg.Serialize(w);
-            return transport(this, msgType, w.ToArray());
+            link.Send("msg", msgType, w.ToArray());
+            return true;
         }
 
-        public virtual void Disconnect() { isConnected = false; }
+        public virtual void Disconnect() { isConnected = false; link?.Close(); }
+
+        // Takes what arrived on this connection; false once it ended (its Disconnect handler called).
+        internal bool Pump()
+        {
+            while (link != null && link.Received.TryDequeue(out var call))
+            {
+                if (call.Key == null)
+                {
+                    isConnected = false;
+                    link = null;
+                    InvokeHandler(MsgType.Disconnect, new byte[0]);
+                    return false;
+                }
+                if (isConnected) InvokeHandler((short)call.Value[0], (byte[])call.Value[1]);
+            }
+            return true;
+        }
 
         // Hands a message that reached this connection to the handler registered for its type.
         internal bool InvokeHandler(short msgType, byte[] data)
@@ -156,6 +178,8 @@ namespace UnityEngine.Networking
         readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         NetworkConnection conn;
         bool connecting;
+        volatile WireConnection dialed;
+        internal static readonly List<NetworkClient> clients = new List<NetworkClient>();
 
         public NetworkConnection connection { get { return conn; } }
         public bool isConnected { get { return conn != null && conn.isConnected; } }
@@ -168,7 +192,9 @@ namespace UnityEngine.Networking
             this.serverPort = serverPort;
             conn = new NetworkConnection(handlers) { address = serverIp + ":" + serverPort };
             connecting = true;
-            // Nobody answers (no transport yet): UNet reports the failed attempt as a Disconnect on a later frame.
+            if (!clients.Contains(this)) clients.Add(this);
+            new System.Threading.Thread(() => dialed = WireConnection.Connect(serverIp, serverPort)) { IsBackground = true }.Start();
+            // Nobody answers: UNet reports the failed attempt as a Disconnect on a later frame.
             Engine.Schedule(Time.time + 1f, () =>
             {
                 if (!connecting) return;
@@ -192,7 +218,23 @@ namespace UnityEngine.Networking
         public void Disconnect()
         {
             connecting = false;
+            clients.Remove(this);
             if (conn != null && conn.isConnected) conn.Disconnect();
+        }
+
+        internal void Pump()
+        {
+            WireConnection made = dialed;
+            if (made != null)
+            {
+                dialed = null;
+                if (!connecting) { made.Close(); return; }
+                connecting = false;
+                conn.link = made;
+                conn.isConnected = true;
+                conn.InvokeHandler(MsgType.Connect, new byte[0]);
+            }
+            if (conn != null && !conn.Pump()) clients.Remove(this);
         }
     }
 
@@ -201,6 +243,8 @@ namespace UnityEngine.Networking
         static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         static readonly List<NetworkConnection> conns = new List<NetworkConnection>();
         static int port = -1;
+        static TcpListener listener;
+        static readonly ConcurrentQueue<TcpClient> accepted = new ConcurrentQueue<TcpClient>();
 
         public static bool active { get { return port >= 0; } }
         public static int listenPort { get { return port; } }
@@ -212,8 +256,30 @@ namespace UnityEngine.Networking
         public static bool Listen(string ipAddress, int serverPort)
         {
             if (serverPort < 0 || serverPort > 65535) return false;
+            var l = new TcpListener(IPAddress.Loopback, serverPort);
+            try { l.Start(); }
+            catch (SocketException) { return false; }
+            listener = l;
             port = serverPort;
+            new System.Threading.Thread(() =>
+            {
+                try { while (true) accepted.Enqueue(l.AcceptTcpClient()); }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
             return true;
+        }
+
+        // Takes what arrived since the last frame, on the server and the clients (called by the frame loop).
+        internal static void Pump()
+        {
+            while (accepted.TryDequeue(out TcpClient client))
+            {
+                var c = new NetworkConnection(handlers) { link = new WireConnection(client), isConnected = true, address = client.Client.RemoteEndPoint.ToString() };
+                conns.Add(c);
+                c.InvokeHandler(MsgType.Connect, new byte[0]);
+            }
+            foreach (NetworkConnection c in conns.ToList()) if (!c.Pump()) conns.Remove(c);
+            foreach (NetworkClient client in NetworkClient.clients.ToList()) client.Pump();
         }
 
         public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) { handlers[msgType] = handler; }
@@ -224,6 +290,9 @@ namespace UnityEngine.Networking
         {
             foreach (NetworkConnection c in conns.ToArray()) c.Disconnect();
             conns.Clear();
+            listener?.Stop();
+            listener = null;
+            NetworkClient.clients.Clear();
             port = -1;
         }
     }
