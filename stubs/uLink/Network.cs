@@ -65,7 +65,7 @@ namespace uLink
         public abstract int sendBufferSize { get; set; }
     }
 
-    // One message between peers, as it leaves this one (the future transport carries these).
+    // One message between peers, as it leaves this one (NetworkNet.cs writes it to the connection).
     internal class PeerMessage
     {
         public enum Kind { RPC, Instantiate, Destroy, RemoveRPCs }

@@ -274,7 +274,7 @@ namespace uLobbyClient
             Lobby.Send("RegisterAccount", LobbyPeer.lobby, new object[] { name, password });
         }
 
-        // Entries for the future transport: the lobby's answers.
+        // The lobby's answers (taken by Lobby.Pump).
         internal static void LoggedIn(Account account) { loggedIn = account; OnAccountLoggedIn?.Invoke(account); }
         internal static void LogInFailed(string name, AccountError error) { OnLogInFailed?.Invoke(name, error); }
         internal static void Registered(Account account) { OnAccountRegistered?.Invoke(account); }
