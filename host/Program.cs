@@ -1,7 +1,7 @@
 // The start: does Unity's part for the game's scripts. Creates the first scene's objects, runs the frame loop in
 // real time and passes typed input on: `click <object>` sends NGUI's OnClick to that object, `type <object> <text>`
-// puts the text in that object's input (UIInput), `dump` prints the active UI objects with their label texts, `quit`
-// ends. Debug.Log goes to standard output.
+// puts the text in that object's input (UIInput), `dump` prints the active UI objects with their label texts, `views`
+// the uLink network views (a race's heroes), `quit` ends. Debug.Log goes to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -22,9 +22,11 @@ static class Program
         }) { IsBackground = true };
         reader.Start();
 
-        // The first scene: the game's boot class creates its objects and reads its settings (+CENTER:, +TCPPORT:) from
-        // the command line itself.
-        new GameObject("ClientBoot").AddComponent<ClientBoot>();
+        // The first scene: the game's boot class creates its objects and reads its settings (+CENTER:, +TCPPORT:,
+        // +LOBBYPORT:) from the command line itself; with +RACESERVER the race server's (ServerBoot, ServerManager's
+        // settings +LVNAME: +HOST: +PORT: +LOBBYHOST: +LOBBYPORT: +APIPATH:).
+        if (Environment.GetCommandLineArgs().Contains("+RACESERVER")) new GameObject("ServerBoot").AddComponent<ServerBoot>();
+        else new GameObject("ClientBoot").AddComponent<ClientBoot>();
 
         var clock = Stopwatch.StartNew();
         double last = 0;
@@ -51,6 +53,9 @@ static class Program
             case "dump":
                 foreach (Transform root in RootsOf(UnityEngine.Object.FindObjectsOfType<Transform>())) Dump(root, 0);
                 return true;
+            case "views":
+                foreach (uLink.NetworkView view in uLink.Network.networkViews) Console.WriteLine("view " + view);
+                return true;
             case "type":
                 string name = arg.Split(' ')[0];
                 UIInput field = Find(name)?.GetComponent<UIInput>();
@@ -69,7 +74,7 @@ static class Program
                 }
                 return true;
             default:
-                Console.WriteLine("commands: click <object name or path>[#n], press <object>, type <input name or path> <text>, dump, quit");
+                Console.WriteLine("commands: click <object name or path>[#n], press <object>, type <input name or path> <text>, dump, views, quit");
                 return true;
         }
     }

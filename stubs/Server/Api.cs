@@ -37,6 +37,7 @@ namespace GameServer
             AddActivityHandlers();
             AddRaceHandlers();
             AddTaskHandlers();
+            AddPvpHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
