@@ -23,43 +23,6 @@ namespace Tests
             UserData.Instance = null;
         }
 
-        // frames with a real pause, until the condition holds (false after maxFrames)
-        static bool Until(Func<bool> condition, int maxFrames = 4000)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition()) return true;
-                Engine.Frame(1f / 60f);
-                Thread.Sleep(2);
-            }
-            return condition();
-        }
-
-        static GameObject Active(string name)
-        {
-            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-                .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        static void Click(string name)
-        {
-            GameObject button = Active(name);
-            Assert.True(button != null, "no active " + name);
-            UICamera.Notify(button, "OnClick", null);
-        }
-
-        static T Menu<T>() where T : MenuBase
-        {
-            return SparkSingleton<UIManager>.Instance.getMenu<T>();
-        }
-
-        // the open message box whose text passes the test (other requests may have their own box open)
-        static CommonMenuLogic CommonMenu(Func<string, bool> text)
-        {
-            return UnityEngine.Object.FindObjectsOfType<CommonMenuLogic>()
-                .FirstOrDefault(m => m.gameObject.activeInHierarchy && text(m.contentLabel.text));
-        }
-
         static void ClickOK(CommonMenuLogic menu)
         {
             UICamera.Notify(menu.transform.Find("btnOK").gameObject, "OnClick", null);
@@ -83,11 +46,11 @@ namespace Tests
         // From the login button through RegisterLoginMenu with a typed passport.
         static void SignIn(string passport)
         {
-            Assert.True(Until(() => Active("btnLogin") != null), "no login button");
-            Click("btnLogin");
-            Assert.True(Until(() => Menu<RegisterLoginMenu>() != null && Menu<RegisterLoginMenu>().input.value != ""));
-            Menu<RegisterLoginMenu>().input.value = passport;
-            Click("loginBtn");
+            Assert.True(Lobby.Until(() => Lobby.Active("btnLogin") != null), "no login button");
+            Lobby.Click("btnLogin");
+            Assert.True(Lobby.Until(() => Lobby.Menu<RegisterLoginMenu>() != null && Lobby.Menu<RegisterLoginMenu>().input.value != ""));
+            Lobby.Menu<RegisterLoginMenu>().input.value = passport;
+            Lobby.Click("loginBtn");
         }
 
         static void StopClient()
@@ -107,7 +70,7 @@ namespace Tests
                 Assert.Equal(server.TcpPort, URTCPClient.Instance.port);
 
                 SignIn("flow-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-                Assert.True(Until(() => Menu<MainMenuLogic3>() != null && Menu<MainMenuLogic3>().TxtName.text != ""),
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text != ""),
                     "no main menu; errors: " + string.Join(" | ", Engine.Errors));
 
                 UserData user = UserData.Instance;
@@ -117,13 +80,13 @@ namespace Tests
                 Assert.NotNull(user.friendList);
                 Assert.NotNull(user.mailList);
 
-                MainMenuLogic3 main = Menu<MainMenuLogic3>();
+                MainMenuLogic3 main = Lobby.Menu<MainMenuLogic3>();
                 Assert.Equal(user.name, main.TxtName.text);
                 Assert.Equal((user.level + 1).ToString(), main.TxtLvl.text);
-                Assert.True(Until(() => UpperBarLogic.Instance != null && UpperBarLogic.Instance.TxtGold.text != ""));
+                Assert.True(Lobby.Until(() => UpperBarLogic.Instance != null && UpperBarLogic.Instance.TxtGold.text != ""));
                 Assert.Equal(user.gold.ToString(), UpperBarLogic.Instance.TxtGold.text);
                 Assert.Equal(user.diamond.ToString(), UpperBarLogic.Instance.TxtDiamond.text);
-                Assert.True(Until(() => Menu<StartCheckLogintMenu>() == null));
+                Assert.True(Lobby.Until(() => Lobby.Menu<StartCheckLogintMenu>() == null));
             }
             finally
             {
@@ -141,8 +104,8 @@ namespace Tests
                 Boot(server.CenterUrl, server.TcpPort);
                 SignIn("");
 
-                Assert.True(Until(() => CommonMenu(text => text == "用户名不能为空") != null));
-                Assert.NotNull(Menu<RegisterLoginMenu>());
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "用户名不能为空") != null));
+                Assert.NotNull(Lobby.Menu<RegisterLoginMenu>());
                 Assert.Null(URRestRequest.token);
             }
             finally
@@ -159,17 +122,17 @@ namespace Tests
             try
             {
                 Boot(server.CenterUrl, server.TcpPort);
-                Assert.True(Until(() => Active("btnLogin") != null));
+                Assert.True(Lobby.Until(() => Lobby.Active("btnLogin") != null));
 
                 // the +ID: path with an empty value hands the passport to the SDK as it is
                 ((ValnetorSDK)SparkSingleton<SparkSDKManager>.Instance.sdk).doLogin("");
 
                 Func<string, bool> refusal = text => !string.IsNullOrEmpty(text) && text != Retry;
-                Assert.True(Until(() => CommonMenu(refusal) != null));
-                ClickOK(CommonMenu(refusal));
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(refusal) != null));
+                ClickOK(Lobby.CommonMenu(refusal));
                 Engine.Run(2);
-                Assert.Null(CommonMenu(refusal));
-                Assert.NotNull(Active("btnLogin"));
+                Assert.Null(Lobby.CommonMenu(refusal));
+                Assert.NotNull(Lobby.Active("btnLogin"));
                 Assert.Null(URRestRequest.token);
                 Assert.Null(UserData.Instance);
             }
@@ -188,21 +151,21 @@ namespace Tests
             {
                 Boot(server.CenterUrl, server.TcpPort);
                 SignIn("expired-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-                Assert.True(Until(() => Menu<MainMenuLogic3>() != null && Menu<MainMenuLogic3>().TxtName.text != ""));
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text != ""));
 
                 // a token the server does not know: it answers 401
                 URRestRequest.token = Guid.NewGuid().ToString();
                 URRestClient rest = SparkSingleton<URRestClient>.Instance;
                 rest.StartCoroutine(rest.getUserData((success, data) => { }));
 
-                Assert.True(Until(() => CommonMenu(text => text == Disconnected) != null));
-                ClickOK(CommonMenu(text => text == Disconnected));
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == Disconnected) != null));
+                ClickOK(Lobby.CommonMenu(text => text == Disconnected));
 
-                Assert.True(Until(() => Active("btnLogin") != null));
+                Assert.True(Lobby.Until(() => Lobby.Active("btnLogin") != null));
                 Assert.Null(URRestRequest.token);
-                Assert.True(Menu<MainMenuLogic3>() == null);
+                Assert.True(Lobby.Menu<MainMenuLogic3>() == null);
                 Assert.True(UpperBarLogic.Instance == null);
-                Assert.NotNull(Menu<StartCheckLogintMenu>());
+                Assert.NotNull(Lobby.Menu<StartCheckLogintMenu>());
             }
             finally
             {
@@ -224,11 +187,11 @@ namespace Tests
                 Boot("http://127.0.0.1:" + port + "/URCenterServer/", 8081);
                 SignIn("nobody");
 
-                Assert.True(Until(() => CommonMenu(text => text == Retry) != null));
-                CommonMenuLogic first = CommonMenu(text => text == Retry);
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == Retry) != null));
+                CommonMenuLogic first = Lobby.CommonMenu(text => text == Retry);
                 ClickOK(first);
 
-                Assert.True(Until(() => first == null && CommonMenu(text => text == Retry) != null));
+                Assert.True(Lobby.Until(() => first == null && Lobby.CommonMenu(text => text == Retry) != null));
                 Assert.Null(URRestRequest.token);
             }
             finally
