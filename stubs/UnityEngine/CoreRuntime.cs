@@ -45,7 +45,9 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.BeginFrame(deltaTime);
-            foreach (Behaviour b in Behaviours().Where(b => !b.started)) CallStart(b);
+            // what a Start creates starts in the same frame, before the physics step
+            for (int round = 0; round < 10 && Behaviours().Any(b => !b.started); round++)
+                foreach (Behaviour b in Behaviours().Where(b => !b.started)) CallStart(b);
 
             fixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
