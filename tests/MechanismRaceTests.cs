@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -15,6 +16,14 @@ namespace Tests
         static Player StartRace(System.Action place = null)
         {
             Level.PlaceOnLoad("Map_0_0", 0, 300f);
+            System.Action<Scene, LoadSceneMode> onLoad = null;
+            onLoad = (scene, mode) =>
+            {
+                if (scene.name != "Map_0_0") return;
+                SceneManager.sceneLoaded -= onLoad;
+                if (place != null) place();
+            };
+            SceneManager.sceneLoaded += onLoad;
             Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
             Lobby.Click("btnPVE");
             Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
@@ -22,6 +31,17 @@ namespace Tests
             Lobby.Click("UnLockLevel");
             Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
             return Player.Instance;
+        }
+
+        // a trigger zone the designer placed on the level, from x on for width metres
+        static T Zone<T>(float x, float width) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.position = new Vector3(x + width / 2, 1, 0);
+            var box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(width, 3);
+            return go.AddComponent<T>();
         }
 
         static void Press(string name)
@@ -50,6 +70,25 @@ namespace Tests
                 Assert.True(Lobby.Until(() => hero.mountCom == null && !hero.mounting, 3000), Errors());
                 Assert.Equal(0f, hero.Energy);
                 Assert.Equal(power, motor.BasePower, 3);
+            }
+        }
+
+        // a speed-up slide on the track pushes the running player past the speed it runs at on plain ground
+        [Fact]
+        public void SpeedupSlide_CarriesThePlayerFaster()
+        {
+            using (var lobby = new Lobby())
+            {
+                Player hero = StartRace(() => Zone<SpeedupSlide>(30, 20));
+                float ground = 0, slide = 0;
+                Assert.True(Lobby.Until(() =>
+                {
+                    float x = hero.transform.position.x, vx = hero.cachedRigidBody2D.velocity.x;
+                    if (x > 20 && x < 30) ground = Mathf.Max(ground, vx);
+                    if (x > 30 && x < 50) slide = Mathf.Max(slide, vx);
+                    return x > 50;
+                }), Errors());
+                Assert.True(slide > ground * 1.2f, slide + " " + ground);
             }
         }
     }
