@@ -91,5 +91,27 @@ namespace Tests
                 Assert.True(slide > ground * 1.2f, slide + " " + ground);
             }
         }
+
+        // a level trigger fires for the player only, once: TrigToStopRun stops the level's AI when the player enters
+        [Fact]
+        public void LevelTrigger_FiresForThePlayer_AndStopsTheAI()
+        {
+            using (var lobby = new Lobby())
+            {
+                TrigToStopRun trig = null;
+                Player hero = StartRace(() =>
+                {
+                    trig = Zone<TrigToStopRun>(20, 2);
+                    trig.heroAi = Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros.ToArray();
+                });
+                AI ai = (AI)trig.heroAi[0];
+                Assert.True(Lobby.Until(() => ai.cachedRigidBody2D.velocity.x > 1), Errors());
+                Assert.True(Lobby.Until(() => hero.transform.position.x > 25), Errors());
+                Assert.False(ai.CanStand);
+                float x = ai.transform.position.x;
+                Lobby.Until(() => false, 60);
+                Assert.Equal(x, ai.transform.position.x, 1);
+            }
+        }
     }
 }
