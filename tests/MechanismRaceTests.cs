@@ -113,5 +113,33 @@ namespace Tests
                 Assert.Equal(x, ai.transform.position.x, 1);
             }
         }
+
+        // the level's camera rig patrols its path, then, once the player passes the start, follows the player
+        [Fact]
+        public void RaceCamera_FollowsThePlayerFromTheStart()
+        {
+            using (var lobby = new Lobby())
+            {
+                Camera cam = null;
+                Player hero = StartRace(() =>
+                {
+                    var rig = new GameObject("CameraRig");
+                    rig.SetActive(false);
+                    cam = new GameObject("Camera").AddComponent<Camera>();
+                    cam.transform.SetParent(rig.transform);
+                    var path = new GameObject("Path");
+                    for (int i = 0; i < 2; i++)
+                    {
+                        new GameObject("" + i).transform.SetParent(path.transform);
+                        path.transform.GetChild(i).position = new Vector3(20 - i * 20, 2, 0);
+                    }
+                    rig.AddComponent<CamStartPatrol>().pathParent = path;
+                    rig.SetActive(true);
+                });
+                Assert.True(Lobby.Until(() => hero.transform.position.x > 100), Errors());
+                Assert.NotNull(cam.GetComponent<PlayerCamera>());
+                Assert.InRange(cam.transform.position.x - hero.transform.position.x, 2f, 4f); // ahead by PlayerCamera's offset
+            }
+        }
     }
 }
