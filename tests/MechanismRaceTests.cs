@@ -44,6 +44,25 @@ namespace Tests
             return go.AddComponent<T>();
         }
 
+        // the level's camera rig: CamStartPatrol with its camera and a patrol path back to the start
+        static Camera CameraRig()
+        {
+            var rig = new GameObject("CameraRig");
+            rig.SetActive(false);
+            Camera cam = new GameObject("Camera").AddComponent<Camera>();
+            cam.tag = "MainCamera";
+            cam.transform.SetParent(rig.transform);
+            var path = new GameObject("Path");
+            for (int i = 0; i < 2; i++)
+            {
+                new GameObject("" + i).transform.SetParent(path.transform);
+                path.transform.GetChild(i).position = new Vector3(20 - i * 20, 2, 0);
+            }
+            rig.AddComponent<CamStartPatrol>().pathParent = path;
+            rig.SetActive(true);
+            return cam;
+        }
+
         static void Press(string name)
         {
             UICamera.Notify(Lobby.Active(name), "OnPress", true);
@@ -121,24 +140,37 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Camera cam = null;
-                Player hero = StartRace(() =>
-                {
-                    var rig = new GameObject("CameraRig");
-                    rig.SetActive(false);
-                    cam = new GameObject("Camera").AddComponent<Camera>();
-                    cam.transform.SetParent(rig.transform);
-                    var path = new GameObject("Path");
-                    for (int i = 0; i < 2; i++)
-                    {
-                        new GameObject("" + i).transform.SetParent(path.transform);
-                        path.transform.GetChild(i).position = new Vector3(20 - i * 20, 2, 0);
-                    }
-                    rig.AddComponent<CamStartPatrol>().pathParent = path;
-                    rig.SetActive(true);
-                });
+                Player hero = StartRace(() => cam = CameraRig());
                 Assert.True(Lobby.Until(() => hero.transform.position.x > 100), Errors());
                 Assert.NotNull(cam.GetComponent<PlayerCamera>());
                 Assert.InRange(cam.transform.position.x - hero.transform.position.x, 2f, 4f); // ahead by PlayerCamera's offset
+            }
+        }
+
+        // the black-man escape mode: a level trigger spawns the black man waiting ahead and makes the player his
+        // runner; the runner comes within his reach and is caught, he takes the catch coins and the race ends lost
+        [Fact]
+        public void BlackMan_CatchesTheRunner_AndTheRaceIsLost()
+        {
+            using (var lobby = new Lobby())
+            {
+                AI black = null;
+                Player hero = StartRace(() =>
+                {
+                    black = Object.Instantiate(Resources.Load<GameObject>("Client/Character/AIBase")).GetComponent<AI>();
+                    black.transform.position = new Vector3(40, 0.6f, 0);
+                    black.gameObject.SetActive(false);
+                    CameraRig();
+                    TrigSpawnBlackMan spawn = Zone<TrigSpawnBlackMan>(10, 2);
+                    spawn.hideAIs = new System.Collections.Generic.List<Hero> { black };
+                    spawn.AIStartRun = false;
+                });
+                Assert.True(Lobby.Until(() => hero.GetComponent<EscapeRunner>() != null), Errors());
+                EscapeRunner runner = hero.GetComponent<EscapeRunner>();
+                Assert.True(Lobby.Until(() => runner.isCatched, 3000), Errors());
+                Assert.True(black.GetComponent<EscapeBlackMan>().CoinGot >= 500);
+                Assert.True(Lobby.Until(() => Lobby.Menu<LoseMenuLogicPVE>() != null, 3000), Errors());
+                Assert.Equal(0, lobby.Record.bestLevel);
             }
         }
     }
