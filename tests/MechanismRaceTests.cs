@@ -128,8 +128,11 @@ namespace Tests
                 Assert.True(Lobby.Until(() => hero.transform.position.x > 25), Errors());
                 Assert.False(ai.CanStand);
                 float x = ai.transform.position.x;
+                Assert.True(x < 20); // stopped behind the trigger
                 Lobby.Until(() => false, 60);
                 Assert.Equal(x, ai.transform.position.x, 1);
+                ai.CanStand = true; // set going again, the AI runs through the trigger: it fired once, for the player
+                Assert.True(Lobby.Until(() => ai.transform.position.x > 25, 1000), Errors());
             }
         }
 
