@@ -36,6 +36,7 @@ namespace GameServer
             AddShopHandlers();
             AddActivityHandlers();
             AddRaceHandlers();
+            AddGuideHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
