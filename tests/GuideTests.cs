@@ -12,15 +12,12 @@ namespace Tests
     {
         static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
 
-        // A player as the tutorial finds one (named by its id, bestLevel 0) signs in: the tutorial "Teach_0_0" (placed
-        // on its scene's load) is run to its end, the pet and sign-in pop-ups are closed, the naming guide's dialog
-        // is clicked on and the name "Runner" is chosen; ends at the main menu.
-        static string FirstLogin(GameServer.Server server)
+        // the program signs the passport in, as Lobby does
+        static void SignIn(GameServer.Server server, string passport)
         {
-            string passport = "first-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            UserData record = server.Record(passport);
-            record.name = record.id.ToString();
-            Level.PlaceOnLoad("Teach_0_0", 10001);
+            Engine.Reset();
+            URRestRequest.token = null;
+            UserData.Instance = null;
             var go = new GameObject("ClientBoot");
             go.SetActive(false);
             ClientBoot boot = go.AddComponent<ClientBoot>();
@@ -32,6 +29,18 @@ namespace Tests
             Assert.True(Lobby.Until(() => Lobby.Menu<RegisterLoginMenu>() != null));
             Lobby.Menu<RegisterLoginMenu>().input.value = passport;
             Lobby.Click("loginBtn");
+        }
+
+        // A player as the tutorial finds one (named by its id, bestLevel 0) signs in: the tutorial "Teach_0_0" (placed
+        // on its scene's load) runs to its end, the pet and sign-in pop-ups are closed, the naming guide's dialog is
+        // clicked on and the name "Runner" chosen.
+        static string FirstLogin(GameServer.Server server)
+        {
+            string passport = "first-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            UserData record = server.Record(passport);
+            record.name = record.id.ToString();
+            SignIn(server, passport);
+            Level.PlaceOnLoad("Teach_0_0", 10001);
             Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
             Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null, 6000), Errors());
             Lobby.Click("btnOK");
@@ -57,24 +66,62 @@ namespace Tests
         [Fact]
         public void FirstLogin_GoesThroughTheTutorialAndNaming_ToTheMainMenu()
         {
-            Engine.Reset();
-            URRestRequest.token = null;
-            UserData.Instance = null;
             GameServer.Server server = GameServer.Server.Start();
             try
             {
                 string passport = FirstLogin(server);
                 Assert.Equal("Runner", server.Record(passport).name);
-                Assert.Contains(2105, server.Record(passport).finishedGuides);
                 Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Errors());
-                Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") != null), Errors());
-                Lobby.Click("finger/fingerBtn");
-                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null), Errors());
-                Assert.Contains(2106, server.Record(passport).finishedGuides);
             }
             finally
             {
                 Stop(server);
+            }
+        }
+
+        // the naming guide's dialog and the main menu's finger on btnPVE are reported done; a second sign-in shows
+        // them again
+        [Fact]
+        public void GuideSteps_AreReportedWhenDone_AndDoNotShowAgain()
+        {
+            GameServer.Server server = GameServer.Server.Start();
+            try
+            {
+                string passport = FirstLogin(server);
+                Assert.Contains(2105, server.Record(passport).finishedGuides);
+                Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") != null), Errors());
+                Assert.Equal("点这里开始冒险", Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
+                Lobby.Click("finger/fingerBtn");
+                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null), Errors());
+                Assert.Contains(2106, server.Record(passport).finishedGuides);
+                Assert.Empty(server.Record(passport).unfinishedGuides);
+                Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") == null && Lobby.Active("GuideDialogMenu2/dialog") == null));
+
+                SignIn(server, passport);
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Errors());
+                Lobby.Until(() => false, 100);
+                Assert.Null(Lobby.Active("GuideDialogMenu2/dialog"));
+            }
+            finally
+            {
+                Stop(server);
+            }
+        }
+
+        // level select's map story: its first line, then the next, then it closes and is not shown again
+        [Fact]
+        public void Story_AdvancesAndCloses()
+        {
+            using (var lobby = new Lobby())
+            {
+                RalbeTia.GameConfig.LocalStoryConfig.Instance.StoryIds.Remove(1); // a device that has not shown it
+                Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+                Lobby.Click("btnPVE");
+                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() != null && Lobby.Menu<StoryMenu>().content.text == "比赛就要开始了!"), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() == null || Lobby.Menu<StoryMenu>().content.text == "我可不会输给你."), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() == null), Errors());
+                Assert.Equal(1f, Time.timeScale);
+                Assert.True(RalbeTia.GameConfig.LocalStoryConfig.Instance.IsShowed(1));
             }
         }
     }
