@@ -32,8 +32,8 @@ namespace Tests
         }
 
         // A player as the tutorial finds one (named by its id, bestLevel 0) signs in: the tutorial "Teach_0_0" (placed
-        // on its scene's load) runs to its end, the pet and sign-in pop-ups are closed, the naming guide's dialog is
-        // clicked on and the name "Runner" chosen.
+        // on its scene's load) runs to its end, the pet and sign-in pop-ups are closed and the naming guide's dialog
+        // is clicked on: the naming menu is open.
         static string FirstLogin(GameServer.Server server)
         {
             string passport = "first-" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -50,10 +50,13 @@ namespace Tests
             Assert.Equal("给自己起个名字吧", Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
             Lobby.Click("bgCollider");
             Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() != null && Lobby.Menu<SettingNameMenu>().nameInput.value != ""), Errors());
-            Lobby.Menu<SettingNameMenu>().nameInput.value = "Runner";
-            Lobby.Click("setName");
-            Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() == null), Errors());
             return passport;
+        }
+
+        static void SetName(string name)
+        {
+            Lobby.Menu<SettingNameMenu>().nameInput.value = name;
+            Lobby.Click("setName");
         }
 
         static void Stop(GameServer.Server server)
@@ -63,13 +66,21 @@ namespace Tests
             server.Stop();
         }
 
+        // another player's name is refused; the chosen one is taken and the main menu shows it
         [Fact]
         public void FirstLogin_GoesThroughTheTutorialAndNaming_ToTheMainMenu()
         {
             GameServer.Server server = GameServer.Server.Start();
             try
             {
+                server.Record("other").name = "Taken";
                 string passport = FirstLogin(server);
+                SetName("Taken");
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "这个名字已被使用") != null), Errors());
+                Assert.Equal(server.Record(passport).id.ToString(), server.Record(passport).name);
+                Lobby.Click("CommonMenu/btnOK");
+                SetName("Runner");
+                Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() == null), Errors());
                 Assert.Equal("Runner", server.Record(passport).name);
                 Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Errors());
             }
@@ -80,7 +91,7 @@ namespace Tests
         }
 
         // the naming guide's dialog and the main menu's finger on btnPVE are reported done; a second sign-in shows
-        // them again
+        // neither
         [Fact]
         public void GuideSteps_AreReportedWhenDone_AndDoNotShowAgain()
         {
@@ -88,6 +99,7 @@ namespace Tests
             try
             {
                 string passport = FirstLogin(server);
+                SetName("Runner");
                 Assert.Contains(2105, server.Record(passport).finishedGuides);
                 Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") != null), Errors());
                 Assert.Equal("点这里开始冒险", Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
