@@ -155,7 +155,7 @@ public class LevelSelectMenuLogic : URMenuBase
         mapScrollView.GetComponent<UIPanel>().clipOffset = new Vector2(gridCellWidth * (level / 10), 0);
         UpdateMenuUI(level);
         InitMode(btnList[btnIndex]);
-        yield return StartCoroutine(UpdateDragMap());
+        StartCoroutine(UpdateDragMap());
         SparkSingleton<GuideManager2>.Instance.CheckUnfinishedGuide();
         if (SparkSingleton<GuideManager2>.Instance.CurrentGuide == null && btnIndex == 0 && RalbeTia.Models.UserData.Instance.bestLevel < 20)
         {
