@@ -1,0 +1,139 @@
+using System.Linq;
+using RalbeTia.Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    // Props on the track in a PVE race on a placed level (the player and one AI behind it): prop boxes fill the HUD's
+    // slots, the props are used from the HUD, and the effects they put on the heroes take hold and wear off.
+    [Collection("Engine")]
+    public class PropRaceTests
+    {
+        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
+
+        // level 0 as PveRaceTests starts it; place() puts the level's prop objects on the scene's load
+        static AI StartRace(System.Action<AI> place)
+        {
+            Level.PlaceOnLoad("Map_0_0", 0, 60f);
+            System.Action<Scene, LoadSceneMode> onLoad = null;
+            onLoad = (loaded, mode) =>
+            {
+                if (loaded.name != "Map_0_0") return;
+                SceneManager.sceneLoaded -= onLoad;
+                place(Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0]);
+            };
+            SceneManager.sceneLoaded += onLoad;
+            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+            Lobby.Click("btnPVE");
+            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
+                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
+            Lobby.Click("UnLockLevel");
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            return Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0];
+        }
+
+        // a trigger on the track at x holding the component T, with the child its code shows and hides
+        static T Place<T>(float x) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.layer = LayerMask.NameToLayer("Prop");
+            go.transform.position = new Vector3(x, 1, 0);
+            var box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1, 4);
+            new GameObject("box").transform.SetParent(go.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        // the HUD's buttons answer presses
+        static void Press(string name)
+        {
+            UICamera.Notify(Lobby.Active(name), "OnPress", true);
+            UICamera.Notify(Lobby.Active(name), "OnPress", false);
+        }
+
+        // the player's box holds a missile (a new player's one prop), shown on btnItem
+        static void PickMissile()
+        {
+            Assert.True(Lobby.Until(() => Lobby.Active("btnItem/propMissile1") != null, 3000), Errors());
+            Assert.IsType<propMissile1>(Player.Instance.CurrentProp[0]);
+            Lobby.Until(() => false, 60);
+        }
+
+        [Fact]
+        public void PropBox_FillsTheSlot_AndTheMissileHitsTheAI_UntilItWearsOff()
+        {
+            using (var lobby = new Lobby())
+            {
+                AI ai = StartRace(_ => Place<PickupProp>(6f));
+                PickMissile();
+                float stamina = ai.Stamina;
+                Press("btnItem");
+                Assert.Null(Player.Instance.CurrentProp[0]);
+                Assert.True(Lobby.Until(() => ai.GetComponent<MissileHitEffect1>() != null, 600), Errors());
+                Assert.False(ai.Controllable);
+                Assert.True(ai.Stamina < stamina);
+                Assert.True(Lobby.Until(() => ai.GetComponent<MissileHitEffect1>() == null && ai.Controllable, 600), Errors());
+            }
+        }
+
+        // the level's AI carries a shield and gets it from a box of its own: it blocks the player's missile
+        [Fact]
+        public void Shield_BlocksTheMissile()
+        {
+            using (var lobby = new Lobby())
+            {
+                AI ai = StartRace(a =>
+                {
+                    a.heroAttr._battlePropId[PropConfigData.BaseId2StoreIndex(1070)] = 1070;
+                    Place<PickupProp>(6f);
+                    Place<PickupProp>(8f).CanPlayerTrig = false;
+                });
+                PickMissile();
+                Assert.True(Lobby.Until(() => ai.GetComponent<ShieldEffect1>() != null, 600), Errors());
+                float stamina = ai.Stamina;
+                Press("btnItem");
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() == null, 600), Errors());
+                Assert.Null(ai.GetComponent<MissileHitEffect1>());
+                Assert.Equal(stamina, ai.Stamina);
+            }
+        }
+
+        // a player who carries the morph: the AI turns into a sheep, slowed, and turns back
+        [Fact]
+        public void Morph_TakesHold_AndWearsOff()
+        {
+            using (var lobby = new Lobby())
+            {
+                UserData.Instance.prop0 = 1020;
+                AI ai = StartRace(_ => Place<PickupProp>(6f));
+                Assert.True(Lobby.Until(() => Lobby.Active("btnItem/propMorph1") != null, 3000), Errors());
+                float speed = ai.MaxSpeed;
+                Press("btnItem");
+                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() != null, 300), Errors());
+                Assert.True(ai.MaxSpeed < speed);
+                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() == null, 1200), Errors());
+                Assert.Equal(speed, ai.MaxSpeed);
+            }
+        }
+
+        [Fact]
+        public void EnergyBall_RaisesTheBar()
+        {
+            using (var lobby = new Lobby())
+            {
+                StartRace(_ =>
+                {
+                    var ball = Place<PickupEnergy>(6f);
+                    ball.addEnergyPercent = 0.3f;
+                    ball.transform.SetParent(new GameObject("EnergyBall").transform, true);
+                });
+                float energy = Player.Instance.Energy;
+                Assert.True(Lobby.Until(() => Player.Instance.Energy > energy, 3000), Errors());
+                Assert.True(Lobby.Until(() => GameObject.Find("EnergyBall") == null, 300), Errors());
+            }
+        }
+    }
+}
