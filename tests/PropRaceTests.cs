@@ -54,11 +54,11 @@ namespace Tests
             UICamera.Notify(Lobby.Active(name), "OnPress", false);
         }
 
-        // the player's box holds a missile (a new player's one prop), shown on btnItem
-        static void PickMissile()
+        // the player's box holds the prop (a new player's one prop: the missile), shown on btnItem
+        static void Pick(string icon = "propMissile1")
         {
-            Assert.True(Lobby.Until(() => Lobby.Active("btnItem/propMissile1") != null, 3000), Errors());
-            Assert.IsType<propMissile1>(Player.Instance.CurrentProp[0]);
+            Assert.True(Lobby.Until(() => Lobby.Active("btnItem/" + icon) != null, 3000), Errors());
+            Assert.Equal(icon, Player.Instance.CurrentProp[0].GetType().Name);
             Lobby.Until(() => false, 60);
         }
 
@@ -68,7 +68,7 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 AI ai = StartRace(_ => Place<PickupProp>(6f));
-                PickMissile();
+                Pick();
                 float stamina = ai.Stamina;
                 Press("btnItem");
                 Assert.Null(Player.Instance.CurrentProp[0]);
@@ -79,43 +79,48 @@ namespace Tests
             }
         }
 
-        // the level's AI carries a shield and gets it from a box of its own: it blocks the player's missile
+        // a player who carries the shield alone raises it from the HUD as the AI's missile (from its own box) flies
         [Fact]
-        public void Shield_BlocksTheMissile()
+        public void Shield_BlocksTheAIsMissile()
         {
             using (var lobby = new Lobby())
             {
+                UserData.Instance.Props.Single(p => p.propCfg == 1070).unlocked = true;
+                UserData.Instance.prop0 = 0;
+                UserData.Instance.prop6 = 1070;
                 AI ai = StartRace(a =>
                 {
-                    a.heroAttr._battlePropId[PropConfigData.BaseId2StoreIndex(1070)] = 1070;
+                    a.heroAttr._battlePropId[0] = 1010; // the level's AI carries the missile
                     Place<PickupProp>(6f);
                     Place<PickupProp>(8f).CanPlayerTrig = false;
                 });
-                PickMissile();
-                Assert.True(Lobby.Until(() => ai.GetComponent<ShieldEffect1>() != null, 600), Errors());
-                float stamina = ai.Stamina;
+                Pick("propShield1");
+                float stamina = Player.Instance.Stamina;
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() != null, 600), Errors());
+                Lobby.Until(() => false, 30);
                 Press("btnItem");
+                Assert.NotNull(Player.Instance.GetComponent<ShieldEffect1>());
                 Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() == null, 600), Errors());
-                Assert.Null(ai.GetComponent<MissileHitEffect1>());
-                Assert.Equal(stamina, ai.Stamina);
+                Assert.Null(Player.Instance.GetComponent<MissileHitEffect1>());
+                Assert.Equal(stamina, Player.Instance.Stamina);
             }
         }
 
-        // a player who carries the morph: the AI turns into a sheep, slowed, and turns back
+        // a player who unlocked the morph and carries it alone: the AI turns into a sheep that cannot use props, and turns back
         [Fact]
         public void Morph_TakesHold_AndWearsOff()
         {
             using (var lobby = new Lobby())
             {
-                UserData.Instance.prop0 = 1020;
+                UserData.Instance.Props.Single(p => p.propCfg == 1020).unlocked = true;
+                UserData.Instance.prop0 = 0;
+                UserData.Instance.prop1 = 1020;
                 AI ai = StartRace(_ => Place<PickupProp>(6f));
-                Assert.True(Lobby.Until(() => Lobby.Active("btnItem/propMorph1") != null, 3000), Errors());
-                float speed = ai.MaxSpeed;
+                Pick("propMorph1");
                 Press("btnItem");
                 Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() != null, 300), Errors());
-                Assert.True(ai.MaxSpeed < speed);
+                Assert.False(ai.CanUseItem);
                 Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() == null, 1200), Errors());
-                Assert.Equal(speed, ai.MaxSpeed);
             }
         }
 
