@@ -120,7 +120,8 @@ namespace Tests
                 Press("btnItem");
                 Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() != null, 300), Errors());
                 Assert.False(ai.CanUseItem);
-                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() == null, 1200), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("change/Sheep") != null, 120), Errors()); // the AI's pad shows the sheep
+                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() == null && Lobby.Active("change/Sheep") == null, 1200), Errors());
             }
         }
 
