@@ -125,6 +125,22 @@ namespace Tests
             }
         }
 
+        // the level's AI carries the robot and gets it from a box of its own: the robot runs ahead and knocks the player
+        [Fact]
+        public void AIsRobot_RunsAhead_AndPushesThePlayer()
+        {
+            using (var lobby = new Lobby())
+            {
+                StartRace(a =>
+                {
+                    a.heroAttr._battlePropId[PropConfigData.BaseId2StoreIndex(1050)] = 1050;
+                    Place<PickupProp>(8f).CanPlayerTrig = false;
+                });
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<Robot>() != null, 600), Errors());
+                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<PushEffect1>() != null, 600), Errors());
+            }
+        }
+
         [Fact]
         public void EnergyBall_RaisesTheBar()
         {
