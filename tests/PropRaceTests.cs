@@ -63,12 +63,15 @@ namespace Tests
         }
 
         [Fact]
-        public void PropBox_FillsTheSlot_AndTheMissileHitsTheAI_UntilItWearsOff()
+        public void PropBox_FillsTheSlotAndComesBack_AndTheMissileHitsTheAI_UntilItWearsOff()
         {
             using (var lobby = new Lobby())
             {
-                AI ai = StartRace(_ => Place<PickupProp>(6f));
+                PickupProp box = null;
+                AI ai = StartRace(_ => box = Place<PickupProp>(6f));
+                Assert.True(Lobby.Until(() => !box.transform.GetChild(0).gameObject.activeSelf, 3000), Errors()); // the box hides
                 Pick();
+                Assert.True(Lobby.Until(() => box.transform.GetChild(0).gameObject.activeSelf, 120), Errors()); // and comes back
                 float stamina = ai.Stamina;
                 Press("btnItem");
                 Assert.Null(Player.Instance.CurrentProp[0]);
