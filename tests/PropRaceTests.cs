@@ -82,6 +82,23 @@ namespace Tests
             }
         }
 
+        // the missile knocks out an AI with little stamina left; it revives with its stamina back
+        [Fact]
+        public void Missile_KnocksOutAnAIWithLittleStamina_ThatRevives()
+        {
+            using (var lobby = new Lobby())
+            {
+                AI ai = StartRace(_ => Place<PickupProp>(6f));
+                Pick();
+                ai.Stamina = 1;
+                Press("btnItem");
+                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() != null, 600), Errors());
+                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() == null, 1200), Errors());
+                Assert.Equal(ai.heroAttr.MaxStamina, ai.Stamina);
+                Assert.True(ai.Controllable);
+            }
+        }
+
         // a player who carries the shield alone raises it from the HUD as the AI's missile (from its own box) flies
         [Fact]
         public void Shield_BlocksTheAIsMissile()
