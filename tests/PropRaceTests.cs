@@ -161,6 +161,27 @@ namespace Tests
             }
         }
 
+        // a player who carries the speed-up alone runs with more power for a while
+        [Fact]
+        public void SpeedUp_PushesThePlayerHarder_UntilItWearsOff()
+        {
+            using (var lobby = new Lobby())
+            {
+                UserData.Instance.Props.Single(p => p.propCfg == 1060).unlocked = true;
+                UserData.Instance.prop0 = 0;
+                UserData.Instance.prop5 = 1060;
+                StartRace(_ => Place<PickupProp>(6f));
+                Pick("propSpeed1");
+                RunMotor motor = Player.Instance.GetComponent<RunMotor>();
+                float power = motor.Power;
+                Press("btnItem");
+                Assert.NotNull(Player.Instance.GetComponent<SpeedUpEffect1>());
+                Assert.True(motor.Power > power);
+                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<SpeedUpEffect1>() == null, 1200), Errors());
+                Assert.Equal(power, motor.Power, 3);
+            }
+        }
+
         [Fact]
         public void EnergyBall_RaisesTheBar()
         {
