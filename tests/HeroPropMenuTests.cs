@@ -125,7 +125,7 @@ namespace Tests
                 Assert.Equal(700, lobby.Record.gold);
                 Assert.Equal("700", UpperBarLogic.Instance.TxtGold.text);
                 Assert.True(lobby.Record.Props.Single(p => p.propCfg == 1011).expireUnlocked);
-                Assert.Contains("到期", menu.TxtTime.text);
+                Assert.True(Lobby.Until(() => menu.TxtTime.text.Contains("到期")), menu.TxtTime.text);
 
                 Lobby.Click("BtnSelect");
                 Assert.True(Lobby.Until(() => select.text == "已选择"));
