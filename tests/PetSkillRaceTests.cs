@@ -66,5 +66,27 @@ namespace Tests
                 Assert.False(ai.Controllable);
             }
         }
+
+        // the player's missile knocks out the worn-down AI ahead: the kill feed shows who knocked out whom
+        [Fact]
+        public void KillFeed_ShowsThePlayerKnockingOutTheAI()
+        {
+            using (var lobby = new Lobby())
+            {
+                Player hero = StartRace(10);
+                AI ai = Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0];
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Errors());
+                ai.Stamina = 1; // worn down by earlier hits
+                Assert.NotNull(hero.trySetProp(1010)); // a missile from a prop box
+                Lobby.Until(() => false, 120); // the missile picks its target
+                Press("btnItem");
+                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() != null, 600), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("KillInfo/KoBar") != null, 60), Errors());
+                DisFightInformation feed = Lobby.Active("KoBar").GetComponent<DisFightInformation>();
+                Assert.Equal(UserData.Instance.name.Substring(0, 5), feed.attackerLabel.text);
+                Assert.Equal(ai.AIName.Substring(0, System.Math.Min(5, ai.AIName.Length)), feed.victimLabel.text);
+                Assert.Equal("击倒了", feed.m_killOrCatch.text);
+            }
+        }
     }
 }
