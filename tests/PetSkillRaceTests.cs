@@ -88,5 +88,53 @@ namespace Tests
                 Assert.Equal("击倒了", feed.m_killOrCatch.text);
             }
         }
+
+        // a prop crate on the track: the mounted player's pet crashes through it and it breaks
+        [Fact]
+        public void CrashBox_BreaksUnderTheMountedPlayer()
+        {
+            using (var lobby = new Lobby())
+            {
+                CrashBox box = null;
+                Player hero = StartRace(-2, () =>
+                {
+                    box = new GameObject("CrashBox").AddComponent<CrashBox>();
+                    box.transform.position = new Vector3(40, 0.5f, 0);
+                    box.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+                });
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Errors());
+                hero.Energy = hero.maxEnergy;
+                Press("btnSkill");
+                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Errors());
+                Assert.True(Lobby.Until(() => hero.transform.position.x > 40, 3000), Errors());
+                Assert.NotNull(hero.mountCom);
+                Assert.False(box.GetComponent<BoxCollider2D>().enabled);
+                Assert.True(Lobby.Until(() => box == null, 60), Errors());
+            }
+        }
+
+        // a temporary ground under the player's feet stays past its time while the player stands on it, and goes
+        // once the player has run off it
+        [Fact]
+        public void TempGround_WaitsForThePlayerToLeave()
+        {
+            using (var lobby = new Lobby())
+            {
+                Player hero = StartRace(-2);
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run && hero.transform.position.x > 5), Errors());
+                float end = hero.transform.position.x + 15;
+                var go = new GameObject("TempGround");
+                go.layer = LayerMask.NameToLayer("Ground");
+                go.transform.position = new Vector3(end - 7.5f, -0.25f, 0);
+                go.AddComponent<BoxCollider2D>().size = new Vector2(15, 0.5f);
+                TempGround ground = go.AddComponent<TempGround>();
+                ground.AutoDestroyTime = 0.5f;
+                Lobby.Until(() => false, 40);
+                Assert.True(hero.transform.position.x < end);
+                Assert.True(ground != null); // past its time
+                Assert.True(Lobby.Until(() => ground == null, 1000), Errors());
+                Assert.True(hero.transform.position.x > end);
+            }
+        }
     }
 }
