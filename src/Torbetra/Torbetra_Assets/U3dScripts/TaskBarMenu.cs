@@ -43,7 +43,7 @@ public class TaskBarLogicBase : SparkBehaviour
         onStart();
     }
 
-    void RegisterOnValueChange()
+    public void RegisterOnValueChange()
     {
         if (PVELevelConfig.Instance.ExtraCondition1.TaskID == taskId.ToString())
         {
@@ -262,6 +262,7 @@ public class TaskBarMenu : URMenuBase
         logic.value = taskBar.Find("value").GetComponent<UILabel>();
         logic.initValue = initValue;
         logic.taskId = taskId;
+        logic.RegisterOnValueChange();
         var Oneoptions = Quest4stage.Instance[taskId.ToString()];
         if (Oneoptions == null)
             return;

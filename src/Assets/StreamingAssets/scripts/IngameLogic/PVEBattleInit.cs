@@ -520,6 +520,7 @@ public class PVEBattleInit : SparkSingleton<PVEBattleInit> {
 		BattleMenuLogic menu = SparkSingleton<UIManager>.Instance.popMenu<BattleMenuLogic>("BattlePanel");
 		menu.PVElevel = PVELevelConfig.Instance.level;
 
+        PopTaskBar();
         InitPevDiffcuteTask();
 
 		SpecialModeInit();    //首先执行特殊模式的初始化,因为启起点前,有些特殊模式要影响启动
