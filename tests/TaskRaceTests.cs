@@ -48,5 +48,22 @@ namespace Tests
                 Assert.Equal(1, UserData.Instance.starBestLevel);
             }
         }
+
+        // the daily tasks count ladder races (and menus); a PVE race counts the growth task "通过{0}个关卡", reported
+        // on api/growthtask after the result
+        [Fact]
+        public void PassedLevelCountsTheGrowthTask_TheServerKeepsIt()
+        {
+            using (var lobby = new Lobby())
+            {
+                Level.PlaceOnLoad("Map_0_0", 0, 30f, 0);
+                Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+                Lobby.Click("btnPVE");
+                Assert.True(Lobby.Until(() => Lobby.Active("UnLockLevel") != null && Lobby.Menu<StoryMenu>() == null), Errors());
+                Lobby.Click("UnLockLevel");
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Errors());
+                Assert.True(Lobby.Until(() => lobby.Record.TaskStatuses.Single(t => t.type == 1 && t.task == 3).val == 1), Errors());
+            }
+        }
     }
 }
