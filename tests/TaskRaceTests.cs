@@ -65,5 +65,49 @@ namespace Tests
                 Assert.True(Lobby.Until(() => lobby.Record.TaskStatuses.Single(t => t.type == 1 && t.task == 3).val == 1), Errors());
             }
         }
+
+        // the mist challenge from the bag (a stone's "锦标赛获得"): api/mistgame opens the stage (its three tasks) and
+        // enters its race (ten stamina); the race is reported and the clearing menu shows the tasks judged
+        [Fact]
+        public void MistChallenge_FromTheBag_RaceReachesTheClearingMenu()
+        {
+            using (var lobby = new Lobby())
+            {
+                foreach (UserData user in new[] { lobby.Record, UserData.Instance })
+                {
+                    user.level = 6;
+                    user.hp = 10;
+                    user.Items = new System.Collections.Generic.List<ItemData> { new ItemData { itemId = 10013, count = 1 } };
+                }
+                Level.PlaceOnLoad("Map_0_1", 0, 30f, 0);
+                Lobby.Click("btnBag");
+                Assert.True(Lobby.Until(() => Lobby.Active("LeftGrid") != null && Lobby.Active("LeftGrid").transform.childCount == 2
+                    && Lobby.Active("LeftGrid").transform.GetChild(1).Find("TxtDesc").GetComponent<UILabel>().text == "2.锦标赛获得"), Errors());
+                UICamera.Notify(Lobby.Active("LeftGrid").transform.GetChild(1).Find("btnGoto").gameObject, "OnClick", null);
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("taskBar/0/desc") != ""), Errors() + Dump());
+                Assert.Equal(new[] { "第一名到达终点", "120秒内完成", "队伍击败对手3次" }, new[] { 0, 1, 2 }.Select(i => Text("taskBar/" + i + "/desc")));
+                Assert.Equal("3/3", Text("TxtLastTimes"));
+                int gold = lobby.Record.gold;
+                Lobby.Click("btnStart");
+                Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Errors());
+                Assert.Equal(0, lobby.Record.hp);
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionClearingMenuLogic>() != null, 6000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("btnConfirm") != null, 1000), Errors());
+                // first, in time; no opponent hit: the first loot's 500 gold
+                Assert.Equal("1", Text("orderLabel"));
+                Assert.NotNull(Lobby.Active("taskOKs/0"));
+                Assert.NotNull(Lobby.Active("taskOKs/1"));
+                Assert.NotNull(Lobby.Active("taskFails/2"));
+                Assert.Equal(gold + 500, lobby.Record.gold);
+                Assert.Equal(lobby.Record.gold, UserData.Instance.gold);
+                Assert.Equal(1, lobby.Record.mistGamePlayed);
+                Lobby.Click("btnConfirm");
+                Assert.True(Lobby.Until(() => Lobby.Active("PveTrophiesMenu/Tips") != null), Errors());
+                Assert.Equal("500", Text("TrophyGrid/10000/txt"));
+                Lobby.Click("PveTrophiesMenu/btnConfirm");
+                // the next stage opened: the challenge menu again, two races left
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("TxtLastTimes") == "2/3"), Errors() + Dump());
+            }
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace GameServer
             AddActivityHandlers();
             AddRaceHandlers();
             AddTaskHandlers();
+            AddTaskRaceHandlers();
             AddPvpHandlers();
         }
 

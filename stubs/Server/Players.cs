@@ -157,7 +157,7 @@ namespace GameServer
                 Levels = new List<LevelData>(),
                 LevelFarmData = new List<LevelFarm>(),
                 OpenedTreasureBoxes = new List<int>(),
-                MistInfo = new MistInfo { Success = true, tasks = new List<int>() },
+                MistInfo = new MistInfo { Success = true, stage = -1, tasks = new List<int>() },
                 PvPRecords = new List<PvPRecord>(),
                 TaskStatuses = new List<TaskStatus>(),
                 rankTask = new RankTaskStatus(),

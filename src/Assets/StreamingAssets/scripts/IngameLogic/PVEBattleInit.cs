@@ -71,6 +71,10 @@ public class PVEBattleInit : SparkSingleton<PVEBattleInit> {
 		{
 			InitStarTaskLevel(ref reqLevelDelta);
 		}
+		else if (UserConfig.Instance.IsMistMode)
+		{
+			InitMistLevel(ref reqLevelDelta);
+		}
 
 		InitBattleAttr(reqLevelDelta);
         InitGuideMap();
