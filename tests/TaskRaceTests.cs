@@ -10,9 +10,7 @@ namespace Tests
     [Collection("Engine")]
     public class TaskRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(12))).Distinct()); }
-
-        static string Dump() { return string.Join(";", Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.name + "=" + l.text)); }
+        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
 
         static string Text(string path)
         {
@@ -30,7 +28,7 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
                 Lobby.Click("btnPVE");
                 Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                    && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors() + Dump());
+                    && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
                 Lobby.Click("UnLockLevel");
                 Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Errors());
                 Assert.True(Lobby.Until(() => Text("TaskBarMenu/task0/desp") != ""));
@@ -84,7 +82,7 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Active("LeftGrid") != null && Lobby.Active("LeftGrid").transform.childCount == 2
                     && Lobby.Active("LeftGrid").transform.GetChild(1).Find("TxtDesc").GetComponent<UILabel>().text == "2.锦标赛获得"), Errors());
                 UICamera.Notify(Lobby.Active("LeftGrid").transform.GetChild(1).Find("btnGoto").gameObject, "OnClick", null);
-                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("taskBar/0/desc") != ""), Errors() + Dump());
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("taskBar/0/desc") != ""), Errors());
                 Assert.Equal(new[] { "第一名到达终点", "120秒内完成", "队伍击败对手3次" }, new[] { 0, 1, 2 }.Select(i => Text("taskBar/" + i + "/desc")));
                 Assert.Equal("3/3", Text("TxtLastTimes"));
                 int gold = lobby.Record.gold;
@@ -106,7 +104,14 @@ namespace Tests
                 Assert.Equal("500", Text("TrophyGrid/10000/txt"));
                 Lobby.Click("PveTrophiesMenu/btnConfirm");
                 // the next stage opened: the challenge menu again, two races left
-                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("TxtLastTimes") == "2/3"), Errors() + Dump());
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("TxtLastTimes") == "2/3"), Errors());
+
+                // the day's three races played: refused
+                lobby.Record.mistGamePlayed = 3;
+                lobby.Record.hp = UserData.Instance.hp = 10;
+                Lobby.Click("btnStart");
+                Assert.True(Lobby.Until(() => FloatingBarMenu.me != null && FloatingBarMenu.me.contentLabel.text == "今日关卡挑战次数已用完，明日继续加油"));
+                Assert.Equal(10, lobby.Record.hp);
             }
         }
     }
