@@ -64,8 +64,9 @@ namespace Tests
             }
         }
 
-        // the mist challenge from the bag (a stone's "锦标赛获得"): api/mistgame opens the stage (its three tasks) and
-        // enters its race (ten stamina); the race is reported and the clearing menu shows the tasks judged
+        // the mist challenge from the bag (a stone's "锦标赛获得"): api/mistgame opens the stage (its three tasks), a
+        // friend is invited and races along, the race (ten stamina) is reported and the clearing menu shows the tasks
+        // judged
         [Fact]
         public void MistChallenge_FromTheBag_RaceReachesTheClearingMenu()
         {
@@ -77,17 +78,37 @@ namespace Tests
                     user.hp = 10;
                     user.Items = new System.Collections.Generic.List<ItemData> { new ItemData { itemId = 10013, count = 1 } };
                 }
+                // a friend to invite (accepted in the mail menu)
+                string passport = "friend-" + System.Guid.NewGuid().ToString("N");
+                lobby.Server.AskFriend(passport, UserData.Instance.id);
+                Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "2"));
+                Lobby.Click("btnMail");
+                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() != null && Lobby.Active("SystemList") == null));
+                Lobby.Click("TabBeFriend");
+                Assert.True(Lobby.Until(() => Lobby.Active("btnAgree") != null));
+                Lobby.Click("btnAgree");
+                Assert.True(Lobby.Until(() => PlayerRankManager.Instance.friendList.Count == 2));
+                Lobby.Click("MailMenu/btnReturn(Clone)/btnReturn");
+                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() == null));
+                Lobby.Until(() => false, 10); // the main menu comes back
+
                 Level.PlaceOnLoad("Map_0_1", 0, 30f, 0);
                 Lobby.Click("btnBag");
-                Assert.True(Lobby.Until(() => Lobby.Active("LeftGrid") != null && Lobby.Active("LeftGrid").transform.childCount == 2
+                                Assert.True(Lobby.Until(() => Lobby.Active("LeftGrid") != null && Lobby.Active("LeftGrid").transform.childCount == 2
                     && Lobby.Active("LeftGrid").transform.GetChild(1).Find("TxtDesc").GetComponent<UILabel>().text == "2.锦标赛获得"), Errors());
                 UICamera.Notify(Lobby.Active("LeftGrid").transform.GetChild(1).Find("btnGoto").gameObject, "OnClick", null);
                 Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("taskBar/0/desc") != ""), Errors());
                 Assert.Equal(new[] { "第一名到达终点", "120秒内完成", "队伍击败对手3次" }, new[] { 0, 1, 2 }.Select(i => Text("taskBar/" + i + "/desc")));
                 Assert.Equal("3/3", Text("TxtLastTimes"));
+                Lobby.Click("InviteFriendBtn");
+                Assert.True(Lobby.Until(() => Lobby.Active("rankGrid/item(Clone)/btnInvite") != null), Errors());
+                Engine.Frame(1f / 60f); // the row's start wires its button
+                Lobby.Click("rankGrid/item(Clone)/btnInvite");
+                Assert.True(Lobby.Until(() => Text("TxtFriendName") == passport), Errors());
                 int gold = lobby.Record.gold;
                 Lobby.Click("btnStart");
                 Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Errors());
+                Assert.Contains(Object.FindObjectsOfType<AI>(), ai => ai.AIName == passport); // the friend races along
                 Assert.Equal(0, lobby.Record.hp);
                 Assert.True(Lobby.Until(() => Lobby.Menu<ChampionClearingMenuLogic>() != null, 6000), Errors());
                 Assert.True(Lobby.Until(() => Lobby.Active("btnConfirm") != null, 1000), Errors());
@@ -99,6 +120,7 @@ namespace Tests
                 Assert.Equal(gold + 500, lobby.Record.gold);
                 Assert.Equal(lobby.Record.gold, UserData.Instance.gold);
                 Assert.Equal(1, lobby.Record.mistGamePlayed);
+                Assert.True(Lobby.Menu<ChampionClearingMenuLogic>().boxHolders[2].activeSelf); // the friend's box
                 Lobby.Click("btnConfirm");
                 Assert.True(Lobby.Until(() => Lobby.Active("PveTrophiesMenu/Tips") != null), Errors());
                 Assert.Equal("500", Text("TrophyGrid/10000/txt"));

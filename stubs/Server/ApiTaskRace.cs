@@ -68,7 +68,8 @@ namespace GameServer
         // reportMistResult (order, distance, death, kill, friendId, tasks, dailyTask): the race entered, once. order
         // is the finishing place - 1, tasks the measures of the stage's three tasks, judged against the champStage
         // rows (relation, target) as the level conditions are. The rank (0 first, 2 at most) picks the box; the stage's
-        // first riftReward loot is given, the second too when all three tasks are done. The stage closes.
+        // first riftReward loot is given, the second too when all three tasks are done. The stage closes; the friend
+        // invited to the race (friendId, 0 for none) keeps the time of this mist race together.
         private object MistResult(Call call)
         {
             Player player = call.Player;
@@ -101,6 +102,12 @@ namespace GameServer
             if (tasks.All(t => t))
             {
                 rewards.AddRange(Loot(loots[1].ToString()));
+            }
+            FriendRelation friend;
+            uint friendId;
+            if (uint.TryParse(call.Args["friendId"], out friendId) && player.Friends.TryGetValue(friendId, out friend))
+            {
+                friend.last_mist = Now();
             }
             user.mistGamePlayed++;
             user.MistInfo = new MistInfo { Success = true, stage = -1, tasks = new List<int>() };
