@@ -43,11 +43,11 @@ namespace GameServer
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
-        // (JSON list of {id, val, rewardGot}) are kept in the player's record
-        private object TaskReport(Call call, string parameter)
+        // (JSON list of {id, val, rewardGot}) are kept in the player's record; alone: the request's only parameter
+        private object TaskReport(Call call, string parameter, bool alone = true)
         {
             string text = call.Args[parameter];
-            if (text == null || call.Args.Count != 1)
+            if (text == null || alone && call.Args.Count != 1)
             {
                 return null;
             }

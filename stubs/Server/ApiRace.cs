@@ -20,8 +20,8 @@ namespace GameServer
         // reportLevelResult (token, status, time, dailyTask): the race of the level entered with that token, once.
         // status holds the measure of each level condition (main condition first, then the hard mode's three tasks),
         // judged against the stage table as the client's conditions judge them (relation 1 >, 2 <, 3 =, 4 >=, 5 <=).
-        // A failed main condition is a lost race. Else: normal mode stars by the finishing place (the main condition's
-        // measure is the place - 1: first 3, second 2, else 1), hard mode the tasks done; the next level opens when it
+        // A failed main condition is a lost race. Else: normal mode stars as the knock-out condition (type 5) counts
+        // them (none 3, one 2, more 1, as the result menu says), hard mode the tasks done; the next level opens when it
         // was the newest; the stage's gold and its loot are given (Give); the daily tasks' statuses are kept.
         private object LevelResult(Call call)
         {
@@ -46,7 +46,7 @@ namespace GameServer
             player.LevelToken = null;
             if (call.Args["dailyTask"] != null)
             {
-                TaskReport(call, "dailyTask");
+                TaskReport(call, "dailyTask", false);
             }
 
             UserData user = player.Data;
@@ -81,7 +81,7 @@ namespace GameServer
             }
             else
             {
-                stars = 3 - Math.Min(Math.Max(status[0].Status, 0), 2);
+                stars = Math.Min(Math.Max(status.Where(c => c.Type == 5).Select(c => c.Status).DefaultIfEmpty(1).First(), 1), 3);
                 record.easyStar = (byte)Math.Max(record.easyStar, stars);
                 if (level == user.bestLevel)
                 {
