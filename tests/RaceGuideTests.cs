@@ -78,5 +78,26 @@ namespace Tests
                 Assert.False(anim.gameObject.activeSelf);
             }
         }
+
+        // the unlock table opens 大乱斗 (function 9) at team level 4: on level select the new-function pop-up shows
+        // it once; its OK closes it and it is not shown again
+        [Fact]
+        public void TeamLevel4_UnlocksTheMelee_ShownOnce()
+        {
+            using (var lobby = new Lobby())
+            {
+                RalbeTia.GameConfig.NewFunConfig.Instance["9"].IsShowed = false; // a device that has not shown it
+                lobby.Record.level = UserData.Instance.level = 4;
+                Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+                Lobby.Click("btnPVE");
+                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null), Errors());
+                Assert.Equal("大乱斗", Lobby.Menu<NewFunctionMenu>().mName.text);
+                Lobby.Click("NewFunctionMenu/btnOK");
+                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() == null && RalbeTia.GameConfig.NewFunConfig.Instance["9"].IsShowed), Errors());
+                Lobby.Click("btnReturn");
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null));
+                Assert.False(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null, 100));
+            }
+        }
     }
 }

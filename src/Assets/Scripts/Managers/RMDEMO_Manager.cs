@@ -821,7 +821,7 @@ public class RMDEMO_Manager : SparkSingleton<RMDEMO_Manager>
         {
             yield return manger.StartCoroutine(manger.ActiveNewFun(NewFunctionManager.FunId.ID5));
         }
-		else if (UnlockEventConfig.Instance.IsUnlockNewFunction((int)NewFunState.FUNID9))
+		if (UnlockEventConfig.Instance.IsUnlockNewFunction((int)NewFunState.FUNID9))
 		{
 			yield return manger.StartCoroutine(manger.ActiveNewFun(NewFunctionManager.FunId.ID9));
 		}
