@@ -25,7 +25,8 @@ namespace UnityEngine
         // Ends every object and sets the clock back to zero.
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) DestroyNow(go);
+            for (int pass = 0; pass < 3 && objects.Count > 0; pass++) // and what an OnDestroy creates meanwhile
+                foreach (GameObject go in objects.ToList()) DestroyNow(go);
             objects.Clear();
             destroyQueue.Clear();
             coroutines.Clear();
