@@ -15,9 +15,8 @@ namespace Tests
         // level 0 from level select, the current hero wearing the given equipment
         static Player StartRace(Lobby lobby, int equip = 0)
         {
-            foreach (UserData user in new[] { lobby.Record, UserData.Instance })
+            foreach (UserData user in equip == 0 ? new UserData[0] : new[] { lobby.Record, UserData.Instance })
             {
-                if (equip == 0) break;
                 HeroData hero = user.Heroes.Single(h => h.configID == user.currentHeroCfg);
                 user.Equips.Add(new EquipData { id = 1, equip = (ushort)equip, enchant = 1, hero = (uint)hero.configID });
                 hero.equip0 = 1;
