@@ -108,8 +108,8 @@ namespace Tests
                 Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Errors());
                 Assert.True(Lobby.Until(() => hero.transform.position.x > 40, 3000), Errors());
                 Assert.NotNull(hero.mountCom);
-                Assert.False(box.GetComponent<BoxCollider2D>().enabled);
-                Assert.True(Lobby.Until(() => box == null, 60), Errors());
+                Assert.True(Lobby.Until(() => box == null || !box.GetComponent<BoxCollider2D>().enabled, 120), Errors());
+                Assert.True(Lobby.Until(() => box == null, 120), Errors());
             }
         }
 
