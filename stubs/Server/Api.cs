@@ -38,6 +38,7 @@ namespace GameServer
             AddRaceHandlers();
             AddTaskHandlers();
             AddPvpHandlers();
+            AddPvpLobbyHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

@@ -40,6 +40,8 @@ namespace RalbeTia.GameConfig
                 configtext = SparkSingleton<PlayerPrefsManager>.Instance.GetCfgFile("buff");
             }
             instance = deserial.Deserialize<ItemBuffConfig>(configtext);
+            foreach (KeyValuePair<string, OneBuff> item in instance)
+                item.Value.itemId = int.Parse(item.Key);
         }
 
         public OneBuff get(int id)

@@ -164,6 +164,7 @@ public class MatchMenuLogic : URMenuBase
 
     IEnumerator PopLoadingMenu(string mapName, AccountWaitInfo[] awis , Action<float> onResLoad)
     {
+        this.onResLoad = onResLoad;
         while (!showFinish  || !preLoadFinish)
         {
             yield return null;

@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using RalbeTia.Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    // PVP from the main menu against the race server as its own process (the host with +RACESERVER): the ladder's
+    // prepare menu, the match, the race on the PVP map (placed on its scene's load), the result and the reward.
+    [Collection("Engine")]
+    public class PvpLobbyTests
+    {
+        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
+
+        // the race server process; the map scene's content placed on its load: the level as the race server holds it
+        static Process StartRaceServer(GameServer.Server server, Func<string> output, Action<string> line)
+        {
+            string bin = AppContext.BaseDirectory.TrimEnd('/');
+            string host = Path.GetFullPath(Path.Combine(bin, "../../../../host/bin", Path.GetFileName(Path.GetDirectoryName(bin)), Path.GetFileName(bin), "Host.dll"));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = Path.GetDirectoryName(host) };
+            foreach (string arg in new[] { host, "+RACESERVER", "+LVNAME:PVP_Forest", "+HOST:127.0.0.1", "+PORT:" + port,
+                "+LOBBYHOST:127.0.0.1", "+LOBBYPORT:" + server.LobbyPort, "+APIPATH:" + server.ApiUrl })
+            {
+                start.ArgumentList.Add(arg);
+            }
+            Process process = Process.Start(start);
+            process.OutputDataReceived += (sender, e) => line(e.Data);
+            process.BeginOutputReadLine();
+            SparkSingleton<LobbyClient>.Instance.lobbyPort = server.LobbyPort;
+            Action<Scene, LoadSceneMode> place = null;
+            place = (scene, mode) =>
+            {
+                if (scene.name != "PVP_Forest") return;
+                SceneManager.sceneLoaded -= place;
+                new GameObject("PVPMap").AddComponent<PVPMap>().m_level = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Server/Level/PVP_Forest"));
+            };
+            SceneManager.sceneLoaded += place;
+            Assert.True(Lobby.Until(() => output().Contains("Lobby connected"), 3000), "race server did not start: " + output());
+            return process;
+        }
+
+        // frames no faster than real time (the race server takes a client whose clock runs ahead for a cheat), until
+        // the condition holds (false after that many seconds)
+        static bool RealTime(Func<bool> condition, int seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            float start = Time.time;
+            while (clock.Elapsed.TotalSeconds < seconds && !condition())
+            {
+                if (Time.time - start < clock.Elapsed.TotalSeconds) Engine.Frame(1f / 60f);
+                else System.Threading.Thread.Sleep(2);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void LadderMatch_FromThePrepareMenuToTheResult_TheRewardInTheRecord()
+        {
+            var lines = new System.Collections.Generic.List<string>();
+            Func<string> output = () => { lock (lines) return string.Join("\n", lines); };
+            using (var lobby = new Lobby())
+            {
+                Process race = StartRaceServer(lobby.Server, output, l => { lock (lines) lines.Add(l); });
+                try
+                {
+                    Lobby.Click("btnLadder");
+                    Assert.True(Lobby.Until(() => Lobby.Active("EnterPVP") != null));
+                    Lobby.Click("EnterPVP");
+                    Assert.True(Lobby.Until(() => Lobby.Menu<PVPPrepareMenu>() != null && Lobby.Active("btnStart") != null), Errors());
+                    int gold = lobby.Record.gold;
+                    lobby.Record.pvpPoint = UserData.Instance.pvpPoint = 100;
+                    Lobby.Click("btnRefreshBuff");
+                    Assert.True(Lobby.Until(() => UserData.Instance.gold == gold - 500), Errors());
+                    Assert.Equal(gold - 500, lobby.Record.gold);
+
+                    Lobby.Click("btnStart");
+                    Assert.True(RealTime(() => Lobby.Menu<LoadingMenuPVP>() != null, 10), Errors() + "\nrace server: " + output());
+                    Assert.True(RealTime(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 60), Errors() + "\nrace server: " + output());
+                    Assert.True(RealTime(() => Lobby.Active("point/addPoint") != null, 20), Errors() + "\nrace server: " + output());
+                    // the AI racers start ahead and the player finishes last: 10 points off, the ladder's loot
+                    Assert.Equal("-10", Lobby.Active("point/addPoint").GetComponent<UILabel>().text);
+                    Assert.Equal("90", Lobby.Active("point/pvpPoint").GetComponent<UILabel>().text);
+                    Assert.Equal(90, lobby.Record.pvpPoint);
+                    Assert.Equal(gold - 500 + 200, lobby.Record.gold);
+                    Assert.Equal(1, lobby.Record.rankPlayed);
+                    Assert.Equal(10, lobby.Record.Items.Single(i => i.itemId == 10004).count);
+
+                    Lobby.Click("GameResultMenu/blackMask");
+                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Errors());
+                    Assert.Equal(GameServer.Server.RoomSize, Lobby.Active("Grid").transform.childCount);
+                    Lobby.Click("btnConfirm");
+                    Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Active("rankPoint") != null, 5), Errors());
+                }
+                finally
+                {
+                    race.Kill();
+                    race.WaitForExit(5000);
+                    race.Dispose();
+                }
+            }
+        }
+    }
+}
