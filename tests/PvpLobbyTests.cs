@@ -96,7 +96,7 @@ namespace Tests
                     Assert.Equal(10, lobby.Record.Items.Single(i => i.itemId == 10004).count);
 
                     Lobby.Click("GameResultMenu/blackMask");
-                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Errors());
+                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Errors() + string.Join(",", UnityEngine.Object.FindObjectsOfType<MenuBase>().Select(m => m.name + m.gameObject.activeInHierarchy)) + Lobby.CommonMenu(t => true)?.contentLabel.text);
                     Assert.Equal(GameServer.Server.RoomSize, Lobby.Active("Grid").transform.childCount);
                     Lobby.Click("btnConfirm");
                     Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Active("rankPoint") != null, 5), Errors());

@@ -18,6 +18,13 @@ namespace GameServer
         {
             api["api/matchprepare"] = MatchPrepare;
             api["api/pvpresult"] = PvpResult;
+            // updateUserData (after a PVP race): the resources and the race tickets (10030 ladder, 10031 silver and
+            // 10032 gold cup) as the record has them
+            api["api/userdata/update"] = call => Resources(call.Player.Data, new PVPResourceResult
+            {
+                Success = true, Message = string.Empty, ticket = Owned(call.Player.Data, 10030),
+                pvp_3_ticket = Owned(call.Player.Data, 10031), pvp_4_ticket = Owned(call.Player.Data, 10032),
+            });
             raceServerApi.Add("RalbeTia/api/pvpresult");
         }
 
