@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -19,7 +20,7 @@ namespace Tests
         static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
 
         // the race server process; the map scene's content placed on its load: the level as the race server holds it
-        static Process StartRaceServer(GameServer.Server server, Func<string> output, Action<string> line)
+        static Process StartRaceServer(GameServer.Server server, List<string> lines)
         {
             string bin = AppContext.BaseDirectory.TrimEnd('/');
             string host = Path.GetFullPath(Path.Combine(bin, "../../../../host/bin", Path.GetFileName(Path.GetDirectoryName(bin)), Path.GetFileName(bin), "Host.dll"));
@@ -34,7 +35,7 @@ namespace Tests
                 start.ArgumentList.Add(arg);
             }
             Process process = Process.Start(start);
-            process.OutputDataReceived += (sender, e) => line(e.Data);
+            process.OutputDataReceived += (sender, e) => { lock (lines) lines.Add(e.Data); };
             process.BeginOutputReadLine();
             SparkSingleton<LobbyClient>.Instance.lobbyPort = server.LobbyPort;
             Action<Scene, LoadSceneMode> place = null;
@@ -45,7 +46,7 @@ namespace Tests
                 new GameObject("PVPMap").AddComponent<PVPMap>().m_level = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Server/Level/PVP_Forest"));
             };
             SceneManager.sceneLoaded += place;
-            Assert.True(Lobby.Until(() => output().Contains("Lobby connected"), 3000), "race server did not start: " + output());
+            Assert.True(Lobby.Until(() => Output(lines).Contains("Lobby connected"), 3000), "race server did not start: " + Output(lines));
             return process;
         }
 
@@ -63,20 +64,38 @@ namespace Tests
             return condition();
         }
 
+        // the race server; then from the main menu to the ladder's prepare menu
+        static Process StartLadder(Lobby lobby, List<string> lines)
+        {
+            Process race = StartRaceServer(lobby.Server, lines);
+            Lobby.Click("btnLadder");
+            Assert.True(Lobby.Until(() => Lobby.Active("EnterPVP") != null));
+            Lobby.Click("EnterPVP");
+            Assert.True(Lobby.Until(() => Lobby.Menu<PVPPrepareMenu>() != null && Lobby.Active("btnStart") != null), Errors());
+            return race;
+        }
+
+        static string Output(List<string> lines)
+        {
+            lock (lines) return string.Join("\n", lines);
+        }
+
+        static void Stop(Process race)
+        {
+            race.Kill();
+            race.WaitForExit(5000);
+            race.Dispose();
+        }
+
         [Fact]
         public void LadderMatch_FromThePrepareMenuToTheResult_TheRewardInTheRecord()
         {
-            var lines = new System.Collections.Generic.List<string>();
-            Func<string> output = () => { lock (lines) return string.Join("\n", lines); };
+            var lines = new List<string>();
             using (var lobby = new Lobby())
             {
-                Process race = StartRaceServer(lobby.Server, output, l => { lock (lines) lines.Add(l); });
+                Process race = StartLadder(lobby, lines);
                 try
                 {
-                    Lobby.Click("btnLadder");
-                    Assert.True(Lobby.Until(() => Lobby.Active("EnterPVP") != null));
-                    Lobby.Click("EnterPVP");
-                    Assert.True(Lobby.Until(() => Lobby.Menu<PVPPrepareMenu>() != null && Lobby.Active("btnStart") != null), Errors());
                     int gold = lobby.Record.gold;
                     lobby.Record.pvpPoint = UserData.Instance.pvpPoint = 100;
                     Lobby.Click("btnRefreshBuff");
@@ -84,9 +103,9 @@ namespace Tests
                     Assert.Equal(gold - 500, lobby.Record.gold);
 
                     Lobby.Click("btnStart");
-                    Assert.True(RealTime(() => Lobby.Menu<LoadingMenuPVP>() != null, 10), Errors() + "\nrace server: " + output());
-                    Assert.True(RealTime(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 60), Errors() + "\nrace server: " + output());
-                    Assert.True(RealTime(() => Lobby.Active("point/addPoint") != null, 20), Errors() + "\nrace server: " + output());
+                    Assert.True(RealTime(() => Lobby.Menu<LoadingMenuPVP>() != null, 10), Errors() + "\nrace server: " + Output(lines));
+                    Assert.True(RealTime(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 60), Errors() + "\nrace server: " + Output(lines));
+                    Assert.True(RealTime(() => Lobby.Active("point/addPoint") != null, 20), Errors() + "\nrace server: " + Output(lines));
                     // the AI racers start ahead and the player finishes last: 10 points off, the ladder's loot
                     Assert.Equal("-10", Lobby.Active("point/addPoint").GetComponent<UILabel>().text);
                     Assert.Equal("90", Lobby.Active("point/pvpPoint").GetComponent<UILabel>().text);
@@ -96,16 +115,41 @@ namespace Tests
                     Assert.Equal(10, lobby.Record.Items.Single(i => i.itemId == 10004).count);
 
                     Lobby.Click("GameResultMenu/blackMask");
-                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Errors() + string.Join(",", UnityEngine.Object.FindObjectsOfType<MenuBase>().Select(m => m.name + m.gameObject.activeInHierarchy)) + Lobby.CommonMenu(t => true)?.contentLabel.text);
+                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Errors());
                     Assert.Equal(GameServer.Server.RoomSize, Lobby.Active("Grid").transform.childCount);
                     Lobby.Click("btnConfirm");
                     Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Active("rankPoint") != null, 5), Errors());
                 }
                 finally
                 {
-                    race.Kill();
-                    race.WaitForExit(5000);
-                    race.Dispose();
+                    Stop(race);
+                }
+            }
+        }
+
+        // pause in the race, then quit: the ladder menu comes back and the race server lets the player go
+        [Fact]
+        public void PauseMenu_QuitsTheRace_BackToTheLadderMenu()
+        {
+            var lines = new List<string>();
+            using (var lobby = new Lobby())
+            {
+                Process race = StartLadder(lobby, lines);
+                try
+                {
+                    Lobby.Click("btnStart");
+                    Assert.True(RealTime(() => RMDEMO_Client.Instance.PVPConnectStatus == RMDEMO_Client.ConnectStatus.StartGame
+                        && Lobby.Active("btnPause") != null, 20), Errors() + "\nrace server: " + Output(lines));
+                    UICamera.Notify(Lobby.Active("btnPause"), "OnPress", true); // the HUD answers presses
+                    Assert.True(RealTime(() => Lobby.Menu<PauseMenuLogicPVP>() != null, 5), Errors());
+                    Lobby.Click("btnQuit");
+                    Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Menu<BattleMenuLogic>() == null
+                        && Output(lines).Contains("player 1 disconnected"), 5), Errors() + "\nrace server: " + Output(lines));
+                    Assert.Equal(0, lobby.Record.rankPlayed);
+                }
+                finally
+                {
+                    Stop(race);
                 }
             }
         }
