@@ -153,5 +153,22 @@ namespace Tests
                 }
             }
         }
+
+        // a bounty race's entry (the first of the list, type 2) costs its gold as the race is entered
+        [Fact]
+        public void BountyEntry_PaysTheEntryGold()
+        {
+            using (var lobby = new Lobby())
+            {
+                SparkSingleton<LobbyClient>.Instance.lobbyPort = lobby.Server.LobbyPort;
+                int gold = lobby.Record.gold;
+                Lobby.Click("btnBounty");
+                Assert.True(Lobby.Until(() => Lobby.Active("Grid/Item(Clone)/btnEnter") != null), Errors());
+                Lobby.Click("Grid/Item(Clone)/btnEnter");
+                Assert.True(Lobby.Until(() => Lobby.Menu<MatchMenuLogic>() != null && UserData.Instance.gold == gold - 200), Errors());
+                Assert.Equal(gold - 200, lobby.Record.gold);
+                Assert.Equal(2, PVPPrepareMenu.selectedPVPType);
+            }
+        }
     }
 }

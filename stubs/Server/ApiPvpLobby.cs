@@ -16,6 +16,8 @@ namespace GameServer
 
         private void AddPvpLobbyHandlers()
         {
+            Handler enter = api["api/gamelevel"];
+            api["api/gamelevel"] = call => call.Args["pvpType"] != null ? EnterBounty(call, enter) : enter(call);
             api["api/matchprepare"] = MatchPrepare;
             api["api/pvpresult"] = PvpResult;
             // updateUserData (after a PVP race): the resources and the race tickets (10030 ladder, 10031 silver and
@@ -26,6 +28,30 @@ namespace GameServer
                 pvp_3_ticket = Owned(call.Player.Data, 10031), pvp_4_ticket = Owned(call.Player.Data, 10032),
             });
             raceServerApi.Add("RalbeTia/api/pvpresult");
+        }
+
+        // enterPVP (pvpType) of a bounty race (1-4): its entry cost, the bounty table's cost (10000 gold, 10001
+        // diamonds) and costValue, is paid first; a diamond race entered with its ticket (type 3: 10031, type 4: 10032)
+        // costs the ticket instead, which the race server takes (api/pvpcost)
+        private object EnterBounty(Call call, Handler enter)
+        {
+            JsonNode bounty = tables.Table("bounty")[call.Args["pvpType"]];
+            if (bounty == null)
+            {
+                return enter(call);
+            }
+            UserData user = call.Player.Data;
+            int item = (int)bounty["cost"], cost = (int)bounty["costValue"], type = int.Parse(call.Args["pvpType"]);
+            if (item == 10001 && Owned(user, type == 3 ? 10031 : type == 4 ? 10032 : 0) > 0)
+            {
+                return enter(call);
+            }
+            if (Owned(user, item) < cost)
+            {
+                return new ResourceResult { Success = false, Message = item == 10000 ? "胜利币不足" : "钻石不足" };
+            }
+            Pay(user, item, cost);
+            return enter(call);
         }
 
         // doRefreshBuffAndProp (type: 0 buffs, 1 props): a new draw of the prepare menu's buffs or props costs 500
