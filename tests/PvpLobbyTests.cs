@@ -50,15 +50,16 @@ namespace Tests
             return process;
         }
 
-        // frames no faster than real time (the race server takes a client whose clock runs ahead for a cheat), until
-        // the condition holds (false after that many seconds)
+        // frames no faster than real time, a lag not made up (the race server takes a client whose clock gains on its
+        // own for a cheat), until the condition holds (false after that many seconds)
         static bool RealTime(Func<bool> condition, int seconds)
         {
             var clock = Stopwatch.StartNew();
-            float start = Time.time;
+            double behind = -Time.time;
             while (clock.Elapsed.TotalSeconds < seconds && !condition())
             {
-                if (Time.time - start < clock.Elapsed.TotalSeconds) Engine.Frame(1f / 60f);
+                behind = Math.Max(behind, clock.Elapsed.TotalSeconds - Time.time - 0.1);
+                if (Time.time + behind < clock.Elapsed.TotalSeconds) Engine.Frame(1f / 60f);
                 else System.Threading.Thread.Sleep(2);
             }
             return condition();
