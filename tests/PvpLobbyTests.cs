@@ -102,6 +102,8 @@ namespace Tests
                     Lobby.Click("btnRefreshBuff");
                     Assert.True(Lobby.Until(() => UserData.Instance.gold == gold - 500), Errors());
                     Assert.Equal(gold - 500, lobby.Record.gold);
+                    Assert.True(Lobby.Until(() => Lobby.Active("Buffs/3/mDes").GetComponent<UILabel>().text != ""));
+                    Assert.DoesNotContain(Engine.Errors, e => e.Contains("PVPPrepareMenu"));
 
                     Lobby.Click("btnStart");
                     Assert.True(RealTime(() => Lobby.Menu<LoadingMenuPVP>() != null, 10), Errors() + "\nrace server: " + Output(lines));
