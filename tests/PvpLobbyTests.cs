@@ -23,12 +23,16 @@ namespace Tests
         static Process StartRaceServer(GameServer.Server server, List<string> lines)
         {
             string bin = AppContext.BaseDirectory.TrimEnd('/');
-            string host = Path.GetFullPath(Path.Combine(bin, "../../../../host/bin", Path.GetFileName(Path.GetDirectoryName(bin)), Path.GetFileName(bin), "Host.dll"));
+            string host = Path.GetFullPath(Path.Combine(bin, "../../../../host/bin", Path.GetFileName(Path.GetDirectoryName(bin)),
+                Path.GetFileName(bin), "Host.dll"));
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardInput = true, WorkingDirectory = Path.GetDirectoryName(host) };
+            var start = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(host),
+            };
             foreach (string arg in new[] { host, "+RACESERVER", "+LVNAME:PVP_Forest", "+HOST:127.0.0.1", "+PORT:" + port,
                 "+LOBBYHOST:127.0.0.1", "+LOBBYPORT:" + server.LobbyPort, "+APIPATH:" + server.ApiUrl })
             {
@@ -43,7 +47,8 @@ namespace Tests
             {
                 if (scene.name != "PVP_Forest") return;
                 SceneManager.sceneLoaded -= place;
-                new GameObject("PVPMap").AddComponent<PVPMap>().m_level = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Server/Level/PVP_Forest"));
+                GameObject level = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Server/Level/PVP_Forest"));
+                new GameObject("PVPMap").AddComponent<PVPMap>().m_level = level;
             };
             SceneManager.sceneLoaded += place;
             Assert.True(Lobby.Until(() => Output(lines).Contains("Lobby connected"), 3000), "race server did not start: " + Output(lines));

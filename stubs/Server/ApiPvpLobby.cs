@@ -102,7 +102,8 @@ namespace GameServer
                 int order = (int)data["finishOrder"];
                 var line = new MatchDataExtra
                 {
-                    id = (int)id, finished = finished, finishOrder = order, dropped = (bool)data["dropped"], Rewards = new List<BagItem>(),
+                    id = (int)id, finished = finished, finishOrder = order, dropped = (bool)data["dropped"],
+                    Rewards = new List<BagItem>(),
                 };
                 if (type == 0)
                 {
@@ -113,7 +114,8 @@ namespace GameServer
                 else if (type > 0 && type < 5 && finished)
                 {
                     JsonArray gold = tables.Table("bounty")[type.ToString()]["rewardValue"].AsArray();
-                    line.Rewards.Add(Give(user, new BagItem { id = 10000, quantity = (int)gold[Math.Min(order, gold.Count - 1)] }));
+                    int quantity = (int)gold[Math.Min(order, gold.Count - 1)];
+                    line.Rewards.Add(Give(user, new BagItem { id = 10000, quantity = quantity }));
                     user.goldPlayed++;
                 }
                 else if (type == 6 && (int)data["victoryCoin"] > 0)
@@ -122,13 +124,15 @@ namespace GameServer
                 }
                 if (finished && tables.Table("rankReward").ContainsKey(type.ToString()))
                 {
-                    line.Rewards.AddRange(Loot(tables.Table("rankReward")[type.ToString()].ToString()).Select(item => Give(user, item)));
+                    string loot = tables.Table("rankReward")[type.ToString()].ToString();
+                    line.Rewards.AddRange(Loot(loot).Select(item => Give(user, item)));
                 }
                 result.matchDatas.Add(line);
             }
+            string content = JsonSerializer.Serialize(result, Json);
             foreach (MatchDataExtra line in result.matchDatas)
             {
-                playersById[(uint)line.id].Logs.Add(new LogReward { type = type, content = JsonSerializer.Serialize(result, Json) });
+                playersById[(uint)line.id].Logs.Add(new LogReward { type = type, content = content });
             }
             return new CommonResult { Success = true, Message = string.Empty };
         }
