@@ -40,6 +40,7 @@ namespace GameServer
             AddTaskRaceHandlers();
             AddPvpHandlers();
             AddGuideHandlers();
+            AddPvpLobbyHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
