@@ -106,7 +106,8 @@ namespace Tests
                 hero.Energy = hero.maxEnergy;
                 Press("btnSkill");
                 Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Errors());
-                Assert.True(Lobby.Until(() => hero.transform.position.x > 40, 3000), Errors());
+                box.transform.position = new Vector3(hero.transform.position.x + 4, 0.5f, 0); // just ahead of the ride
+                Assert.True(Lobby.Until(() => hero.transform.position.x > box.transform.position.x, 3000), Errors());
                 Assert.NotNull(hero.mountCom);
                 Assert.True(Lobby.Until(() => box == null || !box.GetComponent<BoxCollider2D>().enabled, 120), Errors());
                 Assert.True(Lobby.Until(() => box == null, 120), Errors());
