@@ -10,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class BuffRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // the current hero wears these equipments (server record and the client's copy), then level 0 starts
         static Player StartRace(Lobby lobby, params int[] equips)
         {
@@ -26,12 +24,8 @@ namespace Tests
                 hero.equip1 = equips.Length > 1 ? 2 : -1;
             }
             Level.PlaceOnLoad("Map_0_0", 0, 200f);
-            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-            Lobby.Click("btnPVE");
-            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-            Lobby.Click("UnLockLevel");
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            Level.Enter();
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
             return Player.Instance;
         }
 
@@ -62,8 +56,8 @@ namespace Tests
             {
                 Player hero = StartRace(lobby, 502);
                 Assert.Null(hero.CurrentProp[0]);
-                Assert.True(Lobby.Until(() => Object.FindObjectsOfType<UIShowBuffEffectBarItem>().Any(i => i.gameObject.activeInHierarchy && i.m_centerText.text == "即将获得")), Errors());
-                Assert.True(Lobby.Until(() => hero.CurrentProp[0] != null), Errors());
+                Assert.True(Lobby.Until(() => Object.FindObjectsOfType<UIShowBuffEffectBarItem>().Any(i => i.gameObject.activeInHierarchy && i.m_centerText.text == "即将获得")), Lobby.Errors());
+                Assert.True(Lobby.Until(() => hero.CurrentProp[0] != null), Lobby.Errors());
                 Assert.IsAssignableFrom<propMissile1>(hero.CurrentProp[0]);
             }
         }

@@ -10,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class GuideTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // the program signs the passport in, as Lobby does
         static void SignIn(GameServer.Server server, string passport)
         {
@@ -41,15 +39,15 @@ namespace Tests
             record.name = record.id.ToString();
             SignIn(server, passport);
             Level.PlaceOnLoad("Teach_0_0", 10001);
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
-            Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null, 6000), Errors());
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
+            Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null, 6000), Lobby.Errors());
             Lobby.Click("btnOK");
-            Assert.True(Lobby.Until(() => Lobby.Menu<ActivityMenuLogic2>() != null), Errors());
+            Assert.True(Lobby.Until(() => Lobby.Menu<ActivityMenuLogic2>() != null), Lobby.Errors());
             Lobby.Click("btnClose");
-            Assert.True(Lobby.Until(() => Lobby.Active("dialog/dialogText") != null && Lobby.Active("clickContinue") != null), Errors());
+            Assert.True(Lobby.Until(() => Lobby.Active("dialog/dialogText") != null && Lobby.Active("clickContinue") != null), Lobby.Errors());
             Assert.Equal("给自己起个名字吧", Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
             Lobby.Click("bgCollider");
-            Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() != null && Lobby.Menu<SettingNameMenu>().nameInput.value != ""), Errors());
+            Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() != null && Lobby.Menu<SettingNameMenu>().nameInput.value != ""), Lobby.Errors());
             return passport;
         }
 
@@ -76,13 +74,13 @@ namespace Tests
                 server.Record("other").name = "Taken";
                 string passport = FirstLogin(server);
                 SetName("Taken");
-                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "这个名字已被使用") != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "这个名字已被使用") != null), Lobby.Errors());
                 Assert.Equal(server.Record(passport).id.ToString(), server.Record(passport).name);
                 Lobby.Click("CommonMenu/btnOK");
                 SetName("Runner");
-                Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() == null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<SettingNameMenu>() == null), Lobby.Errors());
                 Assert.Equal("Runner", server.Record(passport).name);
-                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Lobby.Errors());
             }
             finally
             {
@@ -101,16 +99,16 @@ namespace Tests
                 string passport = FirstLogin(server);
                 SetName("Runner");
                 Assert.Contains(2105, server.Record(passport).finishedGuides);
-                Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") != null), Lobby.Errors());
                 Assert.Equal("点这里开始冒险", Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
                 Lobby.Click("finger/fingerBtn");
-                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null), Lobby.Errors());
                 Assert.Contains(2106, server.Record(passport).finishedGuides);
                 Assert.Empty(server.Record(passport).unfinishedGuides);
                 Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") == null && Lobby.Active("GuideDialogMenu2/dialog") == null));
 
                 SignIn(server, passport);
-                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Lobby.Errors());
                 Lobby.Until(() => false, 100);
                 Assert.Null(Lobby.Active("GuideDialogMenu2/dialog"));
             }
@@ -129,9 +127,9 @@ namespace Tests
                 RalbeTia.GameConfig.LocalStoryConfig.Instance.StoryIds.Remove(1); // a device that has not shown it
                 Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
                 Lobby.Click("btnPVE");
-                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() != null && Lobby.Menu<StoryMenu>().content.text == "比赛就要开始了!"), Errors());
-                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() == null || Lobby.Menu<StoryMenu>().content.text == "我可不会输给你."), Errors());
-                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() == null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() != null && Lobby.Menu<StoryMenu>().content.text == "比赛就要开始了!"), Lobby.Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() == null || Lobby.Menu<StoryMenu>().content.text == "我可不会输给你."), Lobby.Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<StoryMenu>() == null), Lobby.Errors());
                 Assert.Equal(1f, Time.timeScale);
                 Assert.True(RalbeTia.GameConfig.LocalStoryConfig.Instance.IsShowed(1));
             }

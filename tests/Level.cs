@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Tests
 {
@@ -8,6 +9,17 @@ namespace Tests
     // trigger, the end point, the level's PVELevelConfig and PVEBattleInit with its AI, as the designer placed them.
     public static class Level
     {
+        // the level select's Start on its current level (level 0 for a new player), from the main menu; the race is
+        // set up once the hero and the HUD are there
+        public static void Enter()
+        {
+            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+            Lobby.Click("btnPVE");
+            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
+                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Lobby.Errors());
+            Lobby.Click("UnLockLevel");
+        }
+
         // the level's AI start behind the player, or (ahead) near the end
         public static void PlaceOnLoad(string scene, int level, float length = 30f, int ais = 1, bool ahead = false)
         {

@@ -84,6 +84,19 @@ namespace Tests
             return SparkSingleton<UIManager>.Instance.getMenu<T>();
         }
 
+        // NGUI's OnPress down and up on the active object, as the race HUD's buttons take it
+        public static void Press(string name)
+        {
+            UICamera.Notify(Active(name), "OnPress", true);
+            UICamera.Notify(Active(name), "OnPress", false);
+        }
+
+        // the errors logged since the engine's reset, the first lines of each
+        public static string Errors()
+        {
+            return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct());
+        }
+
         // the open message box whose text passes the test
         public static CommonMenuLogic CommonMenu(Func<string, bool> text)
         {

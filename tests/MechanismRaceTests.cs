@@ -10,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class MechanismRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // the level select's Start on a long level 0, then the race runs
         static Player StartRace(System.Action place = null)
         {
@@ -24,12 +22,8 @@ namespace Tests
                 if (place != null) place();
             };
             SceneManager.sceneLoaded += onLoad;
-            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-            Lobby.Click("btnPVE");
-            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-            Lobby.Click("UnLockLevel");
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            Level.Enter();
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
             return Player.Instance;
         }
 
@@ -63,12 +57,6 @@ namespace Tests
             return cam;
         }
 
-        static void Press(string name)
-        {
-            UICamera.Notify(Lobby.Active(name), "OnPress", true);
-            UICamera.Notify(Lobby.Active(name), "OnPress", false);
-        }
-
         // with half the energy full the skill button mounts the player's pet (a new player's Lion1): the run power
         // rises, the mount drains the energy and ends, and the power comes back
         [Fact]
@@ -78,15 +66,15 @@ namespace Tests
             {
                 Player hero = StartRace();
                 RunMotor motor = hero.GetComponent<RunMotor>();
-                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run && motor.BasePower > 0), Errors());
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run && motor.BasePower > 0), Lobby.Errors());
                 float power = motor.BasePower;
                 hero.Energy = hero.maxEnergy;
-                Press("btnSkill");
-                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Errors());
+                Lobby.Press("btnSkill");
+                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Lobby.Errors());
                 Assert.IsType<Lion1>(hero.mountCom);
                 Assert.True(motor.BasePower > power);
                 Assert.True(hero.Energy < hero.maxEnergy * 0.75f);
-                Assert.True(Lobby.Until(() => hero.mountCom == null && !hero.mounting, 3000), Errors());
+                Assert.True(Lobby.Until(() => hero.mountCom == null && !hero.mounting, 3000), Lobby.Errors());
                 Assert.Equal(0f, hero.Energy);
                 Assert.Equal(power, motor.BasePower, 3);
             }
@@ -106,7 +94,7 @@ namespace Tests
                     if (x > 20 && x < 30) ground = Mathf.Max(ground, vx);
                     if (x > 30 && x < 50) slide = Mathf.Max(slide, vx);
                     return x > 50;
-                }), Errors());
+                }), Lobby.Errors());
                 Assert.True(slide > ground * 1.2f, slide + " " + ground);
             }
         }
@@ -124,15 +112,15 @@ namespace Tests
                     trig.heroAi = Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros.ToArray();
                 });
                 AI ai = (AI)trig.heroAi[0];
-                Assert.True(Lobby.Until(() => ai.cachedRigidBody2D.velocity.x > 1), Errors());
-                Assert.True(Lobby.Until(() => hero.transform.position.x > 25), Errors());
+                Assert.True(Lobby.Until(() => ai.cachedRigidBody2D.velocity.x > 1), Lobby.Errors());
+                Assert.True(Lobby.Until(() => hero.transform.position.x > 25), Lobby.Errors());
                 Assert.False(ai.CanStand);
                 float x = ai.transform.position.x;
                 Assert.True(x < 20); // stopped behind the trigger
                 Lobby.Until(() => false, 60);
                 Assert.Equal(x, ai.transform.position.x, 1);
                 ai.CanStand = true; // set going again, the AI runs through the trigger: it fired once, for the player
-                Assert.True(Lobby.Until(() => ai.transform.position.x > 25, 1000), Errors());
+                Assert.True(Lobby.Until(() => ai.transform.position.x > 25, 1000), Lobby.Errors());
             }
         }
 
@@ -144,7 +132,7 @@ namespace Tests
             {
                 Camera cam = null;
                 Player hero = StartRace(() => cam = CameraRig());
-                Assert.True(Lobby.Until(() => hero.transform.position.x > 100), Errors());
+                Assert.True(Lobby.Until(() => hero.transform.position.x > 100), Lobby.Errors());
                 Assert.NotNull(cam.GetComponent<PlayerCamera>());
                 Assert.InRange(cam.transform.position.x - hero.transform.position.x, 2f, 4f); // ahead by PlayerCamera's offset
             }
@@ -168,11 +156,11 @@ namespace Tests
                     spawn.hideAIs = new System.Collections.Generic.List<Hero> { black };
                     spawn.AIStartRun = false;
                 });
-                Assert.True(Lobby.Until(() => hero.GetComponent<EscapeRunner>() != null), Errors());
+                Assert.True(Lobby.Until(() => hero.GetComponent<EscapeRunner>() != null), Lobby.Errors());
                 EscapeRunner runner = hero.GetComponent<EscapeRunner>();
-                Assert.True(Lobby.Until(() => runner.isCatched, 3000), Errors());
+                Assert.True(Lobby.Until(() => runner.isCatched, 3000), Lobby.Errors());
                 Assert.True(black.GetComponent<EscapeBlackMan>().CoinGot >= 500);
-                Assert.True(Lobby.Until(() => Lobby.Menu<LoseMenuLogicPVE>() != null, 3000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<LoseMenuLogicPVE>() != null, 3000), Lobby.Errors());
                 Assert.Equal(0, lobby.Record.bestLevel);
             }
         }

@@ -10,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class PetSkillRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // the level select's Start on a long level 0 with the AI ahead at aiX, then the race runs
         static Player StartRace(float aiX, System.Action place = null)
         {
@@ -25,19 +23,9 @@ namespace Tests
                 if (place != null) place();
             };
             SceneManager.sceneLoaded += onLoad;
-            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-            Lobby.Click("btnPVE");
-            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-            Lobby.Click("UnLockLevel");
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            Level.Enter();
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
             return Player.Instance;
-        }
-
-        static void Press(string name)
-        {
-            UICamera.Notify(Lobby.Active(name), "OnPress", true);
-            UICamera.Notify(Lobby.Active(name), "OnPress", false);
         }
 
         // the player's lion at five stars rides as Lion2: its skill, once the pet energy is full, roars from the
@@ -51,17 +39,17 @@ namespace Tests
                 lobby.Record.Pets.Single(p => p.configId == UserData.Instance.CurrentPet.configId).star = 5;
                 Player hero = StartRace(10);
                 AI ai = Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0];
-                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Errors());
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Lobby.Errors());
                 hero.Energy = hero.maxEnergy;
-                Press("btnSkill");
-                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Errors());
+                Lobby.Press("btnSkill");
+                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Lobby.Errors());
                 Assert.IsType<Lion2>(hero.mountCom);
-                Assert.True(Lobby.Until(() => Mathf.Abs(ai.transform.position.x - hero.transform.position.x) < 2, 3000), Errors());
+                Assert.True(Lobby.Until(() => Mathf.Abs(ai.transform.position.x - hero.transform.position.x) < 2, 3000), Lobby.Errors());
                 Assert.Equal(Hero.MAX_ENERGY, hero.PetEnergy);
-                Press("btnSkill");
+                Lobby.Press("btnSkill");
                 Assert.NotNull(hero.GetComponentInChildren<LionSkill2>());
                 Assert.Equal(0f, hero.PetEnergy);
-                Assert.True(Lobby.Until(() => ai.GetComponent<StunEffect>() != null, 120), Errors());
+                Assert.True(Lobby.Until(() => ai.GetComponent<StunEffect>() != null, 120), Lobby.Errors());
                 Assert.Null(hero.GetComponent<StunEffect>());
                 Assert.False(ai.Controllable);
             }
@@ -75,13 +63,13 @@ namespace Tests
             {
                 Player hero = StartRace(10);
                 AI ai = Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0];
-                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Errors());
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Lobby.Errors());
                 ai.Stamina = 1; // worn down by earlier hits
                 Assert.NotNull(hero.trySetProp(1010)); // a missile from a prop box
                 Lobby.Until(() => false, 120); // the missile picks its target
-                Press("btnItem");
-                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() != null, 600), Errors());
-                Assert.True(Lobby.Until(() => Lobby.Active("KillInfo/KoBar") != null, 60), Errors());
+                Lobby.Press("btnItem");
+                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() != null, 600), Lobby.Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("KillInfo/KoBar") != null, 60), Lobby.Errors());
                 DisFightInformation feed = Lobby.Active("KoBar").GetComponent<DisFightInformation>();
                 Assert.Equal(UserData.Instance.name.Substring(0, 5), feed.attackerLabel.text);
                 Assert.Equal(ai.AIName.Substring(0, System.Math.Min(5, ai.AIName.Length)), feed.victimLabel.text);
@@ -102,15 +90,15 @@ namespace Tests
                     box.transform.position = new Vector3(40, 0.5f, 0);
                     box.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
                 });
-                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Errors());
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run), Lobby.Errors());
                 hero.Energy = hero.maxEnergy;
-                Press("btnSkill");
-                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Errors());
+                Lobby.Press("btnSkill");
+                Assert.True(Lobby.Until(() => hero.mountCom != null, 300), Lobby.Errors());
                 box.transform.position = new Vector3(hero.transform.position.x + 4, 0.5f, 0); // just ahead of the ride
-                Assert.True(Lobby.Until(() => hero.transform.position.x > box.transform.position.x, 3000), Errors());
+                Assert.True(Lobby.Until(() => hero.transform.position.x > box.transform.position.x, 3000), Lobby.Errors());
                 Assert.NotNull(hero.mountCom);
-                Assert.True(Lobby.Until(() => box == null || !box.GetComponent<BoxCollider2D>().enabled, 120), Errors());
-                Assert.True(Lobby.Until(() => box == null, 120), Errors());
+                Assert.True(Lobby.Until(() => box == null || !box.GetComponent<BoxCollider2D>().enabled, 120), Lobby.Errors());
+                Assert.True(Lobby.Until(() => box == null, 120), Lobby.Errors());
             }
         }
 
@@ -122,7 +110,7 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Player hero = StartRace(-2);
-                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run && hero.transform.position.x > 5), Errors());
+                Assert.True(Lobby.Until(() => hero.RunStatus == Hero.HeroRunStatus.Run && hero.transform.position.x > 5), Lobby.Errors());
                 float end = hero.transform.position.x + 15;
                 var go = new GameObject("TempGround");
                 go.layer = LayerMask.NameToLayer("Ground");
@@ -133,7 +121,7 @@ namespace Tests
                 Lobby.Until(() => false, 40);
                 Assert.True(hero.transform.position.x < end);
                 Assert.True(ground != null); // past its time
-                Assert.True(Lobby.Until(() => ground == null, 1000), Errors());
+                Assert.True(Lobby.Until(() => ground == null, 1000), Lobby.Errors());
                 Assert.True(hero.transform.position.x > end);
             }
         }

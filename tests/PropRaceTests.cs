@@ -11,8 +11,6 @@ namespace Tests
     [Collection("Engine")]
     public class PropRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // level 0 as PveRaceTests starts it; place() puts the level's prop objects on the scene's load
         static AI StartRace(System.Action<AI> place)
         {
@@ -25,12 +23,8 @@ namespace Tests
                 place(Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0]);
             };
             SceneManager.sceneLoaded += onLoad;
-            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-            Lobby.Click("btnPVE");
-            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-            Lobby.Click("UnLockLevel");
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            Level.Enter();
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
             return Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros[0];
         }
 
@@ -48,16 +42,10 @@ namespace Tests
         }
 
         // the HUD's buttons answer presses
-        static void Press(string name)
-        {
-            UICamera.Notify(Lobby.Active(name), "OnPress", true);
-            UICamera.Notify(Lobby.Active(name), "OnPress", false);
-        }
-
         // the player's box holds the prop (a new player's one prop: the missile), shown on btnItem
         static void Pick(string icon = "propMissile1")
         {
-            Assert.True(Lobby.Until(() => Lobby.Active("btnItem/" + icon) != null, 3000), Errors());
+            Assert.True(Lobby.Until(() => Lobby.Active("btnItem/" + icon) != null, 3000), Lobby.Errors());
             Assert.Equal(icon, Player.Instance.CurrentProp[0].GetType().Name);
             Lobby.Until(() => false, 60);
         }
@@ -69,16 +57,16 @@ namespace Tests
             {
                 PickupProp box = null;
                 AI ai = StartRace(_ => box = Place<PickupProp>(6f));
-                Assert.True(Lobby.Until(() => !box.transform.GetChild(0).gameObject.activeSelf, 3000), Errors()); // the box hides
+                Assert.True(Lobby.Until(() => !box.transform.GetChild(0).gameObject.activeSelf, 3000), Lobby.Errors()); // the box hides
                 Pick();
-                Assert.True(Lobby.Until(() => box.transform.GetChild(0).gameObject.activeSelf, 120), Errors()); // and comes back
+                Assert.True(Lobby.Until(() => box.transform.GetChild(0).gameObject.activeSelf, 120), Lobby.Errors()); // and comes back
                 float stamina = ai.Stamina;
-                Press("btnItem");
+                Lobby.Press("btnItem");
                 Assert.Null(Player.Instance.CurrentProp[0]);
-                Assert.True(Lobby.Until(() => ai.GetComponent<MissileHitEffect1>() != null, 600), Errors());
+                Assert.True(Lobby.Until(() => ai.GetComponent<MissileHitEffect1>() != null, 600), Lobby.Errors());
                 Assert.False(ai.Controllable);
                 Assert.True(ai.Stamina < stamina);
-                Assert.True(Lobby.Until(() => ai.GetComponent<MissileHitEffect1>() == null && ai.Controllable, 600), Errors());
+                Assert.True(Lobby.Until(() => ai.GetComponent<MissileHitEffect1>() == null && ai.Controllable, 600), Lobby.Errors());
             }
         }
 
@@ -91,9 +79,9 @@ namespace Tests
                 AI ai = StartRace(_ => Place<PickupProp>(6f));
                 Pick();
                 ai.Stamina = 1;
-                Press("btnItem");
-                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() != null, 600), Errors());
-                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() == null, 1200), Errors());
+                Lobby.Press("btnItem");
+                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() != null, 600), Lobby.Errors());
+                Assert.True(Lobby.Until(() => ai.GetComponent<DieEffect>() == null, 1200), Lobby.Errors());
                 Assert.Equal(ai.heroAttr.MaxStamina, ai.Stamina);
                 Assert.True(ai.Controllable);
             }
@@ -116,11 +104,11 @@ namespace Tests
                 });
                 Pick("propShield1");
                 float stamina = Player.Instance.Stamina;
-                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() != null, 600), Errors());
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() != null, 600), Lobby.Errors());
                 Lobby.Until(() => false, 30);
-                Press("btnItem");
+                Lobby.Press("btnItem");
                 Assert.NotNull(Player.Instance.GetComponent<ShieldEffect1>());
-                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() == null, 600), Errors());
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() == null, 600), Lobby.Errors());
                 Assert.Null(Player.Instance.GetComponent<MissileHitEffect1>());
                 Assert.Equal(stamina, Player.Instance.Stamina);
             }
@@ -137,11 +125,11 @@ namespace Tests
                 UserData.Instance.prop1 = 1020;
                 AI ai = StartRace(_ => Place<PickupProp>(6f));
                 Pick("propMorph1");
-                Press("btnItem");
-                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() != null, 300), Errors());
+                Lobby.Press("btnItem");
+                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() != null, 300), Lobby.Errors());
                 Assert.False(ai.CanUseItem);
-                Assert.True(Lobby.Until(() => Lobby.Active("change/Sheep") != null, 120), Errors()); // the AI's pad shows the sheep
-                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() == null && Lobby.Active("change/Sheep") == null, 1200), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("change/Sheep") != null, 120), Lobby.Errors()); // the AI's pad shows the sheep
+                Assert.True(Lobby.Until(() => ai.GetComponent<MorphEffect1>() == null && Lobby.Active("change/Sheep") == null, 1200), Lobby.Errors());
             }
         }
 
@@ -156,8 +144,8 @@ namespace Tests
                     a.heroAttr._battlePropId[PropConfigData.BaseId2StoreIndex(1050)] = 1050;
                     Place<PickupProp>(8f).CanPlayerTrig = false;
                 });
-                Assert.True(Lobby.Until(() => Object.FindObjectOfType<Robot>() != null, 600), Errors());
-                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<PushEffect1>() != null, 600), Errors());
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<Robot>() != null, 600), Lobby.Errors());
+                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<PushEffect1>() != null, 600), Lobby.Errors());
             }
         }
 
@@ -174,10 +162,10 @@ namespace Tests
                 Pick("propSpeed1");
                 RunMotor motor = Player.Instance.GetComponent<RunMotor>();
                 float power = motor.Power;
-                Press("btnItem");
+                Lobby.Press("btnItem");
                 Assert.NotNull(Player.Instance.GetComponent<SpeedUpEffect1>());
                 Assert.True(motor.Power > power);
-                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<SpeedUpEffect1>() == null, 1200), Errors());
+                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<SpeedUpEffect1>() == null, 1200), Lobby.Errors());
                 Assert.Equal(power, motor.Power, 3);
             }
         }
@@ -194,8 +182,8 @@ namespace Tests
                     ball.transform.SetParent(new GameObject("EnergyBall").transform, true);
                 });
                 float energy = Player.Instance.Energy;
-                Assert.True(Lobby.Until(() => Player.Instance.Energy > energy, 3000), Errors());
-                Assert.True(Lobby.Until(() => GameObject.Find("EnergyBall") == null, 300), Errors());
+                Assert.True(Lobby.Until(() => Player.Instance.Energy > energy, 3000), Lobby.Errors());
+                Assert.True(Lobby.Until(() => GameObject.Find("EnergyBall") == null, 300), Lobby.Errors());
             }
         }
     }

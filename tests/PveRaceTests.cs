@@ -10,18 +10,12 @@ namespace Tests
     [Collection("Engine")]
     public class PveRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // the level select's Start on level 0, its scene placed as its designer made it
         static void StartRace(int ais = 1, bool ahead = false)
         {
             Level.PlaceOnLoad("Map_0_0", 0, 30f, ais, ahead);
-            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-            Lobby.Click("btnPVE");
-            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-            Lobby.Click("UnLockLevel");
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            Level.Enter();
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
         }
 
         [Fact]
@@ -31,14 +25,14 @@ namespace Tests
             {
                 int gold = lobby.Record.gold;
                 StartRace();
-                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
                 Assert.Equal(1, lobby.Record.bestLevel);
                 Assert.True(lobby.Record.gold > gold);
                 Assert.Equal(lobby.Record.gold, UserData.Instance.gold);
                 Assert.Equal(3, UserData.Instance.Levels.Single(l => l.level == 0).easyStar);
-                Assert.True(Lobby.Until(() => Lobby.Active("btnReturn") != null, 1000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("btnReturn") != null, 1000), Lobby.Errors());
                 Lobby.Click("btnReturn");
-                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Lobby.Errors());
             }
         }
     
@@ -51,11 +45,11 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 StartRace(2, true);
-                Assert.True(Lobby.Until(() => Lobby.Menu<LoseMenuLogicPVE>() != null, 6000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<LoseMenuLogicPVE>() != null, 6000), Lobby.Errors());
                 Assert.Equal(0, lobby.Record.bestLevel);
                 Assert.Empty(lobby.Record.Levels);
                 Lobby.Click("btnConfirm");
-                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Lobby.Errors());
             }
         }
 
@@ -67,10 +61,10 @@ namespace Tests
             {
                 StartRace();
                 UICamera.Notify(Lobby.Active("btnPause"), "OnPress", true); // the HUD answers presses
-                Assert.True(Lobby.Until(() => Lobby.Menu<PauseMenuLogicPVE>() != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<PauseMenuLogicPVE>() != null), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Time.timeScale == 0f));
                 Lobby.Click("btnQuit");
-                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<PauseMenuLogicPVE>() == null, 3000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<PauseMenuLogicPVE>() == null, 3000), Lobby.Errors());
                 Assert.Equal(1f, Time.timeScale);
                 Assert.Equal(0, lobby.Record.bestLevel);
             }

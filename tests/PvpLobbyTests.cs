@@ -17,8 +17,6 @@ namespace Tests
     [Collection("Engine")]
     public class PvpLobbyTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // the race server process; the map scene's content placed on its load: the level as the race server holds it
         static Process StartRaceServer(GameServer.Server server, List<string> lines)
         {
@@ -77,7 +75,7 @@ namespace Tests
             Lobby.Click("btnLadder");
             Assert.True(Lobby.Until(() => Lobby.Active("EnterPVP") != null));
             Lobby.Click("EnterPVP");
-            Assert.True(Lobby.Until(() => Lobby.Menu<PVPPrepareMenu>() != null && Lobby.Active("btnStart") != null), Errors());
+            Assert.True(Lobby.Until(() => Lobby.Menu<PVPPrepareMenu>() != null && Lobby.Active("btnStart") != null), Lobby.Errors());
             return race;
         }
 
@@ -105,15 +103,15 @@ namespace Tests
                     int gold = lobby.Record.gold;
                     lobby.Record.pvpPoint = UserData.Instance.pvpPoint = 100;
                     Lobby.Click("btnRefreshBuff");
-                    Assert.True(Lobby.Until(() => UserData.Instance.gold == gold - 500), Errors());
+                    Assert.True(Lobby.Until(() => UserData.Instance.gold == gold - 500), Lobby.Errors());
                     Assert.Equal(gold - 500, lobby.Record.gold);
                     Assert.True(Lobby.Until(() => Lobby.Active("Buffs/3/mDes").GetComponent<UILabel>().text != ""));
                     Assert.DoesNotContain(Engine.Errors, e => e.Contains("PVPPrepareMenu"));
 
                     Lobby.Click("btnStart");
-                    Assert.True(RealTime(() => Lobby.Menu<LoadingMenuPVP>() != null, 10), Errors() + "\nrace server: " + Output(lines));
-                    Assert.True(RealTime(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 60), Errors() + "\nrace server: " + Output(lines));
-                    Assert.True(RealTime(() => Lobby.Active("point/addPoint") != null, 20), Errors() + "\nrace server: " + Output(lines));
+                    Assert.True(RealTime(() => Lobby.Menu<LoadingMenuPVP>() != null, 10), Lobby.Errors() + "\nrace server: " + Output(lines));
+                    Assert.True(RealTime(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 60), Lobby.Errors() + "\nrace server: " + Output(lines));
+                    Assert.True(RealTime(() => Lobby.Active("point/addPoint") != null, 20), Lobby.Errors() + "\nrace server: " + Output(lines));
                     // the AI racers start ahead and the player finishes last: 10 points off, the ladder's loot
                     Assert.Equal("-10", Lobby.Active("point/addPoint").GetComponent<UILabel>().text);
                     Assert.Equal("90", Lobby.Active("point/pvpPoint").GetComponent<UILabel>().text);
@@ -123,10 +121,10 @@ namespace Tests
                     Assert.Equal(10, lobby.Record.Items.Single(i => i.itemId == 10004).count);
 
                     Lobby.Click("GameResultMenu/blackMask");
-                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Errors());
+                    Assert.True(RealTime(() => Lobby.Active("btnConfirm") != null && Lobby.Menu<PVPRankMenuLogic>() != null, 5), Lobby.Errors());
                     Assert.Equal(GameServer.Server.RoomSize, Lobby.Active("Grid").transform.childCount);
                     Lobby.Click("btnConfirm");
-                    Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Active("rankPoint") != null, 5), Errors());
+                    Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Active("rankPoint") != null, 5), Lobby.Errors());
                 }
                 finally
                 {
@@ -147,12 +145,12 @@ namespace Tests
                 {
                     Lobby.Click("btnStart");
                     Assert.True(RealTime(() => RMDEMO_Client.Instance.PVPConnectStatus == RMDEMO_Client.ConnectStatus.StartGame
-                        && Lobby.Active("btnPause") != null, 20), Errors() + "\nrace server: " + Output(lines));
+                        && Lobby.Active("btnPause") != null, 20), Lobby.Errors() + "\nrace server: " + Output(lines));
                     UICamera.Notify(Lobby.Active("btnPause"), "OnPress", true); // the HUD answers presses
-                    Assert.True(RealTime(() => Lobby.Menu<PauseMenuLogicPVP>() != null, 5), Errors());
+                    Assert.True(RealTime(() => Lobby.Menu<PauseMenuLogicPVP>() != null, 5), Lobby.Errors());
                     Lobby.Click("btnQuit");
                     Assert.True(RealTime(() => Lobby.Menu<SeasonTaskMenuLogic>() != null && Lobby.Menu<BattleMenuLogic>() == null
-                        && Output(lines).Contains("player 1 disconnected"), 5), Errors() + "\nrace server: " + Output(lines));
+                        && Output(lines).Contains("player 1 disconnected"), 5), Lobby.Errors() + "\nrace server: " + Output(lines));
                     Assert.Equal(0, lobby.Record.rankPlayed);
                 }
                 finally
@@ -171,9 +169,9 @@ namespace Tests
                 SparkSingleton<LobbyClient>.Instance.lobbyPort = lobby.Server.LobbyPort;
                 int gold = lobby.Record.gold;
                 Lobby.Click("btnBounty");
-                Assert.True(Lobby.Until(() => Lobby.Active("Grid/Item(Clone)/btnEnter") != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("Grid/Item(Clone)/btnEnter") != null), Lobby.Errors());
                 Lobby.Click("Grid/Item(Clone)/btnEnter");
-                Assert.True(Lobby.Until(() => Lobby.Menu<MatchMenuLogic>() != null && UserData.Instance.gold == gold - 200), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<MatchMenuLogic>() != null && UserData.Instance.gold == gold - 200), Lobby.Errors());
                 Assert.Equal(gold - 200, lobby.Record.gold);
                 Assert.Equal(2, PVPPrepareMenu.selectedPVPType);
             }

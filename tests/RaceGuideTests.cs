@@ -10,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class RaceGuideTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         // level 0 from level select, the current hero wearing the given equipment
         static Player StartRace(Lobby lobby, int equip = 0)
         {
@@ -22,12 +20,8 @@ namespace Tests
                 hero.equip0 = 1;
             }
             Level.PlaceOnLoad("Map_0_0", 0, 200f);
-            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-            Lobby.Click("btnPVE");
-            Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-            Lobby.Click("UnLockLevel");
-            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Errors());
+            Level.Enter();
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
             return Player.Instance;
         }
 
@@ -39,11 +33,11 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Player hero = StartRace(lobby, 502);
-                Assert.True(Lobby.Until(() => hero.CurrentProp[0] != null && Lobby.Menu<GuideMenuLogic>() != null), Errors());
+                Assert.True(Lobby.Until(() => hero.CurrentProp[0] != null && Lobby.Menu<GuideMenuLogic>() != null), Lobby.Errors());
                 Assert.Equal(GuideType.BtnItemBattle, Lobby.Menu<GuideMenuLogic>().guideBtnType);
                 Assert.NotNull(Lobby.Active("GuideMenu/btnItemArrow"));
                 UICamera.Notify(Lobby.Active("btnItemArrow/btnItem"), "OnPress", true);
-                Assert.True(Lobby.Until(() => Lobby.Menu<GuideMenuLogic>() == null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<GuideMenuLogic>() == null), Lobby.Errors());
                 Assert.Null(hero.CurrentProp[0]);
             }
         }
@@ -69,11 +63,11 @@ namespace Tests
                 move.PlayAnimator = anim;
                 move.AnimName = "Show";
                 move.MOVE_TIME = 0.5f;
-                Assert.True(Lobby.Until(() => Lobby.Menu<SkipMenuLogic>() != null, 3000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<SkipMenuLogic>() != null, 3000), Lobby.Errors());
                 Assert.True(anim.gameObject.activeSelf);
                 Assert.False(hero.CanStand);
                 Lobby.Click("SkipMenu/btnSkip");
-                Assert.True(Lobby.Until(() => Lobby.Menu<SkipMenuLogic>() == null && hero.CanStand), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<SkipMenuLogic>() == null && hero.CanStand), Lobby.Errors());
                 Assert.False(anim.gameObject.activeSelf);
             }
         }
@@ -89,10 +83,10 @@ namespace Tests
                 lobby.Record.level = UserData.Instance.level = 4;
                 Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
                 Lobby.Click("btnPVE");
-                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null), Lobby.Errors());
                 Assert.Equal("大乱斗", Lobby.Menu<NewFunctionMenu>().mName.text);
                 Lobby.Click("NewFunctionMenu/btnOK");
-                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() == null && RalbeTia.GameConfig.NewFunConfig.Instance["9"].IsShowed), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() == null && RalbeTia.GameConfig.NewFunConfig.Instance["9"].IsShowed), Lobby.Errors());
                 Lobby.Click("btnReturn");
                 Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null));
                 Assert.False(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null, 100));

@@ -10,8 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class TaskRaceTests
     {
-        static string Errors() { return string.Join(" | ", Engine.Errors.Select(e => string.Join("/", e.Split('\n').Take(3))).Distinct()); }
-
         static string Text(string path)
         {
             return Lobby.Active(path).GetComponent<UILabel>().text;
@@ -25,18 +23,14 @@ namespace Tests
             {
                 lobby.Record.bestLevel = UserData.Instance.bestLevel = 12;
                 Level.PlaceOnLoad("Map_0_0", 0, 30f, 0);
-                Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-                Lobby.Click("btnPVE");
-                Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName") != null
-                    && Lobby.Active("LevelInfomation/LevelName").GetComponent<UILabel>().text != "" && Lobby.Menu<StoryMenu>() == null), Errors());
-                Lobby.Click("UnLockLevel");
-                Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Errors());
+                Level.Enter();
+                Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Text("TaskBarMenu/task0/desp") != ""));
                 Assert.Equal(new[] { "{0}秒", "死亡{0}次", "{0}次" }, new[] { "task0", "task1", "task2" }.Select(t => Text("TaskBarMenu/" + t + "/desp")));
                 Assert.Equal("0/2", Text("TaskBarMenu/task1/value"));
                 // the time condition (put first) counts the race's seconds on its bar
-                Assert.True(Lobby.Until(() => Text("TaskBarMenu/task0/value") == "1/90", 1000), Errors());
-                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Errors());
+                Assert.True(Lobby.Until(() => Text("TaskBarMenu/task0/value") == "1/90", 1000), Lobby.Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
                 // finished in time with no trap hit: those two stars; the death task (status 3 for no death,
                 // judged as at most 2) not
                 LevelData record = lobby.Record.Levels.Single(l => l.level == 0);
@@ -57,10 +51,10 @@ namespace Tests
                 Level.PlaceOnLoad("Map_0_0", 0, 30f, 0);
                 Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
                 Lobby.Click("btnPVE");
-                Assert.True(Lobby.Until(() => Lobby.Active("UnLockLevel") != null && Lobby.Menu<StoryMenu>() == null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("UnLockLevel") != null && Lobby.Menu<StoryMenu>() == null), Lobby.Errors());
                 Lobby.Click("UnLockLevel");
-                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Errors());
-                Assert.True(Lobby.Until(() => lobby.Record.TaskStatuses.Single(t => t.type == 1 && t.task == 3).val == 1), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
+                Assert.True(Lobby.Until(() => lobby.Record.TaskStatuses.Single(t => t.type == 1 && t.task == 3).val == 1), Lobby.Errors());
             }
         }
 
@@ -95,23 +89,23 @@ namespace Tests
                 Level.PlaceOnLoad("Map_0_1", 0, 30f, 0);
                 Lobby.Click("btnBag");
                                 Assert.True(Lobby.Until(() => Lobby.Active("LeftGrid") != null && Lobby.Active("LeftGrid").transform.childCount == 2
-                    && Lobby.Active("LeftGrid").transform.GetChild(1).Find("TxtDesc").GetComponent<UILabel>().text == "2.锦标赛获得"), Errors());
+                    && Lobby.Active("LeftGrid").transform.GetChild(1).Find("TxtDesc").GetComponent<UILabel>().text == "2.锦标赛获得"), Lobby.Errors());
                 UICamera.Notify(Lobby.Active("LeftGrid").transform.GetChild(1).Find("btnGoto").gameObject, "OnClick", null);
-                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("taskBar/0/desc") != ""), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("taskBar/0/desc") != ""), Lobby.Errors());
                 Assert.Equal(new[] { "第一名到达终点", "120秒内完成", "队伍击败对手3次" }, new[] { 0, 1, 2 }.Select(i => Text("taskBar/" + i + "/desc")));
                 Assert.Equal("3/3", Text("TxtLastTimes"));
                 Lobby.Click("InviteFriendBtn");
-                Assert.True(Lobby.Until(() => Lobby.Active("rankGrid/item(Clone)/btnInvite") != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("rankGrid/item(Clone)/btnInvite") != null), Lobby.Errors());
                 Engine.Frame(1f / 60f); // the row's start wires its button
                 Lobby.Click("rankGrid/item(Clone)/btnInvite");
-                Assert.True(Lobby.Until(() => Text("TxtFriendName") == passport), Errors());
+                Assert.True(Lobby.Until(() => Text("TxtFriendName") == passport), Lobby.Errors());
                 int gold = lobby.Record.gold;
                 Lobby.Click("btnStart");
-                Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Errors());
+                Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Lobby.Errors());
                 Assert.Contains(Object.FindObjectsOfType<AI>(), ai => ai.AIName == passport); // the friend races along
                 Assert.Equal(0, lobby.Record.hp);
-                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionClearingMenuLogic>() != null, 6000), Errors());
-                Assert.True(Lobby.Until(() => Lobby.Active("btnConfirm") != null, 1000), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionClearingMenuLogic>() != null, 6000), Lobby.Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("btnConfirm") != null, 1000), Lobby.Errors());
                 // first, in time; no opponent hit: the first loot's 500 gold
                 Assert.Equal("1", Text("orderLabel"));
                 Assert.NotNull(Lobby.Active("taskOKs/0"));
@@ -122,11 +116,11 @@ namespace Tests
                 Assert.Equal(1, lobby.Record.mistGamePlayed);
                 Assert.True(Lobby.Menu<ChampionClearingMenuLogic>().boxHolders[2].activeSelf); // the friend's box
                 Lobby.Click("btnConfirm");
-                Assert.True(Lobby.Until(() => Lobby.Active("PveTrophiesMenu/Tips") != null), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Active("PveTrophiesMenu/Tips") != null), Lobby.Errors());
                 Assert.Equal("500", Text("TrophyGrid/10000/txt"));
                 Lobby.Click("PveTrophiesMenu/btnConfirm");
                 // the next stage opened: the challenge menu again, two races left
-                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("TxtLastTimes") == "2/3"), Errors());
+                Assert.True(Lobby.Until(() => Lobby.Menu<ChampionTaskMenuLogic>() != null && Text("TxtLastTimes") == "2/3"), Lobby.Errors());
 
                 // the day's three races played: refused
                 lobby.Record.mistGamePlayed = 3;
