@@ -12,9 +12,8 @@ namespace GameServer
     {
         private void AddRaceHandlers()
         {
-            Handler enter;
-            api.TryGetValue("api/gamelevel", out enter);
-            api["api/gamelevel"] = call => call.Args["token"] != null ? LevelResult(call) : enter != null ? enter(call) : null;
+            Handler enter = api["api/gamelevel"];
+            api["api/gamelevel"] = call => call.Args["token"] != null ? LevelResult(call) : enter(call);
         }
 
         // reportLevelResult (token, status, time, dailyTask): the race of the level entered with that token, once.
@@ -44,10 +43,7 @@ namespace GameServer
                 return new LevelCompleteResult { Success = false, Message = "关卡已结束，请重新进入" };
             }
             player.LevelToken = null;
-            if (call.Args["dailyTask"] != null)
-            {
-                TaskReport(call, "dailyTask", false);
-            }
+            TaskReport(call, "dailyTask", false);
 
             UserData user = player.Data;
             int level = player.Level;
