@@ -102,9 +102,12 @@ namespace Tests
                 Assert.True(Lobby.Until(() => lobby.Record.finishedGuides.Contains(2123)), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
-                Lobby.Until(() => false, 1500);
-                System.Console.WriteLine("ERRS " + Lobby.Errors() + " scene " + SceneManager.GetActiveScene().name + " coins " + string.Join(",", lobby.Record.Items.Select(i => i.itemId + ":" + i.count)));
-                foreach (var t in Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy && l.text != "")) System.Console.WriteLine("LBL " + t.name + "=" + t.text);
+                Assert.True(Lobby.Until(() => Lobby.Active("pvpRewardBg") != null && Lobby.Active("tip") != null, 3000), Lobby.Errors());
+                Assert.Equal(1100, lobby.Record.Items.Single(i => i.itemId == 10006).count);
+                Lobby.Click("GameResultMenu/blackMask");
+                Assert.True(Lobby.Until(() => Lobby.Menu<PVPRankMenuLogic>() != null && Lobby.Active("btnConfirm") != null), Lobby.Errors());
+                System.Console.WriteLine("ERRS " + Lobby.Errors() + " scene " + SceneManager.GetActiveScene().name);
+                foreach (var t in Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy && l.text != "")) System.Console.WriteLine("LBL " + t.transform.parent.name + "/" + t.name + "=" + t.text);
             }
         }
     }
