@@ -11,9 +11,10 @@ namespace Tests
     [Collection("Engine")]
     public class BlackManGuideTests
     {
-        // the tutorial scene as its designer placed it: the start bundle with the black man's place behind the start,
-        // the ground, the end point, two AI runners and the black man the trigger past the start brings
-        static void PlaceOnLoad(string scene, bool isBlackMan, float length = 30f)
+        // the tutorial scene as its designer placed it: the ground, the start bundle (the start point, the black man's
+        // place behind it), the start trigger, the end point, the level with its PlayerConfig and two AI runners; with
+        // the player as runner, the black man the trigger past the start brings at his place
+        static void PlaceOnLoad(string scene, bool isBlackMan)
         {
             System.Action<Scene, LoadSceneMode> place = null;
             place = (loaded, mode) =>
@@ -23,29 +24,14 @@ namespace Tests
                 var ground = new GameObject("Ground");
                 ground.tag = "Ground";
                 ground.layer = LayerMask.NameToLayer("Ground");
-                ground.transform.position = new Vector3(length / 2, -0.5f, 0);
-                ground.AddComponent<BoxCollider2D>().size = new Vector2(length + 60, 1);
+                ground.AddComponent<BoxCollider2D>().size = new Vector2(100, 1);
+                ground.transform.position = new Vector3(0, -0.5f, 0);
+                var bundle = new GameObject("StartPointBundle").transform;
+                At(new GameObject("StartPoint"), bundle, 0);
+                GameObject black = At(new GameObject("1"), At(new GameObject("BlackManPos"), bundle, 0).transform, -20);
+                Trigger<StartTrigger>(1);
+                Trigger<EndPointCheck>(30);
 
-                var bundle = new GameObject("StartPointBundle");
-                var start = new GameObject("StartPoint");
-                start.transform.SetParent(bundle.transform);
-                start.transform.position = new Vector3(0, 0.6f, 0);
-                var blackPos = new GameObject("BlackManPos").transform;
-                blackPos.SetParent(bundle.transform);
-                var one = new GameObject("1");
-                one.transform.SetParent(blackPos);
-                one.transform.position = new Vector3(-20, 0.6f, 0);
-                var end = new GameObject("EndPointCheck");
-                end.transform.position = new Vector3(length, 2, 0);
-                end.AddComponent<BoxCollider2D>().isTrigger = true;
-                end.GetComponent<BoxCollider2D>().size = new Vector2(1, 6);
-                end.AddComponent<EndPointCheck>();
-
-                var runners = new List<AI>();
-                for (int i = 0; i < 2; i++)
-                {
-                    runners.Add(Body(new Vector3(-1 - i, 0.6f, 0)));
-                }
                 var go = new GameObject("Level");
                 go.SetActive(false);
                 go.AddComponent<PVELevelConfig>().level = 10001;
@@ -53,61 +39,98 @@ namespace Tests
                 config.isBlackManMode = true;
                 config.isBlackMan = isBlackMan;
                 config.NeedBlackManFinishMenu = true;
-                config.StartRunDelayTime = 1;
+                config.StartRunDelayTime = isBlackMan ? 7 : 1;
                 config.RunnerSpwanIndex = 3;
                 PVEBattleInit init = go.AddComponent<PVEBattleInit>();
-                init.MainTaskHeros = runners;
+                init.MainTaskHeros = new List<AI> { Body(-1), Body(-2) };
                 init.StarTaskHeros = new List<AI>();
                 go.SetActive(true);
-
                 if (!isBlackMan)
                 {
-                    var trigger = new GameObject("TrigSpawnBlackMan");
-                    trigger.transform.position = new Vector3(3, 2, 0);
-                    trigger.AddComponent<BoxCollider2D>().isTrigger = true;
-                    trigger.GetComponent<BoxCollider2D>().size = new Vector2(1, 6);
-                    trigger.AddComponent<TrigSpawnBlackMan>().hideAIs = new List<Hero> { Body(one.transform.position) };
+                    Trigger<TrigSpawnBlackMan>(3).hideAIs = new List<Hero> { Body(black.transform.position.x) };
                 }
             };
             SceneManager.sceneLoaded += place;
         }
 
-        static AI Body(Vector3 position)
+        static GameObject At(GameObject go, Transform parent, float x)
         {
-            var ai = Object.Instantiate(Resources.Load<GameObject>("Client/Character/AIBase"));
-            ai.transform.position = position;
+            go.transform.SetParent(parent);
+            go.transform.position = new Vector3(x, 0.6f, 0);
+            return go;
+        }
+
+        static T Trigger<T>(float x) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.position = new Vector3(x, 2, 0);
+            var box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1, 6);
+            return go.AddComponent<T>();
+        }
+
+        static AI Body(float x)
+        {
+            GameObject ai = At(Object.Instantiate(Resources.Load<GameObject>("Client/Character/AIBase")), null, x);
             ai.SetActive(false);
             return ai.GetComponent<AI>();
         }
 
-        // the UltimateGame menu's btnStart opens the matching so for a player who has not played the tutorial
-        static void OpenTutorial(string level)
+        // the UltimateGame menu's btnStart opens the matching so for a player who has not played that tutorial; its
+        // guide's dialog is read and clicked on, the match is faked and the level loaded: the race is set up
+        static void Start(string level, string dialog)
         {
+            Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+            PlaceOnLoad(level, level == "Teach_0_3");
             var menu = SparkSingleton<UIManager>.Instance.popMenu<BlackManMatchingMenu>("BlackMenu");
             menu.isForceGuide = true;
             BlackManMatchingMenu.PVELevelName = level;
+            Assert.True(Lobby.Until(() => Lobby.Active("dialog/dialogText") != null && Lobby.Active("clickContinue") != null), Lobby.Errors());
+            Assert.Equal(dialog, Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
+            Lobby.Click("bgCollider");
+            Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
         }
 
+        // the race's end: the result menu shows the victory coins; a click on it opens the rank menu; the player's line
+        static string End()
+        {
+            Assert.True(Lobby.Until(() => Lobby.Active("pvpRewardBg") != null && Lobby.Active("tip") != null, 6000), Lobby.Errors());
+            Lobby.Click("GameResultMenu/blackMask");
+            Assert.True(Lobby.Until(() => Lobby.Menu<PVPRankMenuLogic>() != null && Lobby.Active("btnConfirm") != null), Lobby.Errors());
+            UIShowRankInfoBlack line = Object.FindObjectsOfType<UIShowRankInfoBlack>()
+                .Single(l => l.gameObject.activeInHierarchy && l.m_playerName.text == RalbeTia.Models.UserData.Instance.name);
+            return line.m_battleDes.text + " " + line.m_victoryCoin.text;
+        }
+
+        // Teach_0_1: the player runs from the start, the black man comes after; at the end the tutorial's 1100 victory
+        // coins are the player's; the guide is recorded done
         [Fact]
-        public void Teach01_GuideThenMatchThenRaceToTheEnd_ReportsAndShowsTheResult()
+        public void Teach01_TheRunnerReachesTheEnd_GetsTheCoins()
         {
             using (var lobby = new Lobby())
             {
-                Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
-                PlaceOnLoad("Teach_0_1", false);
-                OpenTutorial("Teach_0_1");
-                Assert.True(Lobby.Until(() => Lobby.Active("dialog/dialogText") != null && Lobby.Active("clickContinue") != null), Lobby.Errors());
-                Assert.Equal("小心黑衣人!躲开他,跑到终点", Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
-                Lobby.Click("bgCollider");
-                Assert.True(Lobby.Until(() => lobby.Record.finishedGuides.Contains(2123)), Lobby.Errors());
-                Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
-                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
-                Assert.True(Lobby.Until(() => Lobby.Active("pvpRewardBg") != null && Lobby.Active("tip") != null, 3000), Lobby.Errors());
+                Start("Teach_0_1", "小心黑衣人!躲开他,跑到终点");
+                Assert.Contains(2123, lobby.Record.finishedGuides);
+                Assert.False(Player.Instance.IsBlackMan);
+                Assert.Equal(0, Player.Instance.transform.position.x);
+                Assert.Equal("[ffff00]到达终点[-] 1100", End());
                 Assert.Equal(1100, lobby.Record.Items.Single(i => i.itemId == 10006).count);
-                Lobby.Click("GameResultMenu/blackMask");
-                Assert.True(Lobby.Until(() => Lobby.Menu<PVPRankMenuLogic>() != null && Lobby.Active("btnConfirm") != null), Lobby.Errors());
-                System.Console.WriteLine("ERRS " + Lobby.Errors() + " scene " + SceneManager.GetActiveScene().name);
-                foreach (var t in Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy && l.text != "")) System.Console.WriteLine("LBL " + t.transform.parent.name + "/" + t.name + "=" + t.text);
+            }
+        }
+
+        // Teach_0_3: the player is the black man, brought to its place behind the start, and runs to the end
+        [Fact]
+        public void Teach03_ThePlayerIsTheBlackMan()
+        {
+            using (var lobby = new Lobby())
+            {
+                Start("Teach_0_3", "这次你是黑衣人,抓住他们");
+                Assert.True(Player.Instance.IsBlackMan);
+                Assert.Equal(-20, Player.Instance.transform.position.x);
+                Assert.Equal("[ff0000]捕获0人 1500", End());
+                Assert.Contains(2130, lobby.Record.finishedGuides);
+                Assert.Equal(1500, lobby.Record.Items.Single(i => i.itemId == 10006).count);
             }
         }
     }
