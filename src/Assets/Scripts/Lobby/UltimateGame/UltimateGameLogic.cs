@@ -95,6 +95,7 @@ public class UltimateGameLogic : URMenuBase
     public override void onStart()
     {
         base.onStart();
+        StartCoroutine(SparkSingleton<URRestClient>.Instance.GetUltimateGameConfig((suc, config) => UltimateGameManager.Instance.SetOpenTime(config)));
         ShowWholeGameLayer();
 
         List<int> guidesWillBeTriggered = UserData.Instance.unfinishedGuides;
@@ -284,6 +285,16 @@ public class UltimateGameLogic : URMenuBase
 
     void ShowWholeGameLayer()
     {
+        BtnTabs[0].transform.GetChild(0).gameObject.SetActive(false);
+        BtnTabs[0].transform.GetChild(1).gameObject.SetActive(true);
+
+        BtnTabs[1].transform.GetChild(0).gameObject.SetActive(true);
+        BtnTabs[1].transform.GetChild(1).gameObject.SetActive(false);
+
+        _currentTab = BtnTabs[0];
+        WholeGameLayer.SetActive(true);
+        UltimateGameLayer.SetActive(false);
+
         DateTime time = Now();
         WholeGameBtnStart.gameObject.BeColours();
 

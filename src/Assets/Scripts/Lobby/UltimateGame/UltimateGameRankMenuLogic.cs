@@ -18,6 +18,7 @@ public class UltimateGameRankMenuLogic : URMenuBase {
     {
         yield return null;
 
+        if (PlayerRankManager.rankGroupList == null) yield return StartCoroutine(PlayerRankManager.Instance.GetGroupRankingList());
         if (PlayerRankManager.rankGroupList == null) yield break;
         PVPGroupPlayerInfo[] arr = PlayerRankManager.rankGroupList.members.ToArray();
 
