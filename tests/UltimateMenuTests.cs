@@ -73,7 +73,7 @@ namespace Tests
                 Lobby.Click("btnRankingLastSeason");
                 Assert.True(Lobby.Until(() => Rows().Length == 2));
                 Assert.Equal(new[] { UserData.Instance.name, rival }.OrderBy(n => n), Rows().Select(r => r.TxtName.text).OrderBy(n => n));
-                Assert.All(Rows(), r => Assert.Equal(r.TxtName.text == rival, r.BtnAddFriend.gameObject.activeSelf));
+                Assert.All(Rows(), r => Assert.Equal(r.TxtName.text == rival, r.transform.Find("btnAddFriend").gameObject.activeSelf));
             }
         }
 
