@@ -42,6 +42,7 @@ namespace GameServer
             AddGuideHandlers();
             AddPvpLobbyHandlers();
             AddTeachHandlers();
+            AddUltimateHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
