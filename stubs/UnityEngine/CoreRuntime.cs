@@ -478,11 +478,12 @@ namespace UnityEngine
         }
         internal static void BeginFrame(float dt)
         {
+            // the real clock goes on through a long frame; the game clocks stop at maximumDeltaTime
+            realtimeSinceStartup += dt;
             dt = Math.Min(dt, maximumDeltaTime);
             frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
-            realtimeSinceStartup += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }

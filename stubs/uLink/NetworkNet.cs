@@ -108,7 +108,7 @@ namespace uLink
             {
                 while (accepted.TryDequeue(out WireConnection link)) pending.Add(link);
                 foreach (WireConnection link in pending.ToList())
-                    while (isServer && link.Received.TryDequeue(out var call)) Approve(link, call.Key, call.Value);
+                    while (isServer && pending.Contains(link) && link.Received.TryDequeue(out var call)) Approve(link, call.Key, call.Value);
                 foreach (var kv in links.ToList())
                     while (isServer && links.ContainsKey(kv.Key) && kv.Value.Received.TryDequeue(out var call)) ServerReceive(kv.Key, call.Key, call.Value);
             }
