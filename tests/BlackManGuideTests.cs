@@ -77,15 +77,19 @@ namespace Tests
             return ai.GetComponent<AI>();
         }
 
-        // the UltimateGame menu's btnStart opens the matching so for a player who has not played that tutorial; its
-        // guide's dialog is read and clicked on, the match is faked and the level loaded: the race is set up
+        // from the main menu, the UltimateGame menu's btnStart (under the first tutorial's finger) opens the matching
+        // of the tutorial the player has not played; its guide's dialog is read and clicked on, the match is faked
+        // and the level loaded: the race is set up
         static void Start(string level, string dialog)
         {
             Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
             PlaceOnLoad(level, level == "Teach_0_3");
-            var menu = SparkSingleton<UIManager>.Instance.popMenu<BlackManMatchingMenu>("BlackMenu");
-            menu.isForceGuide = true;
-            BlackManMatchingMenu.PVELevelName = level;
+            Lobby.Click("btnUltimate");
+            string start = level == "Teach_0_1" ? "finger/fingerBtn" : "WholeGameLayer/btnStart";
+            // once the menu has started on its whole-game tab and has its open times (the wait panel gone)
+            Assert.True(Lobby.Until(() => Lobby.Active(start) != null && Lobby.Active("Tabs/btnWhole/Normal") == null
+                && SparkSingleton<UIManager>.Instance.CurrentMenu is UltimateGameLogic), Lobby.Errors());
+            Lobby.Click(start);
             Assert.True(Lobby.Until(() => Lobby.Active("dialog/dialogText") != null && Lobby.Active("clickContinue") != null), Lobby.Errors());
             Assert.Equal(dialog, Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);
             Lobby.Click("bgCollider");
@@ -111,6 +115,7 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Start("Teach_0_1", "小心黑衣人!躲开他,跑到终点");
+                Assert.Contains(2400, lobby.Record.finishedGuides);
                 Assert.Contains(2123, lobby.Record.finishedGuides);
                 Assert.False(Player.Instance.IsBlackMan);
                 Assert.Equal(0, Player.Instance.transform.position.x);
@@ -125,6 +130,8 @@ namespace Tests
         {
             using (var lobby = new Lobby())
             {
+                Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+                RalbeTia.Models.UserData.Instance.finishedGuides.AddRange(new[] { 2400, 2401 });
                 Start("Teach_0_3", "这次你是黑衣人,抓住他们");
                 Assert.True(Player.Instance.IsBlackMan);
                 Assert.Equal(-20, Player.Instance.transform.position.x);
