@@ -160,6 +160,42 @@ namespace Tests
             }
         }
 
+        // a black-man race (type 6) from the matching menu: the lobby makes the player a runner on spawn point 3 and the
+        // last AI the black man on point 1; the race on the race server to the result, the victory coins in the record
+        [Fact]
+        public void BlackManMatch_FromTheMatchingMenuToTheResult_TheVictoryCoinsInTheRecord()
+        {
+            var lines = new List<string>();
+            using (var lobby = new Lobby())
+            {
+                Process race = StartRaceServer(lobby.Server, lines);
+                try
+                {
+                    // the UltimateGame menu's btnStart does this
+                    UIManager.Instance.popMenu("BlackMenu", true);
+                    Assert.True(RealTime(() => RMDEMO_Client.Instance.PVPConnectStatus == RMDEMO_Client.ConnectStatus.StartGame, 20),
+                        Lobby.Errors() + "\nrace server: " + Output(lines));
+                    AccountWaitInfo[] racers = ClientBattleManager.Instance.PVPHeroInfo;
+                    Assert.Equal(new[] { 1, 3, 4, 5 }, racers.Select(r => r.SpwanIndex).OrderBy(i => i));
+                    Assert.True(racers.Single(r => r.isBalckMan).isAI && racers.Single(r => r.SpwanIndex == 3).id == UserData.Instance.id);
+                    Assert.True(RealTime(() => Lobby.Active("GameResultMenu/tip") != null, 90), Lobby.Errors() + "\nrace server: " + Output(lines));
+                    Lobby.Click("GameResultMenu/blackMask");
+                    Assert.True(RealTime(() => Lobby.Menu<PVPRankMenuLogic>() != null && Lobby.Active("btnConfirm") != null, 5), Lobby.Errors());
+                    // the black rows: the black man marked, the player's victory coins as the record has them
+                    UIShowRankInfoBlack[] rows = Lobby.Active("Grid").GetComponentsInChildren<UIShowRankInfoBlack>();
+                    Assert.Equal(GameServer.Server.RoomSize, rows.Length);
+                    Assert.Single(rows, r => r.m_BlackManTag.gameObject.activeSelf);
+                    int coins = lobby.Record.Items.Single(i => i.itemId == 10006).count;
+                    Assert.True(coins > 0);
+                    Assert.Contains(rows, r => r.m_playerName.text == UserData.Instance.name && r.m_victoryCoin.text == coins.ToString());
+                }
+                finally
+                {
+                    Stop(race);
+                }
+            }
+        }
+
         // a bounty race's entry (the first of the list, type 2) costs its gold as the race is entered
         [Fact]
         public void BountyEntry_PaysTheEntryGold()

@@ -242,6 +242,16 @@ namespace GameServer
                     SpwanIndex = room.Racers.Count,
                 });
             }
+            if (room.PvpType == 6)
+            {
+                // a black-man race: the racers in the order they joined run from the spawn points 3 to 5, the last
+                // one is the black man behind them on point 1
+                for (int i = 0; i < RoomSize; i++)
+                {
+                    room.Racers[i].isBalckMan = i == RoomSize - 1;
+                    room.Racers[i].SpwanIndex = i == RoomSize - 1 ? 1 : i + 3;
+                }
+            }
             TellRoom(room, "OnRoomPlayerChange", false, room.Racers.ToArray());
             TellRoom(room, "allPlayerJoinRoom");
             room.RaceServer = raceServers.FirstOrDefault(s => s.FreeSlots > 0);
