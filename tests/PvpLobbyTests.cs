@@ -171,10 +171,12 @@ namespace Tests
                 Process race = StartRaceServer(lobby.Server, lines);
                 try
                 {
+                    int hp = lobby.Record.hp;
                     // the UltimateGame menu's btnStart does this
                     UIManager.Instance.popMenu("BlackMenu", true);
                     Assert.True(RealTime(() => RMDEMO_Client.Instance.PVPConnectStatus == RMDEMO_Client.ConnectStatus.StartGame, 20),
                         Lobby.Errors() + "\nrace server: " + Output(lines));
+                    Assert.Equal(hp - 1, lobby.Record.hp);
                     AccountWaitInfo[] racers = ClientBattleManager.Instance.PVPHeroInfo;
                     Assert.Equal(new[] { 1, 3, 4, 5 }, racers.Select(r => r.SpwanIndex).OrderBy(i => i));
                     Assert.True(racers.Single(r => r.isBalckMan).isAI && racers.Single(r => r.SpwanIndex == 3).id == UserData.Instance.id);
@@ -188,6 +190,7 @@ namespace Tests
                     int coins = lobby.Record.Items.Single(i => i.itemId == 10006).count;
                     Assert.True(coins > 0);
                     Assert.Contains(rows, r => r.m_playerName.text == UserData.Instance.name && r.m_victoryCoin.text == coins.ToString());
+                    Assert.Equal(1, lobby.Record.PvPRecords.Single().black);
                 }
                 finally
                 {

@@ -41,6 +41,7 @@ namespace GameServer
             AddPvpHandlers();
             AddGuideHandlers();
             AddPvpLobbyHandlers();
+            AddBlackRaceHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses

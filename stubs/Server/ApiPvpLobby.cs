@@ -118,9 +118,19 @@ namespace GameServer
                     line.Rewards.Add(Give(user, new BagItem { id = 10000, quantity = quantity }));
                     user.goldPlayed++;
                 }
-                else if (type == 6 && (int)data["victoryCoin"] > 0)
+                else if (type == 6)
                 {
-                    line.Rewards.Add(Give(user, new BagItem { id = 10006, quantity = (int)data["victoryCoin"] }));
+                    // counted in the hero's PVP record as the client counts it (AddPVPCount)
+                    PvPRecord record = user.PvPRecords.FirstOrDefault(r => r.heroCfg == user.CurrentHero.configID);
+                    if (record == null)
+                    {
+                        user.PvPRecords.Add(record = new PvPRecord { heroCfg = user.CurrentHero.configID });
+                    }
+                    record.black++;
+                    if ((int)data["victoryCoin"] > 0)
+                    {
+                        line.Rewards.Add(Give(user, new BagItem { id = 10006, quantity = (int)data["victoryCoin"] }));
+                    }
                 }
                 if (finished && tables.Table("rankReward").ContainsKey(type.ToString()))
                 {
