@@ -189,6 +189,7 @@ namespace Tests
                     Assert.Single(rows, r => r.m_BlackManTag.gameObject.activeSelf);
                     int coins = lobby.Record.Items.Single(i => i.itemId == 10006).count;
                     Assert.True(coins > 0);
+                    Assert.Equal(coins, UserData.Instance.Items.Single(i => i.itemId == 10006).count); // as the UltimateGame menu shows them
                     Assert.Contains(rows, r => r.m_playerName.text == UserData.Instance.name && r.m_victoryCoin.text == coins.ToString());
                     Assert.Equal(1, lobby.Record.PvPRecords.Single().black);
                 }
