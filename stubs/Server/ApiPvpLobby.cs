@@ -75,7 +75,8 @@ namespace GameServer
         // each player of the race (AI racers come with id 0) gets his line, kept in his reward log under the race's
         // type: a ladder race (0) moves his points (LadderPoints, not below 0) and counts the race; a bounty race
         // (1-4) gives the bounty table's gold by the place; a black-man race (6) counts in his hero's PVP record and
-        // gives the victory coins (10006) he gathered; a finished race also gives the loot of the rankReward table's row of the type (Give)
+        // gives the victory coins (10006) he gathered; a finished race also gives the loot of the rankReward table's row
+        // of the type (Give)
         private object PvpResult(Call call)
         {
             int type;
