@@ -43,6 +43,7 @@ namespace GameServer
             AddPvpLobbyHandlers();
             AddTeachHandlers();
             AddUltimateHandlers();
+            AddBlackRaceHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
