@@ -91,7 +91,7 @@ namespace Tests
             race.Dispose();
         }
 
-        [Fact(Skip = "intermittent in the whole suite: the race server drops the client (player 1 disconnected); passes alone")]
+        [Fact]
         public void LadderMatch_FromThePrepareMenuToTheResult_TheRewardInTheRecord()
         {
             var lines = new List<string>();
@@ -134,7 +134,7 @@ namespace Tests
         }
 
         // pause in the race, then quit: the ladder menu comes back and the race server lets the player go
-        [Fact(Skip = "intermittent in the whole suite: the race server drops the client (player 1 disconnected); passes alone")]
+        [Fact]
         public void PauseMenu_QuitsTheRace_BackToTheLadderMenu()
         {
             var lines = new List<string>();
