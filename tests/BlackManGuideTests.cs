@@ -80,7 +80,7 @@ namespace Tests
         // from the main menu, the UltimateGame menu's btnStart (under the first tutorial's finger) opens the matching
         // of the tutorial the player has not played; its guide's dialog is read and clicked on, the match is faked
         // and the level loaded: the race is set up
-        static void Start(string level, string dialog)
+        internal static void Start(string level, string dialog)
         {
             Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
             PlaceOnLoad(level, level == "Teach_0_3");
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         // the race's end: the result menu shows the victory coins; a click on it opens the rank menu; the player's line
-        static string End()
+        internal static string End()
         {
             Assert.True(Lobby.Until(() => Lobby.Active("pvpRewardBg") != null && Lobby.Active("tip") != null, 6000), Lobby.Errors());
             Lobby.Click("GameResultMenu/blackMask");
