@@ -15,6 +15,7 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
+                // the player's hero at level 3 in the tutorial match
                 UserData.Instance.CurrentHero.level = lobby.Record.CurrentHero.level = 3;
                 BlackManGuideTests.Start("Teach_0_1", "小心黑衣人!躲开他,跑到终点");
                 BlackManGuideTests.End();
