@@ -44,6 +44,7 @@ namespace GameServer
             AddTeachHandlers();
             AddUltimateHandlers();
             AddBlackRaceHandlers();
+            AddFightingHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
