@@ -29,8 +29,8 @@ namespace Tests
                 var bundle = new GameObject("StartPointBundle").transform;
                 At(new GameObject("StartPoint"), bundle, 0);
                 GameObject black = At(new GameObject("1"), At(new GameObject("BlackManPos"), bundle, 0).transform, -20);
-                Trigger<StartTrigger>(1);
-                Trigger<EndPointCheck>(30);
+                Level.Trigger<StartTrigger>("StartTrigger", 1);
+                Level.Trigger<EndPointCheck>("EndPointCheck", 30);
 
                 var go = new GameObject("Level");
                 go.SetActive(false);
@@ -47,7 +47,7 @@ namespace Tests
                 go.SetActive(true);
                 if (!isBlackMan)
                 {
-                    Trigger<TrigSpawnBlackMan>(3).hideAIs = new List<Hero> { Body(black.transform.position.x) };
+                    Level.Trigger<TrigSpawnBlackMan>("TrigSpawnBlackMan", 3).hideAIs = new List<Hero> { Body(black.transform.position.x) };
                 }
             };
             SceneManager.sceneLoaded += place;
@@ -58,16 +58,6 @@ namespace Tests
             go.transform.SetParent(parent);
             go.transform.position = new Vector3(x, 0.6f, 0);
             return go;
-        }
-
-        static T Trigger<T>(float x) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.transform.position = new Vector3(x, 2, 0);
-            var box = go.AddComponent<BoxCollider2D>();
-            box.isTrigger = true;
-            box.size = new Vector2(1, 6);
-            return go.AddComponent<T>();
         }
 
         static AI Body(float x)
@@ -84,11 +74,9 @@ namespace Tests
         {
             Assert.True(Lobby.Until(() => Lobby.Menu<StartMenuLogic>() == null));
             PlaceOnLoad(level, level == "Teach_0_3");
-            Lobby.Click("btnUltimate");
+            UltimateMenuTests.Open();
             string start = level == "Teach_0_1" ? "finger/fingerBtn" : "WholeGameLayer/btnStart";
-            // once the menu has started on its whole-game tab and has its open times (the wait panel gone)
-            Assert.True(Lobby.Until(() => Lobby.Active(start) != null && Lobby.Active("Tabs/btnWhole/Normal") == null
-                && SparkSingleton<UIManager>.Instance.CurrentMenu is UltimateGameLogic), Lobby.Errors());
+            Assert.True(Lobby.Until(() => Lobby.Active(start) != null), Lobby.Errors());
             Lobby.Click(start);
             Assert.True(Lobby.Until(() => Lobby.Active("dialog/dialogText") != null && Lobby.Active("clickContinue") != null), Lobby.Errors());
             Assert.Equal(dialog, Lobby.Active("dialog/dialogText").GetComponent<UILabel>().text);

@@ -63,14 +63,15 @@ namespace Tests
             go.SetActive(true);
         }
 
-        static void Trigger<T>(string name, float x) where T : Component
+        // a trigger zone of that name at x, with its component
+        internal static T Trigger<T>(string name, float x) where T : Component
         {
             var go = new GameObject(name);
             go.transform.position = new Vector3(x, 2, 0);
             var box = go.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
             box.size = new Vector2(1, 6);
-            go.AddComponent<T>();
+            return go.AddComponent<T>();
         }
     }
 }

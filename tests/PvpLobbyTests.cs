@@ -173,8 +173,7 @@ namespace Tests
                 {
                     int hp = lobby.Record.hp;
                     // the UltimateGame menu's black-man tab (its btnStart stays clickable while the tab is locked)
-                    Lobby.Click("btnUltimate");
-                    Assert.True(Lobby.Until(() => Lobby.Active("Tabs/btnWhole/Normal") == null && UIManager.Instance.CurrentMenu is UltimateGameLogic));
+                    UltimateMenuTests.Open();
                     Lobby.Click("Tabs/btnUltimate");
                     Lobby.Click("UltimateGameLayer/btnStart");
                     Assert.True(RealTime(() => RMDEMO_Client.Instance.PVPConnectStatus == RMDEMO_Client.ConnectStatus.StartGame, 20),

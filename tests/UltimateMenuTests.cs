@@ -17,7 +17,8 @@ namespace Tests
             return Lobby.Active(path).GetComponent<UILabel>().text;
         }
 
-        static void Open()
+        // the menu from the main menu, once started with its open times (the wait panel gone)
+        internal static void Open()
         {
             Lobby.Click("btnUltimate");
             Assert.True(Lobby.Until(() => Lobby.Active("WholeGameLayer/TxtRank")?.GetComponent<UILabel>().text == "暂无排名"

@@ -43,8 +43,7 @@ namespace GameServer
             AddPvpLobbyHandlers();
             AddTeachHandlers();
             AddUltimateHandlers();
-            AddBlackRaceHandlers();
-            AddFightingHandlers();
+            AddStaminaRaceHandlers();
         }
 
         // reportTaskStatus / reportGrowthTaskStatus / reportActiveTaskStatus: the task managers' changed statuses
