@@ -37,6 +37,34 @@ namespace Tests
         }
     
 
+        // level 0's first clear also gives its "首次通关" loot (mainTask[3]: 100 gold, 20 experience), which passes
+        // team level 0 (100); cleared again, no experience
+        [Fact]
+        public void FirstClear_GivesTheExperience_NotTheSecondTime()
+        {
+            using (var lobby = new Lobby())
+            {
+                lobby.Record.exp = UserData.Instance.exp = 90;
+                StartRace();
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
+                Assert.Equal(110, lobby.Record.exp);
+                Assert.Equal(1, lobby.Record.level);
+                Assert.True(Lobby.Until(() => Lobby.Menu<UpgradeMenu>() != null, 1000), Lobby.Errors());
+                Assert.Equal(1, UserData.Instance.level);
+                Assert.Equal(110, UserData.Instance.exp);
+                Lobby.Click("UpgradeMenu/btnConfirm");
+                Assert.True(Lobby.Until(() => Lobby.Active("btnReturn") != null, 1000), Lobby.Errors());
+                Lobby.Click("btnReturn");
+                Assert.True(Lobby.Until(() => Lobby.Active("LevelInfomation/LevelName")?.GetComponent<UILabel>().text == "河畔小路", 3000), Lobby.Errors());
+                Level.PlaceOnLoad("Map_0_0", 0, 30f, 1);
+                Lobby.Click("map0/levelList/level0");
+                Lobby.Click("UnLockLevel");
+                Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
+                Assert.Equal(110, lobby.Record.exp);
+                Assert.Equal(1, lobby.Record.bestLevel);
+            }
+        }
+
         // two AI finish before the player: the main condition (finish among the first two) fails, the server answers
         // a lost race and the lose menu leads back to level select
         [Fact]

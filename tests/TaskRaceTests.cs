@@ -26,17 +26,17 @@ namespace Tests
                 Level.Enter();
                 Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<TaskBarMenu>() != null, 3000), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Text("TaskBarMenu/task0/desp") != ""));
-                Assert.Equal(new[] { "{0}秒", "死亡{0}次", "{0}次" }, new[] { "task0", "task1", "task2" }.Select(t => Text("TaskBarMenu/" + t + "/desp")));
+                Assert.Equal(new[] { "用时", "死亡次数", "被陷阱击中" }, new[] { "task0", "task1", "task2" }.Select(t => Text("TaskBarMenu/" + t + "/desp")));
                 Assert.Equal("0/2", Text("TaskBarMenu/task1/value"));
                 // the time condition (put first) counts the race's seconds on its bar
                 Assert.True(Lobby.Until(() => Text("TaskBarMenu/task0/value") == "1/90", 1000), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Lobby.Menu<GameEndSettlementMenuLoigc>() != null, 6000), Lobby.Errors());
-                // finished in time with no trap hit: those two stars; the death task (status 3 for no death,
-                // judged as at most 2) not
+                // finished in time with no death and no trap hit: the three stars (the death task's status 3, no
+                // death, judged as at most 2 deaths)
                 LevelData record = lobby.Record.Levels.Single(l => l.level == 0);
-                Assert.Equal(new[] { false, true, true }, new[] { record.task0, record.task1, record.task2 });
+                Assert.Equal(new[] { true, true, true }, new[] { record.task0, record.task1, record.task2 });
                 LevelData shown = UserData.Instance.Levels.Single(l => l.level == 0);
-                Assert.Equal(new[] { false, true, true }, new[] { shown.task0, shown.task1, shown.task2 });
+                Assert.Equal(new[] { true, true, true }, new[] { shown.task0, shown.task1, shown.task2 });
                 Assert.Equal(1, UserData.Instance.starBestLevel);
             }
         }

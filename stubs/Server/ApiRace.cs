@@ -20,8 +20,10 @@ namespace GameServer
         // status holds the measure of each level condition (main condition first, then the hard mode's three tasks),
         // judged against the stage table as the client's conditions judge them (relation 1 >, 2 <, 3 =, 4 >=, 5 <=).
         // A failed main condition is a lost race. Else: normal mode stars as the knock-out condition (type 5) counts
-        // them (none 3, one 2, more 1, as the result menu says), hard mode the tasks done; the next level opens when it
-        // was the newest; the stage's gold and its loot are given (Give); the daily tasks' statuses are kept.
+        // them (none 3, one 2, more 1, as the result menu says), hard mode the tasks done (a knock-out task judged by the
+        // deaths those stars stand for: 0, 1, 2 for more); the next level opens when it was the newest; the stage's gold
+        // and its loot are given (Give), on that first clear also the mode's first-clear loot (mainTask[3], hardMode[3]:
+        // the level select's "首次通关"); the daily tasks' statuses are kept.
         private object LevelResult(Call call)
         {
             Player player = call.Player;
@@ -63,10 +65,12 @@ namespace GameServer
             }
             int stars = 0;
             List<int> tasks = null;
+            bool first = level == (hard ? user.starBestLevel : user.bestLevel);
             if (hard)
             {
                 tasks = Enumerable.Range(0, 3).Select(i => status.Count > i + 1
-                    && Meets(status[i + 1].Status, (int)stage["task" + i][1], (int)stage["task" + i][2]) ? 1 : 0).ToList();
+                    && Meets(status[i + 1].Type == 5 ? 3 - status[i + 1].Status : status[i + 1].Status,
+                        (int)stage["task" + i][1], (int)stage["task" + i][2]) ? 1 : 0).ToList();
                 record.task0 |= tasks[0] == 1;
                 record.task1 |= tasks[1] == 1;
                 record.task2 |= tasks[2] == 1;
@@ -94,6 +98,10 @@ namespace GameServer
                 {
                     rewards.AddRange(Loot(loots[i].ToString()));
                 }
+            }
+            if (first)
+            {
+                rewards.AddRange(Loot(main[3].ToString()));
             }
             LevelCompleteResult result = (LevelCompleteResult)Rewarded(user, rewards, null, new LevelCompleteResult { Message = string.Empty });
             result.IsHard = hard;
