@@ -117,7 +117,7 @@ namespace Tests
                 Assert.True(Lobby.Until(() => Lobby.Menu<ConversionMenuBuyHeroLogic>() != null));
                 Lobby.Click("btnConfirm");
                 Assert.True(Lobby.Until(() => Lobby.Menu<TrophiesMenuLogic>() != null));
-                Assert.Equal(200, lobby.Record.diamond);
+                Assert.Equal(300, lobby.Record.diamond);
                 Assert.True(lobby.Record.Pets.First(p => p.configId == 560).unlocked);
                 Assert.False(Lobby.Active("m_Grid/3/Lock") != null);
 
