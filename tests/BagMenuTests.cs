@@ -46,6 +46,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheGoodsTabOpensOnTheFirstItemThePlayerHoldsThere()
+        {
+            using (var lobby = new Lobby())
+            {
+                // an upgrade stone and a sweep ticket, no hero stone (the tab's first kind)
+                foreach (UserData user in new[] { lobby.Record, UserData.Instance })
+                {
+                    user.Items = new List<ItemData> { new ItemData { itemId = 10012, count = 1 }, new ItemData { itemId = 10030, count = 5 } };
+                }
+                Lobby.Click("btnBag");
+                Assert.True(Lobby.Until(() => Lobby.Active("RightGrid/10030") != null), "no bag; errors: " + string.Join(" | ", Engine.Errors));
+                Lobby.Until(() => false, 5); // the items start
+                Lobby.Click("RightGrid/10030");
+
+                Lobby.Click("tabs/1");
+                Assert.True(Lobby.Until(() => Marked("10012")), "errors: " + string.Join(" | ", Engine.Errors));
+                Assert.False(Marked("10030"));
+            }
+        }
+
+        static bool Marked(string item)
+        {
+            return Lobby.Active("RightGrid/" + item + "/Bg").GetComponent<UI2DSprite>().enabled;
+        }
+
+        [Fact]
         public void TellsWhenTheBagIsEmpty()
         {
             using (var lobby = new Lobby())

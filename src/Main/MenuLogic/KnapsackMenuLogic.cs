@@ -601,7 +601,7 @@ public class KnapsackMenuLogic : URMenuBase
         }
         else
         {
-           _currentSelectedItemId = _sortedItemIdList[ _tabTypes[tabIndex][0]][0];
+           _currentSelectedItemId = _sortedItemIdList[ _tabTypes[tabIndex].First(_sortedItemIdList.ContainsKey)][0];
 
            _cache[_currentSelectedItemId].Bg.sprite2D = _typeBgDic[_cache[_currentSelectedItemId].ItemType];
            _cache[_currentSelectedItemId].Bg.enabled = true;
