@@ -82,6 +82,9 @@ namespace Tests
                 System.DateTime now = ClientTime.Now;
                 Assert.Equal(now.Year + "年" + now.Month + "月1日", Text("s_TaskStartTime"));
                 Assert.Equal("0", Text("rankPoint"));
+                Assert.Equal("今日已参加[f5d625]0/5[-]场排位赛", Text("s_TodayPlayed"));
+                Assert.Equal("0%", Text("s_RewardPercent1"));
+                Assert.Equal("0", Text("s_RankTicket"));
             }
         }
     }

@@ -5,9 +5,10 @@ using UnityEngine.SceneManagement;
 
 // Opens and closes the menus. A menu is a copy of the prefab Client/UI720/<name>, named <name>, placed under
 // UIManager (which is kept across scene loads and also hosts coroutines that outlive the menus).
-// A menu popped with topContainer goes on the focus stack: the one below gets OnMenuFocusChange(false); when the top
-// is closed, the new top is activated and then gets OnMenuFocusChange(true); when the last one is closed, the queue
-// of URExtensions.QueueMenus moves on (DoBack). Overlays (topContainer false: UpperBar, FloatingBar...) take no focus.
+// A menu popped with topContainer goes on the focus stack: the one below gets OnMenuFocusChange(false), the new one
+// OnMenuFocusChange(true); when the top is closed, the new top is activated and then gets OnMenuFocusChange(true);
+// when the last one is closed, the queue of URExtensions.QueueMenus moves on (DoBack). Overlays (topContainer false:
+// UpperBar, FloatingBar...) take no focus.
 public class UIManager : SparkSingleton<UIManager>
 {
     private const string MENU_PATH = "Client/UI720/";
@@ -60,6 +61,7 @@ public class UIManager : SparkSingleton<UIManager>
                 {
                     previous.OnMenuFocusChange(false);
                 }
+                menu.OnMenuFocusChange(true);
             }
         }
         return go;
