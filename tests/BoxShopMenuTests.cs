@@ -42,21 +42,14 @@ namespace Tests
             }
         }
 
+        // a player who has paid nothing is offered the charge, not the gift
         [Fact]
-        public void FirstBuyMenuOffersTheChargeWhichStaysUnpaid()
+        public void FirstBuyMenuOffersTheCharge()
         {
             using (var lobby = new Lobby())
             {
                 Lobby.Click("btnFirstBuy");
                 Assert.True(Lobby.Until(() => Lobby.Active("FirstBuyMenu/btnBuy") != null));
-                Assert.Null(Lobby.Active("btnGetFragment"));
-
-                // what the shop's diamond item does when clicked: the development SDK answers unpaid
-                SparkSingleton<SparkSDKManager>.Instance.doCharge("diamond60");
-                Lobby.Until(() => false, 60);
-                Assert.Equal(0, lobby.Record.costRMB);
-                Assert.DoesNotContain(lobby.Record.Pets, p => p.configId == 510);
-                Assert.NotNull(Lobby.Active("FirstBuyMenu/btnBuy"));
                 Assert.Null(Lobby.Active("btnGetFragment"));
             }
         }

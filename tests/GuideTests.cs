@@ -10,25 +10,6 @@ namespace Tests
     [Collection("Engine")]
     public class GuideTests
     {
-        // the program signs the passport in, as Lobby does
-        static void SignIn(GameServer.Server server, string passport)
-        {
-            Engine.Reset();
-            URRestRequest.token = null;
-            UserData.Instance = null;
-            var go = new GameObject("ClientBoot");
-            go.SetActive(false);
-            ClientBoot boot = go.AddComponent<ClientBoot>();
-            boot.centerUrl = server.CenterUrl;
-            boot.tcpPort = server.TcpPort;
-            go.SetActive(true);
-            Assert.True(Lobby.Until(() => Lobby.Active("btnLogin") != null));
-            Lobby.Click("btnLogin");
-            Assert.True(Lobby.Until(() => Lobby.Menu<RegisterLoginMenu>() != null));
-            Lobby.Menu<RegisterLoginMenu>().input.value = passport;
-            Lobby.Click("loginBtn");
-        }
-
         // A player as the tutorial finds one (named by its id, bestLevel 0) signs in: the tutorial "Teach_0_0" (placed
         // on its scene's load) runs to its end, the pet and sign-in pop-ups are closed and the naming guide's dialog
         // is clicked on: the naming menu is open.
@@ -37,7 +18,8 @@ namespace Tests
             string passport = "first-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             UserData record = server.Record(passport);
             record.name = record.id.ToString();
-            SignIn(server, passport);
+            Lobby.Boot(server.CenterUrl, server.TcpPort);
+            Lobby.SignIn(passport);
             Level.PlaceOnLoad("Teach_0_0", 10001);
             Assert.True(Lobby.Until(() => Player.Instance != null && Lobby.Menu<BattleMenuLogic>() != null, 3000), Lobby.Errors());
             Assert.True(Lobby.Until(() => Lobby.Menu<NewFunctionMenu>() != null, 6000), Lobby.Errors());
@@ -107,7 +89,8 @@ namespace Tests
                 Assert.Empty(server.Record(passport).unfinishedGuides);
                 Assert.True(Lobby.Until(() => Lobby.Active("finger/fingerBtn") == null && Lobby.Active("GuideDialogMenu2/dialog") == null));
 
-                SignIn(server, passport);
+                Lobby.Boot(server.CenterUrl, server.TcpPort);
+                Lobby.SignIn(passport);
                 Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text == "Runner"), Lobby.Errors());
                 Lobby.Until(() => false, 100);
                 Assert.Null(Lobby.Active("GuideDialogMenu2/dialog"));

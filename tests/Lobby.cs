@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using RalbeTia.Models;
 using UnityEngine;
@@ -8,33 +10,56 @@ using Xunit;
 namespace Tests
 {
     // A new player signed in to the main menu against the game-server stand-in running in this process, as the
-    // program joins it (ClientBoot, the login button, RegisterLoginMenu); the menu tests start from here. REST and
-    // TCP run on other threads: the frames are driven with a small real pause each. Dispose ends client and server.
+    // program joins it (ClientBoot, the login button, RegisterLoginMenu: Boot and SignIn, which the sign-in's own
+    // tests take too); the menu tests start from here. REST and TCP run on other threads: the frames are driven with
+    // a small real pause each. Dispose ends client and server.
     public sealed class Lobby : IDisposable
     {
         public readonly GameServer.Server Server;
 
         public Lobby()
         {
-            Engine.Reset();
-            URRestRequest.token = null;
-            UserData.Instance = null;
             Server = GameServer.Server.Start();
-            var go = new GameObject("ClientBoot");
-            go.SetActive(false);
-            ClientBoot boot = go.AddComponent<ClientBoot>();
-            boot.centerUrl = Server.CenterUrl;
-            boot.tcpPort = Server.TcpPort;
-            go.SetActive(true);
-
-            Assert.True(Until(() => Active("btnLogin") != null), "no login button");
-            Click("btnLogin");
-            Assert.True(Until(() => Menu<RegisterLoginMenu>() != null && Menu<RegisterLoginMenu>().input.value != ""));
-            Menu<RegisterLoginMenu>().input.value = "lobby-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Click("loginBtn");
+            Boot(Server.CenterUrl, Server.TcpPort);
+            SignIn("lobby-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Assert.True(Until(() => Menu<MainMenuLogic3>() != null && Menu<MainMenuLogic3>().TxtName.text != ""
                 && UpperBarLogic.Instance != null && UpperBarLogic.Instance.TxtGold.text != ""),
                 "no main menu; errors: " + string.Join(" | ", Engine.Errors));
+        }
+
+        // The program started anew: the first scene (ClientBoot) with the center's address and the TCP port, set
+        // before it wakes up.
+        public static void Boot(string centerUrl, int tcpPort)
+        {
+            Engine.Reset();
+            URRestRequest.token = null;
+            UserData.Instance = null;
+            var go = new GameObject("ClientBoot");
+            go.SetActive(false);
+            ClientBoot boot = go.AddComponent<ClientBoot>();
+            boot.centerUrl = centerUrl;
+            boot.tcpPort = tcpPort;
+            go.SetActive(true);
+        }
+
+        // From the login button through RegisterLoginMenu with a typed passport.
+        public static void SignIn(string passport)
+        {
+            Assert.True(Until(() => Active("btnLogin") != null), "no login button");
+            Click("btnLogin");
+            Assert.True(Until(() => Menu<RegisterLoginMenu>() != null && Menu<RegisterLoginMenu>().input.value != ""));
+            Menu<RegisterLoginMenu>().input.value = passport;
+            Click("loginBtn");
+        }
+
+        // a loopback port nothing listens on yet
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         // the signed-in player's record on the server

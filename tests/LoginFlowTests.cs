@@ -1,8 +1,4 @@
 using System;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using RalbeTia.Models;
 using UnityEngine;
 using Xunit;
@@ -16,13 +12,6 @@ namespace Tests
     [Collection("Engine")]
     public class LoginFlowTests
     {
-        public LoginFlowTests()
-        {
-            Engine.Reset();
-            URRestRequest.token = null;
-            UserData.Instance = null;
-        }
-
         static void ClickOK(CommonMenuLogic menu)
         {
             UICamera.Notify(menu.transform.Find("btnOK").gameObject, "OnClick", null);
@@ -30,28 +19,6 @@ namespace Tests
 
         const string Retry = "连接失败，请检查网络，点击确定重试";
         const string Disconnected = "连接已断开，请重新登陆";
-
-        // The first scene, with the settings a test gives before it wakes up.
-        static ClientBoot Boot(string centerUrl, int tcpPort)
-        {
-            var go = new GameObject("ClientBoot");
-            go.SetActive(false);
-            ClientBoot boot = go.AddComponent<ClientBoot>();
-            boot.centerUrl = centerUrl;
-            boot.tcpPort = tcpPort;
-            go.SetActive(true);
-            return boot;
-        }
-
-        // From the login button through RegisterLoginMenu with a typed passport.
-        static void SignIn(string passport)
-        {
-            Assert.True(Lobby.Until(() => Lobby.Active("btnLogin") != null), "no login button");
-            Lobby.Click("btnLogin");
-            Assert.True(Lobby.Until(() => Lobby.Menu<RegisterLoginMenu>() != null && Lobby.Menu<RegisterLoginMenu>().input.value != ""));
-            Lobby.Menu<RegisterLoginMenu>().input.value = passport;
-            Lobby.Click("loginBtn");
-        }
 
         static void StopClient()
         {
@@ -65,11 +32,11 @@ namespace Tests
             var server = GameServer.Server.Start();
             try
             {
-                ClientBoot boot = Boot(server.CenterUrl, server.TcpPort);
+                Lobby.Boot(server.CenterUrl, server.TcpPort);
                 Assert.Equal(server.CenterUrl, SparkSingleton<URRestClient>.Instance.CenterAPI);
                 Assert.Equal(server.TcpPort, URTCPClient.Instance.port);
 
-                SignIn("flow-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+                Lobby.SignIn("flow-" + Guid.NewGuid().ToString("N").Substring(0, 8));
                 Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text != ""),
                     "no main menu; errors: " + string.Join(" | ", Engine.Errors));
 
@@ -101,8 +68,8 @@ namespace Tests
             var server = GameServer.Server.Start();
             try
             {
-                Boot(server.CenterUrl, server.TcpPort);
-                SignIn("");
+                Lobby.Boot(server.CenterUrl, server.TcpPort);
+                Lobby.SignIn("");
 
                 Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "用户名不能为空") != null));
                 Assert.NotNull(Lobby.Menu<RegisterLoginMenu>());
@@ -121,7 +88,7 @@ namespace Tests
             var server = GameServer.Server.Start();
             try
             {
-                Boot(server.CenterUrl, server.TcpPort);
+                Lobby.Boot(server.CenterUrl, server.TcpPort);
                 Assert.True(Lobby.Until(() => Lobby.Active("btnLogin") != null));
 
                 // the +ID: path with an empty value hands the passport to the SDK as it is
@@ -149,8 +116,8 @@ namespace Tests
             var server = GameServer.Server.Start();
             try
             {
-                Boot(server.CenterUrl, server.TcpPort);
-                SignIn("expired-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+                Lobby.Boot(server.CenterUrl, server.TcpPort);
+                Lobby.SignIn("expired-" + Guid.NewGuid().ToString("N").Substring(0, 8));
                 Assert.True(Lobby.Until(() => Lobby.Menu<MainMenuLogic3>() != null && Lobby.Menu<MainMenuLogic3>().TxtName.text != ""));
 
                 // a token the server does not know: it answers 401
@@ -177,15 +144,10 @@ namespace Tests
         [Fact]
         public void CenterDown_ShowsTheRetryDialog_AndSendsAgainOnOK()
         {
-            // a loopback port nothing listens on
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             try
             {
-                Boot("http://127.0.0.1:" + port + "/URCenterServer/", 8081);
-                SignIn("nobody");
+                Lobby.Boot("http://127.0.0.1:" + Lobby.FreePort() + "/URCenterServer/", 8081);
+                Lobby.SignIn("nobody");
 
                 Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == Retry) != null));
                 CommonMenuLogic first = Lobby.CommonMenu(text => text == Retry);

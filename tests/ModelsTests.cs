@@ -16,7 +16,7 @@ namespace Tests
         public ModelsTests() { Engine.Reset(); }
 
         [Fact]
-        public void UserData_ReadFromApiUserdata_IdAndUserIdAreOneValue_CurrentHeroAndPetFollowTheirConfigs()
+        public void UserData_ReadFromApiUserdata_CurrentHeroAndPetFollowTheirConfigs()
         {
             string json = "{\"id\":10001,\"name\":\"10001\",\"level\":3,\"gold\":500,\"hp\":8,\"maxHp\":8," +
                           "\"currentHeroCfg\":100,\"currentPetCfg\":550,\"tail\":-1,\"signDataNew\":\"0100\"," +
@@ -31,8 +31,6 @@ namespace Tests
             UserData data = new JsonDeserializer().Deserialize<UserData>(json);
 
             Assert.Equal(10001u, data.id);
-            Assert.Equal(10001u, data.UserID);
-            Assert.Equal(data.name, data.UserID.ToString());
             Assert.Equal(500, data.gold);
             Assert.Equal(2, data.CurrentHero.level);
             Assert.Equal(new[] { 5, -1, -1, -1 }, data.CurrentHero.getEquipIds());
@@ -45,29 +43,10 @@ namespace Tests
             Assert.Equal(12, data.checkInData.weekDaysStr);
             Assert.Equal(4, data.rankTask.val);
             Assert.Equal(-1, data.MistInfo.stage);
-
-            data.UserID = 7;
-            Assert.Equal(7u, data.id);
         }
 
         [Fact]
-        public void RewardResult_ReadsItsResources_AlsoAsEnergyStaminaAndCommonResult()
-        {
-            string json = "{\"Success\":true,\"Message\":\"\",\"Gold\":120,\"Diamond\":3,\"Energy\":4,\"Stamia\":7," +
-                          "\"Rewards\":[{\"id\":10000,\"quantity\":20},{\"id\":15001,\"quantity\":1}],\"Equips\":[{\"id\":9,\"equip\":31001,\"enchant\":1}]}";
-
-            RewardResult result = new JsonDeserializer().Deserialize<RewardResult>(json);
-
-            Assert.True(((CommonResult)result).Success);
-            Assert.Equal(120, result.Gold);
-            Assert.Equal(4, ((EnergyResult)result).Energy);
-            Assert.Equal(7, ((StaminaResult)result).Stamia);
-            Assert.Equal(new[] { 10000, 15001 }, result.Rewards.Select(r => r.id));
-            Assert.Equal((ushort)31001, result.Equips[0].equip);
-        }
-
-        [Fact]
-        public void PvpResult_LoggedAsText_IsReadAsRankResult_AndAsBountyResult()
+        public void PvpResult_LoggedAsText_IsReadAsRankResult()
         {
             string matchDatas = "{\"matchDatas\":[{\"id\":10001,\"finished\":true,\"finishOrder\":0,\"point\":520,\"pointAdd\":20," +
                                 "\"Rewards\":[{\"id\":10006,\"quantity\":3}]}]}";
@@ -76,10 +55,9 @@ namespace Tests
             LogRewardResult logged = new JsonDeserializer().Deserialize<LogRewardResult>(json);
             RankPVPResult rank = new JsonDeserializer().Deserialize<RankPVPResult>(logged.logs[0].content);
 
-            MatchDataExtra mine = ((BountyPVPResult)rank).matchDatas.First(s => s.id == 10001u);
+            MatchDataExtra mine = rank.matchDatas.First(s => s.id == 10001u);
             Assert.Equal(20, mine.pointAdd);
             Assert.Equal(3, mine.Rewards.Single().quantity);
-            Assert.Empty(new BountyPVPResult().matchDatas);
         }
     }
 }

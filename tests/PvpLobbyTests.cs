@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using RalbeTia.Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -23,15 +21,11 @@ namespace Tests
             string bin = AppContext.BaseDirectory.TrimEnd('/');
             string host = Path.GetFullPath(Path.Combine(bin, "../../../../host/bin", Path.GetFileName(Path.GetDirectoryName(bin)),
                 Path.GetFileName(bin), "Host.dll"));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             var start = new ProcessStartInfo("dotnet")
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(host),
             };
-            foreach (string arg in new[] { host, "+RACESERVER", "+LVNAME:PVP_Forest", "+HOST:127.0.0.1", "+PORT:" + port,
+            foreach (string arg in new[] { host, "+RACESERVER", "+LVNAME:PVP_Forest", "+HOST:127.0.0.1", "+PORT:" + Lobby.FreePort(),
                 "+LOBBYHOST:127.0.0.1", "+LOBBYPORT:" + server.LobbyPort, "+APIPATH:" + server.ApiUrl })
             {
                 start.ArgumentList.Add(arg);

@@ -18,16 +18,7 @@ namespace Tests
             {
                 PlayerRankManager.rankGroupList = null; // another test's server may have filled it
                 string passport = "friend-" + Guid.NewGuid().ToString("N");
-                uint friend = lobby.Server.AskFriend(passport, UserData.Instance.id);
-                Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "2"));
-                Lobby.Click("btnMail");
-                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() != null && Lobby.Active("SystemList") == null));
-                Lobby.Click("TabBeFriend");
-                Assert.True(Lobby.Until(() => Lobby.Active("BeFriendMailItem(Clone)") != null));
-                Lobby.Click("btnAgree");
-                Assert.True(Lobby.Until(() => friend.GetFriendRelation().relation == 1 && Lobby.Active("BeFriendMailItem(Clone)") == null));
-                Lobby.Click("btnReturn");
-                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() == null));
+                uint friend = AcceptFriend(lobby, passport);
 
                 Lobby.Click("btnRank");
                 Assert.True(Lobby.Until(() => Rows().Length == 2));
@@ -39,6 +30,22 @@ namespace Tests
                 Lobby.Click("BtnSendHp"); // one a day
                 Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == "今天已经送过体力了") != null));
             }
+        }
+
+        // a friend request from that passport, accepted in the mail menu; back on the main menu. The friend's id.
+        internal static uint AcceptFriend(Lobby lobby, string passport)
+        {
+            uint friend = lobby.Server.AskFriend(passport, UserData.Instance.id);
+            Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "2"));
+            Lobby.Click("btnMail");
+            Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() != null && Lobby.Active("SystemList") == null));
+            Lobby.Click("TabBeFriend");
+            Assert.True(Lobby.Until(() => Lobby.Active("BeFriendMailItem(Clone)") != null));
+            Lobby.Click("btnAgree");
+            Assert.True(Lobby.Until(() => friend.GetFriendRelation().relation == 1 && Lobby.Active("BeFriendMailItem(Clone)") == null));
+            Lobby.Click("btnReturn");
+            Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() == null));
+            return friend;
         }
 
         // the names the rank menu's rows show

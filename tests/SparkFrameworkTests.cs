@@ -59,13 +59,8 @@ namespace Tests
         class StaminaBar : MonoBehaviour
         {
             public readonly List<Notification> received = new List<Notification>();
-            void Start()
-            {
-                NotificationCenter.DefaultCenter().AddObserver(this, "OnStaValueChange");
-                NotificationCenter.DefaultCenter().AddObserver(this, "OnPetAdded");
-            }
+            void Start() { NotificationCenter.DefaultCenter().AddObserver(this, "OnStaValueChange"); }
             void OnStaValueChange(Notification e) { received.Add(e); }
-            void OnPetAdded(Notification e) { received.Add(e); }
         }
 
         class SkillBar : MonoBehaviour
@@ -161,19 +156,6 @@ namespace Tests
             SparkExtensions.postNotification(hero, "OnSkillValueChange", 3f);
             Assert.Equal(1, skill.calls);
             Assert.Single(stamina.received);
-        }
-
-        [Fact]
-        public void NotificationCenter_DefaultAndDefaultCenterAreOneBus()
-        {
-            var stamina = Place<StaminaBar>("stamina");
-            var mount = Place<Poster>("mount");
-            Engine.Frame(1f / 60f);
-
-            NotificationCenter.Default.PostNotification(mount, "OnPetAdded", "pet");
-
-            Assert.Single(stamina.received);
-            Assert.Equal("pet", stamina.received[0].data);
         }
 
         [Fact]

@@ -74,16 +74,8 @@ namespace Tests
                 }
                 // a friend to invite (accepted in the mail menu)
                 string passport = "friend-" + System.Guid.NewGuid().ToString("N");
-                lobby.Server.AskFriend(passport, UserData.Instance.id);
-                Assert.True(Lobby.Until(() => Lobby.Active("mMailCount")?.GetComponent<UILabel>().text == "2"));
-                Lobby.Click("btnMail");
-                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() != null && Lobby.Active("SystemList") == null));
-                Lobby.Click("TabBeFriend");
-                Assert.True(Lobby.Until(() => Lobby.Active("btnAgree") != null));
-                Lobby.Click("btnAgree");
+                RankMenuTests.AcceptFriend(lobby, passport);
                 Assert.True(Lobby.Until(() => PlayerRankManager.Instance.friendList.Count == 2));
-                Lobby.Click("MailMenu/btnReturn(Clone)/btnReturn");
-                Assert.True(Lobby.Until(() => Lobby.Menu<MailMenu>() == null));
                 Lobby.Until(() => false, 10); // the main menu comes back
 
                 Level.PlaceOnLoad("Map_0_1", 0, 30f, 0);

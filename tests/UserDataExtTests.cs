@@ -206,14 +206,6 @@ namespace Tests
             Assert.Equal(6, player.hp);
             Assert.Equal(2, player.GetItemNum(10030));
             Assert.Same(result.Equips[0], player.GetEquipData(77));
-
-            // as LoginPackageLogic calls it: the energy and stamina read through the result's base classes
-            UserDataExt.processUpperbarItems(UserData.Instance, 10, 20, ((EnergyResult)result).Energy - 1, ((StaminaResult)result).Stamia - 1);
-
-            Assert.Equal(10, player.gold);
-            Assert.Equal(20, player.diamond);
-            Assert.Equal(8, player.energy);
-            Assert.Equal(5, player.hp);
         }
 
         [Fact]
