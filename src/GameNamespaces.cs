@@ -119,3 +119,10 @@ namespace Assets.Script.Values // URTCPClient.cs
     {
     }
 }
+
+namespace TableConfig // PortraitScrollView.cs, PrepareBagMenuLogic.cs
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

@@ -44,8 +44,7 @@ namespace Tests
             {
                 lobby.Record.bestLevel = UserData.Instance.bestLevel = -1;
                 Lobby.Click("btnMounts");
-                Assert.True(Lobby.Until(() => Lobby.CommonMenu(t => t.Contains("通过第1关后开放")) != null));
-                Assert.Null(Lobby.Menu<PetMenuLogic>());
+                Assert.False(Lobby.Until(() => Lobby.Menu<PetMenuLogic>() != null, 60));
             }
         }
 

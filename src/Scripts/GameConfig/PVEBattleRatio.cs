@@ -64,6 +64,13 @@ public class PVEBattleRatio : Dictionary<string, OneBattleRation>
         }
         return this[battleDelta.ToString()];
     }
+
+    // the ration of battleDelta for AIs that hold up to missile props
+    public OneBattleRation GetOneRation(int battleDelta, int missile)
+    {
+        OneBattleRation ration = GetOneRation(battleDelta);
+        return new OneBattleRation { speed = ration.speed, missile = missile, staminaRatio = ration.staminaRatio, attackRatio = ration.attackRatio };
+    }
 }
 
 public class OneBattleRation

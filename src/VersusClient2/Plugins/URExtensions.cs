@@ -20,7 +20,7 @@ public static class URExtensions
         return ser.Deserialize(new MemoryStream(body), newInstance, typeof(T)) as T;
     }
 
-	public static void LoadMainMenuUI(this UIManager manager, string menuName, string backMenu = null)
+	public static void LoadMainMenuUI(this UIManager manager, string menuName, string backMenu)
 	{
         Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
         SparkSingleton<AudioManager>.Instance.PlayMusic(AudioManager.MusicType.MainUI);
@@ -37,8 +37,14 @@ public static class URExtensions
 		{
 			manager.popMenu<UpperBarLogic>("UpperBar", false);
 		}
-        if (backMenu != null) manager.popMenu(backMenu, true);
+        manager.popMenu(backMenu, true);
         manager.popMenu(menuName, true);
+	}
+
+	// the main menus with no menu to go back to
+	public static void LoadMainMenuUI(this UIManager manager, string menuName)
+	{
+		manager.LoadMainMenuUI(menuName, null);
 	}
 
 	public static void UnloadMainMenuUI(this UIManager manager)

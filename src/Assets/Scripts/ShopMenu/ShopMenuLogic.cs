@@ -27,14 +27,7 @@ public class ShopMenuLogic : URMenuBase {
 		ItemPref.gameObject.SetActive(false);
 		StartCoroutine(SparkSingleton<URRestClient>.Instance.getItemCost(1, (result) =>
 		{
-			try
-			{
-				ShopConfig = RestSharp.SimpleJson.DeserializeObject<RestSharp.JsonObject>(result);
-			}
-			catch (Exception)
-			{
-				Spark.SparkLog.LogError("ShopQuery: " + result);
-			}
+			ShopConfig = RestSharp.SimpleJson.DeserializeObject<RestSharp.JsonObject>(result);
 			_configLoaded = true;
 			ShowTab();
 		}));

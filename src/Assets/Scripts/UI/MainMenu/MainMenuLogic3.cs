@@ -390,10 +390,7 @@ public class MainMenuLogic3 : URMenuBase
     void PopPetMenu()
     {
         if (UserData.Instance.bestLevel < 0)
-        {
-            URExtensions.PopCommonMenu(SparkSingleton<UIManager>.Instance, "坐骑将在您通过第1关后开放，赶紧闯关吧！");
             return;
-        }
 
         SparkSingleton<UIManager>.Instance.popMenu("PetMenu");
     }

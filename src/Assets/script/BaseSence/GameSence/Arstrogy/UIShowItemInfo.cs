@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using RalbeTia.GameConfig;
+using RalbeTia.Models;
 using System.Linq;
 
 public class UIShowItemInfo : SparkBehaviour
@@ -102,7 +103,7 @@ public class UIShowItemInfo : SparkBehaviour
         }
 
         //英雄碎片，星级和特效不一致 Star(从HeroConfigData中取出星级) 和 播放的特效 序号差1
-        if (itemData.type == (int)ItemConfig.ItemType.SoulHero)
+        if (itemData.type == (int)ItemData.Type.HeroItem)
         {
             if (Effects != null && Effects.Length > 4)
             {
@@ -112,7 +113,7 @@ public class UIShowItemInfo : SparkBehaviour
             }
             return;
         }
-        if (itemData.type == (int)ItemConfig.ItemType.SoulPet)
+        if (itemData.type == (int)ItemData.Type.PetItem)
         {
             if (Effects != null && Effects.Length > 4)
             {
@@ -216,7 +217,7 @@ public class UIShowItemInfo : SparkBehaviour
    
 		Vector2 ContenPos = (parent.transform.localPosition);
 
-        float barHalfHeight = itemData.type == (int)ItemConfig.ItemType.Equip ? equipBarHeight / 2 : normalBarHeight / 2;
+        float barHalfHeight = itemData.type == (int)ItemData.Type.Equip ? equipBarHeight / 2 : normalBarHeight / 2;
         float offsetY = itemBg.height / 2 + barHalfHeight;
 
         if (grid.maxPerLine == 0)//只有单列可以横滚
@@ -270,7 +271,7 @@ public class UIShowItemInfo : SparkBehaviour
         Vector3 Pos = Vector3.zero;
         bool isSideItemReset = false;
 
-        if (itemData.type == (int)ItemConfig.ItemType.Equip)
+        if (itemData.type == (int)ItemData.Type.Equip)
         {
 			if (tarPos.y > 360 - equipBarHeight / 2)
 			{

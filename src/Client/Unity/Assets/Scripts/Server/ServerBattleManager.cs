@@ -443,7 +443,7 @@ public class ServerBattleManager : SparkBehaviour
 
         CurrentBattleInfo info;
         var aiPlayerArray = AIPlayers.Keys.ToArray();
-        OneBattleRation challenger = PVEBattleRatio.Instance.GetOneRation(OneBattleRation.Challenger);
+        OneBattleRation challenger = PVEBattleRatio.Instance.GetOneRation(OneBattleRation.Challenger, 6);
         for (int i = 0; i < aiPlayerArray.Length; i++)
         {
             var matchData = aiPlayerArray[i];

@@ -64,6 +64,14 @@ namespace RalbeTia.Models
 
     public class ItemData
     {
+        // the item types of ItemConfig.ItemType that the item tips tell apart
+        public enum Type
+        {
+            Equip = (int)RalbeTia.GameConfig.ItemConfig.ItemType.Equit,
+            HeroItem = (int)RalbeTia.GameConfig.ItemConfig.ItemType.SoulHero,
+            PetItem = (int)RalbeTia.GameConfig.ItemConfig.ItemType.SoulPet
+        }
+
         public int itemId { get; set; }
         public int count { get; set; }
     }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using RalbeTia.GameConfig;
 using RalbeTia.Models;
+using TableConfig;
 
 public class PortraitScrollView : SparkBehaviour {
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using RalbeTia.GameConfig;
 using RalbeTia.Models;
 using RalbeTia;
+using TableConfig;
 
 /// <summary>
 /// 装备背包道具菜单

@@ -68,14 +68,7 @@ public class TrophiesMenuLogic : URMenuBase, IWaitEvent
         go.setParent(TrophyGrid.transform);
         go.SetActive(false);
         go.FindChild("txt").GetComponent<UILabel>().text = quantity.ToString();
-        try
-        {
-            go.FindChild("name").GetComponent<UILabel>().text = ItemConfig.Instance.GetItemData(itemId).name.ToString();
-        }
-        catch (System.Exception e)
-        {
-            Spark.SparkLog.LogError(e.Message + "," + itemId);
-        }
+        go.FindChild("name").GetComponent<UILabel>().text = ItemConfig.Instance.GetItemData(itemId).name.ToString();
         _trophies.Add(go);
     }
 
