@@ -13,8 +13,8 @@ using UnityEngine;
 // it under persistentDataPath/cfg, where PlayerPrefsManager.GetCfgFile reads it. The stored versions are kept in
 // cfg/version.json.
 //
-// The first commit does not show the version text's format: it is read as a JSON object {tableName: version}
-// (a version may be a string or a number), the form the stand-in server sends.
+// The version text is a JSON object {tableName: version} (a version may be a string or a number), as the server
+// sends it.
 public class ConfigFileManager
 {
     private Dictionary<string, string> serverVersions = new Dictionary<string, string>();

@@ -1,6 +1,6 @@
 // Namespaces of the game's other modules (platform, protocol, rank, tool libraries) that some scripts import, but
-// from which they use nothing and of which nothing is in the first commit: each keeps only this marker so that the
-// imports resolve. The comment beside each names the scripts that import it.
+// from which they use nothing: each keeps only this marker so that the imports resolve. The comment beside each
+// names the scripts that import it.
 namespace URunFramework // UltimateGameManager.cs, StroyManager.cs, ClientSync.cs, ClientSyncTime.cs, UserAttrManager.cs
 {
     internal static class NamespaceMarker

@@ -1,4 +1,4 @@
-// Files import Spark.Component and Spark.Lobby, but nothing of the first commit is left in these namespaces:
+// Files import Spark.Component and Spark.Lobby, but use nothing from these namespaces:
 // each keeps only this marker so that the imports resolve.
 namespace Spark.Component
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// A plain stand-in for the game's sound: it plays nothing (there are no sound clips here); it only keeps the music
-// it was told to play and the volumes that the settings menu gives it.
+// The game's sound: it keeps the music it was told to play and the volumes that the settings menu gives it; it
+// loads no sound clips and plays none.
 public class AudioManager : SparkSingleton<AudioManager>
 {
     public enum SoundType

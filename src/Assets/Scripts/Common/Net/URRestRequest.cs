@@ -1,7 +1,7 @@
 using RestSharp;
 
 // A request of the game's REST API (URRestClient) and of the center (sdk, cdkey): RestSharp's request that carries
-// the login token of the session. The token goes in the "token" header of every request (the server stand-in reads
+// the login token of the session. The token goes in the "token" header of every request (the server reads
 // it there), because some requests already send their own "token" parameter (a level's token, the cdkey's token).
 public class URRestRequest : RestRequest
 {

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 public static class PVEUtil
 {
     /// <summary>
-    /// Prop ids a test run excepts for the AI runners of a black-man race (copied to EscapeRunner.addItemExceptionalId);
-    /// empty in a real race.
+    /// Prop ids excepted for the AI runners of a black-man race (copied to EscapeRunner.addItemExceptionalId);
+    /// none by default.
     /// </summary>
     public static List<int> testNotUseProp = new List<int>();
 }

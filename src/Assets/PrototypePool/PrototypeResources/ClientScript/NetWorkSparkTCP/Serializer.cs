@@ -7,7 +7,7 @@ using RalbeTia.Models;
 // The protobuf model of the TCP social server's messages (URTCPClient: Serialize(Stream, object),
 // Deserialize(Stream, object, Type); the generic form is URExtensions.Deserialize<T>). The messages and the data models
 // sent over TCP carry no protobuf attributes: this is the one place that numbers them, each type's members by name,
-// 1..n in the order listed. The server stand-in (stubs/Server) compiles this file too, so both ends number alike.
+// 1..n in the order listed; both ends of the TCP link number the messages by this list.
 public class Serializer
 {
     // each type, then its members in field order

@@ -1,4 +1,4 @@
-// Files import these RalbeTia namespaces, but nothing of the first commit is left in them:
+// Files import these RalbeTia namespaces, but use nothing from them:
 // each keeps only this marker so that the imports resolve.
 namespace RalbeTia.Utils
 {
