@@ -116,8 +116,6 @@ public class UITable : MonoBehaviour
     public OnReposition onReposition;
     bool mReposition;
 
-    public bool repositionNow { get { return mReposition; } set { if (value) { mReposition = true; enabled = true; } } }
-
     public List<Transform> GetChildList()
     {
         var list = new List<Transform>();

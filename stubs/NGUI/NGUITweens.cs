@@ -26,7 +26,6 @@ public abstract class UITweener : MonoBehaviour
 
     // Progress per second, negative when playing in reverse.
     public float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * mDirection; } }
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
     void Update()
     {

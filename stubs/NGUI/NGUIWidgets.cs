@@ -134,7 +134,6 @@ public class UIWidget : UIRect
     public int depth { get { return mDepth; } set { if (mDepth != value) { mDepth = value; MarkAsChanged(); } } }
     public virtual int width { get { return mWidth; } set { if (mWidth != value) { mWidth = Mathf.Max(value, 2); MarkAsChanged(); } } }
     public virtual int height { get { return mHeight; } set { if (mHeight != value) { mHeight = Mathf.Max(value, 2); MarkAsChanged(); } } }
-    public Pivot pivot { get { return mPivot; } set { mPivot = value; MarkAsChanged(); } }
     public Vector2 localSize { get { return new Vector2(width, height); } }
     public virtual Material material { get { return mMaterial; } set { mMaterial = value; MarkAsChanged(); } }
 
@@ -249,7 +248,6 @@ public class UILabel : UIWidget
     public int fontSize { get { return mFontSize; } set { if (mFontSize != value) { mFontSize = Mathf.Max(value, 0); ProcessText(); } } }
     public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; MarkAsChanged(); } }
     public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; MarkAsChanged(); } }
-    public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; ProcessText(); } }
     public override int width { get { return base.width; } set { base.width = value; ProcessText(); } }
     public override int height { get { return base.height; } set { base.height = value; ProcessText(); } }
 
@@ -323,7 +321,6 @@ public class UIPanel : UIRect
     public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
     public int depth { get { return mDepth; } set { mDepth = value; } }
     public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
-    public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
     public Vector2 clipSoftness { get { return mClipSoftness; } set { mClipSoftness = value; } }
 

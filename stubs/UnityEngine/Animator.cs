@@ -14,7 +14,6 @@ namespace UnityEngine
         public bool IsName(string name) { return stateName != null && (name == stateName || name == Animator.BaseLayer + stateName); }
         public int fullPathHash { get { return Animator.StringToHash(Animator.BaseLayer + (stateName ?? "")); } }
         public int nameHash { get { return fullPathHash; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
         public float normalizedTime { get { return stateLength > 0f ? stateTime / stateLength : 0f; } }
         public float length { get { return stateLength; } }
     }
@@ -65,8 +64,6 @@ namespace UnityEngine
             else if (!same) s.time = 0f;
             stopped = false;
         }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             if (hashedNames.TryGetValue(stateNameHash, out string name)) Play(name, layer, normalizedTime);

@@ -1,5 +1,4 @@
-// Stand-in for Unity's ParticleSystem: draws nothing; keeps whether it plays or is paused, its time, and how many
-// particles were emitted (they stay until Clear or Stop with clearing).
+// Stand-in for Unity's ParticleSystem: draws nothing; keeps whether it plays or is paused, and its time.
 using System.Linq;
 
 namespace UnityEngine
@@ -13,12 +12,8 @@ namespace UnityEngine
         bool paused;
         float timeValue;
         float playingSince = Time.time;
-        int particles;
 
         public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !playing && !paused; } }
-        public int particleCount { get { return particles; } }
         public float time
         {
             get { return isPlaying ? timeValue + (Time.time - playingSince) : timeValue; }
@@ -53,12 +48,9 @@ namespace UnityEngine
                 ps.playing = ps.paused = false;
             }
         }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) ps.particles = 0; }
-        public void Emit(int count) { particles += count; }
+        public void Emit(int count) { }
 
         // Runs the system on by t seconds (from the start when restart) and leaves it paused, as Unity does.
-        public void Simulate(float t) { Simulate(t, true, true); }
         public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart)
         {

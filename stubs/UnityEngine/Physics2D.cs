@@ -16,9 +16,7 @@ namespace UnityEngine
     public sealed class PhysicsMaterial2D : Object
     {
         public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
         public float friction { get; set; } = 0.4f;
-        public float bounciness { get; set; }
     }
 
     public sealed class Rigidbody2D : Component
@@ -110,7 +108,6 @@ namespace UnityEngine
         public Vector2 offset { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody { get { return gameObject != null ? gameObject.GetComponentInParent<Rigidbody2D>() : null; } }
-        public Bounds bounds { get { Rect r = WorldRect(); return new Bounds(new Vector3(r.center.x, r.center.y, transform.position.z), r.size); } }
 
         // The world box around the collider, in the plane.
         internal virtual Rect WorldRect() { Vector2 p = transform.TransformPoint(offset); return new Rect(p, Vector2.zero); }
@@ -194,9 +191,6 @@ namespace UnityEngine
     public sealed class EdgeCollider2D : Collider2D
     {
         Vector2[] pointsValue = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-        public Vector2[] points { get { return (Vector2[])pointsValue.Clone(); } set { pointsValue = value != null && value.Length >= 2 ? (Vector2[])value.Clone() : pointsValue; } }
-        public int pointCount { get { return pointsValue.Length; } }
-        public int edgeCount { get { return pointsValue.Length - 1; } }
 
         Vector2[] WorldPoints() { return pointsValue.Select(p => (Vector2)transform.TransformPoint(offset + p)).ToArray(); }
         internal override Rect WorldRect() { return Around(WorldPoints()); }
@@ -231,9 +225,6 @@ namespace UnityEngine
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public struct JointMotor2D
@@ -246,14 +237,12 @@ namespace UnityEngine
     {
         [NonSerialized] internal Rigidbody2D configuredFor;
         public Rigidbody2D connectedBody { get; set; }
-        public bool enableCollision { get; set; }
     }
 
     public class AnchoredJoint2D : Joint2D
     {
         public Vector2 anchor { get; set; }
         public Vector2 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
     }
 
     // Keeps its connected body on a line through where the body was when joined, at angle degrees; with useMotor the body
@@ -317,7 +306,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         // Colliders this close count as touching (Unity's default contact offset).
         const float ContactOffset = 0.01f;
 

@@ -30,8 +30,6 @@ namespace uLink
         public void Write<T>(T value, params object[] codecOptions) { WriteObject(typeof(T), value, codecOptions); }
         public T Read<T>(params object[] codecOptions) { return (T)ReadObject(typeof(T), codecOptions); }
 
-        public void WriteString(string v) { Write(v); }
-        public void WriteUInt32(uint v) { Write(v); }
         public string ReadString() { return Read<string>(); }
         public uint ReadUInt32() { return Read<uint>(); }
 
@@ -229,8 +227,6 @@ namespace uLink
                 if (items != null) foreach (T item in items) serializer(stream, item, options);
             });
         }
-
-        public static bool IsRegistered(Type type) { return codecs.ContainsKey(type); }
 
         internal static bool Find(Type type, out Entry entry) { return codecs.TryGetValue(type, out entry); }
     }

@@ -26,7 +26,6 @@ namespace uLink
     public static class NetworkTime
     {
         public static double serverTime { get { return Network.time; } }
-        public static ulong serverTimeInMillis { get { return Network.timeInMillis; } }
         public static double localTime { get { return Time.realtimeSinceStartup; } }
     }
 
@@ -45,11 +44,8 @@ namespace uLink
             this.loginData = loginData ?? new BitStream(false);
         }
 
-        public NetworkPlayer player { get { return info.sender; } }
-        public bool isApproved { get { return approved == true; } }
         public bool isDenied { get { return approved == false; } }
         public void Approve(params object[] approvalData) { approved = true; this.approvalData = approvalData; }
-        public void Deny() { Deny(NetworkConnectionError.ApprovalDenied); }
         public void Deny(NetworkConnectionError reason) { approved = false; denyReason = reason; }
     }
 
@@ -99,8 +95,6 @@ namespace uLink
         static NetworkPlayer localPlayer = NetworkPlayer.unassigned;
         static long clockOffsetMillis;
         static int lastViewID;
-        static int maxConnectionsValue;
-        static int listenPortValue;
         static readonly Dictionary<int, NetworkView> views = new Dictionary<int, NetworkView>();
         static readonly Dictionary<NetworkPlayer, PlayerState> players = new Dictionary<NetworkPlayer, PlayerState>();
         static readonly List<NetworkPlayer> connected = new List<NetworkPlayer>();
@@ -115,18 +109,13 @@ namespace uLink
         public static NetworkConfig config = new NetworkConfig();
         public static bool isAuthoritativeServer { get; set; }
         public static bool isMessageQueueRunning { get; set; } = true;
-        public static int maxConnections { get { return maxConnectionsValue; } }
-        public static int listenPort { get { return listenPortValue; } }
 
-        public static NetworkPeerType peerType { get { return peer; } }
         public static bool isServer { get { return peer == NetworkPeerType.Server; } }
-        public static bool isClient { get { return peer == NetworkPeerType.Client; } }
         public static NetworkPlayer player { get { return localPlayer; } }
 
         // The data the server passed to Approve, for the client to read in uLink_OnConnectedToServer.
         public static BitStream approvalData { get; internal set; } = new BitStream(false);
 
-        public static NetworkPlayer[] connections { get { return connected.ToArray(); } }
         public static NetworkView[] networkViews { get { return views.Values.Where(v => v != null).ToArray(); } }
 
         public static ulong timeInMillis { get { return (ulong)Math.Max(0L, (long)(Time.realtimeSinceStartup * 1000.0) + clockOffsetMillis); } }
@@ -148,8 +137,6 @@ namespace uLink
             if (maxConnections < 0 || listenPort < 0 || listenPort > 65535) return NetworkConnectionError.IncorrectParameters;
             try { Listen(listenPort); }
             catch (SocketException) { return NetworkConnectionError.CreateSocketOrThreadFailure; }
-            maxConnectionsValue = maxConnections;
-            listenPortValue = listenPort;
             peer = NetworkPeerType.Server;
             localPlayer = NetworkPlayer.server;
             Engine.Schedule(Time.time, () => { if (isServer) Broadcast("uLink_OnServerInitialized", localPlayer); });
@@ -178,22 +165,12 @@ namespace uLink
             set.Add(group);
         }
 
-        public static void RemovePlayerFromGroup(NetworkPlayer target, NetworkGroup group)
-        {
-            if (playerGroups.TryGetValue(target, out HashSet<NetworkGroup> set)) set.Remove(group);
-        }
-
         public static bool IsPlayerInGroup(NetworkPlayer target, NetworkGroup group)
         {
             return playerGroups.TryGetValue(target, out HashSet<NetworkGroup> set) && set.Contains(group);
         }
 
         // Client side -----------------------------------------------------------------------------------------------------
-
-        public static NetworkConnectionError Connect(string host, int remotePort, string password = "", params object[] loginData)
-        {
-            return Connect(new NetworkEndPoint(host, remotePort), password, loginData);
-        }
 
         public static NetworkConnectionError Connect(IPEndPoint server) { return Connect(server, ""); }
 
@@ -405,9 +382,6 @@ namespace uLink
 
         public static void RemoveRPCs(NetworkPlayer playerTarget) { bufferedRPCs.RemoveAll(m => m.sender == playerTarget); }
         public static void RemoveRPCs(NetworkViewID viewID) { bufferedRPCs.RemoveAll(m => m.viewID == viewID); }
-        public static void RemoveRPCs(NetworkPlayer playerTarget, NetworkGroup group) { bufferedRPCs.RemoveAll(m => m.sender == playerTarget && m.group == group); }
-        public static void RemoveRPCsInGroup(NetworkGroup group) { bufferedRPCs.RemoveAll(m => m.group == group); }
-        public static void RemoveRPCsByName(NetworkViewID viewID, string name) { bufferedRPCs.RemoveAll(m => m.viewID == viewID && m.name == name); }
 
         // Instantiate / Destroy -------------------------------------------------------------------------------------------
 
@@ -418,29 +392,6 @@ namespace uLink
             GameObject prefab = Resources.Load<GameObject>(local);
             if (prefab == null) { Debug.LogError("Network.Instantiate: no prefab '" + local + "'."); return null; }
             return Create(owner, prefab, new[] { proxyPrefab, ownerPrefab, serverPrefab }, position, rotation, group, initialData);
-        }
-
-        public static GameObject Instantiate(NetworkPlayer owner, GameObject proxyPrefab, GameObject ownerPrefab, GameObject serverPrefab,
-            Vector3 position, Quaternion rotation, NetworkGroup group, params object[] initialData)
-        {
-            GameObject local = isServer ? serverPrefab : owner == localPlayer || owner.isUnassigned ? ownerPrefab : proxyPrefab;
-            if (local == null) { Debug.LogError("Network.Instantiate: the prefab is null."); return null; }
-            return Create(owner, local, new[] { proxyPrefab?.name, ownerPrefab?.name, serverPrefab?.name }, position, rotation, group, initialData);
-        }
-
-        public static GameObject Instantiate(NetworkPlayer owner, string prefab, Vector3 position, Quaternion rotation, NetworkGroup group, params object[] initialData)
-        {
-            return Instantiate(owner, prefab, prefab, prefab, position, rotation, group, initialData);
-        }
-
-        public static GameObject Instantiate(string prefab, Vector3 position, Quaternion rotation, NetworkGroup group, params object[] initialData)
-        {
-            return Instantiate(localPlayer, prefab, prefab, prefab, position, rotation, group, initialData);
-        }
-
-        public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion rotation, NetworkGroup group, params object[] initialData)
-        {
-            return Instantiate(localPlayer, prefab, prefab, prefab, position, rotation, group, initialData);
         }
 
         static GameObject Create(NetworkPlayer owner, GameObject prefab, string[] prefabNames, Vector3 position, Quaternion rotation,
@@ -481,12 +432,6 @@ namespace uLink
             Destroy(view);
         }
 
-        public static void Destroy(NetworkViewID viewID)
-        {
-            NetworkView view = FindView(viewID);
-            if (view != null) Destroy(view);
-        }
-
         public static void Destroy(NetworkView view)
         {
             if (view == null) return;
@@ -503,7 +448,6 @@ namespace uLink
             foreach (NetworkView v in networkViews.Where(v => v.owner == playerTarget).ToList()) Destroy(v);
         }
 
-        public static void RemoveInstantiates(NetworkPlayer playerTarget) { bufferedInstantiates.RemoveAll(m => m.viewID.owner == playerTarget); }
         public static void RemoveInstantiatesInGroup(NetworkGroup group) { bufferedInstantiates.RemoveAll(m => m.group == group); }
 
         // Messages --------------------------------------------------------------------------------------------------------

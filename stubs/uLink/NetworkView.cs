@@ -40,7 +40,6 @@ namespace uLink
         // A view nobody owns (an offline or not yet assigned one) belongs to this peer.
         public NetworkPlayer owner { get { return ownerPlayer.isUnassigned ? Network.player : ownerPlayer; } }
         public bool isOwner { get { return ownerPlayer.isUnassigned || ownerPlayer == Network.player; } }
-        public bool isMine { get { return isOwner; } }
         public bool isProxy { get { return !isOwner && !Network.isServer; } }
 
         public NetworkGroup group
@@ -82,12 +81,7 @@ namespace uLink
         {
             Network.SendRPC(this, flags, rpcName, null, new List<NetworkPlayer>(targets ?? new NetworkPlayer[0]).ToArray(), args);
         }
-        public void RPC<T>(string rpcName, RPCMode mode, T arg) { RPC(rpcName, mode, new object[] { arg }); }
-        public void RPC<T>(string rpcName, NetworkPlayer target, T arg) { RPC(rpcName, target, new object[] { arg }); }
         public void RPC<T>(string rpcName, IEnumerable<NetworkPlayer> targets, T arg) { RPC(rpcName, targets, new object[] { arg }); }
-
-        public static NetworkView Find(NetworkViewID viewID) { return Network.FindView(viewID); }
-        public static bool TryFind(NetworkViewID viewID, out NetworkView view) { view = Network.FindView(viewID); return view != null; }
 
         public override string ToString() { return (gameObject != null ? gameObject.name : "?") + " (" + id + ", owner " + owner + ")"; }
 

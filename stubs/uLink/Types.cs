@@ -44,7 +44,6 @@ namespace uLink
 
         public int id { get { return value; } }
         public NetworkPlayer owner { get { return ownerPlayer; } }
-        public bool isMine { get { return value != 0 && owner == Network.player; } }
         public bool isUnassigned { get { return value == 0; } }
 
         public bool Equals(NetworkViewID other) { return value == other.value; }
@@ -68,17 +67,12 @@ namespace uLink
         public int id { get { return stored - 1; } }
         public bool isUnassigned { get { return id == -1; } }
         public bool isServer { get { return id == 0; } }
-        public bool isClient { get { return id > 0; } }
 
         // The login data a connecting client sent, as the server received it.
         public BitStream loginData { get { return Network.GetPlayerState(this).loginData ?? new BitStream(false); } }
-        public NetworkEndPoint endpoint { get { return Network.GetPlayerState(this).endpoint; } }
-        public string ipAddress { get { return endpoint?.Address.ToString() ?? ""; } }
-        public int port { get { return endpoint?.Port ?? 0; } }
 
         public void SetLocalData(object data) { Network.GetPlayerState(this).localData = data; }
         public object GetLocalData() { return Network.GetPlayerState(this).localData; }
-        public T GetLocalData<T>() { return Network.GetPlayerState(this).localData is T t ? t : default(T); }
 
         public bool Equals(NetworkPlayer other) { return stored == other.stored; }
         public override bool Equals(object obj) { return obj is NetworkPlayer p && Equals(p); }
@@ -125,21 +119,14 @@ namespace uLink
     public class NetworkMessageInfo
     {
         public readonly NetworkPlayer sender;
-        public readonly double timestamp;
-        public readonly ulong timestampInMillis;
         public readonly NetworkFlags flags;
         public readonly NetworkView networkView;
 
         public NetworkMessageInfo(NetworkPlayer sender, ulong localTimestampInMillis, NetworkFlags flags, NetworkView networkView)
         {
             this.sender = sender;
-            timestampInMillis = localTimestampInMillis;
-            timestamp = localTimestampInMillis / 1000.0;
             this.flags = flags;
             this.networkView = networkView;
         }
-
-        public ulong rawServerTimestampInMillis { get { return timestampInMillis; } }
-        public double rawServerTimestamp { get { return timestamp; } }
     }
 }

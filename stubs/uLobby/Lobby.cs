@@ -53,9 +53,7 @@ namespace uLobby
 
         // A script that receives the lobby's RPCs and the uLobby_On... messages.
         public static void AddListener(Component listener) { if (listener != null && !listeners.Contains(listener)) listeners.Add(listener); }
-        public static void RemoveListener(Component listener) { listeners.Remove(listener); }
 
-        public static void ConnectAsClient(string host, int port) { ConnectAsClient(new uLink.NetworkEndPoint(host, port)); }
         public static void ConnectAsClient(IPEndPoint lobbyEndPoint) { Connect(lobbyEndPoint, false); }
         public static void ConnectAsServer(string host, int port) { ConnectAsServer(new uLink.NetworkEndPoint(host, port)); }
         public static void ConnectAsServer(IPEndPoint lobbyEndPoint) { Connect(lobbyEndPoint, true); }
@@ -206,20 +204,12 @@ namespace uLobby
     {
         static readonly List<ServerInfo> servers = new List<ServerInfo>();
 
-        public static ServerInfo[] localServers { get { return servers.ToArray(); } }
-
         public static void AddServer(string host, int port, int maxPlayers, string name, byte type)
         {
             servers.RemoveAll(s => s.host == host && s.port == port);
             var info = new ServerInfo { host = host, port = port, maxPlayers = maxPlayers, name = name, type = type };
             servers.Add(info);
             if (Lobby.isConnected) Lobby.Send("AddServer", LobbyPeer.lobby, new object[] { host, port, maxPlayers, name, type });
-        }
-
-        public static void RemoveServer(string host, int port)
-        {
-            if (servers.RemoveAll(s => s.host == host && s.port == port) > 0 && Lobby.isConnected)
-                Lobby.Send("RemoveServer", LobbyPeer.lobby, new object[] { host, port });
         }
     }
 }
@@ -249,23 +239,11 @@ namespace uLobbyClient
         public static event Action<Account> OnAccountRegistered;
         public static event Action<string, AccountError> OnRegisterFailed;
 
-        public static Account loggedInAccount { get { return loggedIn; } }
-        public static bool isLoggedIn { get { return loggedIn != null; } }
-
         public static void LogIn(string name, string password)
         {
             if (!Lobby.isConnected) { OnLogInFailed?.Invoke(name, AccountError.NotConnected); return; }
             if (loggedIn != null) { OnLogInFailed?.Invoke(name, AccountError.AlreadyLoggedIn); return; }
             Lobby.Send("LogIn", LobbyPeer.lobby, new object[] { name, password });
-        }
-
-        public static void LogOut()
-        {
-            if (loggedIn == null) return;
-            Lobby.Send("LogOut", LobbyPeer.lobby, new object[0]);
-            Account was = loggedIn;
-            loggedIn = null;
-            OnAccountLoggedOut?.Invoke(was);
         }
 
         public static void RegisterAccount(string name, string password)
@@ -277,8 +255,6 @@ namespace uLobbyClient
         // The lobby's answers (taken by Lobby.Pump).
         internal static void LoggedIn(Account account) { loggedIn = account; OnAccountLoggedIn?.Invoke(account); }
         internal static void LogInFailed(string name, AccountError error) { OnLogInFailed?.Invoke(name, error); }
-        internal static void Registered(Account account) { OnAccountRegistered?.Invoke(account); }
-        internal static void RegisterFailed(string name, AccountError error) { OnRegisterFailed?.Invoke(name, error); }
 
         internal static void Clear()
         {

@@ -17,12 +17,8 @@ namespace UnityEngine.Networking
 {
     public static class MsgType
     {
-        public const short ObjectDestroy = 1;
-        public const short Rpc = 2;
         public const short Connect = 32;
         public const short Disconnect = 33;
-        public const short Error = 34;
-        public const short Highest = 47;
     }
 
     public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
@@ -38,7 +34,6 @@ namespace UnityEngine.Networking
         public short msgType;
         public NetworkConnection conn;
         public NetworkReader reader;
-        public int channelId;
 
         public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
         {
@@ -57,18 +52,8 @@ namespace UnityEngine.Networking
 
         public byte[] ToArray() { writer.Flush(); return stream.ToArray(); }
 
-        public void Write(bool v) { writer.Write(v); }
-        public void Write(byte v) { writer.Write(v); }
-        public void Write(sbyte v) { writer.Write(v); }
-        public void Write(short v) { writer.Write(v); }
-        public void Write(ushort v) { writer.Write(v); }
-        public void Write(int v) { writer.Write(v); }
-        public void Write(uint v) { writer.Write(v); }
-        public void Write(long v) { writer.Write(v); }
-        public void Write(ulong v) { writer.Write(v); }
         public void Write(float v) { writer.Write(v); }
         public void Write(double v) { writer.Write(v); }
-        public void Write(string v) { writer.Write(v != null); if (v != null) writer.Write(v); }
 
         // UNet's packed form: 7 bits a byte, high bit set while more bytes follow.
         public void WritePackedUInt32(uint v) { WritePackedUInt64(v); }
@@ -88,20 +73,9 @@ namespace UnityEngine.Networking
         readonly BinaryReader reader;
 
         public NetworkReader(byte[] buffer) { reader = new BinaryReader(new MemoryStream(buffer ?? new byte[0]), Encoding.UTF8); }
-        public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
 
-        public bool ReadBoolean() { return reader.ReadBoolean(); }
-        public byte ReadByte() { return reader.ReadByte(); }
-        public sbyte ReadSByte() { return reader.ReadSByte(); }
-        public short ReadInt16() { return reader.ReadInt16(); }
-        public ushort ReadUInt16() { return reader.ReadUInt16(); }
-        public int ReadInt32() { return reader.ReadInt32(); }
-        public uint ReadUInt32() { return reader.ReadUInt32(); }
-        public long ReadInt64() { return reader.ReadInt64(); }
-        public ulong ReadUInt64() { return reader.ReadUInt64(); }
         public float ReadSingle() { return reader.ReadSingle(); }
         public double ReadDouble() { return reader.ReadDouble(); }
-        public string ReadString() { return reader.ReadBoolean() ? reader.ReadString() : null; }
 
         public uint ReadPackedUInt32() { return (uint)ReadPackedUInt64(); }
         public ulong ReadPackedUInt64()
@@ -181,7 +155,6 @@ namespace UnityEngine.Networking
         volatile WireConnection dialed;
         internal static readonly List<NetworkClient> clients = new List<NetworkClient>();
 
-        public NetworkConnection connection { get { return conn; } }
         public bool isConnected { get { return conn != null && conn.isConnected; } }
         public string serverIp { get; private set; } = "";
         public int serverPort { get; private set; }
@@ -242,14 +215,10 @@ namespace UnityEngine.Networking
     {
         static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         static readonly List<NetworkConnection> conns = new List<NetworkConnection>();
-        static int port = -1;
         static TcpListener listener;
         static readonly ConcurrentQueue<TcpClient> accepted = new ConcurrentQueue<TcpClient>();
 
-        public static bool active { get { return port >= 0; } }
-        public static int listenPort { get { return port; } }
         public static int maxConnections { get; set; } = 4;
-        public static List<NetworkConnection> connections { get { return conns; } }
 
         public static bool Listen(int serverPort) { return Listen("0.0.0.0", serverPort); }
 
@@ -260,7 +229,6 @@ namespace UnityEngine.Networking
             try { l.Start(); }
             catch (SocketException) { return false; }
             listener = l;
-            port = serverPort;
             new System.Threading.Thread(() =>
             {
                 try { while (true) accepted.Enqueue(l.AcceptTcpClient()); }
@@ -284,7 +252,6 @@ namespace UnityEngine.Networking
 
         public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) { handlers[msgType] = handler; }
         public static void UnregisterHandler(short msgType) { handlers.Remove(msgType); }
-        internal static Dictionary<short, NetworkMessageDelegate> Handlers { get { return handlers; } }
 
         public static void Shutdown()
         {
@@ -293,7 +260,6 @@ namespace UnityEngine.Networking
             listener?.Stop();
             listener = null;
             NetworkClient.clients.Clear();
-            port = -1;
         }
     }
 
@@ -302,7 +268,6 @@ namespace UnityEngine.Networking
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public int maxConnections = 4;
-        public bool isNetworkActive { get; private set; }
 
         public bool StartServer()
         {
@@ -310,21 +275,11 @@ namespace UnityEngine.Networking
             if (!NetworkServer.Listen(networkPort)) return false;
             NetworkServer.RegisterHandler(MsgType.Connect, msg => OnServerConnect(msg.conn));
             NetworkServer.RegisterHandler(MsgType.Disconnect, msg => OnServerDisconnect(msg.conn));
-            isNetworkActive = true;
             OnStartServer();
             return true;
         }
 
-        public void StopServer()
-        {
-            if (!NetworkServer.active) return;
-            NetworkServer.Shutdown();
-            isNetworkActive = false;
-            OnStopServer();
-        }
-
         public virtual void OnStartServer() { }
-        public virtual void OnStopServer() { }
         public virtual void OnServerConnect(NetworkConnection conn) { }
         public virtual void OnServerDisconnect(NetworkConnection conn) { conn.isConnected = false; }
     }
