@@ -1,3 +1,6 @@
+// Stand-in for the game's REST API (URRestClient): the requests of the way from sign-in to the main menu. Requests are
+// GET with their parameters in the query; a request that this stand-in does not serve (a path, or a form of it, not
+// listed here) answers 404.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,9 +9,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The game's REST API (URRestClient): the requests of the way from sign-in to the main menu. Requests are GET with
-    // their parameters in the query; a request that this stand-in does not serve (a path, or a form of it, not listed
-    // here) answers 404.
     public partial class Server
     {
         private void AddApiHandlers()

@@ -1,3 +1,6 @@
+// Stand-in for the REST API of the activities (ActivityMenu02): the daily sign-in of the dailySign table (SignMenu),
+// the login package of the first days (LoginPackageLogic, firstWeekReward table) and the week check-in of the first
+// week (MiniActivityMenuLogic, the rewards of the loot table).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,9 +10,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The activities (ActivityMenu02): the daily sign-in of the dailySign table (SignMenu), the login package of the
-    // first days (LoginPackageLogic, firstWeekReward table) and the week check-in of the first week (MiniActivityMenuLogic,
-    // the rewards of the loot table).
     public partial class Server
     {
         // the start of the sign-in period each player's signDataNew belongs to

@@ -1,3 +1,8 @@
+// Stand-in for the REST API of the box shop (BoxShopMenu: LotteryBoxLogic, TreasureGetLogic, SelectStoneMenuLogic) and
+// the gifts of the first charge (FirstBuyMenu) and of the first day (First24hourMenu). A draw takes a row of the
+// lottery table by its weight and gives the item of that name in the item table, from the row's minimum to its limit. A
+// reward list starts with the price paid (a negative quantity, which the client takes off before it shows the rest);
+// the lottery's starts with an empty place instead (id -1: processSpecialItems passes it, LotteryBoxLogic drops it).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,11 +12,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The box shop (BoxShopMenu: LotteryBoxLogic, TreasureGetLogic, SelectStoneMenuLogic) and the gifts of the first
-    // charge (FirstBuyMenu) and of the first day (First24hourMenu). A draw takes a row of the lottery table by its
-    // weight and gives the item of that name in the item table, from the row's minimum to its limit. A reward list
-    // starts with the price paid (a negative quantity, which the client takes off before it shows the rest); the
-    // lottery's starts with an empty place instead (id -1: processSpecialItems passes it, LotteryBoxLogic drops it).
     public partial class Server
     {
         // the lottery's prices (LotteryBoxConfig; no table holds them); the diamond box is free once a day

@@ -1,3 +1,6 @@
+// Stand-in for the equipment menus' REST requests (EquipmentMenuLogic, EquipMenuItemLogic): api/equip wears, enhances,
+// evolves and decomposes the player's equipment, from the tables equipment_new, equipUp_new and equipEvo_new. The
+// requests share the path and are told apart by their parameters.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -8,9 +11,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The equipment menus' requests (EquipmentMenuLogic, EquipMenuItemLogic): api/equip wears, enhances, evolves and
-    // decomposes the player's equipment, from the tables equipment_new, equipUp_new and equipEvo_new. The requests
-    // share the path and are told apart by their parameters.
     public partial class Server
     {
         // the gold an enhancing exp point costs and a decomposed one gives back (EquipmentMenuLogic.MONEYFACTOR)

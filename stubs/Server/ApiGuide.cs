@@ -1,9 +1,10 @@
+// Stand-in for the REST API of the naming after the tutorial (SettingNameMenu); the guides' reports (api/guide) are in
+// Api.cs.
 using System.Linq;
 using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The naming after the tutorial (SettingNameMenu); the guides' reports (api/guide) are in Api.cs.
     public partial class Server
     {
         private void AddGuideHandlers()

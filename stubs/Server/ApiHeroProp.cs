@@ -1,3 +1,6 @@
+// Stand-in for the REST API of the hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero is api/heroShop,
+// ApiShop.cs) and the prop menu (PropUnlockMenuLogic: to battle, unlocking for a time through BuyPropConfirmMenu). A
+// price is an item and a count as the tables give them: item 10000 is gold, any other is taken from the player's items.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,9 +9,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The hero menu (HeroMenuLogic: upgrade, evolve, to battle; buying a hero is api/heroShop, ApiShop.cs) and the prop
-    // menu (PropUnlockMenuLogic: to battle, unlocking for a time through BuyPropConfirmMenu). A price is an item and a
-    // count as the tables give them: item 10000 is gold, any other is taken from the player's items.
     public partial class Server
     {
         // fragments to evolve a hero or pet of each star (HeroConfigData, PetConfigData.GetEvoFragment; no table holds

@@ -1,3 +1,5 @@
+// Stand-in for the REST API of the level select (LevelSelectMenuLogic, "GatesMenu"): entering a PVE level and the star
+// box of a map.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -5,7 +7,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The level select (LevelSelectMenuLogic, "GatesMenu"): entering a PVE level and the star box of a map.
     public partial class Server
     {
         private void AddLevelSelectHandlers()

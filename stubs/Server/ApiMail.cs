@@ -1,11 +1,11 @@
+// Stand-in for the mails' REST requests (MailMenu and its items): taking the attachments of one mail, or of every
+// friend's mail. The mails themselves come over TCP (Social.cs).
 using System.Collections.Generic;
 using System.Linq;
 using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The mails' REST requests (MailMenu and its items): taking the attachments of one mail, or of every friend's mail.
-    // The mails themselves come over TCP (Social.cs).
     public partial class Server
     {
         // the new player's welcome mail from the system (sender below 10000): 200 gold, 20 diamonds and a straw hat

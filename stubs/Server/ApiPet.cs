@@ -1,3 +1,5 @@
+// Stand-in for the pet menu's REST requests (PetMenuLogic): api/pet (upgrade, evolve, toBattle); a pet is bought in the
+// store (api/heroShop, ApiShop.cs).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -5,8 +7,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The pet menu's requests (PetMenuLogic): api/pet (upgrade, evolve, toBattle); a pet is bought in the store
-    // (api/heroShop, ApiShop.cs).
     public partial class Server
     {
         // api/pet: upgradePet / evolvePet / toBattlePet (action, petId); the pet must be the player's

@@ -1,3 +1,5 @@
+// Stand-in for the REST API of PVP: entering a PVP race (RMDEMO_Client) and the race server's calls (URRestServer),
+// which come without a player's token.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,8 +8,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // PVP: entering a PVP race (RMDEMO_Client) and the race server's calls (URRestServer), which come without a
-    // player's token.
     public partial class Server
     {
         private readonly HashSet<string> raceServerApi = new HashSet<string> { "RalbeTia/api/battleinfo", "RalbeTia/api/pvpcost" };

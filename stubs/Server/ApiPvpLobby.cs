@@ -1,3 +1,5 @@
+// Stand-in for the REST API of PVP from the lobby: the prepare menu's refreshes (PVPPrepareMenu) and the race's result,
+// reported by the race server (URRestServer) and fetched by each racer on api/rewardlog (RMDEMO_Client.onPVPResult).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +9,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // PVP from the lobby: the prepare menu's refreshes (PVPPrepareMenu) and the race's result, reported by the race
-    // server (URRestServer) and fetched by each racer on api/rewardlog (RMDEMO_Client.onPVPResult).
     public partial class Server
     {
         // the ladder points of a 4-racer room by the finishing place; a racer who did not finish loses 20

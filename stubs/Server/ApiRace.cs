@@ -1,3 +1,4 @@
+// Stand-in for the REST API of the end of a PVE race (ClientBattleManager): its result reported on api/gamelevel.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The end of a PVE race (ClientBattleManager): its result reported on api/gamelevel.
     public partial class Server
     {
         private void AddRaceHandlers()

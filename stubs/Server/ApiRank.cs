@@ -1,10 +1,10 @@
+// Stand-in for the player-info REST requests (PlayerInfomationLogic and its menus); the ranking lists and the player
+// details are in Api.cs, the friends and hearts over TCP (Social.cs).
 using System.Linq;
 using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The player-info requests (PlayerInfomationLogic and its menus); the ranking lists and the player details are
-    // in Api.cs, the friends and hearts over TCP (Social.cs).
     public partial class Server
     {
         // a rename after the first costs this many diamonds (RenameConfirmMenuLogic)

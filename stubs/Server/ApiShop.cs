@@ -1,3 +1,5 @@
+// Stand-in for the shops of the REST API: prices, what diamonds, gold and shop coins buy, the tails worn. Money is not
+// taken here: the goods sold for money go through billing (center "sdk"), which answers unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,8 +8,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The shops of the REST API: prices, what diamonds, gold and shop coins buy, the tails worn. Money is not taken
-    // here: the goods sold for money go through billing (center "sdk"), which answers unpaid.
     public partial class Server
     {
         // the goods sold for money (ShopMenuLogic, "Diamond<count>"): price in yuan

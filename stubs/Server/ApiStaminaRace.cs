@@ -1,10 +1,10 @@
+// Stand-in for the REST API of the PVP races whose entry takes stamina, as their menus show and ask for it: the prop
+// battle (type 5, FightingMenu) and the black-man race (type 6, the UltimateGame menu's matching,
+// BlackManMatchingMenu); refused without. Their results are api/pvpresult's (ApiPvpLobby.cs).
 using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The PVP races whose entry takes stamina, as their menus show and ask for it: the prop battle (type 5, FightingMenu)
-    // and the black-man race (type 6, the UltimateGame menu's matching, BlackManMatchingMenu); refused without. Their
-    // results are api/pvpresult's (ApiPvpLobby.cs).
     public partial class Server
     {
         private void AddStaminaRaceHandlers()

@@ -1,3 +1,7 @@
+// Stand-in for the REST API of the tasks (TaskMenu: TaskMenuLogic2 and its rows TaskMenuItemLogic; the task managers of
+// RMDEMO_Manager): the claims of finished daily and growth tasks and the season (black) task of UserData.rankTask,
+// whose reward is the loot of its table row. The progress reports (api/dailytask, api/growthtask, api/activetask with
+// the changed statuses) are TaskReport in Api.cs.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -5,10 +9,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The tasks (TaskMenu: TaskMenuLogic2 and its rows TaskMenuItemLogic; the task managers of RMDEMO_Manager): the
-    // claims of finished daily and growth tasks and the season (black) task of UserData.rankTask, whose reward is the
-    // loot of its table row. The progress reports (api/dailytask, api/growthtask, api/activetask with the changed
-    // statuses) are TaskReport in Api.cs.
     public partial class Server
     {
         private void AddTaskHandlers()

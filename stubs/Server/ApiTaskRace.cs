@@ -1,3 +1,5 @@
+// Stand-in for the REST API of the mist challenge (ChampionTaskMenuLogic, "InviteMenu"; its race reported by
+// ClientBattleManager): api/mistgame opens a stage, enters its race and takes the race's report.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +9,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The mist challenge (ChampionTaskMenuLogic, "InviteMenu"; its race reported by ClientBattleManager): api/mistgame
-    // opens a stage, enters its race and takes the race's report.
     public partial class Server
     {
         // the stamina a mist race takes (the client asks for 10 at least)

@@ -1,10 +1,10 @@
+// Stand-in for the REST API of the black-man mode's tutorial matches (Teach_0_1..3,
+// ClientBattleManager.ReportTeachLevel): their result reported on api/gamelevel.
 using System.Collections.Generic;
 using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The black-man mode's tutorial matches (Teach_0_1..3, ClientBattleManager.ReportTeachLevel): their result
-    // reported on api/gamelevel.
     public partial class Server
     {
         private void AddTeachHandlers()

@@ -1,3 +1,5 @@
+// Stand-in for the REST API of the ultimate (black-man) game's menu (UltimateGameLogic): its open times. Its rank rows
+// are the ranking group (api/pvprankgroup/simple, Api.cs), its black task's reward api/ranktask (ApiTask.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,8 +7,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The ultimate (black-man) game's menu (UltimateGameLogic): its open times. Its rank rows are the ranking group
-    // (api/pvprankgroup/simple, Api.cs), its black task's reward api/ranktask (ApiTask.cs).
     public partial class Server
     {
         // the black-man races open every day at these Beijing hours (start, end, start, end)

@@ -1,3 +1,10 @@
+// Stand-in for the lobby (uLobby's server side, which the game does not hold), on a loopback TCP port of its own,
+// reached by the uLobby stand-in (Lobby.ConnectAsClient / ConnectAsServer). Clients log in with "<id>|<token>" (the
+// game's session token) and join a room of their race type (LobbyClient.joinRoom); race servers register
+// (ServerRegistry.AddServer, the level name as the server's name). A room is full at RoomSize racers; when it is not
+// full two seconds after its first player joined, AI racers fill it. Then a registered server with a free slot prepares
+// the match (SparkServer.PrepareMatch) and, once it answers OnServerReady(1), the players get StartMatch(host, port,
+// level).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,17 +16,10 @@ using uLobbyClient;
 
 namespace GameServer
 {
-    // The lobby (uLobby's server side, which the game does not hold), on a loopback TCP port of its own, reached by the
-    // uLobby stand-in (Lobby.ConnectAsClient / ConnectAsServer). Clients log in with "<id>|<token>" (the game's session
-    // token) and join a room of their race type (LobbyClient.joinRoom); race servers register (ServerRegistry.AddServer,
-    // the level name as the server's name). A room is full at RoomSize racers; when it is not full LobbyWait after its
-    // first player joined, AI racers fill it. Then a registered server with a free slot prepares the match
-    // (SparkServer.PrepareMatch) and, once it answers OnServerReady(1), the players get StartMatch(host, port, level).
     public partial class Server
     {
         public const int RoomSize = 4;
         public int LobbyPort { get; private set; }
-        public TimeSpan LobbyWait = TimeSpan.FromSeconds(2);
 
         private class LobbyPeer
         {
@@ -42,7 +42,7 @@ namespace GameServer
             public readonly List<AccountWaitInfo> Racers = new List<AccountWaitInfo>();
             public LobbyPeer RaceServer;
             public bool Started;
-            // fills the room with AI racers after LobbyWait
+            // fills the room with AI racers two seconds after its first player joined
             public Timer Wait;
         }
 
@@ -200,7 +200,7 @@ namespace GameServer
                             Console.WriteLine("[lobby] start: " + e.Message);
                         }
                     }
-                }, null, LobbyWait, Timeout.InfiniteTimeSpan);
+                }, null, TimeSpan.FromSeconds(2), Timeout.InfiniteTimeSpan);
             }
             peer.Room = room;
             room.Humans.Add(peer);

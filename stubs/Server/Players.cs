@@ -1,3 +1,5 @@
+// Stand-in for the game server's player store: the config tables, one record per player (made at the first sign-in,
+// kept in memory), and the items, rewards and prices given to or taken from it.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,10 +1,11 @@
+// Stand-in for the game's servers, as a program: dotnet run --project stubs/Server -- +HTTPPORT:8080 +TCPPORT:8081
+// +LOBBYPORT:45000 [+DATA:<folder>] (the settings in the game's own +NAME:value style; those ports are the defaults,
+// +DATA defaults to the Config tables beside the program). Prints the center URL and runs until it is killed or its
+// input ends.
 using System;
 
 namespace GameServer
 {
-    // The server stand-in as a program: dotnet run --project stubs/Server -- +HTTPPORT:8080 +TCPPORT:8081 +LOBBYPORT:45000
-    // [+DATA:<folder>] (the settings in the game's own +NAME:value style; those ports are the defaults, +DATA defaults to the Config
-    // tables beside the program). Prints the center URL and runs until it is killed or its input ends.
     public static class Program
     {
         public static int Main(string[] args)

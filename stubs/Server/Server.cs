@@ -1,3 +1,13 @@
+// Stand-in for the game's servers, on this machine only (127.0.0.1):
+// - the center (URRestClient.CenterAPI, http://127.0.0.1:<port>/URCenterServer/): "auth" signs a passport in and
+//   answers the session token and the addresses of the other servers; "sdk" is billing, which answers unpaid;
+// - the game's REST API (URRestClient, http://127.0.0.1:<port>/RalbeTia/api/...): the requests of the way from
+//   sign-in to the main menu (Api.cs); each needs the session token in the "token" header (URRestRequest), else
+//   401;
+// - the TCP social server (URTCPClient): friends, mails, the pushes (Social.cs).
+// One player record per passport, kept in memory and made at the first sign-in from the config tables (Players.cs).
+// Answers are JSON with the member names of the client's models (RestSharp matches them by name).
+// Start it in-process with Server.Start, or as a program (Program.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -13,16 +23,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // Stand-in for the game's servers, on this machine only (127.0.0.1):
-    // - the center (URRestClient.CenterAPI, http://127.0.0.1:<port>/URCenterServer/): "auth" signs a passport in and
-    //   answers the session token and the addresses of the other servers; "sdk" is billing, which answers unpaid;
-    // - the game's REST API (URRestClient, http://127.0.0.1:<port>/RalbeTia/api/...): the requests of the way from
-    //   sign-in to the main menu (Api.cs); each needs the session token in the "token" header (URRestRequest), else
-    //   401;
-    // - the TCP social server (URTCPClient): friends, mails, the pushes (Social.cs).
-    // One player record per passport, kept in memory and made at the first sign-in from the config tables (Players.cs).
-    // Answers are JSON with the member names of the client's models (RestSharp matches them by name).
-    // Start it in-process with Server.Start, or as a program (Program.cs).
     public partial class Server
     {
         public string CenterUrl { get; private set; }

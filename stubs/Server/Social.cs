@@ -1,3 +1,6 @@
+// Stand-in for the TCP social server (URTCPClient). A frame, both ways: 0x20, cmd, body length (ushort, little-endian),
+// rpcId, body (protobuf, numbered by the game's Serializer). An answer carries the request's cmd and rpcId; a push has
+// rpcId 0. The heartbeat (7) and the logs (200, 201) get no answer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,9 +12,6 @@ using RalbeTia.Models;
 
 namespace GameServer
 {
-    // The TCP social server (URTCPClient). A frame, both ways: 0x20, cmd, body length (ushort, little-endian), rpcId,
-    // body (protobuf, numbered by the game's Serializer). An answer carries the request's cmd and rpcId; a push has
-    // rpcId 0. The heartbeat (7) and the logs (200, 201) get no answer.
     public partial class Server
     {
         private const byte CMD_LOGIN = 1;
