@@ -38,8 +38,13 @@ public class UIManager : SparkSingleton<UIManager>
     }
 
     // The root of the menu's copy; a prefab may carry no MenuBase (GuideDialogMenu2), then it is only placed.
+    // No name, no menu (LoadMainMenuUI with no menu to go back to).
     public GameObject popMenu(string name, bool topContainer = true)
     {
+        if (name == null)
+        {
+            return null;
+        }
         GameObject prefab = Resources.Load<GameObject>(MENU_PATH + name);
         if (prefab == null)
         {
