@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using RalbeTia.Models;
 using UnityEngine;
@@ -50,16 +48,6 @@ namespace Tests
             Assert.True(Until(() => Menu<RegisterLoginMenu>() != null && Menu<RegisterLoginMenu>().input.value != ""));
             Menu<RegisterLoginMenu>().input.value = passport;
             Click("loginBtn");
-        }
-
-        // a loopback port nothing listens on yet
-        public static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         // the signed-in player's record on the server

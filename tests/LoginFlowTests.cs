@@ -146,7 +146,7 @@ namespace Tests
         {
             try
             {
-                Lobby.Boot("http://127.0.0.1:" + Lobby.FreePort() + "/URCenterServer/", 8081);
+                Lobby.Boot("http://127.0.0.1:" + GameServer.Server.FreePort() + "/URCenterServer/", 8081);
                 Lobby.SignIn("nobody");
 
                 Assert.True(Lobby.Until(() => Lobby.CommonMenu(text => text == Retry) != null));

@@ -14,7 +14,7 @@ namespace Tests
             using (var lobby = new Lobby())
             {
                 uLink.Network.config.handshakeRetriesMaxCount = 1;
-                RMDEMO_Client.Instance.ConnectServer(new IPEndPoint(IPAddress.Loopback, Lobby.FreePort()), string.Empty, "hero", 1u);
+                RMDEMO_Client.Instance.ConnectServer(new IPEndPoint(IPAddress.Loopback, GameServer.Server.FreePort()), string.Empty, "hero", 1u);
                 Assert.True(Lobby.Until(() => Lobby.CommonMenu(t => t == "无法连接上赛道") != null, 1500));
             }
         }

@@ -93,7 +93,8 @@ namespace GameServer
             lobbyListener.Stop();
         }
 
-        private static int FreePort()
+        // a loopback port nothing listens on yet
+        public static int FreePort()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
