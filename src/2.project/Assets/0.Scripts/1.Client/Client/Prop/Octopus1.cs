@@ -72,7 +72,7 @@ public class Octopus1 : SparkBehaviour, INetworkInstantiatedCallback
 
         if (SparkNetwork.isServer && hero is AI)
         {
-            if (owner.IsFriend(hero))
+            if (owner != null && owner.IsFriend(hero))
                 return;
             hittedHeros.Add(hero);
             OctopusHit();
@@ -128,6 +128,8 @@ public class Octopus1 : SparkBehaviour, INetworkInstantiatedCallback
 
     protected virtual void SetOctopusEffect(Hero hero)
     {
+        float baseDuration = speedDown.duration;
+        float baseStaAttack = StaAttackValue;
         AdjustValueByOwnerBuff(hero);
         float speedDownDuration = hero.heroAttr.GetPropDefenceByAddtion(speedDown.duration, PropType.Octopus);
         float speedRation = speedDown.ration;
@@ -141,10 +143,14 @@ public class Octopus1 : SparkBehaviour, INetworkInstantiatedCallback
         }
         AttackSt attack = new AttackSt(StaAttackValue, 1, owner);
         hero.setPropEffect("OctopusEffect1", attack, speedDownDuration, speedRation);
+        speedDown.duration = baseDuration;
+        StaAttackValue = baseStaAttack;
     }
 
     protected virtual void AdjustValueByOwnerBuff(Hero hitHero)
     {
+        if (owner == null)
+            return;
         Buff110 buff = owner.GetComponent<Buff110>();
         if (buff == null)
             return;
