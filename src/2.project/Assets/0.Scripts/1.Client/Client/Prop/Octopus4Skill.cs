@@ -62,5 +62,6 @@ public class Octopus4Skill : SparkBehaviour
                 effect.DestroyMe();
             }
         }
+        hittedHeros.Clear();
     }
 }
