@@ -100,6 +100,7 @@ public class MiskResautOpenBox : URMenuBase,IWaitEvent
         switch (btn.name)
         {
             case "mask":
+                nextMenu();
                 break;
         }
     }
