@@ -151,6 +151,8 @@ public class KillerInfomation : SparkBehaviour
             if (KillInfos.Count == 0)
             {
                 yield return new WaitForSeconds(1.0f);
+                if (KillInfos.Count != 0)
+                    continue;
                 DisFightInfo.canOut = true;
                 DisFightInfo.JustOut();
                 isDisOver = true; 
