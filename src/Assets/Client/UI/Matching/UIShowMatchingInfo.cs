@@ -68,6 +68,7 @@ public class UIShowMatchingInfo : SparkBehaviour
 
     public void SetIndex(int index)
     {
+        userIndex = cachedGameObject.FindChild("userIndex").GetComponent<UILabel>();
         userIndex.text = index.ToString();
     }
 
