@@ -82,6 +82,6 @@ public class PortraitScrollView : SparkBehaviour {
 
 
     public void hideLock(int index) {
-        grid.GetChild(index).Find("Lock").gameObject.SetActive(false);
+        GridMB.GetChild(index).Find("Lock").gameObject.SetActive(false);
     }
 }
