@@ -30,7 +30,7 @@ public class GrowthTaskType208 : DailyTaskBase
 
         int curLevel = UserData.Instance.pvpPoint / 500;
         int newLevel = resultData.point / 500;
-        if (newLevel > curLevel)
+        if (newLevel > curLevel && newLevel > status.val)
         {
             status.val = newLevel;
             isValueChanged = true;
