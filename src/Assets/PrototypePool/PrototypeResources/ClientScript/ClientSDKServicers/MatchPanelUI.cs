@@ -40,5 +40,8 @@ public abstract class MatchPanelUI : MenuBase
     protected void stopCountDown()
     {
         StopAllCoroutines();
+        RaceStartCountDown countdown = GetComponentInChildren<RaceStartCountDown>();
+        if (countdown != null)
+            countdown.StopAllCoroutines();
     }
 }
