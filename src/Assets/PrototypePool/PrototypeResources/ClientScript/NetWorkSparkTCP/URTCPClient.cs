@@ -247,9 +247,12 @@ public class URTCPClient : SparkTCPClient
             }
 
             var max = UserData.Instance.rankPlayed * 100 / 5;
-            var progress = tokens * 100 / max;
+            if (max > 0)
+            {
+                var progress = tokens * 100 / max;
 
-            PlayerPrefsManager.Instance.SetInt(PlayerPrefsManager.Instance.DicSaveKey[PlayerPrefsManager.SaveKey.DailyTokenGot], progress);
+                PlayerPrefsManager.Instance.SetInt(PlayerPrefsManager.Instance.DicSaveKey[PlayerPrefsManager.SaveKey.DailyTokenGot], progress);
+            }
             UserData.Instance.rankPlayed = 0;
         }
         
@@ -297,6 +300,7 @@ public class URTCPClient : SparkTCPClient
             {
                 time = ClientTime.Now.toUnixtimestamp()
             };
+            UserData.Instance.friendList.list.Add(lastest);
         }
         lastest.data = fd;
         lastest.friend = fd.id;
@@ -493,7 +497,7 @@ public class URTCPClient : SparkTCPClient
     {
         if (task.rpc_id == 0)
         {
-            task.rpc_id = (sbyte)Math.Abs(Interlocked.Increment(ref this.rpcInc) % 128);
+            task.rpc_id = (sbyte)(Math.Abs(Interlocked.Increment(ref this.rpcInc) % 127) + 1);
         }
 
         yield return StartCoroutine(checkConnection());
@@ -653,7 +657,10 @@ public class URTCPClient : SparkTCPClient
             }
             else
             {
-
+                if (CurrentState == State.Connected && !isAuthed)
+                {
+                    onConnectionEstablished();
+                }
             }
         }));
 
