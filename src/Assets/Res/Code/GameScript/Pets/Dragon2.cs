@@ -112,6 +112,7 @@ public class Dragon2 : Dragon1
         {
             if (owner.Climbing || owner.IsOnGround)
             {
+                CancelInvoke("SkillFinish");
                 SkillFinish();
                 checkClimb = false;
             }
