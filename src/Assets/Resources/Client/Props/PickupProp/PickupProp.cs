@@ -116,6 +116,7 @@ public class PickupProp : SparkBehaviour,IHideable {
 
         if (!colliderHeros.ContainsKey(hero) || colliderHeros[hero] < MAX_PICKUP_TIMES)
         {
+            PropBaseId propBaseId = this.propBaseId;
             var avaliablePropIds = hero.heroAttr.GetAvilablePropBaseId();
             int getPropId = (int)PropBaseId.BUTT;
 
