@@ -895,14 +895,8 @@ public class RMDEMO_Client : SparkClient
                         SparkNotificationExtension.PostEvent(this, EVENT_PVP_BLACKMAN, EVENT_PVP_BLACKMAN, bReward);
                         StartCoroutine(DelayPopBlackManFinishMenu(bReward));
 
-                        foreach (var item in bReward.matchDatas)
+                        foreach (var item in new[] { myResult })
                         {
-                            BagItem diamond = item.Rewards.FirstOrDefault(d => d.id == 10001);
-                            if (diamond != null)
-                            {
-                                UserData.Instance.diamond += diamond.quantity;
-                            }
-
                             BagItem energy = item.Rewards.FirstOrDefault(d => d.id == 10005);
                             if (energy != null)
                                 UserData.Instance.energy += energy.quantity;
