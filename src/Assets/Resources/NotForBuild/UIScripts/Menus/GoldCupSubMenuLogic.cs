@@ -247,7 +247,7 @@ public class GoldCupSubMenuLogic : URMenuBase {
     private void enterGame()
     {
         PVPPrepareMenu.selectedPVPType = selectedPVPType;
-        if (UserData.Instance.hp < 1)
+        if (UserData.Instance.hp < 0)
         {
             SparkSingleton<UIManager>.Instance.FloatBar("体力不足");
             return;
