@@ -91,7 +91,7 @@ public class FightingMenuLoigc : URMenuBase {
 		switch(btn.name)
 		{
 		case "btnFighting":
-			if(UserData.Instance.hp < 10)
+			if(!isEntering && UserData.Instance.hp < 10)
 			{
 				SparkSingleton<UIManager>.Instance.FloatBar("体力不足");
 				return;
