@@ -60,7 +60,7 @@ public class Buff75 : BattleBuffBase
 			}
 			else
 			{
-				SpeedDownSt speedDown = new SpeedDownSt(0,0);
+				SpeedDownSt speedDown = attackEffect.SpeedDown;
 				uLink.BitStream stream = new uLink.BitStream(true);
 				stream.Write(missileTarget.networkView.viewID);
 				stream.Write(owner.networkView.viewID);
