@@ -1,10 +1,12 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class Buff89 : BattleBuffBase {
 
 	private Hero owner;
 	private float addPer;
 	private Hero effectOwner;
+	private Queue<Hero> pendingOwners = new Queue<Hero>();
 	private GameObject effect;
 	
 	public override void addToHero(Hero hero)
@@ -32,6 +34,7 @@ public class Buff89 : BattleBuffBase {
 		{
 			effectOwner = data.owner;
 			effectOwner.changeMaxSpeed(1 - addPer);
+			pendingOwners.Enqueue(effectOwner);
 			if(effectOwner.effectManger != null)
 			    effectOwner.effectManger.PlaySpeedDown();
 			if(effectOwner.animationBroadcaster != null)
@@ -42,6 +45,7 @@ public class Buff89 : BattleBuffBase {
 	
 	void CancelSpeedDown()
 	{
+		effectOwner = pendingOwners.Dequeue();
 		effectOwner.restoreMaxSpeed(1 - addPer);
 		if(effectOwner.effectManger != null)
 		    effectOwner.effectManger.StopSpeedDown();
