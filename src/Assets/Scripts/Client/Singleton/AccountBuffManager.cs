@@ -18,7 +18,7 @@ public class AccountBuffManager : SparkSingleton<AccountBuffManager>
     public List<AddtionBuffData> GetNextStageBuff(int level)
     {
         int nextStageLevel = this.GetNextStageLevel(level);
-        return this.GetStageBuff(level, nextStageLevel);
+        return this.StageBuffData.ContainsKey(nextStageLevel) ? this.GetStageBuff(level, nextStageLevel) : new List<AddtionBuffData>();
     }
 
     private List<AddtionBuffData> GetStageBuff(int level, int stageLevel)
