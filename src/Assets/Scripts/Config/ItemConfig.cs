@@ -155,9 +155,10 @@ namespace RalbeTia.GameConfig
         public List<int> allEquipId()
         {
             List<int> result = new List<int>();
-            for (int i = 0; i < instance.Count; i += 3)
+            foreach (OneItem item in instance.Values)
             {
-                result.Add(GetItemDetail(i));
+                if (item.type == (int)ItemType.Equit)
+                    result.Add(item.detail);
             }
 
             return result;
