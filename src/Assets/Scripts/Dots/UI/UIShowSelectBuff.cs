@@ -76,6 +76,7 @@ public class UIShowSelectBuff : SparkBehaviour
     {
         selectBuff.Clear();
         startProp.id = -1;
+        startProp.isBag = false;
         onBuffClick = null;
         onPropClick = null;
     }
@@ -95,6 +96,7 @@ public class UIShowSelectBuff : SparkBehaviour
         }
         selectBuff.Clear();
         startProp.id = -1;
+        startProp.isBag = false;
     }
     //取消选中buff
     void OnBuffClick(GameObject btn)
@@ -125,6 +127,7 @@ public class UIShowSelectBuff : SparkBehaviour
             int id = startProp.id;
             bool isBag = startProp.isBag;
             startProp.id = -1;
+            startProp.isBag = false;
             ShowSelectProp();
             if (onPropClick != null)
             {
@@ -284,7 +287,7 @@ public class UIShowSelectBuff : SparkBehaviour
         }
         
         startProp.id = id;
-        startProp.isBag = isBag;
+        startProp.isBag = isBag && id != -1;
         ShowSelectProp();
     }
 }
