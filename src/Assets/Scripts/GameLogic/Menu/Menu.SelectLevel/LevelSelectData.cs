@@ -21,7 +21,7 @@ public class LevelSelectData : MonoBehaviour
     {
         get
         {
-            if (instance == null)
+            if (ReferenceEquals(instance, null))
             {
                 instance = new LevelSelectData();
                 return instance;
