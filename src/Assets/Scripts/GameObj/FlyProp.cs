@@ -38,7 +38,7 @@ public class FlyProp : SparkBehaviour
     void OnTriggerEnter2D(Collider2D other)
     {
         Hero hero = other.GetComponent<Hero>();
-        if (hero == o)
+        if (hero != null && hero == o)
         {
             StartCoroutine(DestroyMySelf());
         }
