@@ -44,6 +44,7 @@ public class EquipPreviewMenuLogic : URMenuBase
             Destroy(_attrs[i]);
         }
         _attrs.Clear();
+        _itemList.Clear();
         for (int i = equipDataList.Count - 1; i >= 0; i--)
         {
             EquipMenuItemLogic itemLogic = null;
