@@ -1313,11 +1313,11 @@ public class Hero : SparkBehaviour
                 yield return new WaitForSeconds(DelayTime);
                 if (ClientBattleManager.Instance.IsPVE)
                 {
-                    owner.sheeped(duration, hitEffect, ration, staAttackValue, owner);
+                    owner.sheeped(duration, hitEffect, ration, staAttackValue, this);
                 }
                 else
                 {
-                    SparkNetworkView.clientCallRPC(owner.networkView, "castSheeped", duration, hitEffect, ration, staAttackValue, owner.networkView.viewID);
+                    SparkNetworkView.clientCallRPC(owner.networkView, "castSheeped", duration, hitEffect, ration, staAttackValue, networkView.viewID);
                 }
                 RMDEMO_Client.Instance.destroyNetworkGO(lighting);
             }
