@@ -12,13 +12,13 @@ public class UIShowShadow : SparkBehaviour
     private Transform shadowParent;
     private float[] shadowAlpha = new float[] { .6f , .4f, .2f};
     
-    private Queue<ShowShadow> shadows = new Queue<ShowShadow>();
+    private Queue<Transform> shadows = new Queue<Transform>();
 
     public void AdjustPos(Vector3 offset)
     {
         foreach (var item in shadows)
         {
-            item.cachedTransform.localPosition += offset;
+            item.localPosition += offset;
         }
     }
 
@@ -40,6 +40,7 @@ public class UIShowShadow : SparkBehaviour
             shadowClone.transform.SetParent(shadowParent);
             shadowClone.GetComponentInChildren<Animator>().enabled = false;
             SetSpriteAlpha(shadowClone, shadowAlpha[i]);
+            shadows.Enqueue(shadowClone.transform);
             yield return null;
         }
     }
