@@ -371,7 +371,7 @@ public class UltimateGameLogic : URMenuBase
             //开启状态
             UltimateGameStartGameLayer.SetActive(true);
             UltimateGameCountDownLayer.SetActive(false);
-            StartCoroutine(OpenCountDown(UltimateGameTxtTime, new DateTime(time.Year, time.Month, time.Day, _ultimateOpenTime[0].Hour, 0, 0), new DateTime(time.Year, time.Month, time.Day, _ultimateOpenTime[1].Hour, 0, 0), true));
+            StartCoroutine(OpenCountDown(UltimateGameTxtTime, _ultimateOpenTime[0], _ultimateOpenTime[1], true));
 
             UltimateGameBtnStart.gameObject.BeColours();
             UltimateGameTip.SetActive(false);
