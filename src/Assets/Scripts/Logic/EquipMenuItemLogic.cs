@@ -768,6 +768,7 @@ public class EquipMenuItemLogic : MonoBehaviour
                             else
                             {
                                 //穿戴
+                                ClearPreviousOwnerSlot();
                                 switch (_oneEquipConfig.part)
                                 {
                                     case 0:
@@ -865,6 +866,37 @@ public class EquipMenuItemLogic : MonoBehaviour
                 Btn0.gameObject.SetActive(false);
                 Btn1.gameObject.SetActive(false);
             }
+        }
+    }
+
+    private void ClearPreviousOwnerSlot()
+    {
+        if (EquipData.hero == 0 || EquipData.hero == (uint)_heroData.configID)
+        {
+            return;
+        }
+
+        HeroData prevHero = UserData.Instance.Heroes.Find(h => (uint)h.configID == EquipData.hero);
+        if (prevHero == null)
+        {
+            return;
+        }
+
+        int id = (int)EquipData.id;
+        switch (_oneEquipConfig.part)
+        {
+            case 0:
+                if (prevHero.equip0 == id) prevHero.equip0 = -1;
+                break;
+            case 1:
+                if (prevHero.equip1 == id) prevHero.equip1 = -1;
+                break;
+            case 2:
+                if (prevHero.equip2 == id) prevHero.equip2 = -1;
+                break;
+            case 3:
+                if (prevHero.equip3 == id) prevHero.equip3 = -1;
+                break;
         }
     }
 
