@@ -12,7 +12,7 @@ public class MonkeyEffect1 : DebuffEffect
     public override void init(params object[] ps)
     {
         base.init(ps);
-        float duration = ps.Length > 0 ? (float)ps[1] : 1;
+        float duration = ps.Length > 1 ? (float)ps[1] : 1;
         Invoke("DestroyMe", duration);
 
         target = GetComponent<Hero>();
