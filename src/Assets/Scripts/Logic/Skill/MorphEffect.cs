@@ -298,7 +298,10 @@ public class MorphEffect3 : MorphEffect1
         }
 
         yield return new WaitForSeconds(0.5f);
-        animationBroadcaster.SetAnimationBool(target.morphView.name, playerAnimator, "fallDown", false);
+        if (playerAnimator != null && target.morphView != null)
+        {
+            animationBroadcaster.SetAnimationBool(target.morphView.name, playerAnimator, "fallDown", false);
+        }
         pushed = false;
         target.HeroGetUp();
     }
