@@ -122,7 +122,7 @@ public class GameEndSettlementMenuLoigc : URMenuBase {
 
     IEnumerator DelayShowBox(int rank)
     {
-        if(Player.Instance.IsBlackMan || rank == -1 || PVPPrepareMenu.selectedPVPType != 6)
+        if(Player.Instance.IsBlackMan || rank == -1 || rank >= anis.Count || rank >= FlyGoldEffects.Length || PVPPrepareMenu.selectedPVPType != 6)
         {
             yield break;
         }
@@ -339,7 +339,7 @@ public class GameEndSettlementMenuLoigc : URMenuBase {
     {
         //简单模式获得星星数
         GameObject PVE_SimpleModeStar = this.cachedTransform.FindChild ("PVESimpleMode_Star").gameObject;
-        PVE_SimpleModeStar.SetActive(false);
+        PVE_SimpleModeStar.SetActive(true);
         int starCount = _pveSimpleInfo.easyStar;
         GameObject wings = cachedGameObject.FindChild("wing");
         wings.SetActive(true);
