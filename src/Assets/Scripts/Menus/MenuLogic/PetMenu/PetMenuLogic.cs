@@ -540,12 +540,12 @@ public class PetMenuLogic : URMenuBase
                     {
                         OnBtnEvoClicked();
                     }
-                    else if (userPet.configId != 550 && userPet.configId != 560)
+                    else if (_currentSelectedPetCfg != 550 && _currentSelectedPetCfg != 560)
                     {
                         superMarketMenuLogic menu = SparkSingleton<UIManager>.Instance.popMenu<superMarketMenuLogic>("ShopMenu20", true);
                         menu.SetInitTab(4);
                     }
-                    else if (userPet.configId == 560)
+                    else if (_currentSelectedPetCfg == 560)
                     {
                         superMarketMenuLogic menu = SparkSingleton<UIManager>.Instance.popMenu<superMarketMenuLogic>("ShopMenu20", true);
                         menu.SetInitTab(7);
@@ -1069,7 +1069,7 @@ public class PetMenuLogic : URMenuBase
         int num3 = timeLeft / 60;
         if (num3 > 0)
         {
-            if (num2 > 0)
+            if (str.Length > 0)
             {
                 str = str + num3 + "分";
                 return str;
@@ -1080,7 +1080,7 @@ public class PetMenuLogic : URMenuBase
         int num4 = timeLeft;
         if (num4 > 0)
         {
-            if (num3 > 0)
+            if (str.Length > 0)
             {
                 str = str + num4 + "秒";
                 return str;
@@ -1088,7 +1088,7 @@ public class PetMenuLogic : URMenuBase
             str = "剩余" + num4 + "秒";
             return str;
         }
-        return string.Empty;
+        return str;
     }
 
     private int CalcPetAtk(PetData petData)
