@@ -212,10 +212,11 @@ public class superMarketMenuLogic :URMenuBase{
             case "TrailShop":
                 menuState = 1;
                 UpdateTabStatus(TABTRAIL);
-                if (Grids[2].transform.childCount == 0)
+                foreach (var t in Grids[3].transform.parent.GetComponentsInChildren<UIShowTailItem>(true))
                 {
-                    InitTrail();
+                    Destroy(t.gameObject);
                 }
+                InitTrail();
                 break;
 			case "HeroShop":
 				UpdateTabStatus(TABHERO);
