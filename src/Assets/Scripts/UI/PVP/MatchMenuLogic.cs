@@ -190,7 +190,8 @@ public class MatchMenuLogic : URMenuBase
 
     internal void UpdatePlayerImg(AccountWaitInfo[] infos)
     {
-        Destroy(BackButton.gameObject);
+        if (BackButton != null)
+            Destroy(BackButton.gameObject);
         SparkSingleton<UIManager>.Instance.unpopAllExcept("MatchMenu");
         StartCoroutine(showPlayer(infos));
 
