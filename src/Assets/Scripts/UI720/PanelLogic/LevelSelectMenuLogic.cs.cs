@@ -827,7 +827,7 @@ public class LevelSelectMenuLogic : URMenuBase
             if (!isStartChangeMap)
                 OnChangeMapTargetLevel();
         }
-        else if (levelSelectData.targetMapIndex > 0)
+        else if (_direction == 1 && levelSelectData.targetMapIndex > 0)
         {
             levelSelectData.targetMapIndex--;
             if (!isStartChangeMap)
