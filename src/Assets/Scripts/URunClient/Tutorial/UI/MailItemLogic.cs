@@ -174,6 +174,10 @@ public class MailItemLogic : MonoBehaviour
             {
                 FriendRelation friendData = UserDataExt.GetFriendRelation((uint)_mailId);
                 SparkLog.Log("[UIShowMailItemBeFriend],Agree friend,result:" + result);
+                if (!suc || friendData == null)
+                {
+                    return;
+                }
                 friendData.relation = 1;
                 friendData.data = result;
 
