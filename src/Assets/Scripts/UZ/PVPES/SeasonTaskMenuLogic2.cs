@@ -190,6 +190,11 @@ public class SeasonTaskMenuLogic2 : URMenuBase
         int curAllPrice = int.Parse(TxtGoldCost.text);
         if (!isSelect)
         {
+            if (_currentSelectBuffItems.Count >= 4)
+            {
+                return;
+            }
+
             int val = curAllPrice + itemPrice;
 
             if (val > UserData.Instance.gold)
