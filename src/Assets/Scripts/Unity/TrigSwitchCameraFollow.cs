@@ -28,7 +28,7 @@ public class TrigSwitchCameraFollow : MonoBehaviour
         {
             ProCamera2D cam = ProCamera2D.Instance;
             cam.RemoveCameraTarget(this.target, smoothness);
-            cam.AddCameraTarget(this.oriTarget, smoothness, 1f, 0f, new Vector2());
+            cam.AddCameraTarget(this.oriTarget, 1f, 1f, smoothness, new Vector2());
         }
     }
 }
