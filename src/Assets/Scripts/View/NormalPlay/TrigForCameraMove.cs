@@ -32,6 +32,7 @@ public class TrigForCameraMove : TrigFunBase
 		{
 			cinematics = ProCamera2D.Instance.gameObject.AddComponent<ProCamera2DCinematics>();
 		}
+		cinematics.CinematicTargets.Clear();
 		for(int i=0;i< addTargets.Count;i++)
 		{
 			if(addTargets[i].target ==null)
