@@ -139,10 +139,12 @@ public class SuperMarketItemLogic : MonoBehaviour {
             case (int)RftStoreConfig.PointType.POINT_MEDAL:
                 txtLabel.gameObject.SetActive(false);
                 gotoTrans.GetComponent<UILabel>().text = "徽章商店购买";
+                gotoTrans.gameObject.SetActive(true);
                 break;
             case (int)RftStoreConfig.PointType.POINT_BOUNTY:
                 txtLabel.gameObject.SetActive(false);
                 gotoTrans.GetComponent<UILabel>().text = "赏金商店购买";
+                gotoTrans.gameObject.SetActive(true);
                 break;
         }
 		ShowStars(0);
@@ -163,7 +165,7 @@ public class SuperMarketItemLogic : MonoBehaviour {
                 ShowStars(equipConfigData.star);
                 break;
         }
-        BtnBuy.gameObject.SetActive(!isOwned);
+        BtnBuy.gameObject.SetActive(!isOwned && _oneStoreItemConfig.costType != (int)RftStoreConfig.PointType.POINT_HERO_BADGE);
         TipOwned.SetActive(isOwned);
     }
 
