@@ -161,8 +161,8 @@ public class PlayerInfomationLogic : URMenuBase {
             gold = fd.pvpGoldTotal;
             diamond = fd.pvpDiamondTotal;
             int cfgId = fd.hero.configID;
-            int petId = fd.pet.configId;
-            int petStar = fd.pet.star;
+            int petId = fd.pet == null ? -1 : fd.pet.configId;
+            int petStar = fd.pet == null ? 0 : fd.pet.star;
             face = (int)fd.id;
 
             var matchCount =
@@ -576,7 +576,7 @@ public class PlayerInfomationLogic : URMenuBase {
     //添加好友
     public void BtnAddFriendClicked()
     {
-        StartCoroutine(URTCPClient.Instance.addFriend(_pvpGroupPlayerInfo.id, (bool suc, CommonResult result) =>
+        StartCoroutine(URTCPClient.Instance.addFriend(_pvpGroupPlayerInfo != null ? _pvpGroupPlayerInfo.id : _friendRelaton.data.id, (bool suc, CommonResult result) =>
         {
             if (suc)
             {
