@@ -84,7 +84,9 @@ public class HeroInit : SparkBehaviour
             //常规模式
             if (!ClientBattleManager.Instance.IsPVE)
             {
-                if (PVPPrepareMenu.selectedPVPType == 6)
+                if (PVPPrepareMenu.selectedPVPType == 6
+                    && cachedGameObject.GetComponent<EscapeBlackMan>() == null
+                    && cachedGameObject.GetComponent<EscapeRunner>() == null)
                 {
                     if (initData.battleInfo.isBlackMan)
                     {
