@@ -288,12 +288,12 @@ public class UIShowItemInfo : SparkBehaviour
 
 			if (tarPos.x < -540 + normalBarWidth / 2)
 			{
-				tarPos.x = -1080 + normalBarWidth / 2;
+				tarPos.x = -540 + normalBarWidth / 2;
 				tarPos.x += itemBg.width;
 			}
-			else if (tarPos.x > 1080 - normalBarWidth / 2)
+			else if (tarPos.x > 540 - normalBarWidth / 2)
 			{
-				tarPos.x = 1080 - normalBarWidth / 2;
+				tarPos.x = 540 - normalBarWidth / 2;
 				tarPos.x -= itemBg.width;
 			}
 			else if(isSideItemReset)
@@ -313,7 +313,7 @@ public class UIShowItemInfo : SparkBehaviour
             }
             else if (tarPos.y < -360 + normalBarHeight / 2)
             {
-                tarPos.y = 360 - normalBarHeight / 2;
+                tarPos.y = -360 + normalBarHeight / 2;
             }
 
             if (tarPos.x < -540 + normalBarWidth / 2)
