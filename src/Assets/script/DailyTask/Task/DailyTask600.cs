@@ -11,7 +11,7 @@ public class DailyTask600 : DailyTaskBase
     public void onPVPRankFinished(SparkEvent e)
     {
         var matchDataExtra = (MatchDataExtra)e.arg;
-        if( matchDataExtra.finishOrder <= 3 )
+        if( matchDataExtra.finishOrder < 3 )
         {
             this.increaseStatusValue();
             UserData.Instance.rankTask.val = this.status.val;
