@@ -7,6 +7,7 @@ public class DailyTask618 : DailyTaskBase
 	private float startX = 0f;
 	private float endX = 0f;
 	private bool gameFinish = false;
+	private bool petMounted = false;
 	
 	// Use this for initialization
 	void Start () {
@@ -29,6 +30,7 @@ public class DailyTask618 : DailyTaskBase
 		if (hero is Player) 
 		{
 			startX = hero.cachedTransform.position.x;
+			petMounted = true;
 		}
 	}
 
@@ -50,6 +52,7 @@ public class DailyTask618 : DailyTaskBase
 		if (hero is Player) 
 		{
 			endX = hero.cachedTransform.position.x;
+			petMounted = false;
 			status.val += (int)(endX - startX);
 			UserData.Instance.rankTask.val = this.status.val;
 		}
@@ -66,6 +69,10 @@ public class DailyTask618 : DailyTaskBase
 			return;
 		}
 		this.gameFinish = true;
+		if( !petMounted )
+		{
+			return;
+		}
 		endX = Player.Instance.cachedTransform.position.x;
 		status.val += (int)(endX - startX);
 		UserData.Instance.rankTask.val = this.status.val;
