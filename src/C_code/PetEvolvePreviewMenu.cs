@@ -130,6 +130,11 @@ public class PetEvolvePreviewMenu : URMenuBase {
     private void doPetEvo()
     {
         OnePetEvoData evoData = PetEvo.Instance.GetOnePetEvoData(CurrentPetId);
+        if (evoData == null)
+        {
+            URExtensions.PopCommonMenu(SparkSingleton<UIManager>.Instance, "已进化到顶级了", null);
+            return;
+        }
 
         PetData petDate = UserData.Instance.GetPetDataByCfgId(CurrentPetId);
 
