@@ -47,7 +47,7 @@ public class TaskTipPanelLogic : SparkBehaviour
         oldVal = (float)oldTask.val / (float)task.param;
         newVal = (float)newTask.val / (float)task.param;
         ProgressBar.value =oldVal;
-        StartCoroutine(SetNewDailyTaskValue(((float)oldVal / (float)newVal)>=1, newTask.val,task.param));
+        StartCoroutine(SetNewDailyTaskValue(newVal >= 1, newTask.val,task.param));
         ShowReawadInfo(task.loot);
     }
 
@@ -84,7 +84,7 @@ public class TaskTipPanelLogic : SparkBehaviour
         oldVal = (float)oldTask.val / (float)OldGrowthTask.param;
         newVal = (float)newTask.val / (float)newGrowthTask.param;
         ProgressBar.value = oldVal;
-        StartCoroutine(SetNewDailyTaskValue(((float)oldVal / (float)newVal) >= 1, newTask.val, newGrowthTask.param));
+        StartCoroutine(SetNewDailyTaskValue(newVal >= 1, newTask.val, newGrowthTask.param));
         ShowReawadInfo(OldGrowthTask.reward);
     }
 
