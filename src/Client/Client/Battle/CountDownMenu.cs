@@ -107,7 +107,7 @@ public class CountDownMenu : URMenuBase
     {
         anim.Play("empty");
         yield return new WaitForEndOfFrame();
-        int addtionTime= (int)Player.Instance.heroAttr.pickUpTimeAddValue * 1000;
+        int addtionTime= (int)(Player.Instance.heroAttr.pickUpTimeAddValue * 1000);
         timeLimit += (int)(time * 1000) + addtionTime;
         oldTime = timeLimit;
         addTime.parent.cachedTransform.position = WorldPosToUIPos(Player.Instance.cachedTransform.position + 1.2f * Vector3.up);
