@@ -188,7 +188,7 @@ public class LotteryBoxLogic : SparkBehaviour
     void ShowAndApply(LotteryRewardResult checkResult, LotteryBOX boxType, bool isFree)
     {
         if (checkResult.Rewards == null && checkResult.Equips == null) return;
-        checkResult.Rewards.RemoveAt(0);
+        if (checkResult.Rewards != null && checkResult.Rewards.Count > 0) checkResult.Rewards.RemoveAt(0);
         #region 播放动画
         OpenBoxLogic ob = UIManager.Instance.popMenu<OpenBoxLogic>("OpenBox");
         ob.toSelectLevel = false;
