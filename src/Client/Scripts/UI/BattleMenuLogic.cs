@@ -259,7 +259,7 @@ public class BattleMenuLogic : MenuBase
 			btnSkill.SetParent(RightHolder[2]);
 
 			btnJump.SetParent(LeftHolder[3]);
-			DragBtnArea[1].SetActive(false);
+			DragBtnArea[1].SetActive(true);
 
 			m_BlackSkill1.cachedTransform.SetParent(RightHolder[0]);
 			m_BlackSkill2.cachedTransform.SetParent(RightHolder[1]);
