@@ -154,10 +154,12 @@ public class UIshowLadderShop: SparkBehaviour
 			case 3:
 				priceValue.gameObject.SetActive(false);
 				wayGuideLabel.GetComponent<UILabel>().text = "徽章商店购买";
+				wayGuideLabel.gameObject.SetActive(true);
 				break;
 			case 4:
 				priceValue.gameObject.SetActive(false);
 				wayGuideLabel.GetComponent<UILabel>().text = "赏金商店购买";
+				wayGuideLabel.gameObject.SetActive(true);
 				break;
 		}
 
