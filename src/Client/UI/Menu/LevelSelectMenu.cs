@@ -77,7 +77,6 @@ public class LevelSelectMenu : URMenuBase
     private int _heroRecommend;
     private int tipsIndex;
 
-    [HideInInspector]
     public override int getMenuState(int param)
     {
         if (param == 0)
@@ -471,7 +470,7 @@ public class LevelSelectMenu : URMenuBase
         else if (currentMap < targetMapIndex) showIndex = 4;
         else showIndex = targetLevelIndex;
 
-        if (lastSelectLevel != -1)
+        if (lastSelectLevel != -1 && lastSelectLevel / 10 == currentMap)
             this.OnClickLevelItem(_levelDict[lastSelectLevel]);
         else
         {
