@@ -270,6 +270,7 @@ public class ServerBattleManager : SparkBehaviour
             Log4NetHelper.customError(string.Format("[ServerBattleManager,{0}] prepare Error: {1},{2}", id, ex.StackTrace, ex.Message));
             Lobby.RPC("OnServerReady", Lobby.lobby, LobbyId, (byte)2);
             recycleMe();
+            yield break;
         }
         if (error)
         {
@@ -1004,7 +1005,6 @@ public class ServerBattleManager : SparkBehaviour
                 }
                 var delayRunTime = RaceType == EscapeRanking && kvp.Value.bInfo.isBlackMan ? DelayTimeAfterLoad + RunnerDelayTime * 3 + BlackManDelayTime : DelayTimeAfterLoad + RunnerDelayTime * offsetPos;
                 networkView.RPC("startMatch", kvp.Key, NetworkTime.serverTime, offsetFromStartPoint, delayRunTime);
-                offsetFromStartPoint += OFFSET_EACH_PLAYER;
 
                 //send clr msg;
                 var msg = new ServerStartMatchMsg()
@@ -1014,6 +1014,7 @@ public class ServerBattleManager : SparkBehaviour
                     delayRunTime = delayRunTime,
                 };
                 SparkSingleton<ServerManager>.Instance.SendMsg((int)kvp.Value.id, URunMsgType.StartMatch, msg);
+                offsetFromStartPoint += OFFSET_EACH_PLAYER;
             }
 
 
