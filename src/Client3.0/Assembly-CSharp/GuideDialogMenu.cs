@@ -203,7 +203,10 @@ public class GuideDialogMenu : URMenuBase,IWaitEvent
             mFinger.localScale = new Vector3(-1, 1, 1);
         }
 
-        SetFIngerHole();
+        if (guidePos != null)
+        {
+            SetFIngerHole();
+        }
     }
     void SetFIngerHole()
     {
