@@ -89,7 +89,7 @@ public class UserAttrManager : SparkSingleton<UserAttrManager>
             }
             var starOffset = oneEquipConfig.star - 1;
             if (starOffset < 0) starOffset = 0;
-            attack = (hpBaseBuff * 2.83f + attackBaseBuff * 0.35f) * Mathf.Sqrt(1 + (starOffset) * 0.1f);
+            attack = (attackBaseBuff * 2.83f + hpBaseBuff * 0.35f) * Mathf.Sqrt(1 + (starOffset) * 0.1f);
             totalAttack += (int)attack;
         }
         return totalAttack;
