@@ -23,6 +23,7 @@ public class SelectStoneItem : SparkBehaviour
     {
         get
         {
+            if (string.IsNullOrEmpty(txtCount.text)) return 0;
             string temp = txtCount.text.Substring(1);
             return int.Parse(temp);
         }
@@ -94,7 +95,7 @@ public class SelectStoneItem : SparkBehaviour
         }
         else
         {
-            txtCount.text = soulCount == 0 ? string.Empty : soulCount.ToString();
+            txtCount.text = soulCount == 0 ? string.Empty : "x" + soulCount;
         }
         mItemID = itemID;
     }
