@@ -553,6 +553,8 @@ public class PVPPrepareMenu : URMenuBase
 
     void OnDestroy()
     {
+        UIShowSelectBuff.onBuffClick -= OnBuffCancel;
+        UIShowSelectBuff.onPropClick -= OnPropCancel;
         if (!isStartClicked)
         {
             rewardTokenNum = 0;
