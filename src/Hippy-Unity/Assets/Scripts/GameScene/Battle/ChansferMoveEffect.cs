@@ -30,6 +30,7 @@ public class ChansferMoveEffect : ChansferDoorEffect
     protected override void EndTransfer()
     {
         owner.cachedTransform.position = new Vector3(targetPos.x, targetPos.y, owner.cachedTransform.position.z);
+        owner.cachedRigidBody2D.velocity = Vector2.zero;
         owner.cachedRigidBody2D.gravityScale = owner.InitGravityScale;
         owner.CanStand = true;
     }
