@@ -46,6 +46,7 @@ public class EscapeBlackMan : SparkBehaviour
 
     //变身
     bool isTransformed = false;
+    bool isTransformStarted = false;
 
     //外部用到
     public int CoinGot = 0;
@@ -99,6 +100,12 @@ public class EscapeBlackMan : SparkBehaviour
     [RPC]
     public void TransToSuperMan()
     {
+        if (isTransformStarted)
+        {
+            return;
+        }
+        isTransformStarted = true;
+
         StartCoroutine(tranformation());
 
         if (SparkNetwork.isServer)
@@ -998,6 +1005,10 @@ public class EscapeBlackMan : SparkBehaviour
         }
         else
         {
+            if (catchedHeros.Contains(heroComponet))
+            {
+                return;
+            }
             runner.Catched(attachHero);
             AddCoin(lostCoin);
             SparkSingleton<ClientBattleManager>.Instance.removeHero(heroComponet);
