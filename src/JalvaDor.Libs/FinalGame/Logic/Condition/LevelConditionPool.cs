@@ -896,6 +896,11 @@ public class ConditionType132 : ConditionType131
     }
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 132;
         tmStatus.Status = count;
@@ -919,6 +924,11 @@ public class ConditionType133 : ConditionType131
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 133;
         tmStatus.Status = count;
@@ -942,6 +952,11 @@ public class ConditionType134 : ConditionType131
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 134;
         tmStatus.Status = count;
@@ -975,6 +990,11 @@ public class ConditionType135 : ConditionType122
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 135;
         tmStatus.Status = count;
@@ -1007,6 +1027,11 @@ public class ConditionType136 : ConditionType122
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 136;
         tmStatus.Status = count;
@@ -1136,6 +1161,11 @@ public class ConditionType139 : ConditionType131
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 139;
         tmStatus.Status = count;
@@ -1159,6 +1189,11 @@ public class ConditionType140 : ConditionType131
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus()
     {
+        if (isConditionFailSet)
+        {
+            count = 0;
+        }
+
         RalbeTia.Models.LevelConditionStatus tmStatus = new RalbeTia.Models.LevelConditionStatus();
         tmStatus.Type = 140;
         tmStatus.Status = count;
@@ -1443,7 +1478,7 @@ public class ConditionType515 : ConditionBase
     public void Start()
     {
         SparkNotification.Instance.AddListener(this, Hero.EVENT_PLAYER_MOUNT);
-        NotificationCenter.DefaultCenter().AddObserver(this, "OnPlayerFinishGame");
+        SparkNotification.Instance.AddListener(this, EvtType.OnPlayerFinishGame);
     }
 
     public void onPlayerMount(SparkEvent e)
