@@ -555,7 +555,9 @@ public class KnapsackMenuLogic : URMenuBase
             btn.transform.GetChild(2).localPosition = new Vector3(PosXSelected, -2f, 0f);
             TabBtns[_currentSelectedTabIndex].transform.GetChild(2).localPosition = new Vector3(PosXUnSelected, -2f, 0f);
 
+            UpdateTabText(index);
             StartCoroutine(StopCoroutineAndChangeTab(index));
+            _currentSelectedTabIndex = index;
         }
     }
 
@@ -601,7 +603,12 @@ public class KnapsackMenuLogic : URMenuBase
         }
         else
         {
-           _currentSelectedItemId = _sortedItemIdList[ _tabTypes[tabIndex].First(_sortedItemIdList.ContainsKey)][0];
+           int type = _tabTypes[tabIndex].FirstOrDefault(_sortedItemIdList.ContainsKey);
+           if (!_sortedItemIdList.ContainsKey(type))
+           {
+               yield break;
+           }
+           _currentSelectedItemId = _sortedItemIdList[type][0];
 
            _cache[_currentSelectedItemId].Bg.sprite2D = _typeBgDic[_cache[_currentSelectedItemId].ItemType];
            _cache[_currentSelectedItemId].Bg.enabled = true;
@@ -731,7 +738,15 @@ public class KnapsackMenuLogic : URMenuBase
             }
         }
 
+        _runningCoroutineCount = 0;
+        DetachAll();
+        if (!_itemData.Exists(data => data.itemId == currentSelectedItemId))
+        {
+            currentSelectedItemId = _itemData.Count > 0 ? _itemData[0].itemId : -1;
+        }
+
         StartCoroutine(StopCoroutineAndChangeTab(_currentSelectedTabIndex, currentSelectedItemId));
+        StartCoroutine(CreateAllItem());
     }
 
     private void OnDisable()
