@@ -55,11 +55,13 @@ public class UIShowBlackSkillBtn : SparkBehaviour
     {
         m_skillActEffect.SetActive(false);
         m_skillActEffect.SetActive(true);
+        paticleStartTime = Time.realtimeSinceStartup;
     }
 
     public void ShowSkillChange()
     {
         m_skillChangeEffect.SetActive(false);
         m_skillChangeEffect.SetActive(true);
+        paticleStartTime = Time.realtimeSinceStartup;
     }
 }
