@@ -32,7 +32,7 @@ public class FlyControl : SparkBehaviour {
 		float distanceY = touchScreenPos.y - heroScreenPos.y;
 		isDraging = true;
 		float Yspeed = 0.1f * distanceY;
-		Yspeed = Yspeed > maxYSpeed ? maxYSpeed : Yspeed;
+		Yspeed = Mathf.Clamp(Yspeed, -maxYSpeed, maxYSpeed);
 		float Xspeed = owner.Climbing ? 0.0f : maxXSpeed;
 		
 		if (owner.cachedRigidBody2D.velocity.x < 0.1) {
