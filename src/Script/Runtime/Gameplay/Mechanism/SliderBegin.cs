@@ -18,7 +18,7 @@ public class SliderBegin : SparkBehaviour
     void Start()
     {
         Vector3 deltaPos = sliderEnd.cachedTransform.position - cachedTransform.position;
-        angle = Mathf.Atan(deltaPos.y / deltaPos.x) * Mathf.Rad2Deg;
+        angle = Mathf.Atan2(deltaPos.y, deltaPos.x) * Mathf.Rad2Deg;
     }
 
     void OnTriggerEnter2D(Collider2D other)
