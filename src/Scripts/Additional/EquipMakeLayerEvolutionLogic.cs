@@ -156,7 +156,7 @@ public class EquipMakeLayerEvolutionLogic : MonoBehaviour
             UILabel tempLabel = go.transform.GetChild(0).GetComponent<UILabel>();
             tempLabel.text = buffDes;
             int index = originTip.IndexOf(tip);
-            string symble = originTip.Substring(index - 1, 1); // + or -
+            string symble = index > 0 ? originTip.Substring(index - 1, 1) : string.Empty; // + or -
             if (symble != "+" && symble != "-")
             {
                 symble = string.Empty;
@@ -336,6 +336,8 @@ public class EquipMakeLayerEvolutionLogic : MonoBehaviour
 
         OneEquipConfig oneEquipConfig = EquipConfig.Instance.get(equipData.equip);
         OneItem itemData = ItemConfig.Instance.GetItemData(oneEquipConfig.itemId);
+        TxtLvNeededAfter.gameObject.SetActive(true);
+        TxtCurrentEnchantAfter.gameObject.SetActive(true);
 
         ImgEquipAfter.sprite2D = PreLoadManager.Instance.GetEquipIcon(itemData.ani);
 
