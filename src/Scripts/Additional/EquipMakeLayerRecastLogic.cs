@@ -151,6 +151,7 @@ public class EquipMakeLayerRecastLogic : MonoBehaviour
         {
             Destroy(go.gameObject);
         }
+        _bonusAttrs.Clear();
         _imgSelect.Clear();
         _btnSelects.Clear();
 
@@ -264,7 +265,7 @@ public class EquipMakeLayerRecastLogic : MonoBehaviour
             ItemSelectChanged(buffIndex);
         }
 
-        if (buffIndex == 0 && _equipData.enchantAttr1 >= 10 || buffIndex == 1 && _equipData.enchantAttr2 >= 10)
+        if (_equipData.evoCount == 0 || buffIndex == 0 && _equipData.enchantAttr1 >= 10 || buffIndex == 1 && _equipData.enchantAttr2 >= 10)
         {
             BtnUpgrade.gameObject.BeGray(false);
             BtnUpgrade.transform.GetChild(0).GetComponent<UILabel>().text = "无法重铸";
