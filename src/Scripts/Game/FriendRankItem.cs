@@ -114,15 +114,15 @@ public class FriendRankItem : SparkBehaviour
 
 		userName.text = friendData.name;
 		userPoint.text = friendData.pvpPoint.ToString();
-		heroLevel.text = "Lv." + RalbeTia.Models.UserData.Instance.CurrentHero.level.ToString();
+		heroLevel.text = "Lv." + friendData.hero.level.ToString();
 
-		if (RalbeTia.Models.UserData.Instance.CurrentPet == null)
+		if (friendData.pet == null)
 		{
 			petLevel.cachedGameObject.SetActive(false);
 		}
 		else
 		{
-			petLevel.text = "Lv." + RalbeTia.Models.UserData.Instance.CurrentPet.level.ToString();
+			petLevel.text = "Lv." + friendData.pet.level.ToString();
 		}
 	}
 
