@@ -25,7 +25,7 @@ namespace RalbeTia.GameConfig
                     catch
                     {
                         file.ResetLocalFile(fileName);
-                        instance = jsonDeserializer.Deserialize<NewFunConfig>("{\"1\":{\"IsShowed\":false},\"2\":{\"IsShowed\":false},\"3\":{\"IsShowed\":false},\"4\":{\"IsShowed\":false},\"5\":{\"IsShowed\":false},\"6\":{\"IsShowed\":false},\"7\":{\"IsShowed\":false},\"8\":{\"IsShowed\":false},\"9\":{\"IsShowed\":false}},\"10\":{\"IsShowed\":false}},\"11\":{\"IsShowed\":false}},\"12\":{\"IsShowed\":false}}");
+                        instance = jsonDeserializer.Deserialize<NewFunConfig>("{\"1\":{\"IsShowed\":false},\"2\":{\"IsShowed\":false},\"3\":{\"IsShowed\":false},\"4\":{\"IsShowed\":false},\"5\":{\"IsShowed\":false},\"6\":{\"IsShowed\":false},\"7\":{\"IsShowed\":false},\"8\":{\"IsShowed\":false},\"9\":{\"IsShowed\":false},\"10\":{\"IsShowed\":false},\"11\":{\"IsShowed\":false},\"12\":{\"IsShowed\":false}}");
                     }
                 }
 
