@@ -21,7 +21,7 @@ namespace RalbeTia.GameConfig
                     catch
                     {
                         //解析失败用默认的空列表
-                        instance = jsonDeserializer.Deserialize<NewItemConfig>("{\"item\":[]},\"equip\":[],\"prop\":[1010,1060,1070]");
+                        instance = jsonDeserializer.Deserialize<NewItemConfig>("{\"item\":[],\"equip\":[],\"prop\":[1010,1060,1070]}");
                     }
                 }
 
