@@ -13,6 +13,7 @@ public class EscapeRunner : SparkBehaviour
     private float startPosx;
 
     public int coinGot;
+    private int addedCoin;
 
     private float maxDis;
     private Hero attachHero;
@@ -81,10 +82,10 @@ public class EscapeRunner : SparkBehaviour
             maxDis = currentDis;
         }
         var ration = maxDis / levelDis;
-        coinGot = (int)(ration * ALL_COIN);
+        coinGot = (int)(ration * ALL_COIN) + addedCoin;
         if (currentDis >= levelDis)
         {
-            coinGot = ALL_COIN;
+            coinGot = ALL_COIN + addedCoin;
             FinishGame();
         }
     }
@@ -157,10 +158,10 @@ public class EscapeRunner : SparkBehaviour
                 maxDis = currentDis;
             }
             var ration = maxDis / levelDis;
-            coinGot = (int)(ration * ALL_COIN);
+            coinGot = (int)(ration * ALL_COIN) + addedCoin;
             if (currentDis >= levelDis)
             {
-                coinGot = ALL_COIN;
+                coinGot = ALL_COIN + addedCoin;
             }
             if (attachHero is Player)
             {
@@ -175,6 +176,7 @@ public class EscapeRunner : SparkBehaviour
     public void AddCoin(int num)
     {
         coinGot += num;
+        addedCoin += num;
         if (attachHero is Player)
         {
             this.PostEvent(EvtType.OnVictroyCoinChangeEffect, ClientBattleManager.Evt2String[EvtType.OnVictroyCoinChangeEffect], true);
