@@ -35,6 +35,7 @@ public class TrigToAdjustAIPower : MonoBehaviour
         {
             SetAiToNormal(colliderAI[i].ai);
         }
+        GetComponent<BoxCollider2D>().enabled = false;
         enabled = false;
     }
 
