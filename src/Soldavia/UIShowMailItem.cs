@@ -195,6 +195,10 @@ public class UIShowMailItemBeFriend : UIShowMailItemBase
             {
                 FriendRelation relation = UserDataExt.GetFriendRelation((uint)mailId);
                 SparkLog.Log("[UIShowMailItemBeFriend],Agree friend,result:" + result);
+                if (!suc || relation == null)
+                {
+                    return;
+                }
                 relation.relation = 1;
                 relation.data = result;
                 if (OnMaiGet != null)
