@@ -486,7 +486,7 @@ namespace RalbeTia.Models
             {
                 case 16: //hero
                     HeroData heroData = data.GetHeroDataByCfgId(item.detail);
-                    return !heroData.unlocked;
+                    return heroData == null || !heroData.unlocked;
                 case 35: //宠物
                     PetData petData = data.GetPetDataByCfgId(item.detail);
                     int petCfg = item.detail;
@@ -511,7 +511,7 @@ namespace RalbeTia.Models
                         return false;
                     }
                     PropData propData = data.GetPropData(item.detail);
-                    return !propData.unlocked;
+                    return propData == null || !propData.unlocked;
                 case 17:
                 case 18: 
                     return data.GetItemNum(itemId) == 0;
