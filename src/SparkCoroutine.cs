@@ -26,7 +26,7 @@ public class SparkCoroutineManager
 
     public static IEnumerator Run(IEnumerator extendedCoRoutine)
     {
-        return own.Execute(extendedCoRoutine);
+        return new SparkCoroutineManager().Execute(extendedCoRoutine);
     }
 
     public static SparkCoroutineManager Create(IEnumerator extendedCoRoutine)
