@@ -87,8 +87,12 @@ abstract public class SparkTCPClient : MonoBehaviour {
 		CurrentState = State.Stopped;
 
 		if (_socket != null) {
-			_socket.Shutdown (SocketShutdown.Both);
-			_socket.Disconnect (false);
+			try {
+				_socket.Shutdown (SocketShutdown.Both);
+				_socket.Disconnect (false);
+			} catch (System.Exception) {
+				// ignore
+			}
 			_socket = null;
 		}
     }
@@ -156,16 +160,20 @@ abstract public class SparkTCPClient : MonoBehaviour {
 			_socket = new Socket (addrFamily, SocketType.Stream, ProtocolType.Tcp);
 			_socket.NoDelay = true;
 
+			Socket sock = _socket;
 			Thread thread = new Thread (delegate() {
 				int attempts = 0;
 				while (attempts++ < 3) {
 					try {
-						_socket.Connect (server, port);
-						startReceiving(_socket);
-						
-						CurrentState = State.Connected;
+						sock.Connect (server, port);
+						if (CurrentState == State.Stopped) {
+							sock.Close ();
+							return;
+						}
 						bufferCurrent = 0;
+						CurrentState = State.Connected;
 						lastException = null;
+						startReceiving(sock);
 						QueueUpdateAction (onConnectionEstablished);
 
 						return;
@@ -175,6 +183,9 @@ abstract public class SparkTCPClient : MonoBehaviour {
 					}
 				}
 						
+				if (CurrentState == State.Stopped) {
+					return;
+				}
 				CurrentState = State.Disconnected;
 				Debug.LogWarning ("链接失败," + lastException.Message);
 				QueueUpdateAction (onConnectionError);
@@ -193,7 +204,18 @@ abstract public class SparkTCPClient : MonoBehaviour {
 
 	private void endRecv(System.IAsyncResult arg) {
 		Socket _sock = arg.AsyncState as Socket;
-		int nReceive = _sock.EndReceive (arg);
+		int nReceive;
+		try {
+			nReceive = _sock.EndReceive (arg);
+		} catch (System.Exception e) {
+			lastException = e;
+			_sock.Close ();
+			if (CurrentState != State.Stopped) {
+				CurrentState = State.Disconnected;
+			}
+			QueueUpdateAction (onConnectionClosed);
+			return;
+		}
 		if (nReceive == 0) {
 			_sock.Shutdown (SocketShutdown.Both);
 			_sock.Disconnect (true);
