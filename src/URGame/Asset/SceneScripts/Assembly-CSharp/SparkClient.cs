@@ -16,7 +16,7 @@ public class SparkClient : SparkBehaviour
 
   }
 
-  void uLink_onFailedToConnect(NetworkConnectionError error)
+  void uLink_OnFailedToConnect(NetworkConnectionError error)
   {
       if (ConnErrorHandler != null)
           ConnErrorHandler(error);
