@@ -110,6 +110,8 @@ public class MiniCameraManager : SparkSingleton<MiniCameraManager>
             }
 
             currentPriority = 255;
+            this.CancelInvoke("CamFadeOut");
+            this.CancelInvoke("DisableCam");
             BattleMenu.SmallCameraActived(CamDispType.FadeIn);
         }
     }
@@ -147,6 +149,8 @@ public class MiniCameraManager : SparkSingleton<MiniCameraManager>
             currentPriority = priority;
             BattleMenu.SmallCameraActived(CamDispType.FadeIn);
 
+            this.CancelInvoke("CamFadeOut");
+            this.CancelInvoke("DisableCam");
             this.Invoke("CamFadeOut", duration);
             this.Invoke("DisableCam", duration + 2);
         }
@@ -200,6 +204,8 @@ public class MiniCameraManager : SparkSingleton<MiniCameraManager>
             BattleMenu.battleInfoPlane.transform.localScale = Vector3.zero;
         }
         BattleMenu.SmallCameraActived(CamDispType.FadeIn);
+        this.CancelInvoke("CamFadeOut");
+        this.CancelInvoke("DisableCam");
         this.Invoke("CamFadeOut", displayTime + newTime);
 
         this.Invoke("DisableCam", coldDownTime);
