@@ -179,21 +179,23 @@ public static class URExtensions
     {
         float old = slider.value;
         float start = Time.time;
-        while (slider.value != val)
+        while (Time.time - start < time)
         {
             slider.value = Mathf.Lerp(old, val, (Time.time - start) / time);
             yield return null;
         }
+        slider.value = val;
     }
     static IEnumerator LeftSlider(UISlider slider, float val, float time)
     {
         float old = slider.value;
         float start = Time.time;
-        while (slider.value > val)
+        while (Time.time - start < time)
         {
             slider.value = Mathf.Lerp(old, val, (Time.time - start) / time);
             yield return null;
         }
+        slider.value = val;
     }
     public static Coroutine FillLerpToValue(this UI2DSprite uiSprite, float val, float time)
     {
