@@ -57,7 +57,7 @@ public class Ignite : FireBuff
     public override void onCancel()
     {
         base.onCancel();
-        onRemove();
+        StopCoroutine("repeatlyJump");
     }
 
     IEnumerator repeatlyJump()
@@ -76,11 +76,26 @@ public class SpeedBuff : ExclusiveBuff<SpeedBuff> { }
 public class SpeedGlue : SpeedBuff
 {
     Hero hero;
+    System.Action restoreSpeed;
     public override void onAdd()
     {
         base.onAdd();
         Duration = 5;
         hero = cachedGameObject.GetComponent<Hero>();
+        foreach (SpeedGlue glue in GetComponents<SpeedGlue>())
+        {
+            if (glue != this && glue.restoreSpeed != null)
+            {
+                restoreSpeed = glue.restoreSpeed;
+                glue.restoreSpeed = null;
+            }
+        }
+        if (restoreSpeed == null)
+        {
+            var oldMaxSpeed = hero.MaxSpeed;
+            var oldJumpSpeed = hero.JumpSpeed;
+            restoreSpeed = () => { hero.MaxSpeed = oldMaxSpeed; hero.JumpSpeed = oldJumpSpeed; };
+        }
         hero.MaxSpeed = 45;
         hero.JumpSpeed = 10;
     }
@@ -88,6 +103,11 @@ public class SpeedGlue : SpeedBuff
     public override void onRemove()
     {
         base.onRemove();
+        if (restoreSpeed != null)
+        {
+            restoreSpeed();
+            restoreSpeed = null;
+        }
     }
 }
 
