@@ -25,7 +25,7 @@ public class ConditionType103 : ConditionType119 {
         }
     }
     public override bool isConditionMeet() {
-        return count < target;
+        return count <= target;
     }
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus() {
