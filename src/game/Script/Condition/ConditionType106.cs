@@ -67,7 +67,7 @@ public class ConditionType106 : ConditionBase {
     }
 
     public override bool isConditionMeet() {
-        return distance <= target;
+        return distance >= target;
     }
 
     public override RalbeTia.Models.LevelConditionStatus GetStatus() {
