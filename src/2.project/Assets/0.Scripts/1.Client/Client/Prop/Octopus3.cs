@@ -13,11 +13,15 @@ public class Octopus3 : Octopus1
 
     protected override void SetOctopusEffect(Hero hero)
     {
+        float baseAttack = attackValue;
+        float baseStaAttack = StaAttackValue;
         AdjustValueByOwnerBuff(hero);
 
         float extraDamage = hero.heroAttr.GetPropDefenceByAddtion(attackValue, PropType.Octopus);
         AttackSt attack = new AttackSt(StaAttackValue, 1, owner);
         hero.setPropEffect("OctopusEffect3", attack, extraDamage);
+        attackValue = baseAttack;
+        StaAttackValue = baseStaAttack;
         PlaySound(hero);
     }
 
@@ -31,6 +35,8 @@ public class Octopus3 : Octopus1
 
     protected override void AdjustValueByOwnerBuff(Hero hitHero)
     {
+        if (owner == null)
+            return;
         Buff110 buff = owner.GetComponent<Buff110>();
         if (buff == null)
             return;

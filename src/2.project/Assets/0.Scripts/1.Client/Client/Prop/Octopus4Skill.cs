@@ -18,6 +18,7 @@ public class Octopus4Skill : SparkBehaviour
             return;
         if (hero is Player || hero is AI)
         {
+            float baseStaAttack = StaAttackValue;
             AdjustValueByOwnerBuff(hero);
             float ration = hero.heroAttr.GetPropDefenceByAddtion(speedDownRation, PropType.Octopus);
             AttackSt attack = new AttackSt(StaAttackValue, 1, Owner);
@@ -25,11 +26,14 @@ public class Octopus4Skill : SparkBehaviour
             {
                 hittedHeros.Add(hero);
             }
+            StaAttackValue = baseStaAttack;
         }
     }
 
     private void AdjustValueByOwnerBuff(Hero hitHero)
     {
+        if (Owner == null)
+            return;
         Buff110 buff = Owner.GetComponent<Buff110>();
         if (buff == null)
             return;

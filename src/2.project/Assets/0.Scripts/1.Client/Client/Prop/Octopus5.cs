@@ -14,6 +14,8 @@ public class Octopus5 : Octopus1
 
     protected override void SetOctopusEffect(Hero hero)
     {
+        float baseAttack = attackValue;
+        float baseStaAttack = StaAttackValue;
         AdjustValueByOwnerBuff(hero);
         float extraDamage = hero.heroAttr.GetPropDefenceByAddtion(attackValue, PropType.Octopus);
         if (extraDamage == 0)
@@ -22,10 +24,14 @@ public class Octopus5 : Octopus1
         }
         AttackSt attack = new AttackSt(StaAttackValue, 1, owner);
         hero.setPropEffect("OctopusEffect5", attack, extraDamage, cachedTransform);
+        attackValue = baseAttack;
+        StaAttackValue = baseStaAttack;
     }
 
     protected override void AdjustValueByOwnerBuff(Hero hitHero)
     {
+        if (owner == null)
+            return;
         Buff110 buff = owner.GetComponent<Buff110>();
         if (buff == null)
             return;
