@@ -162,7 +162,8 @@ public class BlackManMatchingMenu : URMenuBase
             SparkLog.LogWarningFormat("player id={0},isBlackMan={1},spawnIndex={2}.", info[index].id, info[index].isBalckMan,info[index].SpwanIndex);
             listIndex[index]= info[index];
         }
-        Destroy(BackButton.gameObject);
+        if (BackButton != null)
+            Destroy(BackButton.gameObject);
         SparkSingleton<UIManager>.Instance.unpopMenu<MainMenuLogic3>();
         SparkSingleton<UIManager>.Instance.unpopMenu<UltimateGameLogic>();
         StartCoroutine(DisLoadingText());
