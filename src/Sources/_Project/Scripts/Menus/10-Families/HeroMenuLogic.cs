@@ -978,7 +978,7 @@ public partial class HeroMenuLogic : URMenuBase
         var minute = timeLeft / 60;
         if (minute > 0)
         {
-            if (hour > 0)
+            if (timeStr.Length > 0)
             {
                 timeStr = timeStr + minute + "分";
                 return timeStr;
@@ -993,7 +993,7 @@ public partial class HeroMenuLogic : URMenuBase
         var second = timeLeft;
         if (second > 0)
         {
-            if (minute > 0)
+            if (timeStr.Length > 0)
             {
                 timeStr = timeStr + second + "秒";
                 return timeStr;
@@ -1004,7 +1004,7 @@ public partial class HeroMenuLogic : URMenuBase
                 return timeStr;
             }
         }
-        return string.Empty;
+        return timeStr;
     }
 
     public override void unpopMe()
