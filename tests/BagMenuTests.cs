@@ -42,6 +42,11 @@ namespace Tests
                 // the goods tab marks its first hero stone
                 Lobby.Click("tabs/1");
                 Assert.True(Lobby.Until(() => Lobby.Active("RightGrid/10040/Bg") != null && Lobby.Active("RightGrid/10040/Bg").GetComponent<UI2DSprite>().enabled));
+
+                // and the growth tab again its first, the pet fragment
+                Lobby.Click("tabs/0");
+                Assert.True(Lobby.Until(() => Marked("14501")), Lobby.Errors());
+                Assert.False(Marked("10040"));
             }
         }
 

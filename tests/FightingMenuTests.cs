@@ -47,6 +47,22 @@ namespace Tests
             }
         }
 
+        // a player left with less than ten stamina after entering may still cancel, and gets the ten back
+        [Fact]
+        public void CancellingTheMatchGivesTheStaminaBack()
+        {
+            using (var lobby = new Lobby())
+            {
+                Open(lobby, 15);
+                Lobby.Click("btnFighting");
+                Assert.True(Lobby.Active("CancelFight") != null);
+                Assert.Equal(5, UserData.Instance.hp);
+                Lobby.Click("btnFighting");
+                Assert.True(Lobby.Active("EnterFight") != null);
+                Assert.Equal(15, UserData.Instance.hp);
+            }
+        }
+
         [Fact]
         public void WithoutTenStaminaTheMatchIsRefused()
         {

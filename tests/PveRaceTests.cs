@@ -30,6 +30,8 @@ namespace Tests
                 Assert.True(lobby.Record.gold > gold);
                 Assert.Equal(lobby.Record.gold, UserData.Instance.gold);
                 Assert.Equal(3, UserData.Instance.Levels.Single(l => l.level == 0).easyStar);
+                // the normal mode's stars show on the result menu
+                Assert.True(Lobby.Until(() => Lobby.Active("PVESimpleMode_Star/star2") != null, 3000), Lobby.Errors());
                 Assert.True(Lobby.Until(() => Lobby.Active("btnReturn") != null, 1000), Lobby.Errors());
                 Lobby.Click("btnReturn");
                 Assert.True(Lobby.Until(() => Lobby.Menu<LevelSelectMenuLogic>() != null && Lobby.Menu<StartMenuLogic>() == null, 3000), Lobby.Errors());
