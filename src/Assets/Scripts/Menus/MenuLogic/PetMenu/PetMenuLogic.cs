@@ -1048,44 +1048,44 @@ public class PetMenuLogic : URMenuBase
     private string SetLeftTimes(int timeLeft)
     {
         string str = string.Empty;
-        int num = timeLeft / 86400;
-        if (num > 0)
+        int day = timeLeft / 86400;
+        if (day > 0)
         {
-            str = "剩余" + num + "天";
-            str = ((num >= 3) ? ("[00FF00]" + str) : ("[FF9900]" + str));
+            str = "剩余" + day + "天";
+            str = ((day >= 3) ? ("[00FF00]" + str) : ("[FF9900]" + str));
             timeLeft %= 86400;
         }
-        int num2 = timeLeft / 3600;
-        if (num2 > 0)
+        int hour = timeLeft / 3600;
+        if (hour > 0)
         {
-            if (num > 0)
+            if (day > 0)
             {
-                str = str + num2 + "小时";
+                str = str + hour + "小时";
                 return str;
             }
-            str = "[FF0000]剩余" + num2 + "小时";
+            str = "[FF0000]剩余" + hour + "小时";
             timeLeft %= 3600;
         }
-        int num3 = timeLeft / 60;
-        if (num3 > 0)
+        int minute = timeLeft / 60;
+        if (minute > 0)
         {
             if (str.Length > 0)
             {
-                str = str + num3 + "分";
+                str = str + minute + "分";
                 return str;
             }
-            str = "剩余" + num3 + "分";
+            str = "剩余" + minute + "分";
             timeLeft %= 60;
         }
-        int num4 = timeLeft;
-        if (num4 > 0)
+        int second = timeLeft;
+        if (second > 0)
         {
             if (str.Length > 0)
             {
-                str = str + num4 + "秒";
+                str = str + second + "秒";
                 return str;
             }
-            str = "剩余" + num4 + "秒";
+            str = "剩余" + second + "秒";
             return str;
         }
         return str;
