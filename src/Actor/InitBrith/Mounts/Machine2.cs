@@ -16,9 +16,9 @@ public class Machine2 : Machine1
 
 	private void AddPetSkillEnergy()
 	{
-		float num = 100f;
-		float num2 = num * 0.1f / skillCoolDownTime;
-		this.owner.PetEnergy += num2;
+		float fullEnergy = 100f;
+		float energyPerTick = fullEnergy * 0.1f / skillCoolDownTime;
+		this.owner.PetEnergy += energyPerTick;
 	}
 
 	public override void UsePetSkill()

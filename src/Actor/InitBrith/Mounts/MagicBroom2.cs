@@ -22,9 +22,9 @@ public class MagicBroom2 : MagicBroom1
 
 	private void AddPetSkillEnergy()
 	{
-		float num = 100f;
-		float num2 = num * 0.1f / skillCoolDownTime;
-		this.owner.PetEnergy += num2;
+		float fullEnergy = 100f;
+		float energyPerTick = fullEnergy * 0.1f / skillCoolDownTime;
+		this.owner.PetEnergy += energyPerTick;
 	}
 
 	private IEnumerator UseSkill()

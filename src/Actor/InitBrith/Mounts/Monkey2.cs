@@ -17,9 +17,9 @@ public class Monkey2 : Mount
 
 	private void AddPetSkillEnergy()
 	{
-		float num = 100f;
-		float num2 = num * 0.1f / skillCoolDownTime;
-		this.owner.PetEnergy += num2;
+		float fullEnergy = 100f;
+		float energyPerTick = fullEnergy * 0.1f / skillCoolDownTime;
+		this.owner.PetEnergy += energyPerTick;
 	}
 
 	public override void UsePetSkill()
