@@ -895,13 +895,9 @@ public class RMDEMO_Client : SparkClient
                         SparkNotificationExtension.PostEvent(this, EVENT_PVP_BLACKMAN, EVENT_PVP_BLACKMAN, bReward);
                         StartCoroutine(DelayPopBlackManFinishMenu(bReward));
 
-                        foreach (var item in new[] { myResult })
-                        {
-                            BagItem energy = item.Rewards.FirstOrDefault(d => d.id == 10005);
-                            if (energy != null)
-                                UserData.Instance.energy += energy.quantity;
-
-                        }
+                        BagItem energy = myResult.Rewards.FirstOrDefault(d => d.id == 10005);
+                        if (energy != null)
+                            UserData.Instance.energy += energy.quantity;
                         UserData.Instance.AddPVPCount(PvpType, myResult.finishOrder, myResult.finished);
                         SetPVPReward(null, myResult);
                     }
