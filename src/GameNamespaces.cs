@@ -99,7 +99,7 @@ namespace URGeneralLogic // TipMenuLogic.cs
     }
 }
 
-namespace SparkPlugins // LevelSelectMenuLogic.cs.cs
+namespace SparkPlugins // LevelSelectMenuLogic.cs
 {
     internal static class NamespaceMarker
     {
