@@ -51,7 +51,7 @@ public class UIManager : SparkSingleton<UIManager>
             Debug.LogError("UIManager: no menu prefab " + MENU_PATH + name);
             return null;
         }
-        GameObject go = (GameObject)Instantiate(prefab, cachedTransform);
+        GameObject go = Instantiate(prefab, cachedTransform);
         go.name = name;
         MenuBase menu = go.GetComponent<MenuBase>();
         if (menu != null)

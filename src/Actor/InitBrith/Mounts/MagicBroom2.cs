@@ -22,8 +22,7 @@ public class MagicBroom2 : MagicBroom1
 
 	private void AddPetSkillEnergy()
 	{
-		float fullEnergy = 100f;
-		float energyPerTick = fullEnergy * 0.1f / skillCoolDownTime;
+		float energyPerTick = Hero.MAX_ENERGY * 0.1f / skillCoolDownTime;
 		this.owner.PetEnergy += energyPerTick;
 	}
 

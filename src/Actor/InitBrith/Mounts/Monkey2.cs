@@ -17,8 +17,7 @@ public class Monkey2 : Mount
 
 	private void AddPetSkillEnergy()
 	{
-		float fullEnergy = 100f;
-		float energyPerTick = fullEnergy * 0.1f / skillCoolDownTime;
+		float energyPerTick = Hero.MAX_ENERGY * 0.1f / skillCoolDownTime;
 		this.owner.PetEnergy += energyPerTick;
 	}
 

@@ -882,7 +882,7 @@ public class EquipMenuItemLogic : MonoBehaviour
             return;
         }
 
-        int id = (int)EquipData.id;
+        int id = EquipData.id;
         switch (_oneEquipConfig.part)
         {
             case 0:

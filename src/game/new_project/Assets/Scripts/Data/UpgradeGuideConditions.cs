@@ -205,7 +205,7 @@ public class PropUnlock1 : GuideConditionBase
         }
         for (int i = 0; i < config.costType.Count; i++)
         {
-            int have = config.costType[i] == 10000 ? user.gold : user.GetItemNum(config.costType[i]);
+            int have = config.costType[i] == RalbeTia.ItemIds.GoldId ? user.gold : user.GetItemNum(config.costType[i]);
             if (have < config.costValue[i])
             {
                 return false;
