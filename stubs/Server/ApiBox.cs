@@ -67,7 +67,7 @@ namespace GameServer
             {
                 return null;
             }
-            bool gold = boxType == 0;
+            bool gold = boxType == (int)RalbeTia.GameConfig.LotteryBOX.GOLDBOX;
             LotteryBoxData box = user.lotteryBoxData;
             int now = Now();
             bool free = !continuous && (gold ? box.gbLastTimes > 0 && box.gbNextTime <= now : box.dbNextTime <= now);

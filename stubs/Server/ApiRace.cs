@@ -116,10 +116,10 @@ namespace GameServer
         {
             switch (relation)
             {
-                case 1: return value > target;
-                case 2: return value < target;
-                case 3: return value == target;
-                case 4: return value >= target;
+                case (int)ConditionBase.TaskRelation.Greater: return value > target;
+                case (int)ConditionBase.TaskRelation.Less: return value < target;
+                case (int)ConditionBase.TaskRelation.Equal: return value == target;
+                case (int)ConditionBase.TaskRelation.GreaterOrEqual: return value >= target;
                 default: return value <= target;
             }
         }

@@ -34,8 +34,8 @@ namespace GameServer
             api["api/ShopQuery"] = ShopQuery;
             api["api/DiamondPurchase"] = DiamondPurchase;
             api["api/heroShop"] = HeroShop;
-            api["api/ladderpurchase"] = call => CoinShop(call, "ladderStore", 10010, "徽章不足");
-            api["api/bountyShop"] = call => CoinShop(call, "bountyStore", 10004, "赏金币不足");
+            api["api/ladderpurchase"] = call => CoinShop(call, "ladderStore", (int)RftItem.HERO_TOKEN, "徽章不足");
+            api["api/bountyShop"] = call => CoinShop(call, "bountyStore", (int)RftItem.BOUNTY_COIN, "赏金币不足");
             api["api/tail"] = Tail;
             api["api/tokenpurchase"] = TokenPurchase;
         }

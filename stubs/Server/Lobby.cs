@@ -242,7 +242,7 @@ namespace GameServer
                     SpwanIndex = room.Racers.Count,
                 });
             }
-            if (room.PvpType == 6)
+            if (room.PvpType == PVPType.BlackManFind)
             {
                 // a black-man race: the racers in the order they joined run from the spawn points 3 to 5, the last
                 // one is the black man behind them on point 1

@@ -207,7 +207,7 @@ namespace GameServer
                 }
             }
             // the first day's activity (ActiveType.First24Reward), from the registration on
-            user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, type = 5, val = user.registerTime });
+            user.TaskStatuses.Add(new TaskStatus { id = (uint)user.TaskStatuses.Count + 1, type = (int)ActiveType.First24Reward, val = user.registerTime });
             return user;
         }
 

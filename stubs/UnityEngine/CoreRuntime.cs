@@ -363,8 +363,7 @@ namespace UnityEngine
                     continue;
                 }
                 c.frame = Time.frameCount;
-                object y = top.Current;
-                switch (y)
+                switch (top.Current)
                 {
                     case null: c.kind = WaitKind.NextFrame; return;
                     case WaitForSeconds ws:
