@@ -99,22 +99,26 @@ namespace Tests
             }
         }
 
-        // a level trigger fires for the player only, once: TrigToStopRun stops the level's AI when the player enters
+        // a level trigger fires for the player only, once: TrigToStopRun stops the level's AI when the player enters; then
+        // the trigger's next action runs
         [Fact]
         public void LevelTrigger_FiresForThePlayer_AndStopsTheAI()
         {
             using (var lobby = new Lobby())
             {
                 TrigToStopRun trig = null;
+                bool next = false;
                 Player hero = StartRace(() =>
                 {
                     trig = Zone<TrigToStopRun>(20, 2);
                     trig.heroAi = Object.FindObjectOfType<PVEBattleInit>().MainTaskHeros.ToArray();
+                    trig.NextAction = new EventDelegate(() => next = true);
                 });
                 AI ai = (AI)trig.heroAi[0];
                 Assert.True(Lobby.Until(() => ai.cachedRigidBody2D.velocity.x > 1), Lobby.Errors());
                 Assert.True(Lobby.Until(() => hero.transform.position.x > 25), Lobby.Errors());
                 Assert.False(ai.CanStand);
+                Assert.True(next); // with no delay set, the trigger's next action runs at once
                 float x = ai.transform.position.x;
                 Assert.True(x < 20); // stopped behind the trigger
                 Lobby.Until(() => false, 60);

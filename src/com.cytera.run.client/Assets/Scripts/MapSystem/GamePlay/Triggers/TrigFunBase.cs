@@ -40,11 +40,11 @@ public class TrigFunBase : MonoBehaviour
         if (ExeNextTrigDelay > 0f)
         {
             yield return StartCoroutine(this.WaitForRealSeconds(ExeNextTrigDelay));
-            if (NextAction != null)
-                NextAction.Execute();
-
-            DoTrigFinish();
         }
+        if (NextAction != null)
+            NextAction.Execute();
+
+        DoTrigFinish();
     }
 
     public virtual void DoTrigFun()
