@@ -114,6 +114,34 @@ namespace Tests
             }
         }
 
+        // the purple shield (as the PVP prepare menu sells it) speeds the player up for a while when it blocks the missile
+        [Fact]
+        public void PurpleShield_SpeedsThePlayerUpForAWhile_WhenItBlocks()
+        {
+            using (var lobby = new Lobby())
+            {
+                UserData.Instance.Props.Add(new PropData { propCfg = 1071, unlocked = true });
+                UserData.Instance.prop0 = 0;
+                UserData.Instance.prop6 = 1071;
+                AI ai = StartRace(a =>
+                {
+                    a.heroAttr._battlePropId[0] = 1010;
+                    Place<PickupProp>(6f);
+                    Place<PickupProp>(8f).CanPlayerTrig = false;
+                });
+                Pick("propShield2");
+                RunMotor motor = Player.Instance.GetComponent<RunMotor>();
+                float power = motor.Power;
+                Assert.True(Lobby.Until(() => Object.FindObjectOfType<AutoTrackHero>() != null, 600), Lobby.Errors());
+                Lobby.Until(() => false, 30);
+                Lobby.Press("btnItem");
+                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<Shield2SpeedUp>() != null, 600), Lobby.Errors());
+                Assert.True(motor.Power > power);
+                Assert.True(Lobby.Until(() => Player.Instance.GetComponent<Shield2SpeedUp>() == null, 600), Lobby.Errors());
+                Assert.Equal(power, motor.Power, 3);
+            }
+        }
+
         // a player who unlocked the morph and carries it alone: the AI turns into a sheep that cannot use props, and turns back
         [Fact]
         public void Morph_TakesHold_AndWearsOff()

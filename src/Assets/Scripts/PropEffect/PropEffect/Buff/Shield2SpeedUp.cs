@@ -19,6 +19,7 @@ public class Shield2SpeedUp : PropEffect
         Hero hero = GetComponent<Hero>();
         Vector2 vel = hero.cachedRigidBody2D.velocity;
         hero.cachedRigidBody2D.velocity = new Vector2(vel.x * speedScale, vel.y);
+        hero.changeMaxSpeed(speedScale);
 
         //生成护盾预制件
         Transform holder = GetComponent<Hero>().currentView.ShieldHolder;
