@@ -31,7 +31,7 @@ public class ExplodeEffect3 : ExplodeEffect1
             {
                 track.TargetHit();
             }
-            this.PostEvent(EVENT_MISSILE_HIT, EVENT_MISSILE_HIT, new ConditionType105.PropInfo(track.missileOwner, hero, 2));
+            this.PostEvent(EVENT_MISSILE_HIT, EVENT_MISSILE_HIT, new ConditionType105.PropInfo(track.missileOwner, hero, 3));
 
             if (string.IsNullOrEmpty(HitEffect))
                 HitEffect = "MissileHitEffect3";
