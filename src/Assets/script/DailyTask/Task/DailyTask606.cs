@@ -20,7 +20,7 @@ public class DailyTask606 : DailyTaskBase
 			return;
 		}
 		var data = (DebuffEffectData)e.arg;
-		if ((data.debuffType == 7) && (data.owner == Player.Instance)) 
+		if ((data.debuffType == 7) && (data.target == Player.Instance)) 
 		{
 			this.increaseStatusValue ();
 			UserData.Instance.rankTask.val = this.status.val;
