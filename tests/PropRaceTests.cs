@@ -114,7 +114,7 @@ namespace Tests
             }
         }
 
-        // the purple shield (as the PVP prepare menu sells it) speeds the player up for a while when it blocks the missile
+        // a player who carries the level-2 (purple) shield: when it blocks the AI's missile, the player runs faster for a while
         [Fact]
         public void PurpleShield_SpeedsThePlayerUpForAWhile_WhenItBlocks()
         {
@@ -123,9 +123,9 @@ namespace Tests
                 UserData.Instance.Props.Add(new PropData { propCfg = 1071, unlocked = true });
                 UserData.Instance.prop0 = 0;
                 UserData.Instance.prop6 = 1071;
-                AI ai = StartRace(a =>
+                StartRace(a =>
                 {
-                    a.heroAttr._battlePropId[0] = 1010;
+                    a.heroAttr._battlePropId[0] = 1010; // the level's AI carries the missile
                     Place<PickupProp>(6f);
                     Place<PickupProp>(8f).CanPlayerTrig = false;
                 });
